@@ -85,7 +85,7 @@ public class ActivityItem : ScrollSurface
 			else if (de.byStatus2 == ActivityItem.k_status_time)
 			{
 				// Seconds until the event opens; the countdown runs only while this is positive.
-				int opTimeLeft = de.nTimeout4 - peltatro.GetCurTime();
+				int opTimeLeft = de.nTimeout4 - xd_gameware.GetCurTime();
 				
 				bool blMatchDungeon = de.byID1 == M3CC_ACTId.k_goto_kingswar;
 
@@ -115,7 +115,7 @@ public class ActivityItem : ScrollSurface
 			else if (de.byStatus2 == ActivityItem.k_status_open)
 			{
 				bool blMatch = de.byStatus2 == ActivityItem.k_status_open;
-				int msRemaining = de.nTimeout4 - peltatro.GetCurTime();
+				int msRemaining = de.nTimeout4 - xd_gameware.GetCurTime();
 				
 				M3CC_LABEL.SetTeLabelInst(lockLabel, msRemaining > 0);
 				M3CC_LABEL.SetImageButtonInst(goButton, blMatch);
@@ -431,7 +431,7 @@ public class ActivityItem : ScrollSurface
 	/// </summary>
 	IEnumerator Countdown(int EndTimeSecs)
 	{
-		int secs = EndTimeSecs - peltatro.GetCurTime();
+		int secs = EndTimeSecs - xd_gameware.GetCurTime();
 		if (secs < 0) secs = 0;
 		
 		string sFrom = mb.GetLangByTag("act_open_timeout");
@@ -448,7 +448,7 @@ public class ActivityItem : ScrollSurface
 		
 		while (secs > 0)
 		{
-			secs = EndTimeSecs - peltatro.GetCurTime();
+			secs = EndTimeSecs - xd_gameware.GetCurTime();
 			string ms = StringTime.getStringFromSecs(secs);
 			
 			lockLabel.text = string.Format(sFrom, ms);

@@ -123,7 +123,7 @@ public class BoostData : MonoBehaviour
     {
         cts_char_load_t req = new cts_char_load_t();
         req.byCmd1 = 1;
-        req.byMode3 = (byte)net.enCharMode.enTEBoostList;
+        req.byMode3 = (byte)cts_char_load_t.mode.boost;
         req.qwCharID2 = ChaID.qwCharID;
         M3UIWaiting.AddWaitingCmd(req.byCmd1);
         net.Send(req);

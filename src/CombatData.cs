@@ -4,6 +4,26 @@ using System.Collections.Generic;
 
 public class CombatData : MonoBehaviour
 {
+    /// <summary>
+    /// M3CC_COMBAT.CombatType values, as the screens that start a combat set them: a player's base,
+    /// a story stage, a resource tile, the alliance challenge, reinforcing an ally, the world boss,
+    /// a kingdom-war building, a wild mech, an alliance building, gathering at an alliance resource
+    /// building. The number in a name is not always its value.
+    /// </summary>
+    public enum EM_COMBAT_TYPE
+    {
+        EM_COMBAT_DEMAND1 = 1,
+        EM_COMBAT_GAMELVL2 = 2,
+        EM_COMBAT_WARBUILD3 = 3,
+        EM_ENDLESSGROUPS_6 = 6,
+        EM_MEMBER_ASLIMIT = 7,
+        EM_FORMULACLEAN_8 = 8,
+        EM_COMBAT_NGODCAMP2 = 9,
+        EM_COMBAT_WARGODCAMP10 = 10,
+        EM_COMBAT_WARHORDE7 = 12,
+        EM_COMBAT_WARBUILDYIELD9 = 13,
+    }
+
     public delegate void F_onAckStartCombatRst(ulong qwTEID, ulong qwCombatID, int ms);
 
     public static Dictionary<ulong, TECombatASCard> s_TeCombatAMap = new Dictionary<ulong, TECombatASCard>();

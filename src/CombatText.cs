@@ -125,6 +125,25 @@ public class CombatText : MonoBehaviour
         this.mSpinBlash1.Play<Tweener>();
     }
 
+    /// <summary>
+    /// Grows the number from scale a to b over 0.21 s, the delay Spin is given for such a hit.
+    /// </summary>
+    public void Scale(Vector3 a, Vector3 b)
+    {
+        if (mScaleBlash != null)
+        {
+            mScaleBlash.Kill(false);
+            mScaleBlash = null;
+        }
+        BtText.scale = a;
+        BtText.Commit();
+        mScaleBlash = DOTween.To(() => BtText.scale, v => { BtText.scale = v; BtText.Commit(); }, b, 0.21f);
+        mScaleBlash.SetEase(Ease.Linear);
+        mScaleBlash.SetUpdate(UpdateType.Fixed, true);
+        mScaleBlash.SetAutoKill(true);
+        mScaleBlash.Play<Tweener>();
+    }
+
     public void BeHide()
     {
         SetTextMeshVisible(this, false);

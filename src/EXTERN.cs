@@ -188,97 +188,122 @@ public struct stc_caafs_queueinfo_t
 };
 
 /// <summary>
-/// These reply structs are empty. Their contents get read some other way, so don't rely on a field
-/// layout here.
+/// Reply to a map area request. The six counts give how many records of each kind follow the
+/// header, in this order: resources, players, king cities, NPCs, alliance buildings, marches (which
+/// is not the order of the count fields).
 /// </summary>
-public struct stc_char_load_rst_t
-{
-};
-
-public struct stc_char_addbuild_rst_t
-{
-};
-
-public struct stc_char_delbuild_rst_t
-{
-};
-
-public struct stc_char_getmail_rst_t
-{
-};
-
-public struct stc_char_opmail_rst_t
-{
-};
-public struct stc_char_addtech_rst_t
-{
-};
-public struct stc_char_addskill_rst_t
-{
-};
-public struct stc_char_madeitem_rst_t
-{
-};
-
-public struct stc_char_getlad_rst_t
-{
-};
-
-public struct stc_char_buyitem_rst_t
-{
-};
-
-public struct stc_char_refit_rst_t
-{
-};
-
-public struct stc_char_stone_rst_t
-{
-};
-
-public struct stc_char_boost_rst_t
-{
-};
-
 public struct stc_map_getdesc_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public ushort wResNum3;
+    public ushort wPlayerNum4;
+    public ushort wMarchNum5;
+    public ushort wKingCityNum6;
+    public ushort wNPCNum7;
+    public ushort wBuildNum8;
 };
 
+/// <summary>
+/// Reply to a scout request. byType3 says which record follows (ScoutData.k_type_res, _player or
+/// _npc), then six ScoutDefense records.
+/// </summary>
 public struct stc_map_scout_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public byte byType3;
 };
 
+/// <summary>
+/// Chat reply: wNum3 Chat records follow, each one trailed by its bySize5 bytes of text.
+/// </summary>
 public struct stc_map_chat_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public ushort wNum3;
 };
 
+/// <summary>
+/// Bookmark list reply: byNum4 Collect records follow. bySrcType3 is the list they belong to, 1
+/// private and 2 alliance, as in cts_map_collect_get_t.srctype.
+/// </summary>
 public struct stc_map_collect_get_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public byte bySrcType3;
+    public byte byNum4;
 };
 
+/// <summary>
+/// Reply to adding a bookmark. It echoes the request's fields (cts_map_collect_set_t) in the same
+/// order and adds the time the bookmark was stored.
+/// </summary>
 public struct stc_map_collect_set_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public byte bySrcType3;
+    public ulong qwObjID4;
+    public byte byObjType5;
+    public byte byTag6;
+    public int nTime7;
 };
 
+/// <summary>
+/// Reply to a player lookup; on success one CharDesc follows.
+/// </summary>
 public struct stc_map_chardesc_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
 };
 
+/// <summary>
+/// List of rewarded tasks. With byMode3 1 it is the full list: wNum4 TaskDoneID records follow.
+/// </summary>
 public struct stc_task_done_rst_t
 {
-
+    public byte byCmd1;
+    public sbyte byRst2;
+    public byte byMode3;
+    public ushort wNum4;
 };
 
+/// <summary>
+/// Task list of one category (byType3, as cts_task_recv_t.type): byNum4 int task IDs follow. The
+/// daily fields matter for type 4 only. byRst2 1 and 2 are successes that also cost a reset.
+/// </summary>
 public struct stc_task_recv_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public byte byType3;
+    public byte byNum4;
+    public int nDailyTaskID5;
+    public byte byDailyTaskVal6;
+    public byte byDailyDoneTimes7;
+    public byte byDailyResetTimes8;
 };
 
 public struct stc_task_fin_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public int nTaskID3;
 };
 
+/// <summary>
+/// Reply to starting (byOP4 1) or dropping (2) the daily task nTaskID3, as cts_task_start_t.op.
+/// </summary>
 public struct stc_task_start_rst_t
 {
+    public byte byCmd1;
+    public sbyte byRst2;
+    public int nTaskID3;
+    public byte byOP4;
 };
 
 public struct stc_combat_0
@@ -289,35 +314,6 @@ public struct stc_combat_0
     /// The action code decides whether the combat ID is logged or closed as a win or a loss.
     /// </summary>
     public byte byAction3;          // 0 write log 1 win 2 lose
-};
-
-public struct stc_char_resetskill_rst_t
-{
-
-};
-
-public struct stc_char_buyxx_rst_t
-{
-
-};
-
-public struct stc_char_repair_rst_t
-{
-
-}
-
-public struct stc_char_rank_rst_t
-{
-};
-
-public struct stc_char_arenaset_rst_t
-{
-
-}
-
-public struct stc_char_arenaget_rst_t
-{
-
 };
 
 public struct stc_char_actget_rst_t
@@ -331,92 +327,12 @@ public struct stc_char_actget_rst_t
     public byte byNum3;
 };
 
-public struct stc_char_lotstart_rst_t
-{
-
-};
-
 public struct stc_char_actpush_rst_t
 {
     public byte byCmd1;
     public byte byNum2;
 };
 
-public struct stc_char_bindmail_rst_t
-{
-
-}
-
-public struct stc_char_repass_rst_t
-{
-
-}
-
-public struct stc_char_exploreget_rst_t
-{
-
-}
-
-public struct stc_char_explorerst_rst_t
-{
-
-}
-
-public struct stc_char_herotrain_rst_t
-{
-
-}
-
-public struct stc_char_heroconfirm_rst_t
-{
-
-}
-
-public struct stc_char_bossdata_rst_t
-{
-
-}
-
-public struct stc_char_te_rst_t
-{
-
-}
-
-public struct stc_char_setoffice_rst_t
-{
-
-}
-
-public struct stc_char_tryiap_rst_t
-{
-
-}
-
-public struct stc_char_getkingwarlog_rst_t
-{
-
-}
-
-public struct stc_char_setkinggift_rst_t
-{
-
-}
-
-public struct stc_char_mech_rst_t
-{
-}
-public struct stc_char_hordebuild_data_t
-{
-}
-public struct stc_char_hordetroop_rst_t
-{
-}
-public struct stc_char_herodev_rst_t
-{
-}
-public struct stc_char_herokill_rst_t
-{
-};
 public struct stc_char_ad_rst_t //adCallback
 {
     public enum rst

@@ -23,6 +23,7 @@ public partial class LowMemoryManager : MonoBehaviour {
 	}
 	
 	private const int StatInfoSize = 48;
+	private const int StatInfoNum = 5;
 	
 	private byte[] statData;
 	private int statOffset;
@@ -55,6 +56,42 @@ public partial class LowMemoryManager : MonoBehaviour {
 			fps_count = 0;
 			fps_tick = cur;
 			SendStatData(ifps);
+		}
+	}
+
+	/// <summary>
+	/// Adds a StatInfo for the last second (frames, GC heap, process memory) to statData and, each
+	/// StatInfoNum seconds, sends it to the GM tool as the data part of a "stat" packet. Nothing is
+	/// kept while the tool is not connected.
+	/// </summary>
+	void SendStatData(int fps)
+	{
+		if (!GM_TOOL.TcpClient.Connected)
+			return;
+		if (statData == null)
+		{
+			SimpleJSON.JSONClass json = new SimpleJSON.JSONClass();
+			json["event"] = "stat";
+			statData = GM_TOOL.CSharpTcpStream.MakeBuffer(json, StatInfoSize * StatInfoNum);
+			statOffset = statData.Length - StatInfoSize * StatInfoNum;
+			statCount = 0;
+		}
+		System.Diagnostics.Process proc = System.Diagnostics.Process.GetCurrentProcess();
+		StatInfo info = new StatInfo();
+		info.fps = (uint)fps;
+		info.monoHeapSize = (uint)GC.GetGCMemoryInfo().HeapSizeBytes;
+		info.monoUsedSize = (uint)GC.GetTotalMemory(false);
+		info.allocatedMemory = (uint)proc.PrivateMemorySize64;
+		info.reservedMemory = (uint)proc.WorkingSet64;
+		info.memorySize = (uint)SystemInfo.systemMemorySize;
+		info.memoryPeak = (uint)proc.PeakWorkingSet64;
+		GCHandle h = GCHandle.Alloc(statData, GCHandleType.Pinned);
+		Marshal.StructureToPtr(info, h.AddrOfPinnedObject() + statOffset + statCount * StatInfoSize, false);
+		h.Free();
+		if (++statCount == StatInfoNum)
+		{
+			GM_TOOL.TcpClient.SendRaw(statData);
+			statData = null;
 		}
 	}
 }

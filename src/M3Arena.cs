@@ -823,18 +823,3 @@ public static class M3CC_LOOTS {
 		IDs_prop_x2 = prop_x2_arr.ToArray();
 	}
 }
-
-public class ArenaSCard {
-	public int nID1;
-	public int byLevel5;
-	public ulong qwChaID2;
-	public string szName3;
-}
-
-public class ActivitySCard {
-	public int nTimeout4;
-	public byte bySortId5;
-	public byte byID1;
-	public byte byStatus2;
-	public byte byData3;
-}

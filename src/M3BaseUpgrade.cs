@@ -592,7 +592,7 @@ public class BUILD_COL
 	public Vector2 c;
 	public int at;
 
-	public BUILD_COL(float x, float y, float sx, float sy, int a)
+	public BUILD_COL(float x, float y, float sx, float sy, int a = 0)
 	{
 		s.x = sx;
 		s.y = sy;

@@ -454,7 +454,7 @@ public class M3BuildImg : MonoBehaviour
 	IEnumerator Countdown(int EndTimeSec)
 	{
 		SetTimeSlider(TeTimectrl, true);
-        int secs = EndTimeSec - peltatro.GetCurTime();
+        int secs = EndTimeSec - xd_gameware.GetCurTime();
         // Progress is the elapsed share of BuildTimeout. With BuildTimeout 100 and 30 seconds
         // left, the slider shows 70/100 = 0.7.
         int nLastSecs = Mathf.Max(0, BuildTimeout - secs);
@@ -464,7 +464,7 @@ public class M3BuildImg : MonoBehaviour
 		{secs = 0;}
         while (secs > 0)
         {
-            secs = (EndTimeSec - peltatro.GetCurTime());
+            secs = (EndTimeSec - xd_gameware.GetCurTime());
             nLastSecs = Mathf.Max(0, BuildTimeout - secs);
             TeTimectrl.sliderValue = (float)nLastSecs / (float)BuildTimeout;
             yield return CoroutineTool.waitForSeconds_1;
@@ -614,6 +614,34 @@ public class M3BuildImg : MonoBehaviour
      {
         M3CC_LABEL.SetButtonIcon(s.gameObject, inst);
      }
+	/// <summary>
+	/// Click feedback: img darkens to gray and comes back, with touch blocked, then cb runs with
+	/// args.
+	/// </summary>
+	public void FlashOkDelegate(FactoryFrame.FactoryCallback cb, BUILD_SET_ID args)
+	{
+		if (mFlashGrayOn != null)
+		{
+			mFlashGrayOn.Kill(false);
+			mFlashGrayOn = null;
+		}
+		M3GameTe.TouchProtect(true);
+		Color co = img.color;
+		mFlashGrayOn = DOTween.Sequence();
+		mFlashGrayOn.Append(DOTween.To(() => img.color, c => img.color = c, new Color(0.5f, 0.5f, 0.5f, co.a), 0.27f));
+		mFlashGrayOn.Append(DOTween.To(() => img.color, c => img.color = c, co, 0.27f));
+		mFlashGrayOn.SetEase(Ease.Linear);
+		mFlashGrayOn.SetUpdate(UpdateType.Fixed, true);
+		mFlashGrayOn.SetAutoKill(true);
+		mFlashGrayOn.OnComplete(() =>
+		{
+			mFlashGrayOn = null;
+			M3GameTe.TouchProtect(false);
+			cb(args);
+		});
+		mFlashGrayOn.Play();
+	}
+
 	void    OnDestroy()
 	{
 		if (  mFlashGrayOn != null)

@@ -654,7 +654,7 @@ public static class M3CC_LABEL
         return sRetv;
     }
 
-    private static void ForceScaleOutPhase1st(this TabScaler spScalar)
+    public static void ForceScaleOut(this TabScaler spScalar)
     {
         // The tween is speed based, so this number is a rate, not a duration. Scaling out to 0.85
         // runs at twice the ScaleSpeed rate.
@@ -668,7 +668,7 @@ public static class M3CC_LABEL
         sc.Play();
     }
 
-    private static void ForceScaleToPhase1st(this TabScaler spScalar)
+    public static void ForceScaleTo(this TabScaler spScalar)
     {
         var scaling = M3UI2DFrame.ScaleSpeed;
         var sc = DOTween.To(spScalar.ScaleGetter, spScalar.ScaleSetter, 1.0f, scaling);
@@ -721,6 +721,31 @@ public static class M3CC_LABEL
         s.Fader.SetUpdate(UpdateType.Fixed, true);
         s.Fader.OnComplete(s.completeCallback_s);
         s.Fader.Play();
+    }
+
+    /// <summary>
+    /// Click feedback without a bright material: s.img darkens to half brightness and comes back,
+    /// as FlashBrightDelegate does.
+    /// </summary>
+    public static void FlashGrayDelegate(FlashOkFader s)
+    {
+        FlashBrightDelegate(s, 0.5f);
+    }
+
+    /// <summary>
+    /// Click feedback: the brightness of s goes to bright and back to 1 (FlashBrightPhase1stCallback),
+    /// with touch blocked until it ends.
+    /// </summary>
+    public static void FlashBrightDelegate(FlashOkFader s, float bright)
+    {
+        M3GameTe.TouchProtect(true);
+        s.Flash1 = DOTween.To(s.BrightnessGetter, s.BrightnessSetter, bright, 0.27f);
+        s.Flash1.SetSpeedBased(false);
+        s.Flash1.SetAutoKill(true);
+        s.Flash1.SetEase(Ease.Linear);
+        s.Flash1.SetUpdate(UpdateType.Fixed, true);
+        s.Flash1.OnComplete(() => s.FlashBrightPhase1stCallback());
+        s.Flash1.Play();
     }
 
     private static void FlashBrightPhase1stCallback(this FlashOkFader s)

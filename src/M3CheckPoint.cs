@@ -210,6 +210,28 @@ public partial class M3CheckPoint : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// The newly lit star swells to 1.5 times its size and settles back; a star still swelling
+	/// when the next one lights is put back at once.
+	/// </summary>
+	private void FlashBigger(tk2dSprite star)
+	{
+		if (SeqFlashBigger != null)
+		{
+			SeqFlashBigger.Kill(true);
+			SeqFlashBigger = null;
+		}
+		Transform tr = star.transform;
+		Vector3 sc = tr.localScale;
+		SeqFlashBigger = DOTween.Sequence()
+			.SetAutoKill(true)
+			.SetUpdate(UpdateType.Fixed, true)
+			.SetEase(Ease.Linear)
+			.Append(tr.DOScale(sc * 1.5f, 0.15f))
+			.Append(tr.DOScale(sc, 0.2f));
+		SeqFlashBigger.Play();
+	}
+
 	public void GUIDE_DOStartCombat()
 	{
 		M3UI_onStartCombatHandler(TeCol);

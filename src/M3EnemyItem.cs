@@ -144,7 +144,7 @@ public class M3EnemyItem : ScrollSurface
 	IEnumerator Countdown(int EndTimeSecs){
 		
 		// A timeout already past gives 0, so the loop never runs and the label keeps its old text.
-		int secs = EndTimeSecs - peltatro.GetCurTime();
+		int secs = EndTimeSecs - xd_gameware.GetCurTime();
 		if (secs < 0) {
 			secs = 0;
 		}
@@ -153,7 +153,7 @@ public class M3EnemyItem : ScrollSurface
 			sFrom = mb.GetLangByTag("returnarrivade");
 		}
 		while (secs > 0) {
-			secs = EndTimeSecs - peltatro.GetCurTime();
+			secs = EndTimeSecs - xd_gameware.GetCurTime();
 			string ms = StringTime.getStringFromSecs(secs);
 			toTimeout.text = string.Format(sFrom, ms);
 			

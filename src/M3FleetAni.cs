@@ -464,6 +464,27 @@ public partial class M3FleetAni : MonoBehaviour {
 		M3CC_LABEL.SetTk2DSpriteInst(AS_double, false);
 	}
 
+	/// <summary>
+	/// The attack mark on AS_double blinks out and in twice, then hides (jv).
+	/// </summary>
+	private void BeBtFlashOnDouble() {
+		if (mDblFlash1 != null) {
+			mDblFlash1.Kill();
+			mDblFlash1 = null;
+		}
+		Color co = AS_double.color;
+		co.a = 1f;
+		AS_double.color = co;
+		co.a = 0f;
+		mDblFlash1 = DOTween.Sequence()
+			.SetAutoKill(true)
+			.SetUpdate(UpdateType.Fixed, true)
+			.SetEase(Ease.Linear)
+			.Append(DOTween.To(() => AS_double.color, c => AS_double.color = c, co, 0.12f).SetLoops(4, LoopType.Yoyo))
+			.OnComplete(jv);
+		mDblFlash1.Play();
+	}
+
 	private void BeBulletDodge() {
 		GameObject stab = mBtFrame.GetSTab_d(mBtCmd.act);
 		Vector3 sPos = mTrans.localPosition;
@@ -550,7 +571,7 @@ public partial class M3FleetAni : MonoBehaviour {
 			PlaySound(sTankDieSndFX);
 
 			// 留下爆炸坑
-			BeHide();
+			Init();
 
 			GameObject stab = mBtFrame.GetSTab_d(mBtCmd.act);
 			FleetWrecks.FleetWrecks_Create(stab, mBtCmd.act, mBtCmd.byPosD, sPos, isMech);
@@ -647,6 +668,23 @@ public partial class M3FleetAni : MonoBehaviour {
 		Init();
 	}
 
+	/// <summary>
+	/// A downed plane flashes red and back, then blasts (PlaneToBlastPhase1CompletedCallback).
+	/// </summary>
+	private void BePlaneToBlast() {
+		if (mDieFlash != null) {
+			mDieFlash.Kill();
+			mDieFlash = null;
+		}
+		mDieFlash = DOTween.To(() => AS.color, c => AS.color = c, Color.red, 0.12f)
+			.SetLoops(2, LoopType.Yoyo)
+			.SetAutoKill(true)
+			.SetUpdate(UpdateType.Fixed, true)
+			.SetEase(Ease.Linear)
+			.OnComplete(PlaneToBlastPhase1CompletedCallback);
+		mDieFlash.Play();
+	}
+
 	private void PlaneToBlastPhase1CompletedCallback() {
 		M3CC_LABEL.SetTk2DSpriteInst(AS, false);
 		M3CC_LABEL.SetAnimatorFX(AS_btd1, true);
@@ -661,7 +699,7 @@ public partial class M3FleetAni : MonoBehaviour {
 
 	private void onBlastCompletedCallback(tk2dSpriteAnimator s, tk2dSpriteAnimationClip ac) {
 		M3CC_LABEL.SetAnimatorFX(s, false);
-		BeHide();
+		Init();
 	}
 
 	private void BeBtDmgWordAnim(Vector3 sPos) {
@@ -738,7 +776,7 @@ public partial class M3FleetAni : MonoBehaviour {
 			M3CC_LABEL.SetAnimatorFX(AS_dust1, false);
 			if (isAir == false) {
 				PlaySound(sTankDieSndFX);
-				BeHide();
+				Init();
 
 				GameObject stab = mBtFrame.GetSTab_d(mBtCmd.act);
 				FleetWrecks.FleetWrecks_Create(stab, mBtCmd.act, mBtCmd.byPosD, sPos, isMech);

@@ -520,7 +520,7 @@ public class M3TabUpgrade : MonoBehaviour
                 if (cos[i] > 0)
                 {
                     DemandList.SetDemandCtrl(teS[nId], true);
-                    teS[nId].ToBuild_gold(i, cos[i]);
+                    teS[nId].ToBuild_gold(i, cos[i], true);
                     nId++;
                 }
             }

@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using ProjectZ;
 using UnityEngine;
 using System.Collections.Generic;
 using ArabicSupport ;
@@ -803,7 +802,7 @@ public class M3GameTe : MonoBehaviour
         }
     }
 
-    public static void TouchProtect(bool b)
+    public static void TouchProtect(bool b = true)
     {
         if (dummyUI == null) {
             return ;

@@ -95,7 +95,7 @@ public class M3HeroItem : ScrollSurface
 			HeroDevSCard newHero = HeroSData.s_HeroDevSMap[AutoHeroID];
 			// Falls back to 7200 when entry 138 gives no value; it is handed to the accelerate
 			// frame together with the hero ID.
-			int BuildTimeout = (int)peltatro.GetCmndef(138, 7200f);
+			int BuildTimeout = (int)xd_gameware.GetCmndef(138, 7200f);
 			float parentDEPTH = M3UI2DParent.GetNearDEPTH<M3UICaptain>(M3UI2DParent.DEPTH_TOP3);
 			M3AccelProps.AutoRebornHeroID = newHero.nHeroID;
 			M3AccelProps.BuildTimeout = BuildTimeout;
@@ -198,14 +198,14 @@ public class M3HeroItem : ScrollSurface
 
 		// A deadline already in the past gives 0, so the loop is skipped and the status text is
 		// cleared at once.
-		int secs = EndTimeSecs - peltatro.GetCurTime();
+		int secs = EndTimeSecs - xd_gameware.GetCurTime();
 		if (secs < 0) {
 			secs = 0;
 		}
 		while (secs > 0) {
 			// Recomputed from the clock each second, so a late frame cannot make the countdown
 			// drift; the last pass may show 0 or less before the loop exits.
-			secs = EndTimeSecs - peltatro.GetCurTime();
+			secs = EndTimeSecs - xd_gameware.GetCurTime();
 			string s1 = StringTime.HMS_getStringFromSecs(secs);
 			heroTimeDesc.text = string.Format(FromName, s1);
 			yield return M3CC_BUFF.wait1sec;
@@ -290,7 +290,7 @@ public class M3HeroItem : ScrollSurface
 				M3CC_LABEL.SetButtonIcon(S, false);
 			}
 
-			int secsNow = peltatro.GetCurTime();
+			int secsNow = xd_gameware.GetCurTime();
 			// Defaults to now, so statuses other than 99 and 100 give 0 seconds and no countdown
 			// starts.
 			int EndTimeSecs = secsNow;
@@ -416,7 +416,7 @@ public class M3HeroItem : ScrollSurface
 			M3CC_LABEL.SetButtonIcon(Updown, bWaitRender);
 			SetHeroStatusIcon(busyIcon, newHero);
 
-			int secsNow = peltatro.GetCurTime();
+			int secsNow = xd_gameware.GetCurTime();
 			int EndTimeSecs = secsNow;
 			if (newHero.byStatus2 == 99) {
 				EndTimeSecs = newHero.nJailTimeout5;

@@ -123,7 +123,7 @@ public class M3JailItem : ScrollSurface
 			
 			charNameDesc.text = heroJail.szCharName;
 
-			int secsNow = peltatro.GetCurTime();
+			int secsNow = xd_gameware.GetCurTime();
 			// Nothing starts for an expired sentence, so the status label keeps whatever it held
 			// before.
 			int secs = heroJail.nJailTimeout5 - secsNow;
@@ -239,12 +239,12 @@ public class M3JailItem : ScrollSurface
 		const string kOutLand = "hero_timeout";
 		string sz = mb.GetLangByTag(kOutLand);
 		
-		int secs = EndTimeSecs - peltatro.GetCurTime();
+		int secs = EndTimeSecs - xd_gameware.GetCurTime();
 		if (secs < 0) {
 			secs = 0;
 		}
 		while (secs > 0) {
-			secs = EndTimeSecs - peltatro.GetCurTime();
+			secs = EndTimeSecs - xd_gameware.GetCurTime();
 			string s1 = StringTime.HMS_getStringFromSecs(secs);
 			arrestStatus.text = string.Format(sz, s1);
 			yield return M3CC_BUFF.wait1sec;

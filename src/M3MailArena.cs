@@ -1,5 +1,3 @@
-using GameLogicCore;
-using xLogicGame;
 
 public class M3MailArena : M3UI2DFrame {
 

@@ -99,7 +99,7 @@ public class M3MailItem : ScrollSurface
 		// Encoding is turned off first so a plain date shows as typed; only the alliance branch
 		// turns it back on for the colour tag.
 		dateLabel.supportEncoding = false;
-        dateLabel.text = peltatro.TimeIntToStr(newMail.nTime2);
+        dateLabel.text = xd_gameware.TimeIntToStr(newMail.nTime2);
         moreBtnLabel.text = mb.GetLangByTag("showMore");
 
         // Page type 11 shows mails sent by the player, so the name is shown as the recipient.
@@ -140,7 +140,7 @@ public class M3MailItem : ScrollSurface
 
             if (newMail.byRst7 == 1)
             {
-                string szDate = peltatro.TimeIntToStr(newMail.nTime2);
+                string szDate = xd_gameware.TimeIntToStr(newMail.nTime2);
                 dateLabel.text = string.Format("[0099FF]{0}[-]", szDate);
 				dateLabel.supportEncoding = true;
             }

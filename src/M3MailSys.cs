@@ -167,8 +167,8 @@ public class M3MailSys : M3UI2DFrame
         }
 
         TitleLabel.text = newMail.szMailTitle;
-        TimeLabel.text = peltatro.TimeIntToStr(newMail.nTime2);
-        MailDesc.text = peltatro.BytesToStr(newMail.MailBytes);
+        TimeLabel.text = xd_gameware.TimeIntToStr(newMail.nTime2);
+        MailDesc.text = xd_gameware.BytesToStr(newMail.MailBytes);
 
         // The reward section is shown only when the mail has loot; RepositionVariableSize then
         // places it below the body text.

@@ -1,5 +1,3 @@
-using GameLogicCore;
-using xLogicGame;
 
 public class M3MatchItem : ScrollSurface {
 

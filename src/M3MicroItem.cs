@@ -431,7 +431,7 @@ public class M3MicroItem : MonoBehaviour{
     IEnumerator Countdown(int EndTimeSecs)
     {
         // An end time already past shows zero and exits without looping.
-        int secs = EndTimeSecs - peltatro.GetCurTime();
+        int secs = EndTimeSecs - xd_gameware.GetCurTime();
 		if (secs < 0)
 		{
 			secs = 0;
@@ -445,7 +445,7 @@ public class M3MicroItem : MonoBehaviour{
         {
             while (secs > 0)
             {
-                secs = EndTimeSecs - peltatro.GetCurTime();
+                secs = EndTimeSecs - xd_gameware.GetCurTime();
 
                 // Progress as share of total time; with a cost of 600 and 150 left, 1 - 150/600
                 // gives 75%.
@@ -470,7 +470,7 @@ public class M3MicroItem : MonoBehaviour{
         {
 			while (secs > 0)
 			{
-				secs = EndTimeSecs - peltatro.GetCurTime();
+				secs = EndTimeSecs - xd_gameware.GetCurTime();
 				
 				propLabel.text = StringTime.getStringFromSecs(secs);
 				if (secs <= 3600)//小于1小时

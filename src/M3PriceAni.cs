@@ -47,14 +47,14 @@ public class M3PriceAni : MonoBehaviour
 			SIcon.spriteName = PriceIconNames[0];
 			SIcon.MakePixelPerfect();
 			nameLabel.text = mb.GetLangByTag("train_lux");
-			int nPrice = (int)peltatro.GetCmndef(67, 10f);
+			int nPrice = (int)xd_gameware.GetCmndef(67, 10f);
 			priceLabel.text = string.Format(" {0}", nPrice);
 		}
 		else if (AutoPriceID == 11) {	// 初级训练钻石
 			SIcon.spriteName = PriceIconNames[0];
 			SIcon.MakePixelPerfect();
 			nameLabel.text = mb.GetLangByTag("train_adv");
-			int nPrice = (int)peltatro.GetCmndef(66, 2f);
+			int nPrice = (int)xd_gameware.GetCmndef(66, 2f);
 			priceLabel.text = string.Format(" {0}", nPrice);
 		}
 		else if (AutoPriceID > 0) { // 训练材料
@@ -63,7 +63,7 @@ public class M3PriceAni : MonoBehaviour
 			SIcon.spriteName = PriceIconNames[AutoPriceID];
 			SIcon.MakePixelPerfect();
 			nameLabel.text = mb.GetLangByTag("train_cmn");
-			int nPrice = (int)peltatro.GetCmndef(65, 10000f);
+			int nPrice = (int)xd_gameware.GetCmndef(65, 10000f);
 			priceLabel.text = Currency.getCurrencyFormat(nPrice);
 		}
 	}

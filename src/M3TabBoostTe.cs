@@ -11,7 +11,7 @@ public class M3TabBoostTe : MonoBehaviour
 
     public void Init()
     {
-        TeSV.Init(net.enAssignType.enBoost);
+        TeSV.Init((int)M3CC_SV.Disp.disp_made_te);
         TeRoot.Init();
         SFader.Init(this.gameObject);
     }

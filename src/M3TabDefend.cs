@@ -249,8 +249,8 @@ public class M3TabDefend : MonoBehaviour
 			// are computed for the hero just shown.
 			M3UI_SetCheckHeroDesc(byHeroID);
 		M3UI_StatsUpdateTruck_now();// 行军容量刷新
-        // The march-assist type and the same-horde types 7 and 9 relabel the attack button; any
-        // other case falls back to "challenge".
+        // The march-assist type and the same-horde alliance-building types relabel the attack
+        // button; any other case falls back to "challenge".
         if (M3CC_COMBAT.CombatType == (int)CombatData.EM_COMBAT_TYPE.EM_MEMBER_ASLIMIT)
         {
             AttackLabel.text = mb.GetLangByTag("doubleCoverGo");

@@ -271,7 +271,7 @@ public class M3TabMonth:MonoBehaviour
 		//
 		BestHTTP.HTTPRequest req = null;
         yield return StartCoroutine(
-			patcher.http_req_bh(ref req, login.url + "&iap=" + id)
+			req = patcher.http_req_bh(login.url + "&iap=" + id)
 		);
 		//
 		if (patcher.check_bh( ref req ) )

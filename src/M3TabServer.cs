@@ -1,4 +1,3 @@
-using Melon;
 using UnityEngine;
 using System;
 using System.Collections;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using TE;
 
 /// <summary>
 /// Detail panel for one technology, showing its icon, description, the next level's research time

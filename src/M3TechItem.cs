@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using TE;
 
 /// <summary>
 /// One reusable row of the technology scroll list. Changing gid or resetting only marks it dirty,
@@ -317,7 +316,7 @@ public class M3TechItem : ScrollSurface
 
 	IEnumerator Countdown(int EndTimeSecs)
 	{
-		int secs = EndTimeSecs - peltatro.GetCurTime();
+		int secs = EndTimeSecs - xd_gameware.GetCurTime();
 		if(secs < 0) {
 			secs = 0;
 		}
@@ -326,13 +325,13 @@ public class M3TechItem : ScrollSurface
 		int nLastSecs = Mathf.Max(0, BuildTimeout - secs);
 
 		while(secs > 0) {
-			int numGems = peltatro.GetGemsForFinite(EndTimeSecs);
+			int numGems = xd_gameware.GetGemsForFinite(EndTimeSecs);
 			// -1 gems means the remaining time can be skipped for free, so the free button
 			// replaces the gem speed-up.
 			M3CC_LABEL.SetButtonIcon(opFree, (-1 == numGems));
 			M3CC_LABEL.SetButtonIcon(opFinite, (0 < numGems));
 			
-			secs = EndTimeSecs - peltatro.GetCurTime();
+			secs = EndTimeSecs - xd_gameware.GetCurTime();
 			nLastSecs = Mathf.Max(0, BuildTimeout - secs);
 			researchStatus.sliderValue = 1.0f * nLastSecs /BuildTimeout;
 			
@@ -437,7 +436,7 @@ public class M3TechItem : ScrollSurface
 	{
 		M3CC_LABEL.PlayButtonSound();
 
-		int REQ_SPEEDUP_GEMS = peltatro.GetGemsForFinite(BuildEndTimeSec);
+		int REQ_SPEEDUP_GEMS = xd_gameware.GetGemsForFinite(BuildEndTimeSec);
 		var SelfGemNum = ChaID.sData.nGem13;
 		string szTIPS = mb.GetLangByTag("speedUp");
 		string FORMAT = string.Format(szTIPS, REQ_SPEEDUP_GEMS);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using KLook;
 
 /// <summary>
 /// Chapter screen: a board with a close button, a list of up to 16 level points, an energy label

@@ -1,5 +1,4 @@
 using UnityEngine;
-using tk2dRuntime.TileMap;
 
 /// <summary>
 /// Chat panel with three tabs (world, private, alliance); the last tab shown is kept in a static so

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Melon;
 
 /// <summary>
 /// Character-creation screen: two portrait checkboxes pick sex 1 or 2, the input holds the name,

@@ -62,7 +62,7 @@ public class M3UIGuide : M3UI2DFrame
 	/// </summary>
 	private static bool GUIDE_reConnState = false; // 斷線重入shadow-copy
 
-    public static void SetOnClickBorder(EventDelegate.Callback del, bool oneShot) {
+    public static void SetOnClickBorder(EventDelegate.Callback del, bool oneShot = false) {
         EventDelegate.Set(onClickBorderRst, del, oneShot);
     }
     

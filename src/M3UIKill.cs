@@ -1,5 +1,4 @@
 using UnityEngine;
-using KLook; 
 
 /// <summary>
 /// Panel listing the best, first and three most recent kill records for one level. Clicking a

@@ -527,7 +527,7 @@ public class M3UIPalace : M3UI2DFrame
 	/// </summary>
 	IEnumerator ProtectCooldown(int endTimeSec) 
 	{
-		int nSecs = endTimeSec - peltatro.GetCurTime();
+		int nSecs = endTimeSec - xd_gameware.GetCurTime();
 		if(nSecs < 0)
 		{
 			nSecs = 0;
@@ -542,7 +542,7 @@ public class M3UIPalace : M3UI2DFrame
 		{
 			// Recomputes from the current time each pass instead of subtracting one, so a late
 			// frame or paused app cannot make the display drift.
-			nSecs = endTimeSec - peltatro.GetCurTime();
+			nSecs = endTimeSec - xd_gameware.GetCurTime();
 			if(nSecs < 0)
 			{
 				nSecs = 0;
@@ -627,7 +627,7 @@ public class M3UIPalace : M3UI2DFrame
 		bool fpScoutState = (M3CC_COMBAT.ScoutType == 100 && ChaID.sData.nProtectTe75 > 0);
 		if(fpScoutState)
 		{
-			Int32 sCurTime   = peltatro.GetCurTime();
+			Int32 sCurTime   = xd_gameware.GetCurTime();
 			
 			// The protection remaining is taken from the buff end time, not from nProtectTe75,
 			// which only gates whether this check runs.

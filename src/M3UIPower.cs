@@ -568,6 +568,29 @@ public static class M3UIPrefs
 	}
 
 
+	/// <summary>
+	/// Shows the focus mark sp and bobs it three times, 5 units down and back, then hides it;
+	/// inst false hides it at once. Any earlier run held in fader is killed first.
+	/// </summary>
+	public static void MarkFader(Transform sp, ref Tweener fader, bool inst)
+	{
+		if (fader != null)
+		{
+			fader.Kill(false);
+			fader = null;
+		}
+		NGUITools.SetActive(sp.gameObject, inst);
+		if (inst)
+		{
+			fader = sp.DOLocalMove(sp.localPosition + new Vector3(0f, -5f, 0f), 0.32f);
+			fader.SetUpdate(UpdateType.Fixed, true);
+			fader.SetLoops(6, LoopType.Yoyo);
+			fader.SetEase(Ease.Linear);
+			fader.OnComplete(sp.MarkFader_completeCallback_s);
+			fader.Play<Tweener>();
+		}
+	}
+
 	private static void MarkFader_completeCallback_s(this Transform sp)
 	{
 		NGUITools.SetActive(sp.gameObject, false);

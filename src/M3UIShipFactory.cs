@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cross;
 
 //--船厂--//
 

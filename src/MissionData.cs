@@ -155,7 +155,7 @@ public class MissionData : MonoBehaviour
 		              GCBetter.X_SByteToString(pkt.byRst2),
 		              GCBetter.X_ByteToString(pkt.byNum4));
 	}
-	public static void ReqMissionFini(int taskID, byte useGem)
+	public static void ReqMissionFini(int taskID, byte useGem = 0)
 	{
 		cts_task_fin_t pkt = new cts_task_fin_t();
 		pkt.byCmd1 = 33;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Group;
-using Cross;
 
 //--战力提示类 挂二级节点--//
 

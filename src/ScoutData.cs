@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using UnityEngine;
-using mytable;
 
 /// <summary>
 /// Static holder for the latest scout result. Screens read the s_ fields after onAckScoutTeRst

@@ -59,7 +59,7 @@ public class StretchedSticker : MonoBehaviour
 	/// <summary>
 	/// Set replaces all existing listeners, while AddOnStretched appends.
 	/// </summary>
-	public void SetOnStretched(EventDelegate.Callback del, bool oneShot)
+	public void SetOnStretched(EventDelegate.Callback del, bool oneShot = false)
 	{
 		EventDelegate.Set(onStretched, del, oneShot);
 	}

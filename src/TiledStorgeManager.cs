@@ -19,6 +19,12 @@ public static class TiledConst
     public const int k_status_protecting = 3;
     public const int k_status_fighting = 1;
 
+    /// <summary>
+    /// getCapitalStatus values as M3TileTool reads them: Alarm while the kingdom war is fought,
+    /// Enemy while the capital is protected and cannot be attacked.
+    /// </summary>
+    public enum CaptialStatus { Alarm = k_status_fighting, Enemy = k_status_protecting }
+
     public static int map_crisis = 0x388;
     public static int map_maxnum = 900;
     /// <summary>

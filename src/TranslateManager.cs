@@ -15,7 +15,7 @@ public class TranslateManager : MonoBehaviour
 	static int SLastKickTime = 0;
 	void Awake()
 	{
-		SLastKickTime = peltatro.GetCurTime();
+		SLastKickTime = xd_gameware.GetCurTime();
 		
 		instTranslator = this;
 		DontDestroyOnLoad(gameObject);
@@ -45,15 +45,15 @@ public class TranslateManager : MonoBehaviour
 	public IEnumerator MyTrans(string to, string q)
 	{
 		if (string.IsNullOrEmpty(to))
-			to = peltatro.GetCurLang();
+			to = xd_gameware.GetCurLang();
 		
 		HTTPRequest req = null;
-		yield return StartCoroutine( req = patcher.http_req_bh("http://" + login.trans_host + ":" + login.trans_port + "/trans?to=" + to + "&q=" + peltatro.UrlEncode(q)) );
+		yield return StartCoroutine( req = patcher.http_req_bh("http://" + login.trans_host + ":" + login.trans_port + "/trans?to=" + to + "&q=" + xd_gameware.UrlEncode(q)) );
 		
 		if (patcher.check_bh(ref req))
 		{
 			byte[] tmp = req.Response.Data;
-			string rst = peltatro.BytesToStr(tmp);
+			string rst = xd_gameware.BytesToStr(tmp);
 			// Arabic output is reshaped before caching so it renders correctly in the label.
 			if (string.Compare(to, "ara") == 0)
 			{
@@ -76,7 +76,7 @@ public class TranslateManager : MonoBehaviour
 		{
 			if (string.Compare(s1, sDe.sFrom) == 0)
 			{
-				sDe.hit = peltatro.GetCurTime();
+				sDe.hit = xd_gameware.GetCurTime();
 				opStatus = sDe.status;
 				
 				if (sDe.status == ChatSTrans.k_status_ok)
@@ -101,14 +101,14 @@ public class TranslateManager : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		int now = peltatro.GetCurTime();
+		int now = xd_gameware.GetCurTime();
 		int expl = now - SLastKickTime;
 		
 		// Shrinks the cache once more than 120 seconds have passed since the last shrink.
 		if (expl > 120)
 		{
 			ChatData.ShrinkTrans();
-			SLastKickTime = peltatro.GetCurTime();
+			SLastKickTime = xd_gameware.GetCurTime();
 		}
 	}
 	#endregion

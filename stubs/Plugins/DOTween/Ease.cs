@@ -1,0 +1,39 @@
+// Stand-in for DOTween's Ease (DG.Tweening): the easing curves a tween's value follows.
+namespace DG.Tweening
+{
+	public enum Ease
+	{
+		Unset,
+		Linear,
+		InSine,
+		OutSine,
+		InOutSine,
+		InQuad,
+		OutQuad,
+		InOutQuad,
+		InCubic,
+		OutCubic,
+		InOutCubic,
+		InQuart,
+		OutQuart,
+		InOutQuart,
+		InQuint,
+		OutQuint,
+		InOutQuint,
+		InExpo,
+		OutExpo,
+		InOutExpo,
+		InCirc,
+		OutCirc,
+		InOutCirc,
+		InElastic,
+		OutElastic,
+		InOutElastic,
+		InBack,
+		OutBack,
+		InOutBack,
+		InBounce,
+		OutBounce,
+		InOutBounce,
+	}
+}

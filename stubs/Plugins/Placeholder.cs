@@ -1,2 +1,0 @@
-// Stand-ins for the outside libraries: placeholder until they land.
-internal static class PluginsPlaceholder { }

@@ -1,0 +1,205 @@
+// Stand-in for the Unity engine: the engine's own components and assets the scripts use (colliders, renderers,
+// materials, animator, scriptable objects). Nothing is drawn and there is no physics world.
+using System;
+
+namespace UnityEngine
+{
+	/// <summary>A shape for hit tests; there is no physics world here, so nothing is ever hit.</summary>
+	public class Collider : Component
+	{
+		[SerializeField] bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { m_Enabled = value; }
+		}
+
+		public bool isTrigger { get; set; }
+
+		/// <summary>The world bounds of the shape.</summary>
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+
+	public class BoxCollider : Collider
+	{
+		[SerializeField] Vector3 m_Center = Vector3.zero;
+		[SerializeField] Vector3 m_Size = Vector3.one;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Bounds b = new Bounds(transform.TransformPoint(m_Center), Vector3.zero);
+				Vector3 h = m_Size * 0.5f;
+				for (int i = 0; i < 8; i++)
+					b.Encapsulate(transform.TransformPoint(m_Center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
+				return b;
+			}
+		}
+	}
+
+	/// <summary>Draws a mesh with materials; here it only keeps them.</summary>
+	public class Renderer : Component
+	{
+		[SerializeField] bool m_Enabled = true;
+		[SerializeField] Material[] m_Materials = new Material[0];
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { m_Enabled = value; }
+		}
+
+		public bool isVisible { get { return false; } }
+
+		public int sortingOrder { get; set; }
+
+		public Material sharedMaterial
+		{
+			get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+			set
+			{
+				if (m_Materials.Length == 0)
+					m_Materials = new Material[1];
+				m_Materials[0] = value;
+			}
+		}
+
+		public Material[] sharedMaterials
+		{
+			get { return (Material[])m_Materials.Clone(); }
+			set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
+		}
+
+		/// <summary>The renderer's own copy of its first material (made on first use, as the engine does).</summary>
+		public Material material
+		{
+			get
+			{
+				if (m_Materials.Length == 0 || m_Materials[0] == null)
+					return null;
+				if (!m_Materials[0].m_instanceOf)
+				{
+					Material m = new Material(m_Materials[0]);
+					m.name = m_Materials[0].name + " (Instance)";
+					m.m_instanceOf = true;
+					m_Materials[0] = m;
+				}
+				return m_Materials[0];
+			}
+			set { sharedMaterial = value; }
+		}
+
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	/// <summary>A shader by name; nothing is drawn, so it only has its name.</summary>
+	public sealed class Shader : Object
+	{
+		Shader(string name) { this.name = name; }
+
+		public static Shader Find(string name) { return string.IsNullOrEmpty(name) ? null : new Shader(name); }
+	}
+
+	/// <summary>How something is drawn: a shader, a colour and a texture.</summary>
+	public class Material : Object
+	{
+		[NonSerialized] internal bool m_instanceOf;
+
+		public Material(Shader shader)
+		{
+			this.shader = shader;
+			color = Color.white;
+		}
+
+		public Material(Material source)
+		{
+			shader = source.shader;
+			color = source.color;
+			mainTexture = source.mainTexture;
+			renderQueue = source.renderQueue;
+			name = source.name;
+		}
+
+		public Shader shader { get; set; }
+		public Color color { get; set; }
+		public Texture mainTexture { get; set; }
+		public int renderQueue { get; set; }
+
+		public void CopyPropertiesFromMaterial(Material mat)
+		{
+			color = mat.color;
+			mainTexture = mat.mainTexture;
+			renderQueue = mat.renderQueue;
+		}
+	}
+
+	/// <summary>An image: only its size is known.</summary>
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+	}
+
+	/// <summary>Plays Mecanim animations; nothing is animated here, it keeps its speed.</summary>
+	public class Animator : Behaviour
+	{
+		[SerializeField] float m_Speed = 1f;
+
+		public float speed
+		{
+			get { return m_Speed; }
+			set { m_Speed = value; }
+		}
+	}
+
+	/// <summary>A data object that is not attached to a GameObject.</summary>
+	public class ScriptableObject : Object
+	{
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject so = (ScriptableObject)Cloner.New(type);
+			so.name = "";
+			return so;
+		}
+
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			return (T)CreateInstance(typeof(T));
+		}
+	}
+
+	/// <summary>Hit tests against colliders: nothing is rendered and there is no physics world, so nothing is hit.</summary>
+	public static class Physics
+	{
+		public const int DefaultRaycastLayers = -5;
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			return false;
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+
+		public static bool Raycast(Ray ray, float maxDistance, int layerMask)
+		{
+			RaycastHit hit;
+			return Raycast(ray, out hit, maxDistance, layerMask);
+		}
+
+		public static bool Raycast(Ray ray, float maxDistance) { return Raycast(ray, maxDistance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray) { return Raycast(ray, Mathf.Infinity, DefaultRaycastLayers); }
+
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
+		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+	}
+}
