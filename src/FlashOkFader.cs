@@ -50,7 +50,8 @@ public class FlashOkFader
 	//! Set* replaces every queued callback; oneShot ones are dropped after they run.
 	public void	SetOnFinished(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onFinished, del, oneShot);
+		onFinished.Clear();
+		EventDelegate.Add(onFinished, del, oneShot);
 	}
 
 	public static void	completeCallback_s(FlashOkFader s)

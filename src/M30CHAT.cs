@@ -562,7 +562,7 @@ public class M3SIDChat : M3UI2DFrame
 	void M3SID_onEditButtonHandler(GameObject go)
 	{
 		M3CC_LABEL.PlayButtonSound();
-		if (ChaID.isSelf(this.ChaChatSCard.szCharName2)) 
+		if (ChaID.isSelf(ChaChatSCard.szCharName2)) 
 		{
 			const string sFT = "player_message_info_tip1";
 			string sz = mb.GetLangByTag(sFT);
@@ -590,7 +590,7 @@ public class M3SIDChat : M3UI2DFrame
 	}
 	void M3SID_onChatButtonHandler(GameObject go)
 	{
-		if (ChaID.isSelf(this.ChaChatSCard.szCharName2)) 
+		if (ChaID.isSelf(ChaChatSCard.szCharName2)) 
 		{
 			const string sFT = "player_message_info_tip2";
 			string sz = mb.GetLangByTag(sFT);
@@ -604,7 +604,7 @@ public class M3SIDChat : M3UI2DFrame
 			M3UIChat gUIChat = M3UI2DParent.Find<M3UIChat>();
 			if (gUIChat != null) 
 			{
-				M3CC_CHAT_LIST.ToWhisperName = this.ChaChatSCard.szCharName2;
+				M3CC_CHAT_LIST.ToWhisperName = ChaChatSCard.szCharName2;
 				gUIChat.ToBuild_whisper();
 			}
 			this.M3UI_onCloseGUI(closeButton);
@@ -614,7 +614,7 @@ public class M3SIDChat : M3UI2DFrame
 			var gUIChat = M3UI2DParent.GetOrCreateFrame<M3UIChat>();
 			if (gUIChat == null) return;
 
-			M3CC_CHAT_LIST.ToWhisperName = this.ChaChatSCard.szCharName2;
+			M3CC_CHAT_LIST.ToWhisperName = ChaChatSCard.szCharName2;
 			M3GameTe.TouchProtect(true);
 			gUIChat.Set1stOnSlideTo(M3GameTe.TouchProtect_dis, true);
 			gUIChat.AddOnSlideTo(gUIChat.M3UI_DOFrameStatusDis, true);
@@ -626,7 +626,7 @@ public class M3SIDChat : M3UI2DFrame
 	}
 	void M3SID_onBestButtonHandler(GameObject go)
 	{
-		if (ChaID.isSelf(this.ChaChatSCard.szCharName2)) 
+		if (ChaID.isSelf(ChaChatSCard.szCharName2)) 
 		{
 			const string sFT = "can_not_add_myself_friends_list";
 			string sz = mb.GetLangByTag(sFT);
@@ -636,7 +636,7 @@ public class M3SIDChat : M3UI2DFrame
 	}
 	void M3SID_onBadButtonHandler(GameObject go)
 	{
-		if (ChaID.isSelf(this.ChaChatSCard.szCharName2)) 
+		if (ChaID.isSelf(ChaChatSCard.szCharName2)) 
 		{
 			const string sFT = "can_not_add_myself_black_list";
 			string sz = mb.GetLangByTag(sFT);

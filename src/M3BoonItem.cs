@@ -99,14 +99,14 @@ public class M3BoonItem : MonoBehaviour
             if (xRow.nVipPoint > 0)
             {
                 RewardAni xObj = STab[iData];
-                xObj.ToBuild_VIP_point(xRow.nVipPoint);
+                xObj.ToBuild_VIP_point(xRow.nVipPoint, RewardAni.k_format_gift);
                 iData += 1;
             }
 
             if (xRow.nDiamond > 0)
             {
                 RewardAni xObj2 = STab[iData];
-                xObj2.ToBuild_gem(xRow.nDiamond);
+                xObj2.ToBuild_gem(xRow.nDiamond, RewardAni.k_format_gift);
                 iData += 1;
             }
 
@@ -126,13 +126,13 @@ public class M3BoonItem : MonoBehaviour
                 if (mb.item_app_map.ContainsKey(PropID))
                 {
                     RewardAni xObj = STab[iData];
-                    xObj.ToBuild_prop_x1(PropID, PropNum);
+                    xObj.ToBuild_prop_x1(PropID, PropNum, RewardAni.k_format_gift);
                     iData += 1;
                 }
                 else if (mb.ship_app_map.ContainsKey(PropID))
                 {
                     RewardAni xObj = STab[iData];
-                    xObj.ToBuild_ship_x1(PropID, PropNum);
+                    xObj.ToBuild_ship_x1(PropID, PropNum, RewardAni.k_format_gift);
                     iData += 1;
                 }
             }

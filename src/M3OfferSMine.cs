@@ -385,11 +385,11 @@ public class M3OfferSMine : ScrollSurface
 		int[] cost = new int[6]
 		{
 			0,
-			ChaID.sData.nMetal15,
-			ChaID.sData.nOil16,
-			ChaID.sData.nSilicon17,
-			ChaID.sData.nUranium18,
-			ChaID.sData.nGold14,
+			(int)ChaID.sData.nMetal15,
+			(int)ChaID.sData.nOil16,
+			(int)ChaID.sData.nSilicon17,
+			(int)ChaID.sData.nUranium18,
+			(int)ChaID.sData.nGold14,
 		};
 		
 		resIcon.spriteName = SIconOfferRes[ byType ];
@@ -430,7 +430,7 @@ public class M3OfferSMine : ScrollSurface
 	// 3rd.
 	void ToBuild_gem( int byType, int SID )
 	{
-		int play_gem = ChaID.sData.nGem13;
+		int play_gem = (int)ChaID.sData.nGem13;
 		string LangStr = string.Empty; // 钻石不足, 则红色字体
 		int byGatherCount = HordeGatherSCard.byGatherCount[ byType ];
 		

@@ -43,11 +43,11 @@ public class M3OfferToc : MonoBehaviour
 		int[] cost = new int[6]
 		{
 			0,
-			ChaID.sData.nMetal15,
-			ChaID.sData.nOil16,
-			ChaID.sData.nSilicon17,
-			ChaID.sData.nUranium18,
-			ChaID.sData.nGold14,
+			(int)ChaID.sData.nMetal15,
+			(int)ChaID.sData.nOil16,
+			(int)ChaID.sData.nSilicon17,
+			(int)ChaID.sData.nUranium18,
+			(int)ChaID.sData.nGold14,
 		};
 		
 		int byGatherCount = HordeGatherSCard.byGatherCount[ offerResID ];

@@ -180,8 +180,8 @@ public class M3UI2DFrame : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Slides the part bound to s (SSlide_s) one screen width to the right, then runs s's finished
-	/// callbacks.
+	/// Slides the part bound to s (the screen's SSlide_s) one screen width to the right, then runs
+	/// s's finished callbacks.
 	/// </summary>
 	public static void	FrameSlideOut(TabSlider s)
 	{
@@ -207,7 +207,8 @@ public class M3UI2DFrame : MonoBehaviour
 	//! Set* replaces every queued callback, Add* appends; oneShot ones are dropped after they run.
 	public void	Set1stOnFinished(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onFinished, del, oneShot);
+		onFinished.Clear();
+		EventDelegate.Add(onFinished, del, oneShot);
 	}
 
 	public void	AddOnFinished(EventDelegate.Callback del, bool oneShot = false)
@@ -217,7 +218,8 @@ public class M3UI2DFrame : MonoBehaviour
 
 	public void	Set1stOnSlideTo(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onSlideTo, del, oneShot);
+		onSlideTo.Clear();
+		EventDelegate.Add(onSlideTo, del, oneShot);
 	}
 
 	public void	AddOnSlideTo(EventDelegate.Callback del, bool oneShot = false)
@@ -227,7 +229,8 @@ public class M3UI2DFrame : MonoBehaviour
 
 	public void	SetOnDismissed(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onDismissed, del, oneShot);
+		onDismissed.Clear();
+		EventDelegate.Add(onDismissed, del, oneShot);
 	}
 
 	public void	AddOnDismissed(EventDelegate.Callback del, bool oneShot = false)

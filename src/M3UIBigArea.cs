@@ -103,7 +103,7 @@ public class M3UIBigArea : M3UI2DFrame
 			EventDelegate.Execute(onSelected);
 		}
 	}
-	static public void SetOnSelected(EventDelegate.Callback del, bool oneShot)
+	static public void SetOnSelected(EventDelegate.Callback del, bool oneShot = false)
 	{
 		EventDelegate.Set(onSelected, del, oneShot);
 	}

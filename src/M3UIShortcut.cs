@@ -41,6 +41,11 @@ public static class M3UIShortcut
 		M3CC_LABEL.SetTeIconInst(s, inst);
 	}
 
+	public static Transform	FindCall(this Transform s, string n)
+	{
+		return M3CC_LABEL.FindCall(s, n);
+	}
+
 	//! Has the label rebuilt after a change of lineWidth, which does not mark it by itself.
 	public static void	MarkAsChangedLite(this UILabel s)
 	{

@@ -32,7 +32,7 @@ public class M3UITechCenter : M3UI2DFrame
 		this.InitTabTechTe();
 		this.InitTabBuiltin();
 		this.InitTabBiaoTi();
-		M3UI2DFrame.SSlide_s.Init(base.gameObject);
+		SSlide_s.Init(base.gameObject);
 	}
 
 	private void OnDestroy()
@@ -239,9 +239,9 @@ public class M3UITechCenter : M3UI2DFrame
 		M3TabUpgrade.current = null;
 		base.FrameOnDismissed();
 		M3GameTe.TouchProtect(true);
-		M3UI2DFrame.SSlide_s.SetOnFinished(new EventDelegate.Callback(this.DismissPanel), true);
-		M3UI2DFrame.SSlide_s.AddOnFinished(new EventDelegate.Callback(M3GameTe.TouchProtect_dis), true);
-		M3UI2DFrame.FrameSlideOut(M3UI2DFrame.SSlide_s);
+		SSlide_s.SetOnFinished(new EventDelegate.Callback(this.DismissPanel), true);
+		SSlide_s.AddOnFinished(new EventDelegate.Callback(M3GameTe.TouchProtect_dis), true);
+		M3UI2DFrame.FrameSlideOut(SSlide_s);
 	}
 
 	/// <summary>

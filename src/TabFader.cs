@@ -95,7 +95,8 @@ public class TabFader
 	//! Set* replaces every queued callback, Add* appends; oneShot ones are dropped after they run.
 	public void	SetOnFinished(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onFinished, del, oneShot);
+		onFinished.Clear();
+		EventDelegate.Add(onFinished, del, oneShot);
 	}
 
 	public void	AddOnFinished(EventDelegate.Callback del, bool oneShot = false)
@@ -105,6 +106,7 @@ public class TabFader
 
 	public void	SetOnStarted(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onStarted, del, oneShot);
+		onStarted.Clear();
+		EventDelegate.Add(onStarted, del, oneShot);
 	}
 }

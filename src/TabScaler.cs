@@ -56,7 +56,8 @@ public class TabScaler
 	//! Set* replaces every queued callback, Add* appends; oneShot ones are dropped after they run.
 	public void	SetOnFinished(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onFinished, del, oneShot);
+		onFinished.Clear();
+		EventDelegate.Add(onFinished, del, oneShot);
 	}
 
 	public void	AddOnFinished(EventDelegate.Callback del, bool oneShot = false)

@@ -19,10 +19,13 @@ public class TabSlider
 
 	List<EventDelegate>		onFinished	= new List<EventDelegate>();
 
+	//! Binds go where it stands now, with both offsets at zero.
 	public void	Init(GameObject go)
 	{
 		mTrans	= go.transform;
 		mFrom	= mTrans.localPosition;
+		mSlide	= Vector3.zero;
+		mSlide2	= Vector3.zero;
 	}
 
 	//! 2D Toolkit sprites follow their transform, so they are bound the same way.
@@ -49,6 +52,12 @@ public class TabSlider
 			mSlide2 = value;
 			Place(value);
 		}
+	}
+
+	//! Places the part at the side slide of tab n, the tabs lying a screen width apart leftwards.
+	public void	SetOnTabSlide2(int n)
+	{
+		slide2 = new Vector3(-n * M3UI2DParent.MANUAL_WIDTH_n, 0f, 0f);
 	}
 
 	//! Unbound (the screen never called Init) the offsets are only kept.
@@ -91,7 +100,8 @@ public class TabSlider
 	//! Set* replaces every queued callback, Add* appends; oneShot ones are dropped after they run.
 	public void	SetOnFinished(EventDelegate.Callback del, bool oneShot = false)
 	{
-		EventDelegate.Set(onFinished, del, oneShot);
+		onFinished.Clear();
+		EventDelegate.Add(onFinished, del, oneShot);
 	}
 
 	public void	AddOnFinished(EventDelegate.Callback del, bool oneShot = false)

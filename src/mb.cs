@@ -8,9 +8,10 @@ using System.Globalization;
 /// The registry of the game's tables (mb). Each table is a text file read by xd_table (TAB between
 /// cells, one row a line, no header row) and laid out by column; each row becomes one mb_* object
 /// whose fields take the cells in the order they are declared in the row class (gb_base.cs), and
-/// the row goes into the *_map under its key. A table's file name is the map's name without "_map"
-/// ("item" for item_map). Tables come from the patch directory (patcher.m_path) when a patched copy
-/// is there, else from the game's own Resources/mb/ (see getstr_encrypt / getstr_noencrypt).
+/// the row goes into the *_map under its key. Each loader names its table, mostly the map's name
+/// without "_map" ("item" for item_map); the texts, terms, FAQ and IAP tables sit in a folder of
+/// their language ("en/text_app"). Tables come from the patch directory (patcher.m_path) when a
+/// patched copy is there, else from the game's own Resources/mb/ (getstr_encrypt, getstr_noencrypt).
 /// Number cells are read invariant ("1.5"); an empty cell reads 0; a list cell holds its numbers
 /// separated by commas ("101,1,102,2"). A later row with the same key replaces an earlier one.
 /// Keys made of two numbers: PosAndIDToU16(id, level or site), LvAndIDToInt32(a, b).
@@ -139,12 +140,12 @@ public static class mb
 
 	/// <summary>
 	/// The patched table &lt;patcher.m_path&gt;&lt;name&gt;.txt, deciphered through
-	/// xd_gameware.Cipher; without a patched copy, the game's own table.
+	/// xd_gameware.Cipher; without a patch directory or a patched copy, the game's own table.
 	/// </summary>
 	public static tab_asset getstr_encrypt( string mb_name )
 	{
 		string path = patcher.m_path + mb_name + ".txt";
-		if ( !File.Exists( path ) )
+		if ( string.IsNullOrEmpty( patcher.m_path ) || !File.Exists( path ) )
 		{
 			return getstr_noencrypt( mb_name );
 		}
@@ -182,12 +183,12 @@ public static class mb
 
 	/// <summary>
 	/// The deciphered bytes of &lt;patcher.m_path&gt;&lt;name&gt;.txt; an empty array when there is
-	/// no such file.
+	/// no patch directory or no such file.
 	/// </summary>
 	public static byte[] getdata_encrypt( string mb_name )
 	{
 		string path = patcher.m_path + mb_name + ".txt";
-		if ( !File.Exists( path ) )
+		if ( string.IsNullOrEmpty( patcher.m_path ) || !File.Exists( path ) )
 		{
 			return new byte[0];
 		}
@@ -315,15 +316,19 @@ public static class mb
 
 	//---------------------------------------------------
 	/// <summary>
-	/// The text of a tag in the chosen language; a tag the text table doesn't hold is shown as it
-	/// is.
+	/// The text of a tag in the chosen language. A tag the text table doesn't hold gives szDefault
+	/// when one is given, else the tag itself.
 	/// </summary>
-	public static string GetLangByTag( string szTag )
+	public static string GetLangByTag( string szTag, string szDefault = null )
 	{
 		mb_text_app sc;
 		if ( !string.IsNullOrEmpty( szTag ) && text_app_map.TryGetValue( szTag, out sc ) )
 		{
 			return sc.lang;
+		}
+		if ( szDefault != null )
+		{
+			return szDefault;
 		}
 		return szTag;
 	}

@@ -30,9 +30,9 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		/// <summary>True until Application.Quit has ended the game.</summary>
 		public static bool isPlaying { get { return !Player.s_quit; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; }
+		/// <summary>Frames a second; a frame of Player.Frame lasts 1/targetFrameRate s of game time (1/30 s when not set).</summary>
+		public static int targetFrameRate { get; set; } = -1;
 
 		/// <summary>The game's version as the assembly states it.</summary>
 		public static string version
@@ -67,8 +67,6 @@ namespace UnityEngine
 				return path;
 			}
 		}
-
-		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar); } }
 
 		/// <summary>This machine's language.</summary>
 		public static SystemLanguage systemLanguage
@@ -151,7 +149,7 @@ namespace UnityEngine
 		{
 			s_logCallback = null;
 			runInBackground = false;
-			targetFrameRate = 0;
+			targetFrameRate = -1;
 		}
 	}
 

@@ -112,6 +112,10 @@ namespace UnityEngine
 			Object copy = (Object)mc.Invoke(original, null);
 			copy.m_instanceId = new Object().m_instanceId;
 			copy.m_destroyed = false;
+			copy.m_destroyScheduled = false;
+			// a script's data (ScriptableObject) gets its own copies of its serialized arrays and lists
+			if (original.GetType().Assembly != typeof(Object).Assembly)
+				CopyFields(original, copy, original.GetType(), new Dictionary<Object, Object>());
 			return copy;
 		}
 
@@ -135,7 +139,7 @@ namespace UnityEngine
 
 		internal static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
 				return false;
 			if (f.DeclaringType.Assembly == typeof(Object).Assembly)
 				return true;
@@ -156,7 +160,7 @@ namespace UnityEngine
 				return true;
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.IsGenericType)
 				return false;
-			return t.IsSerializable;
+			return t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		static object CopyValue(object v, Type declared, Dictionary<Object, Object> map, int depth)
@@ -195,7 +199,7 @@ namespace UnityEngine
 			object copy = New(t);
 			for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
 				foreach (FieldInfo f in bt.GetFields(Flags))
-					if (!f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializableType(f.FieldType))
+					if (!f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializableType(f.FieldType))
 						f.SetValue(copy, CopyValue(f.GetValue(v), f.FieldType, map, depth + 1));
 			return copy;
 		}

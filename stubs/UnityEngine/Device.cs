@@ -17,14 +17,11 @@ namespace UnityEngine
 		public static int width { get { return s_width; } }
 		public static int height { get { return s_height; } }
 		public static float dpi { get { return 0f; } }
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			s_width = width;
 			s_height = height;
-			fullScreen = fullscreen;
 		}
 	}
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 		//! Being built by Instantiate: no messages until the whole clone is ready.
 		[NonSerialized] internal bool m_building;
 		[NonSerialized] internal bool m_dontDestroyOnLoad;
-		[NonSerialized] internal bool m_destroyPending;
 		[NonSerialized] string m_name;
 		[NonSerialized] string m_tag = "Untagged";
 		[NonSerialized] int m_layer;
@@ -344,19 +343,20 @@ namespace UnityEngine
 
 		//! Find -------------------------------------------------------------------------------------------
 
-		/// <summary>Finds an active object by name, or by path ("a/b/c") from a root object.</summary>
+		/// <summary>Finds an active object by name, or by path ("a/b/c"; "/a/b/c" from a root object).</summary>
 		public static GameObject Find(string name)
 		{
 			if (name == null)
 				return null;
 			if (name.IndexOf('/') >= 0)
 			{
+				bool fromRoot = name.StartsWith("/");
 				string path = name.TrimStart('/');
 				int slash = path.IndexOf('/');
-				string rootName = slash < 0 ? path : path.Substring(0, slash);
+				string first = slash < 0 ? path : path.Substring(0, slash);
 				foreach (GameObject go in Player.SceneObjects())
 				{
-					if (go.m_transform.m_parent != null || go.m_name != rootName || !go.activeInHierarchy)
+					if ((fromRoot && go.m_transform.m_parent != null) || go.m_name != first || !go.activeInHierarchy)
 						continue;
 					if (slash < 0)
 						return go;

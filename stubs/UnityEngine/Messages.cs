@@ -10,12 +10,12 @@ namespace UnityEngine
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		static readonly Dictionary<string, MethodInfo> s_cache = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_cache = new Dictionary<(Type, string, int), MethodInfo>();
 
 		/// <summary>The instance method named name with argCount parameters, of any visibility, in the type or its bases.</summary>
 		internal static MethodInfo FindMethod(Type type, string name, int argCount)
 		{
-			string key = type.AssemblyQualifiedName + "|" + name + "|" + argCount;
+			var key = (type, name, argCount);
 			MethodInfo found;
 			if (s_cache.TryGetValue(key, out found))
 				return found;

@@ -19,8 +19,6 @@ namespace UnityEngine
 		[NonSerialized] internal Action m_lateUpdate;
 		[NonSerialized] internal Action m_fixedUpdate;
 
-		public bool useGUILayout { get; set; }
-
 		//! Coroutines -------------------------------------------------------------------------------------
 
 		/// <summary>Runs the routine up to its first yield now, and on from there as its yields say.</summary>
@@ -60,9 +58,6 @@ namespace UnityEngine
 		}
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		[Obsolete("StartCoroutine_Auto has been deprecated. Use StartCoroutine instead")]
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		public void StopCoroutine(Coroutine routine)
 		{

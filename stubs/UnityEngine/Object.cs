@@ -14,6 +14,8 @@ namespace UnityEngine
 
 		[NonSerialized] internal int m_instanceId = ++s_nextInstanceId;
 		[NonSerialized] internal bool m_destroyed;
+		//! Destroy was called: gone at the end of the frame.
+		[NonSerialized] internal bool m_destroyScheduled;
 		[NonSerialized] string m_name = "";
 
 		public HideFlags hideFlags { get; set; }

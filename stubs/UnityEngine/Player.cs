@@ -11,8 +11,11 @@ namespace UnityEngine
 	/// </summary>
 	public static class Player
 	{
-		//! Game time a frame lasts.
-		const double FrameStep = 1.0 / 30.0;
+		//! Game time a frame lasts: 1/Application.targetFrameRate, by default 1/30 s as on a phone.
+		static double FrameStep
+		{
+			get { return Application.targetFrameRate > 0 ? 1.0 / Application.targetFrameRate : 1.0 / 30.0; }
+		}
 
 		static string s_dataFolder;
 		static string s_resourcesFolder;
@@ -65,15 +68,16 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One frame: a pending level load, Start of new scripts, FixedUpdate steps, Update, coroutines and Invokes,
-		/// LateUpdate, end-of-frame waits, then the pending destroys.
+		/// One frame of 1/30 s of game time (1/Application.targetFrameRate when set), in Unity's order: a pending level
+		/// load, Start of new scripts, FixedUpdate steps, Update, Invokes and coroutines, LateUpdate, end-of-frame waits,
+		/// then the pending destroys.
 		/// </summary>
 		public static void Frame()
 		{
 			if (s_quit)
 				return;
 			LoadPendingLevel();
-			Time.BeginFrame((float)FrameStep);
+			Time.BeginFrame(FrameStep);
 
 			RunStarts();
 
@@ -127,12 +131,17 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Destroys every object and clears scenes, time, PlayerPrefs in memory and the engine's state.</summary>
+		/// <summary>
+		/// Destroys every object and clears scenes, time, PlayerPrefs in memory and the engine's state, so that each test
+		/// starts clean (DataFolder and ResourcesFolder stay as set).
+		/// </summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_objects.ToArray())
-				if (!go.m_destroyed && go.m_transform.m_parent == null)
-					DestroyNow(go);
+			// OnDestroy may make new objects: go on until none is left (a few rounds at most)
+			for (int round = 0; round < 8 && s_objects.Exists(go => !go.m_destroyed); round++)
+				foreach (GameObject go in s_objects.ToArray())
+					if (!go.m_destroyed && go.m_transform.m_parent == null)
+						DestroyNow(go);
 			s_objects.Clear();
 			s_behaviours.Clear();
 			s_coroutines.Clear();
@@ -147,8 +156,6 @@ namespace UnityEngine
 			s_quit = false;
 			s_fixedSteps = 0;
 			s_inFixedUpdate = false;
-			s_dataFolder = null;
-			s_resourcesFolder = null;
 			Time.Reset();
 			PlayerPrefs.Reset();
 			Resources.Reset();
@@ -167,6 +174,8 @@ namespace UnityEngine
 		{
 			if (!mb.m_started)
 			{
+				if (DestroyScheduled(mb))
+					return;
 				Start(mb);
 				if (!Runs(mb))
 					return;
@@ -181,6 +190,17 @@ namespace UnityEngine
 			}
 		}
 
+		//! A script whose object is to be destroyed at the end of the frame gets no Start (destroyed in Awake, say).
+		static bool DestroyScheduled(MonoBehaviour mb)
+		{
+			if (mb.m_destroyScheduled)
+				return true;
+			for (Transform t = mb.transform; t != null; t = t.m_parent)
+				if (t.m_gameObject.m_destroyScheduled)
+					return true;
+			return false;
+		}
+
 		static void Start(MonoBehaviour mb)
 		{
 			mb.m_started = true;
@@ -192,7 +212,7 @@ namespace UnityEngine
 		static void RunStarts()
 		{
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-				if (!mb.m_started && Runs(mb))
+				if (!mb.m_started && Runs(mb) && !DestroyScheduled(mb))
 					Start(mb);
 		}
 
@@ -333,6 +353,8 @@ namespace UnityEngine
 
 		internal static void ScheduleDestroy(Object obj, float t)
 		{
+			if (t <= 0f)
+				obj.m_destroyScheduled = true;
 			s_destroyQueue.Add(new KeyValuePair<Object, double>(obj, Time.s_time + t));
 		}
 

@@ -46,13 +46,13 @@ namespace UnityEngine
 		/// <summary>Real seconds since the start.</summary>
 		public static float realtimeSinceStartup { get { return (float)s_clock.Elapsed.TotalSeconds; } }
 
-		internal static void BeginFrame(float step)
+		internal static void BeginFrame(double step)
 		{
 			s_frameCount++;
-			s_unscaledDeltaTime = step;
+			s_unscaledDeltaTime = (float)step;
 			s_unscaledTime += step;
-			s_deltaTime = step * s_timeScale;
-			s_time += (double)step * s_timeScale;
+			s_deltaTime = (float)(step * s_timeScale);
+			s_time += step * s_timeScale;
 		}
 
 		internal static void Reset()

@@ -25,13 +25,6 @@ public class EventDelegate
 	public EventDelegate(Callback call) { Set(call); }
 
 	/// <summary>
-	/// The component the callback belongs to, if any.
-	/// </summary>
-	public MonoBehaviour target { get { return mCallback == null ? null : mCallback.Target as MonoBehaviour; } }
-
-	public string methodName { get { return mCallback == null ? null : mCallback.Method.Name; } }
-
-	/// <summary>
 	/// Whether there is something to call: a callback whose owning object (if it is an engine
 	/// object) still exists.
 	/// </summary>
@@ -85,14 +78,6 @@ public class EventDelegate
 	}
 
 	public override int GetHashCode() { return mCallback == null ? 0 : mCallback.GetHashCode(); }
-
-	public override string ToString()
-	{
-		if (mCallback == null)
-			return null;
-		MonoBehaviour mb = target;
-		return mb != null ? mb.GetType().Name + "." + methodName : methodName;
-	}
 
 	//! list helpers --------------------------------------------------------------------------------
 
@@ -150,6 +135,20 @@ public class EventDelegate
 		{
 			list.Clear();
 			list.Add(new EventDelegate(callback));
+		}
+	}
+
+	/// <summary>
+	/// Makes the callback the only delegate of the list, run once when oneShot.
+	/// </summary>
+	public static void Set(List<EventDelegate> list, Callback callback, bool oneShot)
+	{
+		if (list != null)
+		{
+			list.Clear();
+			EventDelegate del = new EventDelegate(callback);
+			del.oneShot = oneShot;
+			list.Add(del);
 		}
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's IgnoreTimeScale: the base of scripts that animate in real time, so that
-// they keep moving while the game's time is scaled or paused.
+// they keep moving while the game's time is scaled or paused. Real time is the player's unscaled
+// clock (Time.unscaledTime), which the player loop advances frame by frame.
 using UnityEngine;
 
 /// <summary>
@@ -21,7 +22,7 @@ public class IgnoreTimeScale : MonoBehaviour
 	{
 		mTimeStarted = true;
 		mRealDelta = 0f;
-		mRealTime = Time.realtimeSinceStartup;
+		mRealTime = Time.unscaledTime;
 	}
 
 	/// <summary>
@@ -30,7 +31,7 @@ public class IgnoreTimeScale : MonoBehaviour
 	/// </summary>
 	protected float UpdateRealTimeDelta()
 	{
-		float rt = Time.realtimeSinceStartup;
+		float rt = Time.unscaledTime;
 		if (mTimeStarted)
 		{
 			float delta = rt - mRealTime;

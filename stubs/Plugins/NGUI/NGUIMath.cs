@@ -21,7 +21,36 @@ public static class NGUIMath
 	/// </summary>
 	public static Bounds CalculateRelativeWidgetBounds(Transform root, Transform child)
 	{
-		UIWidget[] widgets = child.GetComponentsInChildren<UIWidget>();
+		return CalculateBounds(root, child.GetComponentsInChildren<UIWidget>());
+	}
+
+	/// <summary>
+	/// The bounds of the given widgets (a list gathered once and reused), in the local space of
+	/// root. Widgets destroyed since are dropped from the list.
+	/// </summary>
+	public static Bounds CalculateRelativeWidgetBounds(Transform root, ref UIWidget[] widgets)
+	{
+		int alive = 0;
+		for (int i = 0; i < widgets.Length; ++i)
+		{
+			if (widgets[i] != null)
+				++alive;
+		}
+		if (alive != widgets.Length)
+		{
+			UIWidget[] kept = new UIWidget[alive];
+			for (int i = 0, j = 0; i < widgets.Length; ++i)
+			{
+				if (widgets[i] != null)
+					kept[j++] = widgets[i];
+			}
+			widgets = kept;
+		}
+		return CalculateBounds(root, widgets);
+	}
+
+	static Bounds CalculateBounds(Transform root, UIWidget[] widgets)
+	{
 		if (widgets.Length == 0)
 			return new Bounds(Vector3.zero, Vector3.zero);
 

@@ -176,7 +176,7 @@ public static class NGUITools
 	public static Camera FindCameraForLayer(int layer)
 	{
 		int layerMask = 1 << layer;
-		Camera[] cameras = Object.FindObjectsOfType<Camera>();
+		Camera[] cameras = Camera.allCameras;
 		for (int i = 0, imax = cameras.Length; i < imax; ++i)
 		{
 			Camera cam = cameras[i];

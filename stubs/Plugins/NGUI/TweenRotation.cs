@@ -23,33 +23,11 @@ public class TweenRotation : UITweener
 		}
 	}
 
-	public Quaternion rotation
-	{
-		get { return cachedTransform.localRotation; }
-		set { cachedTransform.localRotation = value; }
-	}
-
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
 		cachedTransform.localRotation = Quaternion.Euler(new Vector3(
 			Mathf.Lerp(from.x, to.x, factor),
 			Mathf.Lerp(from.y, to.y, factor),
 			Mathf.Lerp(from.z, to.z, factor)));
-	}
-
-	/// <summary>
-	/// Starts turning the object from its current rotation to rot over duration seconds.
-	/// </summary>
-	public static TweenRotation Begin(GameObject go, float duration, Quaternion rot)
-	{
-		TweenRotation comp = UITweener.Begin<TweenRotation>(go, duration);
-		comp.from = comp.rotation.eulerAngles;
-		comp.to = rot.eulerAngles;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
 	}
 }

@@ -180,15 +180,16 @@ public class UICamera : MonoBehaviour
 	//! stand-in input ------------------------------------------------------------------------------
 
 	/// <summary>
-	/// Taps the object as a finger would, at its place on the screen.
+	/// Taps the object as a finger would, at its place on the screen. False when the object is not
+	/// active (nothing happens then).
 	/// </summary>
-	public static void SimulateClick(GameObject go)
+	public static bool SimulateClick(GameObject go)
 	{
 		UICamera uicam = go != null ? FindCameraForLayer(go.layer) : null;
 		Vector2 pos = Vector2.zero;
 		if (uicam != null && uicam.cachedCamera != null)
 			pos = uicam.cachedCamera.WorldToScreenPoint(go.transform.position);
-		SimulateClick(go, pos);
+		return SimulateClick(go, pos);
 	}
 
 	/// <summary>
@@ -196,12 +197,12 @@ public class UICamera : MonoBehaviour
 	/// (OnPress(true)), selected (OnSelect), released (OnPress(false)) and clicked (OnClick), as NGUI
 	/// does on a tap. OnClick runs the object's UIEventListener.onClick, the UIButton onClick event
 	/// delegates, the UICheckbox toggle and the OnClick methods of its other scripts. An inactive
-	/// object gets nothing, as it can't be touched.
+	/// object gets nothing, as it can't be touched: false then.
 	/// </summary>
-	public static void SimulateClick(GameObject go, Vector2 pos)
+	public static bool SimulateClick(GameObject go, Vector2 pos)
 	{
 		if (!NGUITools.GetActive(go))
-			return;
+			return false;
 		UICamera uicam = FindCameraForLayer(go.layer);
 		current = uicam;
 		currentCamera = uicam != null ? uicam.cachedCamera : Camera.main;
@@ -213,7 +214,7 @@ public class UICamera : MonoBehaviour
 		touch.current = go;
 		touch.pressed = go;
 		touch.pressedCam = currentCamera;
-		touch.clickTime = Time.realtimeSinceStartup;
+		touch.clickTime = Time.unscaledTime;
 		touch.clickNotification = ClickNotification.Always;
 		touch.pressStarted = true;
 		currentTouch = touch;
@@ -235,21 +236,23 @@ public class UICamera : MonoBehaviour
 		touch.pressed = null;
 		currentTouch = null;
 		current = null;
+		return true;
 	}
 
 	/// <summary>
 	/// Types text into the UIInput on the object, as the on-screen keyboard does: the input gets
 	/// the focus, its text becomes the given text (through its validator and maxChars), OnInput is
 	/// sent to the object, and when submit is true the input is submitted (its onSubmit event
-	/// delegates, then OnSubmit to its event receiver, and the focus is dropped).
+	/// delegates, then OnSubmit to its event receiver, and the focus is dropped). False when the
+	/// object is not active or has no enabled UIInput (nothing happens then).
 	/// </summary>
-	public static void SimulateInput(GameObject go, string text, bool submit)
+	public static bool SimulateInput(GameObject go, string text, bool submit)
 	{
 		if (!NGUITools.GetActive(go))
-			return;
+			return false;
 		UIInput input = go.GetComponent<UIInput>();
 		if (input == null || !input.enabled)
-			return;
+			return false;
 		UICamera uicam = FindCameraForLayer(go.layer);
 		current = uicam;
 		currentCamera = uicam != null ? uicam.cachedCamera : Camera.main;
@@ -259,5 +262,6 @@ public class UICamera : MonoBehaviour
 		if (submit)
 			input.Submit();
 		current = null;
+		return true;
 	}
 }

@@ -14,8 +14,6 @@ public class UIEventListener : MonoBehaviour
 	public delegate void StringDelegate(GameObject go, string text);
 	public delegate void ObjectDelegate(GameObject go, GameObject draggedObject);
 
-	public object parameter;
-
 	public VoidDelegate onSubmit;
 	public VoidDelegate onClick;
 	public VoidDelegate onDoubleClick;

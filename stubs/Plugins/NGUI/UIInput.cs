@@ -125,6 +125,7 @@ public class UIInput : MonoBehaviour
 			{
 				mDefaultText = label.text;
 				mDefaultColor = label.color;
+				label.supportEncoding = false;
 			}
 		}
 	}
@@ -148,7 +149,6 @@ public class UIInput : MonoBehaviour
 			return;
 		bool sel = selected;
 		string shown = string.IsNullOrEmpty(mText) && !sel ? mDefaultText : mText;
-		label.supportEncoding = false;
 		label.text = shown;
 		label.color = (sel || shown != mDefaultText) ? activeColor : mDefaultColor;
 	}

@@ -52,15 +52,6 @@ public class UIRoot : MonoBehaviour
 	/// </summary>
 	public float pixelSizeAdjustment { get { return GetPixelSizeAdjustment(Screen.height); } }
 
-	/// <summary>
-	/// UI pixels per screen pixel for the UIRoot above the object, or 1.
-	/// </summary>
-	public static float GetPixelSizeAdjustment(GameObject go)
-	{
-		UIRoot root = NGUITools.FindInParents<UIRoot>(go);
-		return (root != null) ? root.pixelSizeAdjustment : 1f;
-	}
-
 	public float GetPixelSizeAdjustment(int height)
 	{
 		height = Mathf.Max(2, height);

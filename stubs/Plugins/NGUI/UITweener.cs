@@ -85,7 +85,7 @@ public abstract class UITweener : IgnoreTimeScale
 	void Update()
 	{
 		float delta = ignoreTimeScale ? UpdateRealTimeDelta() : Time.deltaTime;
-		float time = ignoreTimeScale ? Time.realtimeSinceStartup : Time.time;
+		float time = ignoreTimeScale ? Time.unscaledTime : Time.time;
 
 		if (!mStarted)
 		{
@@ -229,21 +229,4 @@ public abstract class UITweener : IgnoreTimeScale
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
-
-	/// <summary>
-	/// The T on the object (added when missing), reset to play from the start over duration.
-	/// </summary>
-	public static T Begin<T>(GameObject go, float duration) where T : UITweener
-	{
-		T comp = go.GetComponent<T>();
-		if (comp == null)
-			comp = go.AddComponent<T>();
-		comp.mStarted = false;
-		comp.duration = duration;
-		comp.mFactor = 0f;
-		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-		comp.style = Style.Once;
-		comp.enabled = true;
-		return comp;
-	}
 }
