@@ -25,12 +25,6 @@ public class M3HordeBuildable : M3UI2DFrame
 	/// </summary>
 	public static bool		BuildItem = false;
 
-	/// <summary>
-	/// Static: whether the alliance's buildings have been received since the last connection; the
-	/// list stays faded out until they are.
-	/// </summary>
-	static bool				hadFirstUpdateBuildGot = false;
-
 	M3UIBoard				boardUI;
 	IconAtlasList			STabAtlas;
 	TabFader				SFader = new TabFader();
@@ -132,8 +126,8 @@ public class M3HordeBuildable : M3UI2DFrame
 	}
 
 	/// <summary>
-	/// Lists the sites; toTop scrolls back to the first row. Until the buildings have been
-	/// received the list stays faded out, and StatsUpdateHordeBuildable shows it.
+	/// Lists the sites with the buildings held now; toTop scrolls back to the first row. The
+	/// buildings the server sends later redraw the list (StatsUpdateHordeBuildable).
 	/// </summary>
 	public void Build(bool toTop)
 	{
@@ -142,15 +136,7 @@ public class M3HordeBuildable : M3UI2DFrame
 			TeRoll.ResetPosition();
 		}
 		ToBuild_site();
-
-		if (hadFirstUpdateBuildGot)
-		{
-			M3CC_LABEL.FadeTo(ref SFader);
-		}
-		else
-		{
-			SFader.alpha = 0.0f;
-		}
+		M3CC_LABEL.FadeTo(ref SFader);
 	}
 
 	/// <summary>
@@ -181,25 +167,31 @@ public class M3HordeBuildable : M3UI2DFrame
 	}
 
 	/// <summary>
-	/// The alliance's buildings were received or changed: the list is redrawn and shown, only
+	/// The alliance's buildings were received or changed: the list is redrawn, only
 	/// while the frame is in front.
 	/// </summary>
 	public static void StatsUpdateHordeBuildable()
 	{
-		hadFirstUpdateBuildGot = true;
-
 		M3HordeBuildable frame = M3UI2DParent.Find<M3HordeBuildable>();
 		if (frame == null || frame.DepthInBackground)
 		{
 			return;
 		}
 		frame.ToBuild_site();
-		M3CC_LABEL.FadeTo(ref frame.SFader);
 	}
 
-	//! After a reconnection the buildings are received again before they show.
+	/// <summary>
+	/// After a reconnection the buildings held may be stale, so an open frame is closed; the
+	/// next opening asks for them again.
+	/// </summary>
 	public static void SetOnFirstUpdateFalse()
 	{
-		hadFirstUpdateBuildGot = false;
+		M3HordeBuildable frame = M3UI2DParent.Find<M3HordeBuildable>();
+		if (frame == null)
+		{
+			return;
+		}
+		frame.FrameOnDismissed();
+		M3UI2DParent.DestroyFrame<M3HordeBuildable>();
 	}
 }

@@ -93,30 +93,23 @@ public class M3TabTech : MonoBehaviour
 	//=======================================================================
 	//					infeed: the list gives way to the detail panel
 	//=======================================================================
+	/// <summary>
+	/// The list slides one screen width to the left; it stays active, so the board's toggle alone
+	/// decides whether the tab shows.
+	/// </summary>
 	public void M3UI_DOInfeedOut()
 	{
 		float x = (-1.0f) * M3UI2DParent.MANUAL_WIDTH_n;
-		SSlider.SetOnFinished(InfeedOut_dis, true);
 		M3CC_LABEL.SlideInfeedOut(SSlider, x);
-	}
-
-	void InfeedOut_dis()
-	{
-		NGUITools.SetActive(gameObject, false);
 	}
 
 	public void M3UI_DOInfeedTo()
 	{
-		NGUITools.SetActive(gameObject, true);
-
 		float x = (-1.0f) * M3UI2DParent.MANUAL_WIDTH_n;
 		M3CC_LABEL.SlideInfeedTo(SSlider, x);
 	}
 
-	/// <summary>
-	/// Puts the list back in place at once. The tab's own shown state is left to the board's
-	/// toggle.
-	/// </summary>
+	//! Puts the list back in place at once.
 	public void M3UI_DOInfeedTo_now()
 	{
 		if (SSlider.Fader != null)

@@ -78,16 +78,31 @@ public class M3UIGlue : M3UI2DFrame
 	}
 	
 	/// <summary>
-	/// After the language was changed in the game: the player was logged in, so the screen shows
-	/// and the login starts again as soon as it is up.
+	/// Back from the game after the language was changed: the player is still logged in, so the
+	/// game scene loads again as soon as the screen is up; if the connection went meanwhile, the
+	/// login starts again instead.
 	/// </summary>
 	public void	ToBuild_nas()
 	{
 		M3UI_BuildTapProtocol();
-		Build();
+		M3UI_BuildServerName();
+		M3UI_BuildAcctName();
+		BuildWorking();
 		
-		Set1stOnFinished(M3UI_startlogin, true);
+		if (net.checkConnect())
+			Set1stOnFinished(M3UI_DOGotoGame, true);
+		else
+			Set1stOnFinished(M3UI_startlogin, true);
 		Popup(M3UI2DParent.DEPTH_TOP1);
+	}
+	
+	//! Into the game scene, as the first login does (login.setstatus).
+	void	M3UI_DOGotoGame()
+	{
+		g_rept("login_ok");
+		
+		HeroSData.SFistRoll = true;
+		Application.LoadLevel("Homeland");
 	}
 	
 	/// <summary>
@@ -199,14 +214,21 @@ public class M3UIGlue : M3UI2DFrame
 	}
 	
 	/// <summary>
-	/// The connection dropped during the login: the reason shows, and the start button is back to
-	/// tap again.
+	/// The connection dropped during the login: the buttons are back to tap again. A drop the
+	/// client made itself (net.call_self_disconn: the login was refused) keeps the reason shown;
+	/// any other shows sTagID.
 	/// </summary>
 	public static void	TouchGame(string sTagID)
 	{
 		M3UIGlue ui = M3UI2DParent.Find<M3UIGlue>();
 		if (ui == null || ui.DepthInBackground)
 			return;
+		
+		if (net.call_self_disconn)
+		{
+			ui.SetButtonsInst(true);
+			return;
+		}
 		
 		ui.Build();
 		
@@ -223,7 +245,14 @@ public class M3UIGlue : M3UI2DFrame
 		string str = mb.GetLangByTag(sTagID);
 		M3UIAck.GO_ack(str);
 		
-		TouchGame(sTagID);
+		M3UIGlue ui = M3UI2DParent.Find<M3UIGlue>();
+		if (ui == null || ui.DepthInBackground)
+			return;
+		
+		ui.Build();
+		
+		ui.TapPrompt.text = str;
+		M3CC_LABEL.SetTeLabelInst(ui.TapPrompt, true);
 	}
 	
 	//! The account did not exist (or the device may make no more): ChaID already holds the next one.

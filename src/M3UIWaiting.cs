@@ -83,8 +83,10 @@ public class M3UIWaiting : M3UI2DFrame
 	}
 	
 	/// <summary>
-	/// Logged in again after the connection was lost: the commands sent before will get no
-	/// answer, so none is awaited any more.
+	/// Logged in again (login.setstatus, any login after the first): the commands sent before
+	/// will get no answer, so none is awaited any more. A login made from the login screen (the
+	/// account or the server was changed in the game) loads the game scene, as the first login
+	/// does; a reconnect in the game stays where it is.
 	/// </summary>
 	public static void	RC_inWorking()
 	{
@@ -92,10 +94,14 @@ public class M3UIWaiting : M3UI2DFrame
 		ms_Lock.Clear();
 		
 		M3UIWaiting ui = M3UI2DParent.Find<M3UIWaiting>();
-		if (ui == null)
-			return;
+		if (ui != null)
+			ui.StopWaiting();
 		
-		ui.StopWaiting();
+		if (M3UI2DParent.Find<M3UIGlue>() != null)
+		{
+			HeroSData.SFistRoll = true;
+			Application.LoadLevel("Homeland");
+		}
 	}
 	
 	//=======================================================================
