@@ -51,7 +51,7 @@ public static class GCBetter
 	}
 
 	//! The value under key, or the type's default when there is none.
-	public static V	X_TryGetValue<K, V>(Dictionary<K, V> map, K key)
+	public static V	X_TryGetValue<K, V>(this Dictionary<K, V> map, K key)
 	{
 		V val;
 		map.TryGetValue(key, out val);

@@ -421,7 +421,7 @@ public class HordeData : MonoBehaviour
 			//成员信息
 			else if (st.byType3 == (int)_HORDE_OP.HORDE_OP_MAN)
 			{
-				GotmanMapPageMaxNum = Math.Max(1, st.byMaxPageNum4);
+				GotmanMapPageMaxNum = Math.Max(1, (int)st.byMaxPageNum4);
 				// A fresh dictionary for this page only; the previous page is dropped, not merged.
 				GotmanMap_per_page = new Dictionary<ulong, HordeManSCard>();
 			
@@ -456,7 +456,7 @@ public class HordeData : MonoBehaviour
 			//被邀请人信息
 			else if (st.byType3 == (int)_HORDE_OP.HORDE_OP_REQ)
 			{
-				MyReqPageMaxNum = Math.Max(1, st.byMaxPageNum4);
+				MyReqPageMaxNum = Math.Max(1, (int)st.byMaxPageNum4);
 
 				if(st.byNum5 > 0)
 				{
@@ -483,7 +483,7 @@ public class HordeData : MonoBehaviour
 			//ta人申请
 			else if (st.byType3 == (int)_HORDE_OP.HORDE_OP_APPLY)
 			{
-				HordeReqPageMaxNum = Math.Max(1, st.byMaxPageNum4);
+				HordeReqPageMaxNum = Math.Max(1, (int)st.byMaxPageNum4);
 
 				if(st.byNum5 > 0)
 				{

@@ -47,7 +47,7 @@ public class M3HordeBuildIntro : M3UI2DFrame
 		M3DemandAni[] tab = TeList.GetTab();
 		mb_horde_build buildT = null;
 		mb_fortress.horde_build_map.TryGetValue(mapId, out buildT);
-		HordeBuild fortrT = null;
+		HordeBuild fortrT = default(HordeBuild);
 		// A building not yet placed first shows the fortress level its slot needs.
 		bool up = FortressData.s_HordeBuildMap.TryGetValue(fortrId, out fortrT);
 		if (!up)

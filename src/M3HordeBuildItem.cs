@@ -87,7 +87,7 @@ public class M3HordeBuildItem : MonoBehaviour
 			return;
 		}
 		int fortrId = mb.PosAndIDToU16(buildT.nID, buildT.nPos);
-		HordeBuild fortrT = null;
+		HordeBuild fortrT = default(HordeBuild);
 		bool up = FortressData.s_HordeBuildMap.TryGetValue(fortrId, out fortrT);
 		if (!up)
 		{
@@ -117,7 +117,7 @@ public class M3HordeBuildItem : MonoBehaviour
 			return;
 		}
 		int fortrId = mb.PosAndIDToU16(buildT.nID, buildT.nPos);
-		HordeBuild fortrT = null;
+		HordeBuild fortrT = default(HordeBuild);
 		bool up = FortressData.s_HordeBuildMap.TryGetValue(fortrId, out fortrT);
 		M3CC_LABEL.PlayButtonSound();
 		M3HordeBuildIntro intro = M3UI2DParent.GetOrCreateFrame<M3HordeBuildIntro>();
@@ -148,7 +148,7 @@ public class M3HordeBuildItem : MonoBehaviour
 			return;
 		}
 		int fortrId = mb.PosAndIDToU16(buildT.nID, buildT.nPos);
-		HordeBuild fortrT = null;
+		HordeBuild fortrT = default(HordeBuild);
 		bool up = FortressData.s_HordeBuildMap.TryGetValue(fortrId, out fortrT);
 		if (!up)
 		{
@@ -218,7 +218,7 @@ public class M3HordeBuildItem : MonoBehaviour
 		mb_horde_build_app appNNN = null;
 		mb_fortress.horde_build_app_map.TryGetValue(nID, out appNNN);
 		int fortrId = mb.PosAndIDToU16(nID, nSitePos);
-		HordeBuild fortrT = null;
+		HordeBuild fortrT = default(HordeBuild);
 		bool HordeLead = HordeAnnounce.isHordeLeader(ChaID.szCharName);
 		bool up = FortressData.s_HordeBuildMap.TryGetValue(fortrId, out fortrT);
 		// Only a horde leader may place a building, and only while M3HordeBuildable.BuildItem is

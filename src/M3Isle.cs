@@ -437,7 +437,7 @@ public class M3Isle : M3UI2DFrame
 	{
 		foreach (TECombatASCard entry in CombatData.s_TeCombatAMap.Values)
 		{
-			Byte dbStatus = entry.byStatus6;
+			Byte dbStatus = (Byte)entry.byStatus6;
 			if (dbStatus == 4)
 			{
 				if (PosX == entry.wPosX4 && PosY == entry.wPosY5)

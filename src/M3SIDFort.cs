@@ -105,7 +105,7 @@ public class M3SIDFort :M3UI2DFrame
 		{ return ;	}
 		// The alliance building map is keyed by subtype and site position packed together.
 		int			PosAndId			=	mb.PosAndIDToU16(entry.bySubtype4,entry.bySitePos);
-		HordeBuild	main				=	null;
+		HordeBuild	main				=	default(HordeBuild);
 		bool			isInBase		=	FortressData.s_HordeBuildMap.TryGetValue(PosAndId,out main);
 	
 		M3CC_LABEL.PlayButtonSound();
@@ -135,7 +135,7 @@ public class M3SIDFort :M3UI2DFrame
 		if (entry == null)
 		{ return ;	}
 		int			PosAndId			=	mb.PosAndIDToU16(entry.bySubtype4,entry.bySitePos);
-		HordeBuild	main				=	null;
+		HordeBuild	main				=	default(HordeBuild);
 		bool			isInBase		=	FortressData.s_HordeBuildMap.TryGetValue(PosAndId,out main);
 		if (!isInBase)
 		{ return ;	}
@@ -251,7 +251,7 @@ public class M3SIDFort :M3UI2DFrame
 	bool		isInHorde		=	HordeAnnounce.isSameHorde(entry.szHordeName);
 	if (isInHorde)
 	{	int					PosAndId			=	mb.PosAndIDToU16(entry.bySubtype4,entry.bySitePos);
-		HordeBuild		main				=	null;
+		HordeBuild		main				=	default(HordeBuild);
 		bool					isInBase		=	FortressData.s_HordeBuildMap.TryGetValue(PosAndId,out main);
 		if (isInBase)
 		{	EndTimeSecs		=	entry.HordeBuildEndTimeSecs;

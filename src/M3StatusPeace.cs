@@ -106,7 +106,7 @@ public class M3StatusPeace : MonoBehaviour
 		//Create or Get
 		M3PropIntro frame	= M3UI2DParent.GetOrCreateFrame<M3PropIntro>();
 		if (frame == null) return;
-		int depthPannel					= M3UI2DParent.DEPTH_TOP3;
+		float depthPannel					= M3UI2DParent.DEPTH_TOP3;
 		
 		//Make sure ToTouch is on
 		M3GameTe.TouchProtect(true);

@@ -345,11 +345,11 @@ public class M3UIScout : M3UI2DFrame
 		M3GrabItem[] grabList_scout = TeGrab.GetTab();
 		// Index 0 is padding so that resource index 1..5 lines up with the grab item of the same
 		// index; grab items from index 6 on are hidden.
-		int[] iResArray = new int[]{0, ScoutData.s_ScoutPlayer.nMetal1, 
-									ScoutData.s_ScoutPlayer.nOil2,
-									ScoutData.s_ScoutPlayer.nSilicon3,
-									ScoutData.s_ScoutPlayer.nUranium4,
-									ScoutData.s_ScoutPlayer.nGold5};
+		int[] iResArray = new int[]{0, (int)ScoutData.s_ScoutPlayer.nMetal1, 
+									(int)ScoutData.s_ScoutPlayer.nOil2,
+									(int)ScoutData.s_ScoutPlayer.nSilicon3,
+									(int)ScoutData.s_ScoutPlayer.nUranium4,
+									(int)ScoutData.s_ScoutPlayer.nGold5};
 
 		int iCnt = 1;
 		int len = iResArray.Length;

@@ -865,7 +865,7 @@ public class MailData : MonoBehaviour
         CombatSCard.byCannon11 = newMail.byCannon28;
         CombatSCard.wUseItem7 = new int[2];
         CombatSCard.nCheckSum6 = (uint)newMail.nCheckSum20;
-        CombatSCard.nSeed = (uint)newMail.nSeed;
+        CombatSCard.nSeed = (int)newMail.nSeed;
         CombatSCard.SID_gamelvl = 0;
 
         CombatSCard.Clear();

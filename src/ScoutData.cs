@@ -18,9 +18,9 @@ public class ScoutData : MonoBehaviour
     public const int k_type_0 = 0;
 
     public static int s_ScoutType = ScoutData.k_type_0;
-    public static ScoutNPC s_ScoutNpc = null;
-    public static ScoutRes s_ScoutRes = null;
-    public static ScoutPlayer s_ScoutPlayer = null;
+    public static ScoutNPC s_ScoutNpc;
+    public static ScoutRes s_ScoutRes;
+    public static ScoutPlayer s_ScoutPlayer;
 
     public static ScoutDefense_hero s_ScoutHero = null;
     /// <summary>

@@ -490,9 +490,9 @@ public class xd_gameware
 
 	#region 配置与价格
 	/// <summary>
-	/// Config entry id of the cmndef table, or def when the table has no such entry.
+	/// Config entry id of the cmndef table, or def (0 when not given) when the table has no such entry.
 	/// </summary>
-	public static float GetCmndef(int id, float def)
+	public static float GetCmndef(int id, float def = 0f)
 	{
 		if (mb.cmndef_map.ContainsKey(id))
 		{

@@ -102,10 +102,9 @@ namespace DG.Tweening
 		}
 
 		/// <summary>
-		/// Moves the tween to toFull on its timeline (delay excluded), rendering it and firing onStart
-		/// (first time), onUpdate and onComplete. False when the tween failed (and must be killed).
+		/// Runs Startup once; from then on the settings are locked. False when it failed.
 		/// </summary>
-		internal bool Goto(float toFull, bool withCallbacks)
+		internal bool EnsureStartup()
 		{
 			if (!startupDone)
 			{
@@ -114,6 +113,17 @@ namespace DG.Tweening
 				startupDone = true;
 				creationLocked = true;
 			}
+			return true;
+		}
+
+		/// <summary>
+		/// Moves the tween to toFull on its timeline (delay excluded), rendering it and firing onStart
+		/// (first time), onUpdate and onComplete. False when the tween failed (and must be killed).
+		/// </summary>
+		internal bool Goto(float toFull, bool withCallbacks)
+		{
+			if (!EnsureStartup())
+				return false;
 			if (!playedOnce && withCallbacks)
 			{
 				playedOnce = true;
@@ -194,13 +204,8 @@ namespace DG.Tweening
 				elapsedDelay = delay;
 				delayComplete = true;
 			}
-			if (!startupDone)
-			{
-				if (!Startup())
-					return false;
-				startupDone = true;
-				creationLocked = true;
-			}
+			if (!EnsureStartup())
+				return false;
 			return Goto(fullPosition + deltaTime, true);
 		}
 

@@ -33,7 +33,7 @@ namespace DG.Tweening
 			if (Invalid(t) || t.loops < 0 || t.isComplete)
 				return;
 			t.delayComplete = true;
-			if (!t.Goto(t.fullDuration, true))
+			if (!t.EnsureStartup() || !t.Goto(t.fullDuration, true))
 			{
 				TweenManager.Despawn(t);
 				return;

@@ -1,0 +1,129 @@
+// Stand-in for the game's servers: the little a character keeps between its requests.
+using System.Collections.Generic;
+
+/// <summary>
+/// One character of an account in one world: its CharData (sent on every load, changed in place
+/// by the requests that set something in it), its buildings, ships, items, techs, tasks and mails.
+/// Tests may read and set all of it.
+/// </summary>
+public class GameServerChar
+{
+	public ulong qwCharID;
+	public string szName;
+	public string szAcct;
+	public int nWorldID;
+	public CharData data;
+	public string szHordeName = string.Empty;
+	public List<Build> builds = new List<Build>();
+	public SortedDictionary<ushort, int> ships = new SortedDictionary<ushort, int>();	//!< ship ID: count
+	public SortedDictionary<int, int> items = new SortedDictionary<int, int>();		//!< item ID: count
+	public SortedDictionary<int, byte> techs = new SortedDictionary<int, byte>();		//!< tech ID: level
+	public SortedDictionary<int, byte> tasks = new SortedDictionary<int, byte>();		//!< task ID: k_task_started or k_task_done
+	public List<GameServerMail> mails = new List<GameServerMail>();
+
+	public const byte k_task_started = 1;
+	public const byte k_task_done = 2;
+
+	public GameServerChar(ulong id, string name, string acct, int world, byte icon)
+	{
+		qwCharID = id;
+		szName = name;
+		szAcct = acct;
+		nWorldID = world;
+		data = new CharData();
+		data.byLevel3 = 1;
+		data.byIcon80 = icon;
+		data.byIconCreate114 = icon;
+		// a place of its own on the world map, from its ID
+		data.wPosX1 = (ushort)(id * 7 % 500);
+		data.wPosY2 = (ushort)(id * 13 % 500);
+	}
+
+	/// <summary>
+	/// Puts the building at its site at that level (a new one or the one already there).
+	/// </summary>
+	public void SetBuild(byte byBuildID, byte byPos, byte byLevel)
+	{
+		Build b = new Build();
+		b.byBuildID1 = byBuildID;
+		b.byPos2 = byPos;
+		b.byLevel3 = byLevel;
+		int i = builds.FindIndex(x => x.byPos2 == byPos);
+		if (i >= 0)
+		{
+			builds[i] = b;
+		}
+		else
+		{
+			builds.Add(b);
+		}
+	}
+
+	/// <summary>
+	/// Takes the building off its site; false when there was none.
+	/// </summary>
+	public bool DelBuild(byte byBuildID, byte byPos)
+	{
+		return builds.RemoveAll(x => x.byPos2 == byPos && x.byBuildID1 == byBuildID) > 0;
+	}
+
+	/// <summary>
+	/// Sets a tech's level, in CharData too for the techs it holds (TechSCard ids, see CharData).
+	/// </summary>
+	public void SetTech(int nTechID, byte byLevel)
+	{
+		techs[nTechID] = byLevel;
+		switch (nTechID)
+		{
+		case 1: data.byTechZLAttack45 = byLevel; break;
+		case 2: data.byTechZLLife46 = byLevel; break;
+		case 3: data.byTechQTAttack47 = byLevel; break;
+		case 4: data.byTechQTLife48 = byLevel; break;
+		case 5: data.byTechXYAttack49 = byLevel; break;
+		case 6: data.byTechXYLife50 = byLevel; break;
+		case 7: data.byTechHMAttack51 = byLevel; break;
+		case 8: data.byTechHMLife52 = byLevel; break;
+		case 15: data.byTechMetalGrow53 = byLevel; break;
+		case 16: data.byTechOilGrow54 = byLevel; break;
+		case 17: data.byTechSiliconGrow55 = byLevel; break;
+		case 18: data.byTechUraniumGrow56 = byLevel; break;
+		case 19: data.byTechGoldGrow57 = byLevel; break;
+		case 20: data.byTechCombatExp58 = byLevel; break;
+		case 22: data.byTechMoveSpeed59 = byLevel; break;
+		case 23: data.byTechBuildSpeed60 = byLevel; break;
+		case 25: data.byTechResGrow61 = byLevel; break;
+		case 26: data.byTechMadeSpeed98 = byLevel; break;
+		case 27: data.byTechJJAttack126 = byLevel; break;
+		case 28: data.byTechJJLife127 = byLevel; break;
+		}
+	}
+
+	public void AddShips(ushort wShipID, int n)
+	{
+		int have;
+		ships.TryGetValue(wShipID, out have);
+		ships[wShipID] = have + n;
+	}
+
+	public void AddItems(int nItemID, int n)
+	{
+		int have;
+		items.TryGetValue(nItemID, out have);
+		have += n;
+		if (have > 0)
+		{
+			items[nItemID] = have;
+		}
+		else
+		{
+			items.Remove(nItemID);
+		}
+	}
+
+	public int ItemCount(int nItemID)
+	{
+		int have;
+		items.TryGetValue(nItemID, out have);
+		return have;
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for the game's servers: one mail kept in a character's mailbox.
+
+/// <summary>
+/// A mail as the stand-in keeps it: sent as a MailList entry (with its title) in a list reply and as
+/// a Mail record (with its title and words) when opened.
+/// </summary>
+public class GameServerMail
+{
+	public ulong qwMailID;
+	public int nTime;			//!< seconds since 1970
+	public byte byType;			//!< cts_char_getmail_t.type: type_txt received, type_txt_send sent
+	public bool bReaded;
+	public string szName;		//!< the other side: the sender of a received mail, the addressee of a sent one
+	public byte[] title;
+	public byte[] words;
+}

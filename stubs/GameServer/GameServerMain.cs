@@ -1,0 +1,47 @@
+// Stand-in for the game's servers: the console program.
+using System;
+using System.Threading;
+
+/// <summary>
+/// dotnet run --project stubs/GameServer -- --port N [--http-port H] [--account NAME --password PW] [--version V]
+/// Runs the stand-in servers on 127.0.0.1 until stopped (Ctrl+C).
+/// </summary>
+public static class GameServerMain
+{
+	public static int Main(string[] args)
+	{
+		int port = 0;
+		int httpPort = 0;
+		string account = null;
+		string password = null;
+		string version = null;
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			switch (args[i])
+			{
+			case "--port": port = int.Parse(args[i + 1]); break;
+			case "--http-port": httpPort = int.Parse(args[i + 1]); break;
+			case "--account": account = args[i + 1]; break;
+			case "--password": password = args[i + 1]; break;
+			case "--version": version = args[i + 1]; break;
+			default:
+				Console.Error.WriteLine("unknown option " + args[i]);
+				return 2;
+			}
+		}
+		GameServer server = new GameServer(port, httpPort);
+		if (account != null)
+		{
+			server.AddAccount(account, password ?? string.Empty);
+		}
+		server.Version = version;
+		server.Start();
+		Console.WriteLine("game servers on " + GameServer.k_host + ":" + server.Port
+			+ ", update server on http://" + GameServer.k_host + ":" + server.HttpPort + "/update");
+		ManualResetEvent quit = new ManualResetEvent(false);
+		Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
+		quit.WaitOne();
+		server.Stop();
+		return 0;
+	}
+}

@@ -1,0 +1,695 @@
+// Stand-in for the game's servers: the game server's answers to the in-world commands (cts_char_*,
+// cts_map_*, cts_task_*, cts_horde_*, cts_combat_*), plain answers with no game rules.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+
+/// <summary>
+/// One dispatcher for the in-world commands. Each answer goes out as stc_gms_data followed by the
+/// reply struct of the same name as the request (cts_X_t: stc_X_rst_t, else stc_X_t) and, for some,
+/// the records it announces. A reply is filled the generic way: its command code, its rst_ok, then
+/// every field whose name (less its number) the request has, else CharData has; timers are new IDs
+/// that are done at once (nTimeout 0). The commands that change something (buildings, ships,
+/// techs, items, mails, chat, tasks, name, icon, alliance, account) change the character's state
+/// first, so that later replies and the next load show it.
+/// </summary>
+public static class GameServerWorld
+{
+	static Dictionary<byte, Type> s_requests;			//!< command code: cts_X_t
+	static Dictionary<Type, Type> s_replies = new Dictionary<Type, Type>();	//!< cts_X_t: stc_X_rst_t / stc_X_t
+	static Dictionary<Type, byte> s_replycodes = new Dictionary<Type, byte>();
+	static readonly string[] k_groups = { "cts_char_", "cts_map_", "cts_task_", "cts_horde_", "cts_combat_" };
+	static readonly object s_typelock = new object();
+
+	/// <summary>
+	/// Answers one in-world request (req starts with its cts command byte).
+	/// </summary>
+	public static void Answer(GameServer server, GameServerSession session, byte[] req)
+	{
+		GameServerChar ch = session.Char;
+		if (ch == null)
+		{
+			return;
+		}
+		Type reqtype = RequestType(req[0]);
+		if (reqtype == null)
+		{
+			return;
+		}
+		Type rsttype = ReplyType(reqtype);
+		object request = ReadBoxed(reqtype, req, 0);
+		int tail = xd_gameware_size(reqtype);		// where the request's own trailing bytes start
+		string name = reqtype.Name.Substring(0, reqtype.Name.Length - 2);
+
+		if (name == "cts_char_load")
+		{
+			SendLoad(server, session, ch, (cts_char_load_t)request);
+			return;
+		}
+		if (name == "cts_map_chat")
+		{
+			Chat(server, session, ch, (cts_map_chat_t)request, req, tail);
+			return;
+		}
+		if (rsttype == null)
+		{
+			return;
+		}
+		object reply = Fill(server, ch, request, rsttype);
+		List<byte[]> extra = new List<byte[]>();
+		lock (server.m_lock)
+		{
+			Apply(server, ch, name, request, req, tail, reply, extra);
+		}
+		List<byte[]> parts = new List<byte[]>();
+		parts.Add(new byte[] { (byte)stc.stc_gms_data });
+		parts.Add(Pack(rsttype, reply));
+		parts.AddRange(extra);
+		session.Send(GameServerSession.Concat(parts));
+	}
+
+	//---------------------------------------------------
+	// what the commands change
+	static void Apply(GameServer server, GameServerChar ch, string name, object request, byte[] req, int tail, object reply, List<byte[]> extra)
+	{
+		switch (name)
+		{
+		case "cts_char_addbuild":
+			{
+				cts_char_addbuild_t r = (cts_char_addbuild_t)request;
+				ch.SetBuild(r.byBuildID2, r.byPos3, r.byLevel4);
+				ch.data.qwBuildTEID122 = 0;
+			}
+			break;
+		case "cts_char_delbuild":
+			{
+				cts_char_delbuild_t r = (cts_char_delbuild_t)request;
+				if (!ch.DelBuild(r.byBuildID2, r.byPos3))
+				{
+					SetRst(reply, "rst_null");
+				}
+			}
+			break;
+		case "cts_char_madeship":
+			{
+				cts_char_madeship_t r = (cts_char_madeship_t)request;
+				ch.AddShips(r.wShipID3, r.wNum4);
+			}
+			break;
+		case "cts_char_addtech":
+			{
+				cts_char_addtech_t r = (cts_char_addtech_t)request;
+				ch.SetTech(r.nTechID2, r.byLevel3);
+			}
+			break;
+		case "cts_char_buyitem":
+			{
+				cts_char_buyitem_t r = (cts_char_buyitem_t)request;
+				ch.AddItems(r.nItemID2, r.byUse4 != 0 ? 0 : r.wNum3);
+			}
+			break;
+		case "cts_char_useitem":
+			{
+				cts_char_useitem_t r = (cts_char_useitem_t)request;
+				if (ch.ItemCount(r.nItemID2) > 0)
+				{
+					ch.AddItems(r.nItemID2, -1);
+				}
+				else
+				{
+					SetRst(reply, "rst_null");
+				}
+			}
+			break;
+		case "cts_char_seticon":
+			ch.data.byIcon80 = ((cts_char_seticon_t)request).byIcon2;
+			break;
+		case "cts_char_rename":
+			{
+				string newname = xd_gameware.BytesToStr(((cts_char_rename_t)request).szName3);
+				if (newname == ch.szName)
+				{
+					SetRst(reply, "rst_same");
+				}
+				else if (newname.Length == 0)
+				{
+					SetRst(reply, "rst_err");
+				}
+				else if (server.m_chars.Exists(c => c.nWorldID == ch.nWorldID && c.szName == newname))
+				{
+					SetRst(reply, "rst_used");
+				}
+				else
+				{
+					ch.szName = newname;
+				}
+			}
+			break;
+		case "cts_task_start":
+			{
+				cts_task_start_t r = (cts_task_start_t)request;
+				if (r.byOP2 == (byte)cts_task_start_t.op.op_start)
+				{
+					ch.tasks[r.nTaskID3] = GameServerChar.k_task_started;
+				}
+				else
+				{
+					ch.tasks.Remove(r.nTaskID3);
+				}
+			}
+			break;
+		case "cts_task_fin":
+			ch.tasks[((cts_task_fin_t)request).nTaskID2] = GameServerChar.k_task_done;
+			break;
+		case "cts_horde_create":
+			{
+				cts_horde_create_t r = (cts_horde_create_t)request;
+				if (ch.data.qwHordeID91 != 0)
+				{
+					SetRst(reply, "rst_horde");
+				}
+				else
+				{
+					ch.data.qwHordeID91 = server.NewID();
+					ch.data.byHordeLevel92 = 1;
+					ch.szHordeName = xd_gameware.BytesToStr(r.szHordeName3);
+					SetField(reply, "qwHordeID", ch.data.qwHordeID91);
+				}
+			}
+			break;
+		case "cts_char_addmail":
+			AddMail(server, ch, (cts_char_addmail_t)request, req, tail, reply);
+			break;
+		case "cts_char_getmaillist":
+			MailList(ch, (cts_char_getmaillist_t)request, reply, extra);
+			break;
+		case "cts_char_getmail":
+			GetMail(ch, (cts_char_getmail_t)request, reply, extra);
+			break;
+		case "cts_char_bindmail":
+			{
+				cts_char_bindmail_t r = (cts_char_bindmail_t)request;
+				string mail = Encoding.UTF8.GetString(req, tail, Math.Min(r.bySize4, Math.Max(0, req.Length - tail)));
+				string pass = xd_gameware.BytesToStr(r.szPass3);
+				GameServer.Account a;
+				server.m_accounts.TryGetValue(ch.szAcct, out a);
+				if (a == null || !a.bGuest)
+				{
+					SetRst(reply, "rst_bind");
+				}
+				else if (mail.Length == 0 || server.m_accounts.ContainsKey(mail))
+				{
+					SetRst(reply, "rst_mail");
+				}
+				else
+				{
+					// the guest account becomes the named one, with its characters
+					server.m_accounts.Remove(a.szName);
+					foreach (GameServerChar c in server.m_chars)
+					{
+						if (c.szAcct == a.szName)
+						{
+							c.szAcct = mail;
+						}
+					}
+					a.szName = mail;
+					a.szPassword = pass;
+					a.bGuest = false;
+					server.m_accounts[mail] = a;
+				}
+			}
+			break;
+		case "cts_char_repass":
+			{
+				cts_char_repass_t r = (cts_char_repass_t)request;
+				GameServer.Account a;
+				server.m_accounts.TryGetValue(ch.szAcct, out a);
+				string newpass = xd_gameware.BytesToStr(r.szNewPass5);
+				if (newpass.Length == 0)
+				{
+					SetRst(reply, "rst_passnull");
+				}
+				else if (a == null || a.szPassword != xd_gameware.BytesToStr(r.szOldPass3))
+				{
+					SetRst(reply, "rst_passerr");
+				}
+				else
+				{
+					a.szPassword = newpass;
+				}
+			}
+			break;
+		}
+	}
+
+	//---------------------------------------------------
+	// the character load: stc_char_load_rst_t, the CharData, then the records its counts announce,
+	// in the order of the counts (the kinds kept here: buildings, ships, items)
+	static void SendLoad(GameServer server, GameServerSession session, GameServerChar ch, cts_char_load_t req)
+	{
+		List<byte[]> parts = new List<byte[]>();
+		stc_char_load_rst_t rst = new stc_char_load_rst_t();
+		rst.byCmd1 = (byte)stc.stc_char_load_rst;
+		rst.byRst2 = (sbyte)stc_char_load_rst_t.rst.rst_ok;
+		rst.byMode3 = req.byMode3;
+		parts.Add(new byte[] { (byte)stc.stc_gms_data });
+		lock (server.m_lock)
+		{
+			rst.nClientID4 = (int)ch.qwCharID;
+			rst.byBuildNum5 = (byte)ch.builds.Count;
+			rst.byShipNum7 = (byte)ch.ships.Count;
+			rst.byItemNum12 = (byte)ch.items.Count;
+			ch.data.nServerTick81 = (int)GameServer.Now();
+			parts.Add(xd_pack.StructToByte(rst));
+			parts.Add(xd_pack.StructToByte(ch.data));
+			foreach (Build b in ch.builds)
+			{
+				parts.Add(xd_pack.StructToByte(b));
+			}
+			foreach (KeyValuePair<ushort, int> s in ch.ships)
+			{
+				Ship ship = new Ship();
+				ship.wShipID1 = s.Key;
+				ship.wNum2 = (ushort)s.Value;
+				parts.Add(xd_pack.StructToByte(ship));
+			}
+			foreach (KeyValuePair<int, int> i in ch.items)
+			{
+				Item item = new Item();
+				item.nItemID1 = i.Key;
+				item.wNum2 = (ushort)i.Value;
+				parts.Add(xd_pack.StructToByte(item));
+			}
+		}
+		session.Send(GameServerSession.Concat(parts));
+	}
+
+	//---------------------------------------------------
+	// chat: type_getlast gives the world's last lines to the asker; a line said goes to the world,
+	// to the alliance, or to the one whispered to (and back to the speaker), as stc_map_chat_t with
+	// one Chat and its text
+	static void Chat(GameServer server, GameServerSession session, GameServerChar ch, cts_map_chat_t req, byte[] msg, int tail)
+	{
+		stc_map_chat_t rst = new stc_map_chat_t();
+		rst.byCmd1 = (byte)stc.stc_map_chat;
+		rst.byRst2 = 0;
+		if (req.byType2 == (byte)cts_map_chat_t.type.type_getlast)
+		{
+			List<byte[]> parts = new List<byte[]>();
+			lock (server.m_lock)
+			{
+				List<KeyValuePair<Chat, byte[]>> lines;
+				server.m_chat.TryGetValue(ch.nWorldID, out lines);
+				rst.wNum3 = (ushort)(lines == null ? 0 : lines.Count);
+				parts.Add(new byte[] { (byte)stc.stc_gms_data });
+				parts.Add(xd_pack.StructToByte(rst));
+				if (lines != null)
+				{
+					foreach (KeyValuePair<Chat, byte[]> l in lines)
+					{
+						parts.Add(xd_pack.StructToByte(l.Key));
+						parts.Add(l.Value);
+					}
+				}
+			}
+			session.Send(GameServerSession.Concat(parts));
+			return;
+		}
+		int n = Math.Min(req.bySize5, Math.Max(0, msg.Length - tail));
+		byte[] text = new byte[n];
+		Array.Copy(msg, tail, text, 0, n);
+		Chat line = new Chat();
+		line.nTime2 = (int)GameServer.Now();
+		line.szName4 = xd_gameware.StrToBytes(ch.szName);
+		line.bySize5 = (byte)n;
+		string to = xd_gameware.BytesToStr(req.szName4);
+		if (req.byType2 == (byte)cts_map_chat_t.type.type_horde)
+		{
+			line.qwChannel1 = ch.data.qwHordeID91;
+		}
+		else if (req.byType2 == (byte)cts_map_chat_t.type.type_whisper)
+		{
+			line.qwChannel1 = unchecked((ulong)-1L);
+		}
+		rst.wNum3 = 1;
+		byte[] body = GameServerSession.Concat(new List<byte[]> {
+			new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(rst), xd_pack.StructToByte(line), text });
+
+		List<GameServerSession> hearers = new List<GameServerSession>();
+		lock (server.m_lock)
+		{
+			if (req.byType2 == (byte)cts_map_chat_t.type.type_world)
+			{
+				List<KeyValuePair<Chat, byte[]>> lines;
+				if (!server.m_chat.TryGetValue(ch.nWorldID, out lines))
+				{
+					lines = new List<KeyValuePair<Chat, byte[]>>();
+					server.m_chat[ch.nWorldID] = lines;
+				}
+				lines.Add(new KeyValuePair<Chat, byte[]>(line, text));
+				if (lines.Count > GameServer.k_chatkept)
+				{
+					lines.RemoveAt(0);
+				}
+			}
+			foreach (GameServerSession s in server.m_sessions)
+			{
+				if (s == session)
+				{
+					hearers.Add(s);
+					continue;
+				}
+				if (s.WorldID != ch.nWorldID)
+				{
+					continue;
+				}
+				GameServerChar other = s.Char;
+				if (other == null)
+				{
+					continue;
+				}
+				bool hears = req.byType2 == (byte)cts_map_chat_t.type.type_world
+					|| (req.byType2 == (byte)cts_map_chat_t.type.type_horde && other.data.qwHordeID91 != 0 && other.data.qwHordeID91 == ch.data.qwHordeID91)
+					|| (req.byType2 == (byte)cts_map_chat_t.type.type_whisper && other.szName == to);
+				if (hears)
+				{
+					hearers.Add(s);
+				}
+			}
+		}
+		foreach (GameServerSession s in hearers)
+		{
+			s.Send(body);
+		}
+	}
+
+	//---------------------------------------------------
+	// mail: a text mail lands in the addressee's box (type_txt) and in the sender's (type_txt_send)
+	static void AddMail(GameServer server, GameServerChar ch, cts_char_addmail_t req, byte[] msg, int tail, object reply)
+	{
+		string to = xd_gameware.BytesToStr(req.szName3);
+		GameServerChar other = server.m_chars.Find(c => c.nWorldID == ch.nWorldID && c.szName == to);
+		if (other == null)
+		{
+			SetRst(reply, "rst_null");
+			return;
+		}
+		if (other == ch)
+		{
+			SetRst(reply, "rst_self");
+			return;
+		}
+		byte[] title = Slice(msg, tail, req.byTitleSize4);
+		byte[] words = Slice(msg, tail + title.Length, req.byWordSize5);
+		GameServerMail got = new GameServerMail();
+		got.qwMailID = server.NewID();
+		got.nTime = (int)GameServer.Now();
+		got.byType = (byte)cts_char_getmail_t.type.type_txt;
+		got.szName = ch.szName;
+		got.title = title;
+		got.words = words;
+		other.mails.Add(got);
+		GameServerMail sent = new GameServerMail();
+		sent.qwMailID = server.NewID();
+		sent.nTime = got.nTime;
+		sent.byType = (byte)cts_char_getmail_t.type.type_txt_send;
+		sent.bReaded = true;
+		sent.szName = other.szName;
+		sent.title = title;
+		sent.words = words;
+		ch.mails.Add(sent);
+		SetField(reply, "qwMailID", sent.qwMailID);
+	}
+
+	static List<GameServerMail> MailsOfType(GameServerChar ch, byte byType)
+	{
+		return ch.mails.FindAll(m => m.byType == byType
+			|| (byType == (byte)cts_char_getmaillist_t.type.type_combat && m.byType < (byte)cts_char_getmaillist_t.type.type_txt));
+	}
+
+	static void MailList(GameServerChar ch, cts_char_getmaillist_t req, object reply, List<byte[]> extra)
+	{
+		List<GameServerMail> all = MailsOfType(ch, req.byType2);
+		all.Reverse();	// newest first
+		int per = Math.Max(1, (int)req.byPageNum3);
+		int first = req.byPageIdx4 * per;
+		int n = Math.Max(0, Math.Min(per, all.Count - first));
+		SetField(reply, "nMaxPageNum", (all.Count + per - 1) / per);
+		SetField(reply, "byNum", n);
+		SetField(reply, "byType", req.byType2);
+		SetField(reply, "wTotalNum", all.Count);
+		SetField(reply, "wUnreadedNum", all.FindAll(m => !m.bReaded).Count);
+		for (int i = first; i < first + n; ++i)
+		{
+			GameServerMail m = all[i];
+			MailList e = new MailList();
+			e.qwMailID1 = m.qwMailID;
+			e.nTime2 = m.nTime;
+			e.byType3 = m.byType;
+			e.byReaded4 = (byte)(m.bReaded ? 1 : 0);
+			e.szName6 = xd_gameware.StrToBytes(m.szName);
+			e.wTitleSize8 = (ushort)m.title.Length;
+			extra.Add(xd_pack.StructToByte(e));
+			extra.Add(m.title);
+		}
+	}
+
+	static void GetMail(GameServerChar ch, cts_char_getmail_t req, object reply, List<byte[]> extra)
+	{
+		GameServerMail m = ch.mails.Find(x => x.qwMailID == req.qwMailID5);
+		SetField(reply, "byType", req.byType2);
+		SetField(reply, "qwMailID", req.qwMailID5);
+		if (m == null)
+		{
+			SetField(reply, "byNum", 0);
+			SetField(reply, "nMaxPageNum", 0);
+			return;
+		}
+		m.bReaded = true;
+		SetField(reply, "byNum", 1);
+		SetField(reply, "nMaxPageNum", 1);
+		Mail e = new Mail();
+		e.qwMailID1 = m.qwMailID;
+		e.nTime2 = m.nTime;
+		e.byType3 = m.byType;
+		e.byReaded4 = 1;
+		e.szName6 = xd_gameware.StrToBytes(m.szName);
+		e.wTitleSize9 = (ushort)m.title.Length;
+		e.wDataSize10 = (ushort)m.words.Length;
+		extra.Add(xd_pack.StructToByte(e));
+		extra.Add(m.title);
+		extra.Add(m.words);
+	}
+
+	//---------------------------------------------------
+	// the generic reply
+	static object Fill(GameServer server, GameServerChar ch, object request, Type rsttype)
+	{
+		object reply = Activator.CreateInstance(rsttype);
+		Dictionary<string, FieldInfo> reqfields = Stems(request.GetType());
+		Dictionary<string, FieldInfo> charfields = Stems(typeof(CharData));
+		object chardata;
+		lock (server.m_lock)
+		{
+			chardata = ch.data;
+		}
+		foreach (FieldInfo f in Fields(rsttype))
+		{
+			string stem = Stem(f.Name);
+			FieldInfo from;
+			if (stem == "byCmd")
+			{
+				f.SetValue(reply, s_replycodes[rsttype]);
+			}
+			else if (stem == "byRst")
+			{
+				f.SetValue(reply, Convert(RstValue(rsttype, "rst_ok"), f.FieldType));
+			}
+			else if (reqfields.TryGetValue(stem, out from) && Copyable(from.FieldType, f.FieldType))
+			{
+				f.SetValue(reply, Convert(from.GetValue(request), f.FieldType));
+			}
+			else if (charfields.TryGetValue(stem, out from) && Copyable(from.FieldType, f.FieldType))
+			{
+				f.SetValue(reply, Convert(from.GetValue(chardata), f.FieldType));
+			}
+			else if (stem == "qwTEID" || stem == "qwCombatID")
+			{
+				f.SetValue(reply, Convert(server.NewID(), f.FieldType));
+			}
+		}
+		return reply;
+	}
+
+	//! The value of a member of the reply's rst enum; 0 when it has no such member.
+	static long RstValue(Type rsttype, string member)
+	{
+		Type e = rsttype.GetNestedType("rst");
+		if (e != null && Enum.IsDefined(e, member))
+		{
+			return System.Convert.ToInt64(Enum.Parse(e, member));
+		}
+		return 0;
+	}
+
+	static void SetRst(object reply, string member)
+	{
+		SetField(reply, "byRst", RstValue(reply.GetType(), member));
+	}
+
+	//! Sets the field of that name (less its number) of a boxed reply.
+	static void SetField(object reply, string stem, object value)
+	{
+		FieldInfo f;
+		if (Stems(reply.GetType()).TryGetValue(stem, out f))
+		{
+			f.SetValue(reply, Convert(value, f.FieldType));
+		}
+	}
+
+	static bool Copyable(Type from, Type to)
+	{
+		if (from.IsArray || to.IsArray)
+		{
+			return from == to;
+		}
+		return from.IsPrimitive && to.IsPrimitive;
+	}
+
+	//! A number to the field's type, keeping its low bytes (as a cast in the game's code does).
+	static object Convert(object v, Type t)
+	{
+		if (v == null || v.GetType() == t || t.IsArray)
+		{
+			return v;
+		}
+		long l = v is ulong ? unchecked((long)(ulong)v) : System.Convert.ToInt64(v);
+		switch (Type.GetTypeCode(t))
+		{
+		case TypeCode.Byte: return unchecked((byte)l);
+		case TypeCode.SByte: return unchecked((sbyte)l);
+		case TypeCode.Int16: return unchecked((short)l);
+		case TypeCode.UInt16: return unchecked((ushort)l);
+		case TypeCode.Int32: return unchecked((int)l);
+		case TypeCode.UInt32: return unchecked((uint)l);
+		case TypeCode.Int64: return l;
+		case TypeCode.UInt64: return unchecked((ulong)l);
+		case TypeCode.Boolean: return l != 0;
+		case TypeCode.Single: return (float)l;
+		case TypeCode.Double: return (double)l;
+		}
+		return v;
+	}
+
+	static FieldInfo[] Fields(Type t)
+	{
+		FieldInfo[] fs = t.GetFields(BindingFlags.Instance | BindingFlags.Public);
+		Array.Sort(fs, (a, b) => a.MetadataToken.CompareTo(b.MetadataToken));
+		return fs;
+	}
+
+	static Dictionary<string, FieldInfo> Stems(Type t)
+	{
+		Dictionary<string, FieldInfo> d = new Dictionary<string, FieldInfo>();
+		foreach (FieldInfo f in Fields(t))
+		{
+			d[Stem(f.Name)] = f;
+		}
+		return d;
+	}
+
+	//! A field's name less the number that ends it (nItemID3 -> nItemID).
+	static string Stem(string name)
+	{
+		int i = name.Length;
+		while (i > 0 && char.IsDigit(name[i - 1]))
+		{
+			--i;
+		}
+		return name.Substring(0, i);
+	}
+
+	//---------------------------------------------------
+	// the game's own types, found by name
+	static Type RequestType(byte code)
+	{
+		lock (s_typelock)
+		{
+			if (s_requests == null)
+			{
+				s_requests = new Dictionary<byte, Type>();
+				Assembly game = typeof(cts_char_load_t).Assembly;
+				foreach (string n in Enum.GetNames(typeof(cts)))
+				{
+					if (!Array.Exists(k_groups, g => n.StartsWith(g)))
+					{
+						continue;
+					}
+					Type t = game.GetType(n + "_t");
+					if (t != null)
+					{
+						s_requests[(byte)(int)Enum.Parse(typeof(cts), n)] = t;
+					}
+				}
+			}
+			Type found;
+			s_requests.TryGetValue(code, out found);
+			return found;
+		}
+	}
+
+	static Type ReplyType(Type reqtype)
+	{
+		lock (s_typelock)
+		{
+			Type found;
+			if (s_replies.TryGetValue(reqtype, out found))
+			{
+				return found;
+			}
+			Assembly game = reqtype.Assembly;
+			string stem = "stc_" + reqtype.Name.Substring(4, reqtype.Name.Length - 6);	// cts_X_t -> stc_X
+			foreach (string n in new string[] { stem + "_rst", stem })
+			{
+				Type t = game.GetType(n + "_t");
+				object code;
+				if (t != null && Enum.TryParse(typeof(stc), n, out code))
+				{
+					found = t;
+					s_replycodes[t] = (byte)(int)code;
+					break;
+				}
+			}
+			s_replies[reqtype] = found;
+			return found;
+		}
+	}
+
+	static int xd_gameware_size(Type t)
+	{
+		return (int)typeof(xd_gameware).GetMethod("getsize").MakeGenericMethod(t).Invoke(null, null);
+	}
+
+	static object ReadBoxed(Type t, byte[] msg, int at)
+	{
+		MethodInfo m = typeof(GameServerSession).GetMethod("Read", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(t);
+		return m.Invoke(null, new object[] { msg, at });
+	}
+
+	static byte[] Pack(Type t, object obj)
+	{
+		return (byte[])typeof(xd_pack).GetMethod("StructToByte").MakeGenericMethod(t).Invoke(null, new object[] { obj });
+	}
+
+	static byte[] Slice(byte[] msg, int at, int n)
+	{
+		n = Math.Max(0, Math.Min(n, msg.Length - at));
+		byte[] rst = new byte[n];
+		if (n > 0)
+		{
+			Array.Copy(msg, at, rst, 0, n);
+		}
+		return rst;
+	}
+}
