@@ -50,6 +50,7 @@ public static class Program
 		}
 
 		// the player's settings: where the game keeps its files, and a portrait phone's screen
+		Application.RegisterLogCallback((c, s, t) => { if (t == LogType.Exception) Console.Error.WriteLine(s); });
 		Player.DataFolder = data;
 		Screen.SetResolution(M3UI2DParent.MANUAL_WIDTH, M3UI2DParent.MANUAL_HEIGHT, true);
 		Scenes.SetServer(host, port);
@@ -78,7 +79,7 @@ public static class Program
 				}
 				catch (Exception e)
 				{
-					Debug.LogException(e);
+					UnityEngine.Debug.LogException(e);
 				}
 			}
 

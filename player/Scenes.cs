@@ -2,6 +2,7 @@
 // server the game talks to, and the phone's screen in text.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -167,8 +168,8 @@ public static class Scenes
 	//=======================================================================
 	/// <summary>
 	/// What the screen shows: each frame that is up (nearest first), and what is shown outside frames (the M3UIAck
-	/// popup); under each, its labels with their text, its inputs and the objects a tap acts on, each with the path
-	/// that GameObject.Find takes.
+	/// popup); under each, its labels with their text, its inputs, its bars (UISlider: how far the launcher got) and
+	/// the objects a tap acts on, each with the path that GameObject.Find takes.
 	/// </summary>
 	public static string	Show()
 	{
@@ -204,6 +205,9 @@ public static class Scenes
 		UIInput input = t.GetComponent<UIInput>();
 		if (input != null && input.enabled)
 			sb.Append("  input   ").Append(path).Append("  \"").Append(input.text).Append("\"\n");
+		UISlider slider = t.GetComponent<UISlider>();
+		if (slider != null && slider.enabled)
+			sb.Append("  bar     ").Append(path).Append("  ").Append(slider.sliderValue.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
 		if (Tappable(t.gameObject))
 			sb.Append("  button  ").Append(path).Append('\n');
 

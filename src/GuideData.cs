@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The guide's steps and where the player is in them. A step (mb_guide_app, tables "guide_app"
 /// for the first-play tutorial and "newbie_app" for the later newbie guides) is keyed by its szID,
 /// "guide_N", and names the step after it (szNextID). k_GUIDE_POINT is the step now shown; the
-/// tutorial's point is kept per character as the number N (SaveGuidePoint), so a new session goes
+/// tutorial's point is kept on the device as the number N (SaveGuidePoint), so a new session goes
 /// on where the last one stopped. The tutorial runs in series, each the steps of one Guide* class;
 /// a series starts at a step whose guideIndex names it (DOGuideGotPoint).
 /// </summary>
@@ -32,7 +32,7 @@ public static class GuideData
 	public const int k_series_commandcenter	= 6;
 
 	const string k_guide_prefix = "guide_";
-	const string k_guide_prefs = "GUIDE:{0}";
+	const string k_guide_file = "user/guide.txt";
 
 	static List<EventDelegate> onGotoGuide = new List<EventDelegate>();
 	static te_t mGuideTe = null;
@@ -48,19 +48,22 @@ public static class GuideData
 
 	#region 指引点 (the tutorial point)
 	/// <summary>
-	/// Keeps the tutorial point of the character (ChaID.qwCharID); 0 ends the tutorial.
+	/// Keeps the tutorial point in the cache's user/guide.txt (the number N), where the launcher
+	/// also reads it (M3GlueRoot.GLUE_GetGuidePoint); 0 ends the tutorial.
 	/// </summary>
 	public static void SaveGuidePoint(int nPoint)
 	{
-		PlayerPrefs.SetInt(string.Format(k_guide_prefs, ChaID.qwCharID), nPoint);
+		xd_gameware.WriteFile(k_guide_file, nPoint.ToString());
 	}
 
 	/// <summary>
-	/// The step the character's tutorial is at ("guide_N"), or empty when it is over or never began.
+	/// The step the tutorial is at ("guide_N"), or empty when it is over or never began.
 	/// </summary>
 	public static string GetGuidePoint()
 	{
-		int n = PlayerPrefs.GetInt(string.Format(k_guide_prefs, ChaID.qwCharID), 0);
+		string str = xd_gameware.ReadFile(k_guide_file, false, true);
+		int n = 0;
+		int.TryParse(str, out n);
 		if (n < 1)
 		{
 			return string.Empty;
@@ -317,12 +320,14 @@ public static class GuideData
 
 	#region 位置 (positions)
 	/// <summary>
-	/// The device's screen as a number: its height at a width of 320 (480 for 2:3, 512 for 10:16,
-	/// 568 for 16:9), for the layouts that differ with the screen's shape.
+	/// The device's screen as a number: its long side at a short side of 320 (480 for 2:3, 512
+	/// for 10:16, 568 for 16:9), for the layouts that differ with the screen's shape.
 	/// </summary>
 	public static int GetGuideDevType()
 	{
-		return Mathf.RoundToInt(320f * Screen.height / Mathf.Max(1, Screen.width));
+		int lo = Mathf.Max(1, Mathf.Min(Screen.width, Screen.height));
+		int hi = Mathf.Max(Screen.width, Screen.height);
+		return Mathf.RoundToInt(320f * hi / lo);
 	}
 
 	/// <summary>

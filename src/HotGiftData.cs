@@ -31,6 +31,10 @@ public class HotGiftData : MonoBehaviour
 		net.Send(req);
 	}
 
+	/// <summary>
+	/// On success the listener goes on with the purchase; a refusal (bought the most times,
+	/// unknown purchase, event over) is shown and the purchase is not made.
+	/// </summary>
 	public static void AckTryIAPRst(byte[] data)
 	{
 		stc_char_tryiap_rst_t rst = xd_pack.ByteToStruct<stc_char_tryiap_rst_t>(data, 1);
@@ -40,10 +44,6 @@ public class HotGiftData : MonoBehaviour
 			{
 				onAckTryIAPRst.Execute();
 			}
-		}
-		else if (rst.byRst2 == (int)stc_char_tryiap_rst_t.rst.rst_max)
-		{
-			M3UIAck.GO_ack(mb.GetLangByTag("today typeGive is max"));
 		}
 		else
 		{

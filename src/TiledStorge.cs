@@ -63,6 +63,14 @@ public class TiledStorge : MonoBehaviour
 		InitSlots();
 	}
 
+	/// <summary>
+	/// Every slot has run its Awake by now, so the first view can be drawn.
+	/// </summary>
+	void Start()
+	{
+		ForceSetUpdateAll();
+	}
+
 	void OnDestroy()
 	{
 		if (sInst == this)

@@ -82,13 +82,13 @@ public class UpgradeData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// rst_ok (1): done, the gems wGem3 are taken off; rst_te (0): the timer was gone already;
-	/// rst_gem (-2): not enough gems. The callback runs on rst_ok only.
+	/// rst_ok (1) and rst_te (0, the timer had ended already) both leave the timer finished: the
+	/// gems wGem3 are taken off and the callback runs; rst_gem (-2): not enough gems.
 	/// </summary>
 	public static void AckTEBuildFiniteRst(byte[] data)
 	{
 		stc_char_finte_rst_t rst = xd_pack.ByteToStruct<stc_char_finte_rst_t>(data, 1);
-		if (rst.byRst2 == (sbyte)stc_char_finte_rst_t.rst.rst_ok)
+		if (rst.byRst2 >= (sbyte)stc_char_finte_rst_t.rst.rst_te)
 		{
 			if (rst.wGem3 > 0)
 			{
@@ -124,13 +124,13 @@ public class UpgradeData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// rst_ok (1): cancelled, the callback runs; rst_te (0): no such timer; rst_lock (-2): it can
-	/// not be cancelled any more.
+	/// rst_ok (1) and rst_te (0, the timer was gone already) both leave the timer gone, so the
+	/// callback runs; rst_lock (-2): it can not be cancelled any more.
 	/// </summary>
 	public static void AckTEBuildCancelRst(byte[] data)
 	{
 		stc_char_cancelte_rst_t rst = xd_pack.ByteToStruct<stc_char_cancelte_rst_t>(data, 1);
-		if (rst.byRst2 == (sbyte)stc_char_cancelte_rst_t.rst.rst_ok)
+		if (rst.byRst2 >= (sbyte)stc_char_cancelte_rst_t.rst.rst_te)
 		{
 			if (onAckTEBuildCancelRst != null)
 			{

@@ -9,10 +9,11 @@ using System.Security.Cryptography;
 using System.Threading;
 
 /// <summary>
-/// Listens on 127.0.0.1:Port for the game's TCP links (the login, queue and world steps all come
-/// to this one port: the first message of a link says which step it is) and on
-/// 127.0.0.1:HttpPort for the update requests. Keeps the accounts, the characters of each world
-/// and the chat lines in memory. Port 0 takes any free port; Port and HttpPort give the ports taken.
+/// Listens on 127.0.0.1:Port, TCP and UDP. The game's links (the login, queue and world steps) all
+/// come to this one port, the first message of a link says which step it is; an HTTP request on it
+/// goes to the update server (GameServerHttp), and a UDP datagram gets the portal's ping answer.
+/// Keeps the accounts, the characters of each world and the chat lines in memory. Port 0 takes any
+/// free port; Port gives the port taken once started.
 /// </summary>
 public class GameServer
 {
@@ -48,7 +49,6 @@ public class GameServer
 	public string Version = null;
 
 	public int Port { get { return m_port; } }
-	public int HttpPort { get { return m_http.Port; } }
 
 	internal readonly object m_lock = new object();
 	internal Dictionary<string, Account> m_accounts = new Dictionary<string, Account>();
@@ -67,14 +67,10 @@ public class GameServer
 	long m_nextid = 1000;
 	int m_guests = 0;
 
-	public GameServer(int port) : this(port, 0)
-	{
-	}
-
-	public GameServer(int port, int httpPort)
+	public GameServer(int port)
 	{
 		m_port = port;
-		m_http = new GameServerHttp(this, httpPort);
+		m_http = new GameServerHttp(this);
 		m_worlds.Add(1);
 		AddAccount(k_account, k_password);
 	}
@@ -108,7 +104,7 @@ public class GameServer
 		m_accept.IsBackground = true;
 		m_accept.Name = "GameServer accept";
 		m_accept.Start();
-		m_http.Start();
+		m_http.StartPing(m_port);
 	}
 
 	public void Stop()
@@ -157,16 +153,35 @@ public class GameServer
 			{
 				break;
 			}
-			GameServerSession s = new GameServerSession(this, sock);
-			lock (m_lock)
-			{
-				m_sessions.Add(s);
-			}
-			Thread t = new Thread(s.Run);
+			Thread t = new Thread(() => Serve(sock));
 			t.IsBackground = true;
 			t.Name = "GameServer link";
 			t.Start();
 		}
+	}
+
+	//! One link: HTTP when the peer speaks first, else a game link.
+	void Serve(Socket sock)
+	{
+		try
+		{
+			if (GameServerHttp.IsHttp(sock))
+			{
+				m_http.Serve(sock);
+				return;
+			}
+		}
+		catch (SocketException)
+		{
+			sock.Close();
+			return;
+		}
+		GameServerSession s = new GameServerSession(this, sock);
+		lock (m_lock)
+		{
+			m_sessions.Add(s);
+		}
+		s.Run();
 	}
 
 	internal void RemoveSession(GameServerSession s)

@@ -1,38 +1,40 @@
-// Stand-in for the game's update server (and the chat translation server it names): HTTP on
-// 127.0.0.1, with no files to patch.
+// Stand-in for the game's update server (and the chat translation server it names): plain HTTP on
+// the stand-in's own port of 127.0.0.1, with no files to patch; and the portal's UDP ping answer.
 using System;
+using System.Collections.Specialized;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Web;
 
 /// <summary>
-/// Answers what patcher asks, in its order:
+/// The update server shares GameServer's port: a peer that speaks first is an HTTP client (the
+/// game's own links wait for the server's waitcfg_t). It answers what patcher asks, in its order:
 /// - login.url ("/update?clitype=..&amp;cliver=..&amp;platform=.."): the base URL of the patch files;
 /// - base + "index.txt.md5" and base + "index.txt": an index with its version line and no file
 ///   (the index goes through xd_gameware.Cipher as the client undoes it; the md5 is of the plain
 ///   text, which the client checks after undoing it);
-/// - login.url + "&amp;gps=1": "host:port" of the access server (GameServer.Port);
-/// - login.url + "&amp;trans=1": "host:port" of the translation server, this one;
+/// - login.url + "&amp;gps=1": "host:port" of the access server (this port);
+/// - login.url + "&amp;trans=1": "host:port" of the translation server (this port);
 /// - "/trans?to=..&amp;q=..": the text back as it came (no translation is made).
+/// A UDP datagram to the same port (xd_gameware.MyPingByUDP, the patcher's portal ping) gets one
+/// byte back.
 /// </summary>
 public class GameServerHttp
 {
 	const string k_patch = "/patch/";
+	const int k_sniffms = 300;	//!< how long a new link is given to show it is HTTP
 
 	GameServer m_server;
-	HttpListener m_listener;
-	Thread m_thread;
-	int m_port;
+	UdpClient m_ping;
+	Thread m_pingthread;
 	byte[] m_index;
 	string m_indexmd5;
 
-	public int Port { get { return m_port; } }
-
-	public GameServerHttp(GameServer server, int port)
+	public GameServerHttp(GameServer server)
 	{
 		m_server = server;
-		m_port = port;
 		string plain = DateTime.UtcNow.ToString("yyyy-M-d HH:mm:ss") + "\r\n";
 		byte[] index = Encoding.UTF8.GetBytes(plain);
 		m_indexmd5 = new xd_md5().digest_str(index);
@@ -40,99 +42,139 @@ public class GameServerHttp
 		m_index = index;
 	}
 
-	public void Start()
+	/// <summary>
+	/// Starts answering the portal's UDP ping on the port.
+	/// </summary>
+	public void StartPing(int port)
 	{
-		if (m_port == 0)
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			m_port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-		}
-		m_listener = new HttpListener();
-		m_listener.Prefixes.Add("http://" + GameServer.k_host + ":" + m_port + "/");
-		m_listener.Start();
-		m_thread = new Thread(Loop);
-		m_thread.IsBackground = true;
-		m_thread.Name = "GameServer http";
-		m_thread.Start();
+		m_ping = new UdpClient(new IPEndPoint(IPAddress.Loopback, port));
+		m_pingthread = new Thread(PingLoop);
+		m_pingthread.IsBackground = true;
+		m_pingthread.Name = "GameServer ping";
+		m_pingthread.Start();
 	}
 
 	public void Stop()
 	{
-		if (m_listener != null)
+		if (m_ping != null)
 		{
-			m_listener.Close();
+			m_ping.Close();
 		}
 	}
 
-	void Loop()
+	/// <summary>
+	/// True when the peer of a new link sends something before the server has said anything: an
+	/// HTTP request.
+	/// </summary>
+	public static bool IsHttp(Socket sock)
+	{
+		return sock.Poll(k_sniffms * 1000, SelectMode.SelectRead) && sock.Available > 0;
+	}
+
+	/// <summary>
+	/// Answers the HTTP requests of one link, then closes it.
+	/// </summary>
+	public void Serve(Socket sock)
+	{
+		try
+		{
+			string head = ReadHead(sock);
+			if (head != null)
+			{
+				string[] line = head.Split(new string[] { "\r\n" }, StringSplitOptions.None)[0].Split(' ');
+				int status;
+				byte[] body = Answer(line.Length > 1 ? line[1] : "/", out status);
+				string reason = status == 200 ? "OK" : "Not Found";
+				byte[] rsp = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + reason + "\r\n"
+					+ "Content-Type: text/plain; charset=utf-8\r\n"
+					+ "Content-Length: " + body.Length + "\r\n"
+					+ "Connection: close\r\n\r\n");
+				sock.Send(rsp);
+				sock.Send(body);
+				sock.Shutdown(SocketShutdown.Send);
+			}
+		}
+		catch (SocketException)
+		{
+		}
+		sock.Close();
+	}
+
+	//! The body for a request target ("/update?..."), and its status.
+	byte[] Answer(string target, out int status)
+	{
+		status = 200;
+		int q = target.IndexOf('?');
+		string path = q < 0 ? target : target.Substring(0, q);
+		NameValueCollection query = HttpUtility.ParseQueryString(q < 0 ? string.Empty : target.Substring(q + 1));
+		string here = GameServer.k_host + ":" + m_server.Port;
+		if (path == "/update")
+		{
+			if (query["gps"] != null || query["trans"] != null)
+			{
+				return Encoding.UTF8.GetBytes(here);
+			}
+			return Encoding.UTF8.GetBytes("http://" + here + k_patch);
+		}
+		if (path == k_patch + "index.txt.md5")
+		{
+			return Encoding.UTF8.GetBytes(m_indexmd5);
+		}
+		if (path == k_patch + "index.txt")
+		{
+			return m_index;
+		}
+		if (path == "/trans")
+		{
+			return Encoding.UTF8.GetBytes(query["q"] ?? string.Empty);
+		}
+		status = 404;
+		return new byte[0];
+	}
+
+	//! The request line and headers, up to the empty line; null when the peer went away first.
+	static string ReadHead(Socket sock)
+	{
+		StringBuilder sb = new StringBuilder();
+		byte[] one = new byte[1];
+		while (sb.Length < 16384)
+		{
+			if (sock.Receive(one) <= 0)
+			{
+				return null;
+			}
+			sb.Append((char)one[0]);
+			int n = sb.Length;
+			if (n >= 4 && sb[n - 4] == '\r' && sb[n - 3] == '\n' && sb[n - 2] == '\r' && sb[n - 1] == '\n')
+			{
+				return sb.ToString();
+			}
+		}
+		return null;
+	}
+
+	void PingLoop()
 	{
 		while (true)
 		{
-			HttpListenerContext ctx;
 			try
 			{
-				ctx = m_listener.GetContext();
+				IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+				m_ping.Receive(ref from);
+				m_ping.Send(new byte[] { 0 }, 1, from);
 			}
-			catch (Exception)
+			catch (SocketException)
+			{
+				// a peer gone away (ICMP port unreachable) fails the next receive: go on
+				if (m_ping.Client == null)
+				{
+					break;
+				}
+			}
+			catch (ObjectDisposedException)
 			{
 				break;
 			}
-			try
-			{
-				Answer(ctx);
-			}
-			catch (Exception e)
-			{
-				Console.Error.WriteLine("GameServer http: " + e.Message);
-			}
 		}
-	}
-
-	void Answer(HttpListenerContext ctx)
-	{
-		string path = ctx.Request.Url.AbsolutePath;
-		var query = ctx.Request.QueryString;
-		byte[] body = null;
-		string host = GameServer.k_host;
-		if (path == "/update")
-		{
-			if (query["gps"] != null)
-			{
-				body = Encoding.UTF8.GetBytes(host + ":" + m_server.Port);
-			}
-			else if (query["trans"] != null)
-			{
-				body = Encoding.UTF8.GetBytes(host + ":" + m_port);
-			}
-			else
-			{
-				body = Encoding.UTF8.GetBytes("http://" + host + ":" + m_port + k_patch);
-			}
-		}
-		else if (path == k_patch + "index.txt.md5")
-		{
-			body = Encoding.UTF8.GetBytes(m_indexmd5);
-		}
-		else if (path == k_patch + "index.txt")
-		{
-			body = m_index;
-		}
-		else if (path == "/trans")
-		{
-			body = Encoding.UTF8.GetBytes(query["q"] ?? string.Empty);
-		}
-
-		HttpListenerResponse rsp = ctx.Response;
-		if (body == null)
-		{
-			rsp.StatusCode = 404;
-			body = new byte[0];
-		}
-		rsp.ContentType = "text/plain; charset=utf-8";
-		rsp.ContentLength64 = body.Length;
-		rsp.OutputStream.Write(body, 0, body.Length);
-		rsp.Close();
 	}
 }

@@ -3,15 +3,15 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// dotnet run --project stubs/GameServer -- --port N [--http-port H] [--account NAME --password PW] [--version V]
-/// Runs the stand-in servers on 127.0.0.1 until stopped (Ctrl+C).
+/// dotnet run --project stubs/GameServer -- [--port N] [--account NAME --password PW] [--version V]
+/// Runs the stand-in servers on 127.0.0.1:N (45501 by default, the player's default server; 0 takes
+/// any free port) until stopped (Ctrl+C).
 /// </summary>
 public static class GameServerMain
 {
 	public static int Main(string[] args)
 	{
-		int port = 0;
-		int httpPort = 0;
+		int port = 45501;
 		string account = null;
 		string password = null;
 		string version = null;
@@ -20,7 +20,6 @@ public static class GameServerMain
 			switch (args[i])
 			{
 			case "--port": port = int.Parse(args[i + 1]); break;
-			case "--http-port": httpPort = int.Parse(args[i + 1]); break;
 			case "--account": account = args[i + 1]; break;
 			case "--password": password = args[i + 1]; break;
 			case "--version": version = args[i + 1]; break;
@@ -29,15 +28,14 @@ public static class GameServerMain
 				return 2;
 			}
 		}
-		GameServer server = new GameServer(port, httpPort);
+		GameServer server = new GameServer(port);
 		if (account != null)
 		{
 			server.AddAccount(account, password ?? string.Empty);
 		}
 		server.Version = version;
 		server.Start();
-		Console.WriteLine("game servers on " + GameServer.k_host + ":" + server.Port
-			+ ", update server on http://" + GameServer.k_host + ":" + server.HttpPort + "/update");
+		Console.WriteLine("game servers and update server on " + GameServer.k_host + ":" + server.Port);
 		ManualResetEvent quit = new ManualResetEvent(false);
 		Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };
 		quit.WaitOne();
