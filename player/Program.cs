@@ -50,7 +50,6 @@ public static class Program
 		}
 
 		// the player's settings: where the game keeps its files, and a portrait phone's screen
-		Application.RegisterLogCallback((c, s, t) => { if (t == LogType.Exception) Console.Error.WriteLine(s); });
 		Player.DataFolder = data;
 		Screen.SetResolution(M3UI2DParent.MANUAL_WIDTH, M3UI2DParent.MANUAL_HEIGHT, true);
 		Scenes.SetServer(host, port);

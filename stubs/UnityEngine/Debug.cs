@@ -11,7 +11,7 @@ namespace UnityEngine
 			if (type == LogType.Log)
 				Console.Out.WriteLine(text);
 			else
-				Console.Error.WriteLine(type + ": " + text);
+				Console.Error.WriteLine(type + ": " + text + (type == LogType.Exception ? "\n" + stackTrace : ""));
 			Application.ReportLog(text, stackTrace ?? "", type);
 		}
 

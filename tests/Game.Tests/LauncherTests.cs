@@ -19,5 +19,6 @@ public class LauncherTests : EngineTest
 		Assert.Same(root.transform, launcher.transform.parent);
 		Assert.True(launcher.LoadingBar.gameObject.activeSelf);
 		Assert.Equal(0f, launcher.LoadingBar.sliderValue);
+		AssertNoScriptException();
 	}
 }
