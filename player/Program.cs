@@ -4,7 +4,8 @@
 //	dotnet run --project player -- [--data FOLDER] [--server HOST:PORT] [--log]
 //
 // --data: the folder kept between runs (Application.persistentDataPath), by default "data" beside the build.
-// --server: the server the game talks to, by default 127.0.0.1:45501. --log: the game's own log on (login.enablelog).
+// --server: the server the game asks first (its update service, which names the game server), by default 127.0.0.1:45501
+// as stubs/GameServer. --log: the game's own log on (login.enablelog).
 // Commands, one a line on standard input: show, tap PATH, type PATH TEXT, wait SECONDS, quit (also at the end).
 using System;
 using System.Collections.Concurrent;

@@ -44,7 +44,8 @@ public class GameServer
 	/// <summary>
 	/// The version sent in the game server's login reply (stc_gms_login_rst_t.szVersion5), which
 	/// the client compares with its own tables' (mb.k_gameversion); null sends mb.k_gameversion
-	/// as this process has it (the client's own, when both run in one process).
+	/// as this process has it: the client's own when both run in one process, what the tables
+	/// give when the console program started (it reads them as the client does).
 	/// </summary>
 	public string Version = null;
 

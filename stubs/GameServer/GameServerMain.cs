@@ -33,6 +33,11 @@ public static class GameServerMain
 		{
 			server.AddAccount(account, password ?? string.Empty);
 		}
+		if (version == null)
+		{
+			// the version the game's own tables give, read the way the client reads them
+			mb.mb_version_init();
+		}
 		server.Version = version;
 		server.Start();
 		Console.WriteLine("game servers and update server on " + GameServer.k_host + ":" + server.Port);

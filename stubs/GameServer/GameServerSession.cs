@@ -54,6 +54,15 @@ public class GameServerSession
 
 	public int WorldID { get { return m_inworld ? m_ticket.byWorldID : -1; } }
 
+	//! The account of this link was renamed (a guest account bound to a name).
+	internal void AcctRenamed(string from, string to)
+	{
+		if (m_ticket != null && m_ticket.szAcct == from)
+		{
+			m_ticket.szAcct = to;
+		}
+	}
+
 	public void Send(byte[] body)
 	{
 		m_link.Send(body);

@@ -39,7 +39,7 @@ public static class GameServerWorld
 		}
 		Type rsttype = ReplyType(reqtype);
 		object request = ReadBoxed(reqtype, req, 0);
-		int tail = xd_gameware_size(reqtype);		// where the request's own trailing bytes start
+		int tail = SizeOf(reqtype);		// where the request's own trailing bytes start
 		string name = reqtype.Name.Substring(0, reqtype.Name.Length - 2);
 
 		if (name == "cts_char_load")
@@ -49,7 +49,7 @@ public static class GameServerWorld
 		}
 		if (name == "cts_map_chat")
 		{
-			Chat(server, session, ch, (cts_map_chat_t)request, req, tail);
+			MapChat(server, session, ch, (cts_map_chat_t)request, req, tail);
 			return;
 		}
 		if (rsttype == null)
@@ -162,6 +162,31 @@ public static class GameServerWorld
 		case "cts_task_fin":
 			ch.tasks[((cts_task_fin_t)request).nTaskID2] = GameServerChar.k_task_done;
 			break;
+		case "cts_task_recv":
+			{
+				// the tasks started and not finished, one int a task after the reply (the stand-in
+				// has no task table, so it hands out no task of its own and knows no task's kind)
+				int n = 0;
+				foreach (KeyValuePair<int, byte> t in ch.tasks)
+				{
+					if (t.Value == GameServerChar.k_task_started && n < 255)
+					{
+						extra.Add(BitConverter.GetBytes(t.Key));
+						++n;
+					}
+				}
+				SetField(reply, "byNum", n);
+			}
+			break;
+		case "cts_char_xchg":
+			// the stand-in keeps no gift codes
+			SetRst(reply, "rst_null");
+			SetField(reply, "bySize", 0);
+			break;
+		case "cts_char_uploadbill":
+			// a bill is never taken as paid here (no store is asked)
+			SetField(reply, "byRst", -1);
+			break;
 		case "cts_horde_create":
 			{
 				cts_horde_create_t r = (cts_horde_create_t)request;
@@ -180,6 +205,28 @@ public static class GameServerWorld
 			break;
 		case "cts_char_addmail":
 			AddMail(server, ch, (cts_char_addmail_t)request, req, tail, reply);
+			break;
+		case "cts_char_opmail":
+			{
+				cts_char_opmail_t r = (cts_char_opmail_t)request;
+				GameServerMail m = ch.mails.Find(x => x.qwMailID == r.qwMailID2);
+				switch (r.byOP3)
+				{
+				case (byte)cts_char_opmail_t.op.op_read:
+					if (m != null)
+					{
+						m.bReaded = true;
+					}
+					break;
+				case (byte)cts_char_opmail_t.op.op_del:
+					ch.mails.Remove(m);
+					break;
+				case (byte)cts_char_opmail_t.op.op_delall:
+					List<GameServerMail> gone = MailsOfType(ch, r.byType4);
+					ch.mails.RemoveAll(x => gone.Contains(x));
+					break;
+				}
+			}
 			break;
 		case "cts_char_getmaillist":
 			MailList(ch, (cts_char_getmaillist_t)request, reply, extra);
@@ -212,6 +259,10 @@ public static class GameServerWorld
 						{
 							c.szAcct = mail;
 						}
+					}
+					foreach (GameServerSession s in server.m_sessions)
+					{
+						s.AcctRenamed(a.szName, mail);
 					}
 					a.szName = mail;
 					a.szPassword = pass;
@@ -289,7 +340,7 @@ public static class GameServerWorld
 	// chat: type_getlast gives the world's last lines to the asker; a line said goes to the world,
 	// to the alliance, or to the one whispered to (and back to the speaker), as stc_map_chat_t with
 	// one Chat and its text
-	static void Chat(GameServer server, GameServerSession session, GameServerChar ch, cts_map_chat_t req, byte[] msg, int tail)
+	static void MapChat(GameServer server, GameServerSession session, GameServerChar ch, cts_map_chat_t req, byte[] msg, int tail)
 	{
 		stc_map_chat_t rst = new stc_map_chat_t();
 		rst.byCmd1 = (byte)stc.stc_map_chat;
@@ -650,23 +701,22 @@ public static class GameServerWorld
 			}
 			Assembly game = reqtype.Assembly;
 			string stem = "stc_" + reqtype.Name.Substring(4, reqtype.Name.Length - 6);	// cts_X_t -> stc_X
-			foreach (string n in new string[] { stem + "_rst", stem })
+			found = game.GetType(stem + "_rst_t") ?? game.GetType(stem + "_t");
+			object code;
+			if (found != null && (Enum.TryParse(typeof(stc), stem + "_rst", out code) || Enum.TryParse(typeof(stc), stem, out code)))
 			{
-				Type t = game.GetType(n + "_t");
-				object code;
-				if (t != null && Enum.TryParse(typeof(stc), n, out code))
-				{
-					found = t;
-					s_replycodes[t] = (byte)(int)code;
-					break;
-				}
+				s_replycodes[found] = (byte)(int)code;
+			}
+			else
+			{
+				found = null;
 			}
 			s_replies[reqtype] = found;
 			return found;
 		}
 	}
 
-	static int xd_gameware_size(Type t)
+	static int SizeOf(Type t)
 	{
 		return (int)typeof(xd_gameware).GetMethod("getsize").MakeGenericMethod(t).Invoke(null, null);
 	}
