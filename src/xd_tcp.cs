@@ -399,7 +399,10 @@ class xd_tcp{
 	public static void callback_waitcfg(IAsyncResult arst)
 	{
 		xd_tcpdata data = (xd_tcpdata)arst.AsyncState;
-		int size = m_sock.EndReceive(arst);
+		if (data.sock != m_sock)
+			return;
+		int size = 0;
+		try { size = m_sock.EndReceive(arst); } catch (Exception) { } // closed while receiving
 		if(size <= 0){
 			close();
 			return;
@@ -486,7 +489,10 @@ class xd_tcp{
 	public static void callback_recv(IAsyncResult arst)
 	{
 		xd_tcpdata data = (xd_tcpdata)arst.AsyncState;
-		int size = m_sock.EndReceive(arst);
+		if (data.sock != m_sock)
+			return;
+		int size = 0;
+		try { size = m_sock.EndReceive(arst); } catch (Exception) { } // closed while receiving
 		if(size <= 0){
 			close();
 			return;

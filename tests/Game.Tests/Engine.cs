@@ -24,7 +24,7 @@ public abstract class EngineTest : System.IDisposable
 		Assert.False(log.Contains("Exception:"), log);
 	}
 
-	public void Dispose()
+	public virtual void Dispose()
 	{
 		Player.Reset();
 		System.Console.SetError(stderr);

@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The jobs through the start (player/Scenes) against the server stand-in, in real time.</summary>
+public class StartTests : EngineTest
+{
+	readonly GameServer server = new GameServer(0);
+
+	public StartTests()
+	{
+		server.Start();
+		Scenes.SetServer(GameServer.k_host, server.Port);
+		Scenes.Register();
+		M3GlueRoot.Bind(M3GlueRoot.k_lanucher);
+		Application.LoadLevel("LoginScene");
+	}
+
+	public override void Dispose()
+	{
+		base.Dispose();
+		server.Stop();
+	}
+
+	//! Frames in real time (the server answers on other threads) until done, or false after that many seconds.
+	static bool RunUntil(Func<bool> done, double seconds)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds)
+				return false;
+			Player.Frame();
+			Thread.Sleep(30);
+		}
+		return true;
+	}
+
+	[Fact]
+	public void LauncherGoesOnToTheLoginScreen()
+	{
+		Player.Frame();
+		M3Lanucher launcher = M3UI2DParent.Find<M3Lanucher>();
+		Assert.NotNull(launcher);
+		Assert.Contains("M3Lanucher", Scenes.Show());
+
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null && launcher == null, 20));
+		Assert.Equal(login.status.waitlogin, login.m_s);
+		Assert.Contains("/UIRoot/M3UIGlue/startButton", Scenes.Show());
+		AssertNoScriptException();
+	}
+}
