@@ -46,6 +46,9 @@ public static class Scenes
 		login.port			= port;
 		login.trans_host	= host;
 		login.trans_port	= port;
+		// The client's links to the game's servers, one after another, each received asynchronously: with the blocking
+		// receive, the close of the link it leaves reaches the next link's state as that link's disconnect.
+		login.asyncrecv		= true;
 	}
 
 	//=======================================================================

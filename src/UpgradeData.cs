@@ -59,6 +59,232 @@ public class UpgradeData : MonoBehaviour
 		net.Send(pkt);
 	}
 
+	#region 角色，载入消息 (the character load reply)
+	/// <summary>
+	/// The reply to cts_char_load_t (stc_char_load_rst), read from offset 1: the header, the
+	/// character's CharData (every mode carries it: the lite load is that alone), then the records
+	/// the header's counts announce, kind after kind in the order of the counts. A kind that the
+	/// mode asks for (Carries) replaces all the client holds of it, so a count of 0 empties it;
+	/// the kinds it does not ask for keep theirs, unless records of them came all the same. The
+	/// skill and tech maps are made again from the new CharData. The listeners run last.
+	/// </summary>
+	public static void AckChaLoadRst(byte[] data)
+	{
+		stc_char_load_rst_t rst = xd_pack.ByteToStruct<stc_char_load_rst_t>(data, 1);
+		if (rst.byRst2 == (sbyte)stc_char_load_rst_t.rst.rst_ok)
+		{
+			int now = xd_gameware.GetCurTime();
+			int mode = rst.byMode3;
+			int n_offset = 1 + xd_gameware.getsize<stc_char_load_rst_t>();
+
+			ChaID.sData = xd_pack.ByteToStruct<CharData>(data, n_offset);
+			n_offset += xd_gameware.getsize<CharData>();
+			M3CC_SKILL.ToStatsSkillData();
+			M3CC_TECH.ToStatsTechData();
+
+			if (Carries(mode, rst.byBuildNum5, cts_char_load_t.mode.build))
+				n_offset = AckChaLoadRst_Build_get(data, rst.byBuildNum5, n_offset);
+			if (Carries(mode, rst.byTEBuildNum6, cts_char_load_t.mode.build))
+				n_offset = AckChaLoadRst_TEBuild_get(data, rst.byTEBuildNum6, n_offset);
+			if (Carries(mode, rst.byShipNum7, cts_char_load_t.mode.ship, cts_char_load_t.mode.combat_ship))
+				n_offset = AckChaLoadRst_Ship_get(data, rst.byShipNum7, n_offset);
+			if (Carries(mode, rst.byTEMadeShipNum8, cts_char_load_t.mode.ship))
+				n_offset = AckChaLoadRst_TEMadeShip_get(data, rst.byTEMadeShipNum8, n_offset);
+			if (Carries(mode, rst.byTECombatANum9, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
+				n_offset = CombatData.AckChaLoadRst_TECombatA_get(data, rst.byTECombatANum9, n_offset, now);
+			if (Carries(mode, rst.byTECombatDNum10, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
+				n_offset = CombatData.AckChaLoadRst_TECombatD_get(data, rst.byTECombatDNum10, n_offset, now);
+			if (Carries(mode, rst.byTETechNum11, cts_char_load_t.mode.tech))
+				n_offset = AckChaLoadRst_TETech_get(data, rst.byTETechNum11, n_offset);
+			if (Carries(mode, rst.byItemNum12, cts_char_load_t.mode.item))
+				n_offset = AckChaLoadRst_Item_get(data, rst.byItemNum12, n_offset);
+			if (Carries(mode, rst.byTEMadeItemNum13, cts_char_load_t.mode.item))
+				n_offset = AckChaLoadRst_TEMadeItem_get(data, rst.byTEMadeItemNum13, n_offset);
+			if (Carries(mode, rst.byShopLogNum14, cts_char_load_t.mode.shop))
+				n_offset = AckChaLoadRst_ShopLog_get(data, rst.byShopLogNum14, n_offset);
+			if (Carries(mode, rst.byTERefitNum15, cts_char_load_t.mode.refit))
+				n_offset = AckChaLoadRst_TERefit_get(data, rst.byTERefitNum15, n_offset);
+			if (Carries(mode, rst.byStoneNum16, cts_char_load_t.mode.stone))
+				n_offset = AckChaLoadRst_Stone_get(data, rst.byStoneNum16, n_offset);
+			if (Carries(mode, rst.byTEBoostNum17, cts_char_load_t.mode.boost))
+				n_offset = AckChaLoadRst_TEBoost_get(data, rst.byTEBoostNum17, n_offset);
+			if (Carries(mode, rst.byTEAssistANum18, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
+				n_offset = AssistData.AckChaLoadRst_TEAssistA_get(data, rst.byTEAssistANum18, n_offset, now);
+			if (Carries(mode, rst.byTEAssistDNum19, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
+				n_offset = AssistData.AckChaLoadRst_TEAssistD_get(data, rst.byTEAssistDNum19, n_offset, now);
+			if (Carries(mode, rst.byTEKingWarNum20, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
+				n_offset = KingsData.AckChaLoadRst_TEKingWar_get(data, rst.byTEKingWarNum20, n_offset, now);
+			if (Carries(mode, rst.byTEMechNum21, cts_char_load_t.mode.mech))
+				n_offset = AckChaLoadRst_TEMech_get(data, rst.byTEMechNum21, n_offset);
+			if (Carries(mode, rst.byTEHordeBuildNum22, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
+				n_offset = FortressData.AckChaLoadRst_TEHordeBuild_get(data, rst.byTEHordeBuildNum22, n_offset, now);
+
+			AckOnChaLoadRstEvent();
+		}
+		M3Debuger.Log("stc_char_load_rst_t:{0},{1}", GCBetter.X_SByteToString(rst.byRst2), GCBetter.X_ByteToString(rst.byMode3));
+	}
+
+	/// <summary>
+	/// Whether the reply holds this kind: the full load holds every kind, the others the kinds
+	/// of their own part (modes); records that came count as held whatever the mode.
+	/// </summary>
+	static bool Carries(int mode, int num, params cts_char_load_t.mode[] modes)
+	{
+		if (num > 0 || mode == (int)cts_char_load_t.mode.full)
+		{
+			return true;
+		}
+		return Array.IndexOf(modes, (cts_char_load_t.mode)mode) >= 0;
+	}
+
+	//数据化 建筑 (the buildings, by building and site)
+	static int AckChaLoadRst_Build_get(byte[] data, int byBuildNum5, int n_offset)
+	{
+		BuildData.s_BuildingMap.Clear();
+		Array.Clear(BuildData.s_BuildRes, 0, BuildData.s_BuildRes.Length);
+		Array.Clear(BuildData.s_BuildUranium, 0, BuildData.s_BuildUranium.Length);
+		Build[] builds = xd_pack.ByteToStructArray<Build>(data, n_offset, byBuildNum5);
+		for (int i = 0; i < byBuildNum5; i++)
+		{
+			BuildData.SetBuild(builds[i].byBuildID1, builds[i].byPos2, builds[i].byLevel3);
+		}
+		return n_offset + xd_gameware.getsize<Build>() * byBuildNum5;
+	}
+
+	//数据化 建筑升级 (the building timers; the timeout is the seconds left)
+	static int AckChaLoadRst_TEBuild_get(byte[] data, int byTEBuildNum6, int n_offset)
+	{
+		BuildData.s_BuildingTeMap.Clear();
+		BuildData.s_BuildTeMap.Clear();
+		TEBuild[] tes = xd_pack.ByteToStructArray<TEBuild>(data, n_offset, byTEBuildNum6);
+		for (int i = 0; i < byTEBuildNum6; i++)
+		{
+			BuildData.SetTEBuild(tes[i].byBuildID2, tes[i].byPos3, tes[i].qwID1, tes[i].byLevel4, tes[i].nTimeout5);
+		}
+		return n_offset + xd_gameware.getsize<TEBuild>() * byTEBuildNum6;
+	}
+
+	//数据化 舰船 (the ships, by ship ID)
+	static int AckChaLoadRst_Ship_get(byte[] data, int byShipNum7, int n_offset)
+	{
+		ShipData.s_ShipMap.Clear();
+		Ship[] ships = xd_pack.ByteToStructArray<Ship>(data, n_offset, byShipNum7);
+		for (int i = 0; i < byShipNum7; i++)
+		{
+			ShipData.s_ShipMap[ships[i].wShipID1] = ships[i];
+		}
+		return n_offset + xd_gameware.getsize<Ship>() * byShipNum7;
+	}
+
+	//数据化 造船 (the shipyard timers: a running one ends its seconds from now, a queued one keeps its time)
+	static int AckChaLoadRst_TEMadeShip_get(byte[] data, int byTEMadeShipNum8, int n_offset)
+	{
+		ShipData.s_ShipTeMap.Clear();
+		TEMadeShip[] tes = xd_pack.ByteToStructArray<TEMadeShip>(data, n_offset, byTEMadeShipNum8);
+		for (int i = 0; i < byTEMadeShipNum8; i++)
+		{
+			ShipData.SetTEMadeShip(tes[i].wShipID3, tes[i].byPos2, tes[i].wNum4, tes[i].qwID1, tes[i].byTEType6, tes[i].nTimeout5);
+		}
+		return n_offset + xd_gameware.getsize<TEMadeShip>() * byTEMadeShipNum8;
+	}
+
+	//数据化 科技研究 (the research timers)
+	static int AckChaLoadRst_TETech_get(byte[] data, int byTETechNum11, int n_offset)
+	{
+		TechData.s_TechTeMap.Clear();
+		TETech[] tes = xd_pack.ByteToStructArray<TETech>(data, n_offset, byTETechNum11);
+		for (int i = 0; i < byTETechNum11; i++)
+		{
+			TechData.SetTETech(tes[i].nTechID2, tes[i].qwID1, tes[i].byLevel3, tes[i].byTEType5, tes[i].nTimeout4);
+		}
+		return n_offset + xd_gameware.getsize<TETech>() * byTETechNum11;
+	}
+
+	//数据化 道具 (the items, by item ID)
+	static int AckChaLoadRst_Item_get(byte[] data, int byItemNum12, int n_offset)
+	{
+		PropData.s_ItemMap.Clear();
+		Item[] items = xd_pack.ByteToStructArray<Item>(data, n_offset, byItemNum12);
+		for (int i = 0; i < byItemNum12; i++)
+		{
+			PropData.s_ItemMap[items[i].nItemID1] = items[i];
+		}
+		return n_offset + xd_gameware.getsize<Item>() * byItemNum12;
+	}
+
+	//数据化 道具制造 (the workshop timers)
+	static int AckChaLoadRst_TEMadeItem_get(byte[] data, int byTEMadeItemNum13, int n_offset)
+	{
+		PropData.s_ItemTeMap.Clear();
+		TEMadeItem[] tes = xd_pack.ByteToStructArray<TEMadeItem>(data, n_offset, byTEMadeItemNum13);
+		for (int i = 0; i < byTEMadeItemNum13; i++)
+		{
+			PropData.SetTEMadeProp(tes[i].nItemID2, tes[i].byNum3, tes[i].qwID1, tes[i].byTEType5, tes[i].nTimeout4);
+		}
+		return n_offset + xd_gameware.getsize<TEMadeItem>() * byTEMadeItemNum13;
+	}
+
+	//数据化 商店购买记录 (the shop's bought counts, by item ID)
+	static int AckChaLoadRst_ShopLog_get(byte[] data, int byShopLogNum14, int n_offset)
+	{
+		ShopData.s_ShopMap.Clear();
+		ShopLog[] logs = xd_pack.ByteToStructArray<ShopLog>(data, n_offset, byShopLogNum14);
+		for (int i = 0; i < byShopLogNum14; i++)
+		{
+			ShopData.s_ShopMap[logs[i].nItemID1] = logs[i];
+		}
+		return n_offset + xd_gameware.getsize<ShopLog>() * byShopLogNum14;
+	}
+
+	//数据化 改造 (the refit timers)
+	static int AckChaLoadRst_TERefit_get(byte[] data, int byTERefitNum15, int n_offset)
+	{
+		RefitData.s_RefitTeMap.Clear();
+		TERefit[] tes = xd_pack.ByteToStructArray<TERefit>(data, n_offset, byTERefitNum15);
+		for (int i = 0; i < byTERefitNum15; i++)
+		{
+			RefitData.SetTERefitShip(tes[i].wShipID2, tes[i].wNum3, tes[i].qwID1, tes[i].byTEType5, tes[i].nTimeout4);
+		}
+		return n_offset + xd_gameware.getsize<TERefit>() * byTERefitNum15;
+	}
+
+	//数据化 星石 (the stones: every stone at level 0, then the levels sent)
+	static int AckChaLoadRst_Stone_get(byte[] data, int byStoneNum16, int n_offset)
+	{
+		M3CC_STONE.SetStoneMap();
+		Stone[] stones = xd_pack.ByteToStructArray<Stone>(data, n_offset, byStoneNum16);
+		for (int i = 0; i < byStoneNum16; i++)
+		{
+			StarlabData.s_StoneMap[stones[i].nStoneID1] = stones[i];
+		}
+		return n_offset + xd_gameware.getsize<Stone>() * byStoneNum16;
+	}
+
+	//数据化 强化 (the boost timers)
+	static int AckChaLoadRst_TEBoost_get(byte[] data, int byTEBoostNum17, int n_offset)
+	{
+		BoostData.s_TEBoostMap.Clear();
+		TEBoost[] tes = xd_pack.ByteToStructArray<TEBoost>(data, n_offset, byTEBoostNum17);
+		for (int i = 0; i < byTEBoostNum17; i++)
+		{
+			BoostData.SetTEBoostShip(tes[i].wShipID2, tes[i].wNum3, tes[i].qwID1, tes[i].byTEType5, tes[i].nTimeout4);
+		}
+		return n_offset + xd_gameware.getsize<TEBoost>() * byTEBoostNum17;
+	}
+
+	//数据化 机甲 (the mech timers)
+	static int AckChaLoadRst_TEMech_get(byte[] data, int byTEMechNum21, int n_offset)
+	{
+		MechSData.s_TEMechSMap.Clear();
+		TEMech[] tes = xd_pack.ByteToStructArray<TEMech>(data, n_offset, byTEMechNum21);
+		for (int i = 0; i < byTEMechNum21; i++)
+		{
+			MechSData.SetTEMech(tes[i].wShipID2, tes[i].wNum3, tes[i].qwID1, tes[i].byTEType5, tes[i].nTimeout4);
+		}
+		return n_offset + xd_gameware.getsize<TEMech>() * byTEMechNum21;
+	}
+	#endregion
+
 	#region 完成 (finish a timer now)
 	/// <summary>
 	/// Finishes the timer at once, paid in gems (or free under the VIP free time).

@@ -20,6 +20,7 @@ public static class gcmdin
 		switch ((stc)cmd)
 		{
 			// -------- char --------
+			case stc.stc_char_load_rst:			UpgradeData.AckChaLoadRst(msg);			break;
 			case stc.stc_char_addbuild_rst:		BuildData.AckBuildUpgradeRst(msg);		break;
 			case stc.stc_char_cancelte_rst:		UpgradeData.AckTEBuildCancelRst(msg);	break;
 			case stc.stc_char_finte_rst:		UpgradeData.AckTEBuildFiniteRst(msg);	break;

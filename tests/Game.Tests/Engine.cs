@@ -18,6 +18,8 @@ public abstract class EngineTest : System.IDisposable
 	}
 
 	//! The engine logs a script's exception instead of throwing it, as Unity does.
+	protected string Errors { get { return errors.ToString(); } }
+
 	protected void AssertNoScriptException()
 	{
 		string log = errors.ToString();

@@ -25,7 +25,7 @@ public class StartTests : EngineTest
 	}
 
 	//! Frames in real time (the server answers on other threads) until done, or false after that many seconds.
-	static bool RunUntil(Func<bool> done, double seconds)
+	protected static bool RunUntil(Func<bool> done, double seconds)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		while (!done())
