@@ -66,7 +66,8 @@ public class UpgradeData : MonoBehaviour
 	/// the header's counts announce, kind after kind in the order of the counts. A kind that the
 	/// mode asks for (Carries) replaces all the client holds of it, so a count of 0 empties it;
 	/// the kinds it does not ask for keep theirs, unless records of them came all the same. The
-	/// skill and tech maps are made again from the new CharData. The listeners run last.
+	/// skill and tech maps are made again from the new CharData. A full load ends the login
+	/// (login.setstatus working). The listeners run last.
 	/// </summary>
 	public static void AckChaLoadRst(byte[] data)
 	{
@@ -119,6 +120,12 @@ public class UpgradeData : MonoBehaviour
 			if (Carries(mode, rst.byTEHordeBuildNum22, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
 				n_offset = FortressData.AckChaLoadRst_TEHordeBuild_get(data, rst.byTEHordeBuildNum22, n_offset, now);
 
+			// The full load is the last step of a login (M3CC_RC.Init): with the character's data in
+			// place the client is working, and the first time the game scene loads.
+			if (mode == (int)cts_char_load_t.mode.full)
+			{
+				login.setstatus(login.status.working);
+			}
 			AckOnChaLoadRstEvent();
 		}
 		M3Debuger.Log("stc_char_load_rst_t:{0},{1}", GCBetter.X_SByteToString(rst.byRst2), GCBetter.X_ByteToString(rst.byMode3));

@@ -40,7 +40,9 @@ public class GameServerChar
 	}
 
 	/// <summary>
-	/// Puts the building at its site at that level (a new one or the one already there).
+	/// Puts the building at its site at that level (a new one or the one already there). Sites are
+	/// numbered per kind of building (the client keys them by building and site), so buildings
+	/// of different kinds may share a site number.
 	/// </summary>
 	public void SetBuild(byte byBuildID, byte byPos, byte byLevel)
 	{
@@ -48,7 +50,7 @@ public class GameServerChar
 		b.byBuildID1 = byBuildID;
 		b.byPos2 = byPos;
 		b.byLevel3 = byLevel;
-		int i = builds.FindIndex(x => x.byPos2 == byPos);
+		int i = builds.FindIndex(x => x.byPos2 == byPos && x.byBuildID1 == byBuildID);
 		if (i >= 0)
 		{
 			builds[i] = b;
