@@ -399,10 +399,7 @@ class xd_tcp{
 	public static void callback_waitcfg(IAsyncResult arst)
 	{
 		xd_tcpdata data = (xd_tcpdata)arst.AsyncState;
-		if (data.sock != m_sock)
-			return;
-		int size = 0;
-		try { size = m_sock.EndReceive(arst); } catch (Exception) { } // closed while receiving
+		int size = m_sock.EndReceive(arst);
 		if(size <= 0){
 			close();
 			return;
@@ -489,10 +486,7 @@ class xd_tcp{
 	public static void callback_recv(IAsyncResult arst)
 	{
 		xd_tcpdata data = (xd_tcpdata)arst.AsyncState;
-		if (data.sock != m_sock)
-			return;
-		int size = 0;
-		try { size = m_sock.EndReceive(arst); } catch (Exception) { } // closed while receiving
+		int size = m_sock.EndReceive(arst);
 		if(size <= 0){
 			close();
 			return;

@@ -7,6 +7,4 @@ public class xd_tcpdata
 	public xd_tcprecv recv;
 	public int offset;
 	public int size;
-	//! The socket the receive was begun on: once the client has moved on to another, its callback is dropped.
-	public System.Net.Sockets.Socket sock = xd_tcp.m_sock;
 }

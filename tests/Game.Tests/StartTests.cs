@@ -12,6 +12,7 @@ public class StartTests : EngineTest
 	public StartTests()
 	{
 		server.Start();
+		login.firstconnect = true;	// as in a new process
 		Scenes.SetServer(GameServer.k_host, server.Port);
 		Scenes.Register();
 		M3GlueRoot.Bind(M3GlueRoot.k_lanucher);
@@ -49,6 +50,28 @@ public class StartTests : EngineTest
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null && launcher == null, 20));
 		Assert.Equal(login.status.waitlogin, login.m_s);
 		Assert.Contains("/UIRoot/M3UIGlue/startButton", Scenes.Show());
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void NewAccountCreatesACharacterAndReachesTheGame()
+	{
+		SettingsData.SaveProtocolOpen(1);
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
+		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UIGlue/startButton"));
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3Blackearth>() != null, 20));
+
+		// The story before the creation runs on its animation's events, which come with the art: its end opens the
+		// creation as the last event would.
+		M3GlueRoot.GLUE_DOGetCreateChar();
+		Assert.True(RunUntil(() => GameObject.Find("/UIRoot/M3UICreate/okayButton") != null, 5));
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UICreate/X"), "Tester", true);
+		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UICreate/okayButton"));
+
+		Assert.True(RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20));
+		Assert.Equal("Tester", ChaID.szCharName);
+		Assert.NotNull(server.FindChar("Tester"));
+		Assert.True(RunUntil(() => Scenes.Show().Contains("playerNamed  \"Tester\""), 5));
 		AssertNoScriptException();
 	}
 }
