@@ -53,8 +53,8 @@ public class StartTests : EngineTest
 		AssertNoScriptException();
 	}
 
-	[Fact]
-	public void NewAccountCreatesACharacterAndReachesTheGame()
+	//! Through the login screen as a new account, its character created under that name, into the game.
+	static void EnterAsNewCharacter(string name)
 	{
 		SettingsData.SaveProtocolOpen(1);
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
@@ -65,13 +65,37 @@ public class StartTests : EngineTest
 		// creation as the last event would.
 		M3GlueRoot.GLUE_DOGetCreateChar();
 		Assert.True(RunUntil(() => GameObject.Find("/UIRoot/M3UICreate/okayButton") != null, 5));
-		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UICreate/X"), "Tester", true);
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UICreate/X"), name, true);
 		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UICreate/okayButton"));
 
 		Assert.True(RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20));
+	}
+
+	[Fact]
+	public void NewAccountCreatesACharacterAndReachesTheGame()
+	{
+		EnterAsNewCharacter("Tester");
 		Assert.Equal("Tester", ChaID.szCharName);
 		Assert.NotNull(server.FindChar("Tester"));
 		Assert.True(RunUntil(() => Scenes.Show().Contains("playerNamed  \"Tester\""), 5));
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void WhatThePlayerBuildsComesBackOnTheNextLoad()
+	{
+		EnterAsNewCharacter("Builder");
+		bool built = false;
+		BuildData.onAckBuildUpgradeRst = (te, timeout) => built = true;
+		BuildData.ReqBuildUpgrade(3, 7, 2);
+		Assert.True(RunUntil(() => built, 5));
+
+		BuildData.s_BuildingMap.Clear();
+		bool loaded = false;
+		UpgradeData.AddOnChaLoadRst(() => loaded = true, true);
+		M3CC_RC.Init();
+		Assert.True(RunUntil(() => loaded, 5));
+		Assert.Equal(2, BuildData.s_BuildingMap[mb.PosAndIDToU16(3, 7)].byLevel3);
 		AssertNoScriptException();
 	}
 }
