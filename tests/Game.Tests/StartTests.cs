@@ -98,4 +98,20 @@ public class StartTests : EngineTest
 		Assert.Equal(2, BuildData.s_BuildingMap[mb.PosAndIDToU16(3, 7)].byLevel3);
 		AssertNoScriptException();
 	}
+
+	[Fact]
+	public void WrongPasswordIsRefusedOnTheLoginScreen()
+	{
+		SettingsData.SaveProtocolOpen(1);
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
+		ChaID.szAcctName = GameServer.k_account;
+		ChaID.szPwd = "not " + GameServer.k_password;
+		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UIGlue/startButton"));
+
+		Assert.True(RunUntil(() => Scenes.Show().Contains("\"password is wrong\""), 10));
+		Assert.False(net.checkConnect());
+		Assert.Equal(login.status.waitlogin, login.m_s);
+		Assert.Contains("/UIRoot/M3UIGlue/startButton", Scenes.Show());
+		AssertNoScriptException();
+	}
 }
