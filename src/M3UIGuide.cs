@@ -248,6 +248,7 @@ public class M3UIGuide : M3UI2DFrame
 
 	public void M3UI_DOUpdateFader()
 	{
+		DODepthRecovery();
         M3CC_LABEL.ForceFadeTo(ref SFader_s);
 	}
 

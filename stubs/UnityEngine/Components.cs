@@ -1,6 +1,10 @@
 // Stand-in for the Unity engine: the engine's own components and assets the scripts use (colliders, renderers,
-// materials, animator, scriptable objects). Nothing is drawn and there is no physics world.
+// materials, animator, scriptable objects). Nothing is drawn and there is no physics world. The Animator plays only its
+// clip's events: a clip is the text file Resources/Anim/<object name>.anim, one line an event (seconds TAB method
+// [TAB int or string]), a line "loop" to loop (see Animator).
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -147,15 +151,100 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	/// <summary>Plays Mecanim animations; nothing is animated here, it keeps its speed.</summary>
+	/// <summary>
+	/// Plays Mecanim animations: here only the events of its clip, no curves. The clip of an Animator is the text file
+	/// "Anim/NAME" under Resources (any extension, e.g. Anim/ClipStatus.anim), NAME being its object's name; one line an
+	/// event: time in seconds, TAB, the method, optionally TAB and an int or string argument; a line "loop" makes the clip
+	/// start over at its end, which is its last event's time (else it stops there); lines starting with # are comments.
+	/// While enabled on an active object and speed > 0, the clip time advances by Time.deltaTime * speed after Update, and
+	/// each event it passes is sent (SendMessage) to the scripts on the object. With no clip file nothing plays.
+	/// </summary>
 	public class Animator : Behaviour
 	{
 		[SerializeField] float m_Speed = 1f;
+
+		//! The clip's events (time, method, argument or null), read on first play; its length and whether it loops.
+		[NonSerialized] List<KeyValuePair<float, KeyValuePair<string, object>>> m_Events;
+		[NonSerialized] float m_Length;
+		[NonSerialized] bool m_Loop;
+		[NonSerialized] float m_Time;
+		[NonSerialized] int m_Next;
+		[NonSerialized] bool m_Stopped;
+
+		static readonly List<Animator> s_all = new List<Animator>();
+
+		public Animator() { s_all.Add(this); }
 
 		public float speed
 		{
 			get { return m_Speed; }
 			set { m_Speed = value; }
+		}
+
+		/// <summary>Advances every playing Animator of the scene by this frame's time (the player loop calls it after Update).</summary>
+		internal static void UpdateAll()
+		{
+			s_all.RemoveAll(a => a.m_destroyed);
+			foreach (Animator a in s_all.ToArray())
+				if (!a.m_destroyed && a.isActiveAndEnabled && a.m_Speed > 0f)
+					a.Advance(Time.deltaTime * a.m_Speed);
+		}
+
+		void Advance(float dt)
+		{
+			if (m_Events == null)
+				ReadClip();
+			if (m_Stopped || m_Events.Count == 0)
+				return;
+			m_Time += dt;
+			while (true)
+			{
+				while (m_Next < m_Events.Count && m_Events[m_Next].Key <= m_Time)
+				{
+					KeyValuePair<string, object> e = m_Events[m_Next++].Value;
+					m_gameObject.SendMessage(e.Key, e.Value, SendMessageOptions.DontRequireReceiver);
+					if (m_destroyed || m_gameObject == null)
+						return;
+				}
+				if (m_Time < m_Length)
+					return;
+				if (!m_Loop || m_Length <= 0f)
+				{
+					m_Stopped = true;
+					return;
+				}
+				m_Time -= m_Length;
+				m_Next = 0;
+			}
+		}
+
+		void ReadClip()
+		{
+			m_Events = new List<KeyValuePair<float, KeyValuePair<string, object>>>();
+			TextAsset clip = Resources.Load("Anim/" + name) as TextAsset;
+			if (clip == null)
+				return;
+			foreach (string raw in clip.text.Split('\n'))
+			{
+				string line = raw.TrimEnd('\r');
+				if (line.Trim() == "loop")
+				{
+					m_Loop = true;
+					continue;
+				}
+				string[] cells = line.Split('\t');
+				float t;
+				if (line.StartsWith("#") || cells.Length < 2 || !float.TryParse(cells[0], NumberStyles.Float, CultureInfo.InvariantCulture, out t))
+					continue;
+				object arg = null;
+				int n;
+				if (cells.Length > 2)
+					arg = int.TryParse(cells[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out n) ? (object)n : cells[2];
+				m_Events.Add(new KeyValuePair<float, KeyValuePair<string, object>>(t, new KeyValuePair<string, object>(cells[1].Trim(), arg)));
+			}
+			m_Events.Sort((a, b) => a.Key.CompareTo(b.Key));
+			if (m_Events.Count > 0)
+				m_Length = m_Events[m_Events.Count - 1].Key;
 		}
 	}
 

@@ -69,8 +69,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// One frame of 1/30 s of game time (1/Application.targetFrameRate when set), in Unity's order: a pending level
-		/// load, Start of new scripts, FixedUpdate steps, Update, Invokes and coroutines, LateUpdate, end-of-frame waits,
-		/// then the pending destroys.
+		/// load, Start of new scripts, FixedUpdate steps, Update, Invokes and coroutines, Animators, LateUpdate,
+		/// end-of-frame waits, then the pending destroys.
 		/// </summary>
 		public static void Frame()
 		{
@@ -103,6 +103,7 @@ namespace UnityEngine
 			foreach (Coroutine c in s_coroutines.ToArray())
 				if (c.ReadyAfterUpdate())
 					c.Resume();
+			Animator.UpdateAll();
 
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 				if (mb.m_lateUpdate != null && Runs(mb))

@@ -25,7 +25,7 @@ public class StartTests : EngineTest
 		server.Stop();
 	}
 
-	//! Frames in real time (the server answers on other threads) until done, or false after that many seconds.
+	//! Frames, each after a pause for the server's threads to answer, until done, or false after that many seconds.
 	protected static bool RunUntil(Func<bool> done, double seconds)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
@@ -34,7 +34,7 @@ public class StartTests : EngineTest
 			if (clock.Elapsed.TotalSeconds > seconds)
 				return false;
 			Player.Frame();
-			Thread.Sleep(30);
+			Thread.Sleep(10);
 		}
 		return true;
 	}
@@ -60,11 +60,8 @@ public class StartTests : EngineTest
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
 		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UIGlue/startButton"));
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3Blackearth>() != null, 20));
-
-		// The story before the creation runs on its animation's events, which come with the art: its end opens the
-		// creation as the last event would.
-		M3GlueRoot.GLUE_DOGetCreateChar();
-		Assert.True(RunUntil(() => GameObject.Find("/UIRoot/M3UICreate/okayButton") != null, 5));
+		// the story before the creation, its guide steps going on by themselves
+		Assert.True(RunUntil(() => GameObject.Find("/UIRoot/M3UICreate/okayButton") != null, 40));
 		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UICreate/X"), name, true);
 		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UICreate/okayButton"));
 
