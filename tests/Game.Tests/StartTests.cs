@@ -25,16 +25,21 @@ public class StartTests : EngineTest
 		server.Stop();
 	}
 
-	//! Frames, each after a pause for the server's threads to answer, until done, or false after that many seconds.
+	//! Frames in real time, as the start runs them (the game's waits are in game time, the server's answers come in
+	//! real time), until done, or false after that many seconds.
 	protected static bool RunUntil(Func<bool> done, double seconds)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
+		double due = 0.0;
 		while (!done())
 		{
 			if (clock.Elapsed.TotalSeconds > seconds)
 				return false;
 			Player.Frame();
-			Thread.Sleep(10);
+			due += 1.0 / 30;
+			int ms = (int)((due - clock.Elapsed.TotalSeconds) * 1000.0);
+			if (ms > 0)
+				Thread.Sleep(ms);
 		}
 		return true;
 	}
@@ -61,7 +66,7 @@ public class StartTests : EngineTest
 		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UIGlue/startButton"));
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3Blackearth>() != null, 20));
 		// the story before the creation, its guide steps going on by themselves
-		Assert.True(RunUntil(() => GameObject.Find("/UIRoot/M3UICreate/okayButton") != null, 40));
+		Assert.True(RunUntil(() => GameObject.Find("/UIRoot/M3UICreate/okayButton") != null, 60));
 		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UICreate/X"), name, true);
 		UICamera.SimulateClick(GameObject.Find("/UIRoot/M3UICreate/okayButton"));
 
