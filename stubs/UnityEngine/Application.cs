@@ -12,6 +12,7 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		static LogCallback s_logCallback;
+		internal static bool HasLogCallback { get { return s_logCallback != null; } }
 		static bool s_inLogCallback;
 
 		/// <summary>The platform this runs on: the desktop player of this machine's system.</summary>

@@ -15,7 +15,8 @@ namespace UnityEngine
 			Application.ReportLog(text, stackTrace ?? "", type);
 		}
 
-		static string Stack() { return Environment.StackTrace; }
+		//! Only a log callback reads the stack of a message: without one it is not taken.
+		static string Stack() { return Application.HasLogCallback ? Environment.StackTrace : ""; }
 
 		public static void Log(object message) { Write(LogType.Log, message, Stack()); }
 		public static void Log(object message, Object context) { Log(message); }
