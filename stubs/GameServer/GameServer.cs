@@ -8,6 +8,8 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Threading;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
+
 /// <summary>
 /// Listens on 127.0.0.1:Port, TCP and UDP. The game's links (the login, queue and world steps) all
 /// come to this one port, the first message of a link says which step it is; an HTTP request on it

@@ -4,12 +4,12 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs through the start (player/Scenes) against the server stand-in, in real time.</summary>
-public class StartTests : EngineTest
+/// <summary>The base of the tests of the jobs: the start (player/Scenes) against the server stand-in, in real time.</summary>
+public abstract class JobTest : EngineTest
 {
-	readonly GameServer server = new GameServer(0);
+	protected readonly GameServer server = new GameServer(0);
 
-	public StartTests()
+	protected JobTest()
 	{
 		server.Start();
 		login.firstconnect = true;	// as in a new process
@@ -44,6 +44,40 @@ public class StartTests : EngineTest
 		return true;
 	}
 
+	//! Into the game as a character the server already keeps in world 1 (the way a later start goes), in seconds.
+	protected GameServerChar EnterAsCharacter(string name)
+	{
+		GameServerChar ch = new GameServerChar(server.NewID(), name, GameServer.k_account, 1, 1);
+		lock (server.m_lock)
+			server.m_chars.Add(ch);
+		SettingsData.SaveProtocolOpen(1);
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
+		ChaID.szAcctName = GameServer.k_account;
+		ChaID.szPwd = GameServer.k_password;
+		ChaID.sServerId = 1;
+		Tap("/UIRoot/M3UIGlue/startButton");
+		Assert.True(RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20));
+		return ch;
+	}
+
+	//! A tap on the object at that path, as the start's tap; false when there is none.
+	protected static void Tap(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, "no object at " + path + "\n" + Scenes.Show());
+		UICamera.SimulateClick(go);
+	}
+
+	//! Frames until the screen shows that text (a path, a label's text), or fails with what it shows.
+	protected static void RunUntilShown(string text, double seconds)
+	{
+		Assert.True(RunUntil(() => Scenes.Show().Contains(text), seconds), "not shown: " + text + "\n" + Scenes.Show());
+	}
+}
+
+/// <summary>The launcher, the login and the new account through the start.</summary>
+public class StartTests : JobTest
+{
 	[Fact]
 	public void LauncherGoesOnToTheLoginScreen()
 	{
