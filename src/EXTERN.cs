@@ -306,6 +306,38 @@ public struct stc_task_start_rst_t
     public byte byOP4;
 };
 
+/// <summary>
+/// Reply to the sign-in request (cts_task_daily_t, byOP3 echoed), the state that SLottoSCard
+/// keeps: today's reward (its daily table row, byBoonCurID4) and whether it is claimed (byGot6),
+/// tomorrow's (byBoonNextID5), the days signed in (wSignin7), and 1 for each day-count bonus
+/// claimed (7, 15 and 26 days). rst_got: that reward is claimed already or not yet due.
+/// </summary>
+public struct stc_task_daily_rst_t
+{
+    public byte byCmd1;
+    public sbyte byRst2;
+    public byte byOP3;
+    public byte byBoonCurID4;
+    public byte byBoonNextID5;
+    public byte byGot6;
+    public ushort wSignin7;
+    public byte bySignin7d8;
+    public byte bySignin15d9;
+    public byte bySignin26d10;
+    public enum rst { rst_ok = 0, rst_got = -2 }
+};
+
+/// <summary>
+/// Reply to the stars request (cts_task_star_t): wNum3 Star records follow, the best score of each
+/// level played.
+/// </summary>
+public struct stc_task_star_rst_t
+{
+    public byte byCmd1;
+    public sbyte byRst2;
+    public ushort wNum3;
+};
+
 public struct stc_combat_0
 {
     public byte byCmd1;

@@ -113,6 +113,52 @@ public class LottoData : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The sign-in state goes into SLottoSCard; a claim (byOP3 not 0) also adds that day's reward
+	/// (its daily table row: today's for op_got, else the day-count row) to the player. The claim's
+	/// callback, else the sign-in tab, then shows it.
+	/// </summary>
+	public static void AckGetDayAwardRst(byte[] data)
+	{
+		stc_task_daily_rst_t rst = xd_pack.ByteToStruct<stc_task_daily_rst_t>(data, 1);
+		if (rst.byRst2 == (int)stc_task_daily_rst_t.rst.rst_ok)
+		{
+			int got = rst.byOP3 == (byte)cts_task_daily_t.op.op_got ? rst.byBoonCurID4 : rst.byOP3;
+			SLottoSCard.byBoonCurID = rst.byBoonCurID4;
+			SLottoSCard.byBoonNextID = rst.byBoonNextID5;
+			SLottoSCard.byGot = rst.byGot6;
+			SLottoSCard.wSignin7 = rst.wSignin7;
+			SLottoSCard.bySignin7d = rst.bySignin7d8;
+			SLottoSCard.bySignin15d = rst.bySignin15d9;
+			SLottoSCard.bySignin26d = rst.bySignin26d10;
+			mb_daily row;
+			if (rst.byOP3 != (byte)cts_task_daily_t.op.op_flush && mb.daily_map.TryGetValue(got, out row))
+			{
+				// the row as a loot text: VIP points (14), gems (2), then items and ships (1)
+				string szLoot = string.Format("14*{0}*0,2*{1}*0", row.nVipPoint, row.nDiamond);
+				for (int i = 0; i + 1 < row.propList.Length; i += 2)
+				{
+					szLoot += string.Format(",1*{0}*{1}", row.propList[i + 1], row.propList[i]);
+				}
+				M3CC_LOOTS.StatsLootToBundle_x2(szLoot);
+			}
+			if (onAckBoonGotRst != null)
+			{
+				onAckBoonGotRst();
+			}
+			else
+			{
+				M3UILotto.StatsGetDayAward_now();
+			}
+		}
+		else
+		{
+			M3UIAck.GO_ack(mb.GetLangByTag("unknown_error"));
+		}
+		onAckBoonGotRst = null;
+		M3Debuger.Log("stc_task_daily_rst_t:{0}", GCBetter.X_SByteToString(rst.byRst2));
+	}
+
+	/// <summary>
 	/// VIP points changed: the VIP level is the highest one whose price (mb_vip.payGem) the gems
 	/// bought and the VIP points reach, as the VIP page counts them.
 	/// </summary>

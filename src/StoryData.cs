@@ -46,6 +46,31 @@ public class StoryData : MonoBehaviour
 	}
 
 	/// <summary>
+	/// wNum3 Star records follow the result struct; they replace the stars kept, then the callback
+	/// runs once.
+	/// </summary>
+	public static void AckGetStarRst(byte[] data)
+	{
+		stc_task_star_rst_t rst = xd_pack.ByteToStruct<stc_task_star_rst_t>(data, 1);
+		if (rst.byRst2 == 0)
+		{
+			s_StarMap.Clear();
+			int offset = 1 + xd_gameware.getsize<stc_task_star_rst_t>();
+			Star[] stars = xd_pack.ByteToStructArray<Star>(data, offset, rst.wNum3);
+			for (int i = 0; i < stars.Length; ++i)
+			{
+				s_StarMap[stars[i].wID1] = stars[i];
+			}
+			if (onAckStoryStarRst != null)
+			{
+				onAckStoryStarRst();
+			}
+		}
+		onAckStoryStarRst = null;
+		M3Debuger.Log("stc_task_star_rst_t:{0}", GCBetter.X_SByteToString(rst.byRst2));
+	}
+
+	/// <summary>
 	/// Sum of the stars of the given levels, e.g. a chapter's level list.
 	/// </summary>
 	public static int GetStarByChapter(ref int[] list)

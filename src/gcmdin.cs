@@ -54,6 +54,8 @@ public static class gcmdin
 			case stc.stc_task_recv_rst:			MissionData.AckGetMissionRst(msg);		break;
 			case stc.stc_task_fin_rst:			MissionData.AckMissionFiniRst(msg);		break;
 			case stc.stc_task_start_rst:		MissionData.AckMissionStartRst(msg);	break;
+			case stc.stc_task_daily_rst:		LottoData.AckGetDayAwardRst(msg);		break;
+			case stc.stc_task_star_rst:			StoryData.AckGetStarRst(msg);			break;
 
 			// -------- combat --------
 			case stc.stc_combat_start:			CombatData.AckStartCombatRst(msg);		break;

@@ -14,7 +14,7 @@ using System.Text;
 /// techs, items, mails, chat, tasks, name, icon, alliance, account) change the character's state
 /// first, so that later replies and the next load show it.
 /// </summary>
-public static class GameServerWorld
+public static partial class GameServerWorld
 {
 	static Dictionary<byte, Type> s_requests;			//!< command code: cts_X_t
 	static Dictionary<Type, Type> s_replies = new Dictionary<Type, Type>();	//!< cts_X_t: stc_X_rst_t / stc_X_t
@@ -50,6 +50,11 @@ public static class GameServerWorld
 		if (name == "cts_map_chat")
 		{
 			MapChat(server, session, ch, (cts_map_chat_t)request, req, tail);
+			return;
+		}
+		if (name == "cts_combat_start")
+		{
+			CombatStart(server, session, ch, (cts_combat_start_t)request, req, tail);
 			return;
 		}
 		if (rsttype == null)
@@ -158,6 +163,15 @@ public static class GameServerWorld
 					ch.tasks.Remove(r.nTaskID3);
 				}
 			}
+			break;
+		case "cts_task_star":
+			TaskStar(ch, reply, extra);
+			break;
+		case "cts_task_daily":
+			TaskDaily(ch, (cts_task_daily_t)request, reply);
+			break;
+		case "cts_char_combatlog":
+			CombatLog(server, ch, (cts_char_combatlog_t)request, reply, extra);
 			break;
 		case "cts_task_fin":
 			ch.tasks[((cts_task_fin_t)request).nTaskID2] = GameServerChar.k_task_done;
