@@ -680,7 +680,7 @@ public class BUFFCmd
 
 public class CombatFleet
 {
-    public Combat d1 = null;
+    public Combat d1 = new Combat();	// an empty slot (ship 0, no life) until a fleet stands in it
     public int nStatus = 0;
     public int nLifeInit = 0;
     public uint nAttackInit = 0;

@@ -167,7 +167,7 @@ public class StoryData : MonoBehaviour
 	/// The combat data of a fight just started: the header, 12 fleet slots (0 to 5 attacker, 6 to
 	/// 11 defender; ship id 0 is an empty slot), byLootSize5 bytes of loot text, then the two heroes
 	/// as dotted texts (hero id and six devices). It is put into CombatSCard for the combat screen,
-	/// and the listeners (which open it) run after.
+	/// the listeners (which name the sides) run, then the combat screen opens.
 	/// </summary>
 	public static void AckCombatDataRst(byte[] data)
 	{
@@ -228,6 +228,13 @@ public class StoryData : MonoBehaviour
 		{
 			EventDelegate.Execute(onCombatDataRst);
 		}
+
+		// then the combat screen plays the fight, as for a replayed one (KillData, MailData)
+		M3UICombat frame = M3UI2DParent.CreateDialogFrame<M3UICombat>();
+		M3GameTe.TouchProtect(true);
+		frame.AddOnFinished(M3GameTe.TouchProtect_dis, true);
+		frame.Build();
+		frame.Popup(M3UI2DParent.DEPTH_TOP2);
 	}
 
 	/// <summary>

@@ -1,47 +1,84 @@
-using System;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The campaign (job 14) and its fights (job 13) through the start.</summary>
+/// <summary>The campaign (job 14), a level fought (job 13) and the daily sign-in (job 23) through the start.</summary>
 public class CampaignTests : JobTest
 {
-	[Fact]
-	public void Explore()
+	//! Into the game as a character at the campaign's start (the tables' first level, 101, next), with ships and energy.
+	GameServerChar EnterAsAdmiral()
 	{
-		GameServerChar ch = new GameServerChar(server.NewID(), "Admiral", GameServer.k_account, 1, 1);
-		ch.data.nGameLvl62 = 100;
-		ch.data.byEnergyRT63 = 5;
-		ch.AddShips(1, 50);
-		lock (server.m_lock)
-			server.m_chars.Add(ch);
-		SettingsData.SaveProtocolOpen(1);
-		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
-		ChaID.szAcctName = GameServer.k_account;
-		ChaID.szPwd = GameServer.k_password;
-		ChaID.sServerId = 1;
-		Tap("/UIRoot/M3UIGlue/startButton");
-		bool ok = RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20);
-		Console.WriteLine("=====0 " + login.m_s + " " + Application.loadedLevelName + "\n" + Scenes.Show());
+		GameServerChar ch = EnterAsCharacter("Admiral");
 		lock (server.m_lock)
 		{
 			ch.stars[101] = 2;
-			ch.AddShips(1, 50);
+			ch.data.nGameLvl62 = 100;
 			ch.data.byEnergyRT63 = 5;
+			ch.AddShips(1, 50);
 		}
-		RunUntil(() => false, 2);
+		bool loaded = false;
+		UpgradeData.AddOnChaLoadRst(() => loaded = true, true);
+		M3CC_RC.Init();
+		Assert.True(RunUntil(() => loaded, 5));
+		return ch;
+	}
+
+	[Fact]
+	public void CampaignOpensWithTheStarsWon()
+	{
+		EnterAsAdmiral();
 		Tap("/UIRoot/M3UIGame/storyButton");
-		RunUntil(() => false, 4);
-		Console.WriteLine("=====1\n" + Scenes.Show());
+		RunUntilShown("/UIRoot/M3Storyline/closeButton", 5);
+		Assert.Equal(2, StoryData.s_StarMap[101].byStar2);
+	}
+
+	[Fact]
+	public void ALevelIsFoughtAndPlayedAsTheServerDecidedIt()
+	{
+		GameServerChar ch = EnterAsAdmiral();
+		Tap("/UIRoot/M3UIGame/storyButton");
+		RunUntilShown("/UIRoot/M3Storyline/TeSects/root/M3Chapter-000", 5);
 		Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-000");
-		RunUntil(() => false, 3);
-		Console.WriteLine("=====2\n" + Scenes.Show());
+		RunUntilShown("/UIRoot/M3UIChapter/kGamelvlList/root/Point-000/TeCol", 5);
 		Tap("/UIRoot/M3UIChapter/kGamelvlList/root/Point-000/TeCol");
-		RunUntil(() => false, 3);
-		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnMaxForces");
-		RunUntil(() => false, 1);
+		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/btnAttack", 5);
+		// the slots as the formation picks them (auto max forces needs the ships' power, which the load does not carry yet)
+		M3CC_SHIP_DEFIND.s_STShipList[0].wShipID1 = 1;
+		M3CC_SHIP_DEFIND.s_STShipList[0].wNum2 = 50;
 		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
-		RunUntil(() => false, 8);
-		Console.WriteLine("=====3\n" + Scenes.Show());
+		RunUntilShown("== M3UICombat", 5);
+		// 50 ships against the level's 10 of the same kind: the game's simulation gives the win, and the
+		// client's replay of the same seed reaches the same end and check sum
+		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
+		Assert.Equal(1, CombatSCard.byCombatRst);
+		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
+		lock (server.m_lock)
+		{
+			Assert.Equal(101, ch.data.nGameLvl62);
+			Assert.Equal(4, ch.data.byEnergyRT63);
+			Assert.Equal("Admiral", server.m_kills[(1L << 32) + 101].recent[0].szName);
+		}
+	}
+
+	[Fact]
+	public void TodaysSignInIsClaimedOnce()
+	{
+		GameServerChar ch = EnterAsCharacter("Signer");
+		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-00/TeCol");
+		RunUntilShown("/UIRoot/M3UILotto/M3TabBoon", 5);
+		// the sign-in state, as the sign-in activity's opening asks for it
+		LottoData.ReqGetDayAward(0);
+		RunUntilShown("/UIRoot/M3UILotto/M3TabBoon/BoonRoot/Boon-000/GotButton", 5);
+		uint gems = ChaID.sData.nGem13;
+		Tap("/UIRoot/M3UILotto/M3TabBoon/BoonRoot/Boon-000/GotButton");
+		Assert.True(RunUntil(() => SLottoSCard.byGot == 1, 5));
+		Assert.Equal(1, SLottoSCard.wSignin7);
+		Assert.Equal(gems + (uint)mb.daily_map[1].nDiamond, ChaID.sData.nGem13);
+		lock (server.m_lock)
+			Assert.Equal(ChaID.sData.nGem13, ch.data.nGem13);
+
+		LottoData.ReqGetDayAward(1);
+		RunUntilShown("unknown_error", 5);
+		Assert.Equal(1, SLottoSCard.wSignin7);
 		AssertNoScriptException();
 	}
 }
