@@ -46,6 +46,31 @@ public class StoryData : MonoBehaviour
 	}
 
 	/// <summary>
+	/// wNum3 Star records follow the result struct; they replace the stars kept, then the callback
+	/// runs once.
+	/// </summary>
+	public static void AckGetStarRst(byte[] data)
+	{
+		stc_task_star_rst_t rst = xd_pack.ByteToStruct<stc_task_star_rst_t>(data, 1);
+		if (rst.byRst2 == 0)
+		{
+			s_StarMap.Clear();
+			int offset = 1 + xd_gameware.getsize<stc_task_star_rst_t>();
+			Star[] stars = xd_pack.ByteToStructArray<Star>(data, offset, rst.wNum3);
+			for (int i = 0; i < stars.Length; ++i)
+			{
+				s_StarMap[stars[i].wID1] = stars[i];
+			}
+			if (onAckStoryStarRst != null)
+			{
+				onAckStoryStarRst();
+			}
+		}
+		onAckStoryStarRst = null;
+		M3Debuger.Log("stc_task_star_rst_t:{0}", GCBetter.X_SByteToString(rst.byRst2));
+	}
+
+	/// <summary>
 	/// Sum of the stars of the given levels, e.g. a chapter's level list.
 	/// </summary>
 	public static int GetStarByChapter(ref int[] list)
@@ -142,7 +167,7 @@ public class StoryData : MonoBehaviour
 	/// The combat data of a fight just started: the header, 12 fleet slots (0 to 5 attacker, 6 to
 	/// 11 defender; ship id 0 is an empty slot), byLootSize5 bytes of loot text, then the two heroes
 	/// as dotted texts (hero id and six devices). It is put into CombatSCard for the combat screen,
-	/// and the listeners (which open it) run after.
+	/// the listeners (which name the sides) run, then the combat screen opens.
 	/// </summary>
 	public static void AckCombatDataRst(byte[] data)
 	{
@@ -203,6 +228,13 @@ public class StoryData : MonoBehaviour
 		{
 			EventDelegate.Execute(onCombatDataRst);
 		}
+
+		// then the combat screen plays the fight, as for a replayed one (KillData, MailData)
+		M3UICombat frame = M3UI2DParent.CreateDialogFrame<M3UICombat>();
+		M3GameTe.TouchProtect(true);
+		frame.AddOnFinished(M3GameTe.TouchProtect_dis, true);
+		frame.Build();
+		frame.Popup(M3UI2DParent.DEPTH_TOP2);
 	}
 
 	/// <summary>
