@@ -14,7 +14,7 @@ using System.Text;
 /// techs, items, mails, chat, tasks, name, icon, alliance, account) change the character's state
 /// first, so that later replies and the next load show it.
 /// </summary>
-public static class GameServerWorld
+public static partial class GameServerWorld
 {
 	static Dictionary<byte, Type> s_requests;			//!< command code: cts_X_t
 	static Dictionary<Type, Type> s_replies = new Dictionary<Type, Type>();	//!< cts_X_t: stc_X_rst_t / stc_X_t
@@ -160,23 +160,28 @@ public static class GameServerWorld
 			}
 			break;
 		case "cts_task_fin":
-			ch.tasks[((cts_task_fin_t)request).nTaskID2] = GameServerChar.k_task_done;
+			TaskFin(ch, (cts_task_fin_t)request, reply);
 			break;
 		case "cts_task_recv":
-			{
-				// the tasks started and not finished, one int a task after the reply (the stand-in
-				// has no task table, so it hands out no task of its own and knows no task's kind)
-				int n = 0;
-				foreach (KeyValuePair<int, byte> t in ch.tasks)
-				{
-					if (t.Value == GameServerChar.k_task_started && n < 255)
-					{
-						extra.Add(BitConverter.GetBytes(t.Key));
-						++n;
-					}
-				}
-				SetField(reply, "byNum", n);
-			}
+			TaskList(ch, (cts_task_recv_t)request, reply, extra);
+			break;
+		case "cts_task_done":
+			TasksDone(ch, reply, extra);
+			break;
+		case "cts_char_actget":
+			ActList(ch, reply, extra);
+			break;
+		case "cts_char_getlad":
+			LadList(server, ch, (cts_char_getlad_t)request, reply, extra);
+			break;
+		case "cts_map_chardesc":
+			CharCard(server, ch, (cts_map_chardesc_t)request, reply, extra);
+			break;
+		case "cts_char_setformat":
+			SetFormat(ch, (cts_char_setformat_t)request, req, tail, reply);
+			break;
+		case "cts_char_getformat":
+			GetFormat(ch, reply, extra);
 			break;
 		case "cts_char_xchg":
 			// the stand-in keeps no gift codes
@@ -334,6 +339,10 @@ public static class GameServerWorld
 			}
 		}
 		session.Send(GameServerSession.Concat(parts));
+		if (req.byMode3 == (byte)cts_char_load_t.mode.full)
+		{
+			SendAfterLoad(server, session);
+		}
 	}
 
 	//---------------------------------------------------
@@ -374,18 +383,16 @@ public static class GameServerWorld
 		line.nTime2 = (int)GameServer.Now();
 		line.szName4 = xd_gameware.StrToBytes(ch.szName);
 		line.bySize5 = (byte)n;
-		string to = xd_gameware.BytesToStr(req.szName4);
+		if (req.byType2 == (byte)cts_map_chat_t.type.type_whisper)
+		{
+			Whisper(server, session, ch, line, text, xd_gameware.BytesToStr(req.szName4));
+			return;
+		}
 		if (req.byType2 == (byte)cts_map_chat_t.type.type_horde)
 		{
 			line.qwChannel1 = ch.data.qwHordeID91;
 		}
-		else if (req.byType2 == (byte)cts_map_chat_t.type.type_whisper)
-		{
-			line.qwChannel1 = unchecked((ulong)-1L);
-		}
-		rst.wNum3 = 1;
-		byte[] body = GameServerSession.Concat(new List<byte[]> {
-			new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(rst), xd_pack.StructToByte(line), text });
+		byte[] body = ChatReply(RequestAckResults.Success, line, text);
 
 		List<GameServerSession> hearers = new List<GameServerSession>();
 		lock (server.m_lock)
@@ -421,8 +428,7 @@ public static class GameServerWorld
 					continue;
 				}
 				bool hears = req.byType2 == (byte)cts_map_chat_t.type.type_world
-					|| (req.byType2 == (byte)cts_map_chat_t.type.type_horde && other.data.qwHordeID91 != 0 && other.data.qwHordeID91 == ch.data.qwHordeID91)
-					|| (req.byType2 == (byte)cts_map_chat_t.type.type_whisper && other.szName == to);
+					|| (req.byType2 == (byte)cts_map_chat_t.type.type_horde && other.data.qwHordeID91 != 0 && other.data.qwHordeID91 == ch.data.qwHordeID91);
 				if (hears)
 				{
 					hearers.Add(s);
