@@ -1,0 +1,32 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Job 22: the tasks the task table gives a character, listed on M3UIMission and claimed.</summary>
+public class MissionTests : JobTest
+{
+	[Fact]
+	public void TheTableTasksAreListedAndADoneOneIsClaimed()
+	{
+		GameServerChar ch = EnterAsCharacter("Tasker");
+		Assert.True(RunUntil(() => MissionData.s_ChaMissionList.Count == 2, 5));
+		// a character that has reached PvE level 1 (task 2's condition) and finished its base task 4
+		ch.data.byPVELvl77 = 1;
+		ch.tasks[4] = GameServerChar.k_task_done;
+		M3CC_RC.Init();
+		Assert.True(RunUntil(() => ChaID.sData.byPVELvl77 == 1 && MissionData.s_BaseMissionList.SequenceEqual(new[] { 3 }), 5));
+
+		Tap("/UIRoot/M3UIGame/taskButton");
+		RunUntilShown("\"task_name_2\"", 5);
+		M3MissionItem two = Object.FindObjectsOfType<M3MissionItem>().First(m => m.AutoTaskID == 2);
+		UICamera.SimulateClick(two.getButton);
+
+		Assert.True(RunUntil(() => MissionData.s_MissionHadGot.Contains(2), 5));
+		Assert.Equal(GameServerChar.k_task_done, ch.tasks[2]);
+		Assert.Equal((uint)mb.task_map[2].giveGem, ch.data.nGem13);
+		Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
+		// the reward's popup has no rows yet (the views of RewardGotList), so its list is asked here
+		MissionData.ReqGetMission(5, 1, false);
+		Assert.True(RunUntil(() => MissionData.s_ChaMissionList.SequenceEqual(new[] { 1 }), 5));
+	}
+}
