@@ -29,4 +29,25 @@ public class MissionTests : JobTest
 		MissionData.ReqGetMission(5, 1, false);
 		Assert.True(RunUntil(() => MissionData.s_ChaMissionList.SequenceEqual(new[] { 1 }), 5));
 	}
+
+	[Fact]
+	public void ANewListOfDailiesIsPaidInGemsAndRefusedWithoutThem()
+	{
+		GameServerChar ch = EnterAsCharacter("Daily");
+		int cost = (int)xd_gameware.GetCmndef(49);
+		ch.data.nGem13 = (uint)(cost + cost / 2);
+		M3CC_RC.Init();
+		Assert.True(RunUntil(() => ChaID.sData.nGem13 == ch.data.nGem13, 5));
+
+		// as the refresh button of the dailies' tab asks (the tab does not switch yet: its view)
+		MissionData.ReqGetDailies(5, (int)cts_task_recv_t.flush.flush_f);
+		Assert.True(RunUntil(() => ChaID.sData.nGem13 == cost / 2, 5));
+		Assert.Equal((uint)(cost / 2), ch.data.nGem13);
+
+		MissionData.ReqGetDailies(5, (int)cts_task_recv_t.flush.flush_f);
+		RunUntilShown("\"not enough gems\"", 5);
+		Assert.Equal((uint)(cost / 2), ch.data.nGem13);
+		Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
+		AssertNoScriptException();
+	}
 }
