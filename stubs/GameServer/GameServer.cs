@@ -17,7 +17,7 @@ using System.Threading;
 /// Keeps the accounts, the characters of each world and the chat lines in memory. Port 0 takes any
 /// free port; Port gives the port taken once started.
 /// </summary>
-public class GameServer
+public partial class GameServer
 {
 	//! An account: a name and its password (empty for a guest account the server made).
 	public class Account

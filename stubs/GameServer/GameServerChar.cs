@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// by the requests that set something in it), its buildings, ships, items, techs, tasks and mails.
 /// Tests may read and set all of it.
 /// </summary>
-public class GameServerChar
+public partial class GameServerChar
 {
 	public ulong qwCharID;
 	public string szName;

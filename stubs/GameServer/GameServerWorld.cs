@@ -14,7 +14,7 @@ using System.Text;
 /// techs, items, mails, chat, tasks, name, icon, alliance, account) change the character's state
 /// first, so that later replies and the next load show it.
 /// </summary>
-public static class GameServerWorld
+public static partial class GameServerWorld
 {
 	static Dictionary<byte, Type> s_requests;			//!< command code: cts_X_t
 	static Dictionary<Type, Type> s_replies = new Dictionary<Type, Type>();	//!< cts_X_t: stc_X_rst_t / stc_X_t
@@ -106,6 +106,11 @@ public static class GameServerWorld
 		case "cts_char_buyitem":
 			{
 				cts_char_buyitem_t r = (cts_char_buyitem_t)request;
+				if (r.byCup7 != 0 || r.byHero5 != 0)
+				{
+					HordeShopBuy(server, ch, r, reply);
+					break;
+				}
 				ch.AddItems(r.nItemID2, r.byUse4 != 0 ? 0 : r.wNum3);
 			}
 			break;
@@ -188,20 +193,52 @@ public static class GameServerWorld
 			SetField(reply, "byRst", -1);
 			break;
 		case "cts_horde_create":
-			{
-				cts_horde_create_t r = (cts_horde_create_t)request;
-				if (ch.data.qwHordeID91 != 0)
-				{
-					SetRst(reply, "rst_horde");
-				}
-				else
-				{
-					ch.data.qwHordeID91 = server.NewID();
-					ch.data.byHordeLevel92 = 1;
-					ch.szHordeName = xd_gameware.BytesToStr(r.szHordeName3);
-					SetField(reply, "qwHordeID", ch.data.qwHordeID91);
-				}
-			}
+			HordeCreate(server, ch, (cts_horde_create_t)request, reply);
+			break;
+		case "cts_horde_getlist":
+			HordeGetList(server, ch, (cts_horde_getlist_t)request, reply, extra);
+			break;
+		case "cts_horde_get":
+			HordeGet(server, ch, (cts_horde_get_t)request, reply, extra);
+			break;
+		case "cts_horde_setword":
+			HordeSetWord(server, ch, (cts_horde_setword_t)request, req, tail, reply);
+			break;
+		case "cts_horde_op":
+			HordeOp(server, ch, (cts_horde_op_t)request, reply, extra);
+			break;
+		case "cts_char_hordebuild":
+			HordeBuildUp(server, ch, (cts_char_hordebuild_t)request, reply);
+			break;
+		case "cts_char_getoffice":
+			GetOffice(server, ch, reply, extra);
+			break;
+		case "cts_char_setoffice":
+			SetOffice(server, ch, (cts_char_setoffice_t)request, reply);
+			break;
+		case "cts_char_getkinggift":
+			GetKingGift(server, ch, reply);
+			break;
+		case "cts_char_setkinggift":
+			SetKingGift(server, ch, (cts_char_setkinggift_t)request, reply);
+			break;
+		case "cts_char_getkingwarlog":
+			GetKingWarLog(server, ch, (cts_char_getkingwarlog_t)request, reply, extra);
+			break;
+		case "cts_char_exploreget":
+			ExploreGet(ch, (cts_char_exploreget_t)request, reply);
+			break;
+		case "cts_char_explorerst":
+			ExploreChoice(ch, (cts_char_explorerst_t)request, reply);
+			break;
+		case "cts_char_heroget":
+			HeroGet(ch, reply, extra);
+			break;
+		case "cts_char_lotget":
+			LotGet(ch, reply);
+			break;
+		case "cts_char_lotstart":
+			LotStart(ch, (cts_char_lotstart_t)request, reply);
 			break;
 		case "cts_char_addmail":
 			AddMail(server, ch, (cts_char_addmail_t)request, req, tail, reply);
