@@ -37,6 +37,29 @@ public static partial class GameServerWorld
 {
 	static readonly Random s_draw = new Random();
 
+	//! The finds' and draws' commands (from Apply).
+	static void ApplyDraws(GameServerChar ch, string name, object request, object reply, List<byte[]> extra)
+	{
+		switch (name)
+		{
+		case "cts_char_exploreget":
+			ExploreGet(ch, (cts_char_exploreget_t)request, reply);
+			break;
+		case "cts_char_explorerst":
+			ExploreChoice(ch, (cts_char_explorerst_t)request, reply);
+			break;
+		case "cts_char_heroget":
+			HeroGet(ch, reply, extra);
+			break;
+		case "cts_char_lotget":
+			LotGet(ch, reply);
+			break;
+		case "cts_char_lotstart":
+			LotStart(ch, (cts_char_lotstart_t)request, reply);
+			break;
+		}
+	}
+
 	//! One of the list, drawn at random; 0 from an empty list.
 	static int DrawOne(List<int> ids)
 	{

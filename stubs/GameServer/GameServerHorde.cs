@@ -79,6 +79,47 @@ public static partial class GameServerWorld
 {
 	const int k_applies_max = 5;	//!< applications a character may have waiting, as M3HordeSmp counts them
 
+	//! The alliances' and the kingdom's commands (from Apply).
+	static void ApplyAlliances(GameServer server, GameServerChar ch, string name, object request, byte[] req, int tail, object reply, List<byte[]> extra)
+	{
+		switch (name)
+		{
+		case "cts_horde_create":
+			HordeCreate(server, ch, (cts_horde_create_t)request, reply);
+			break;
+		case "cts_horde_getlist":
+			HordeGetList(server, ch, (cts_horde_getlist_t)request, reply, extra);
+			break;
+		case "cts_horde_get":
+			HordeGet(server, ch, (cts_horde_get_t)request, reply, extra);
+			break;
+		case "cts_horde_setword":
+			HordeSetWord(server, ch, (cts_horde_setword_t)request, req, tail, reply);
+			break;
+		case "cts_horde_op":
+			HordeOp(server, ch, (cts_horde_op_t)request, reply, extra);
+			break;
+		case "cts_char_hordebuild":
+			HordeBuildUp(server, ch, (cts_char_hordebuild_t)request, reply);
+			break;
+		case "cts_char_getoffice":
+			GetOffice(server, ch, reply, extra);
+			break;
+		case "cts_char_setoffice":
+			SetOffice(server, ch, (cts_char_setoffice_t)request, reply);
+			break;
+		case "cts_char_getkinggift":
+			GetKingGift(server, ch, reply);
+			break;
+		case "cts_char_setkinggift":
+			SetKingGift(server, ch, (cts_char_setkinggift_t)request, reply);
+			break;
+		case "cts_char_getkingwarlog":
+			GetKingWarLog(server, ch, (cts_char_getkingwarlog_t)request, reply, extra);
+			break;
+		}
+	}
+
 	//---------------------------------------------------
 	// the alliance's records
 	static int Power(GameServerChar ch)

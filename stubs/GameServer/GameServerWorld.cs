@@ -192,54 +192,6 @@ public static partial class GameServerWorld
 			// a bill is never taken as paid here (no store is asked)
 			SetField(reply, "byRst", -1);
 			break;
-		case "cts_horde_create":
-			HordeCreate(server, ch, (cts_horde_create_t)request, reply);
-			break;
-		case "cts_horde_getlist":
-			HordeGetList(server, ch, (cts_horde_getlist_t)request, reply, extra);
-			break;
-		case "cts_horde_get":
-			HordeGet(server, ch, (cts_horde_get_t)request, reply, extra);
-			break;
-		case "cts_horde_setword":
-			HordeSetWord(server, ch, (cts_horde_setword_t)request, req, tail, reply);
-			break;
-		case "cts_horde_op":
-			HordeOp(server, ch, (cts_horde_op_t)request, reply, extra);
-			break;
-		case "cts_char_hordebuild":
-			HordeBuildUp(server, ch, (cts_char_hordebuild_t)request, reply);
-			break;
-		case "cts_char_getoffice":
-			GetOffice(server, ch, reply, extra);
-			break;
-		case "cts_char_setoffice":
-			SetOffice(server, ch, (cts_char_setoffice_t)request, reply);
-			break;
-		case "cts_char_getkinggift":
-			GetKingGift(server, ch, reply);
-			break;
-		case "cts_char_setkinggift":
-			SetKingGift(server, ch, (cts_char_setkinggift_t)request, reply);
-			break;
-		case "cts_char_getkingwarlog":
-			GetKingWarLog(server, ch, (cts_char_getkingwarlog_t)request, reply, extra);
-			break;
-		case "cts_char_exploreget":
-			ExploreGet(ch, (cts_char_exploreget_t)request, reply);
-			break;
-		case "cts_char_explorerst":
-			ExploreChoice(ch, (cts_char_explorerst_t)request, reply);
-			break;
-		case "cts_char_heroget":
-			HeroGet(ch, reply, extra);
-			break;
-		case "cts_char_lotget":
-			LotGet(ch, reply);
-			break;
-		case "cts_char_lotstart":
-			LotStart(ch, (cts_char_lotstart_t)request, reply);
-			break;
 		case "cts_char_addmail":
 			AddMail(server, ch, (cts_char_addmail_t)request, req, tail, reply);
 			break;
@@ -329,6 +281,8 @@ public static partial class GameServerWorld
 			}
 			break;
 		}
+		ApplyDraws(ch, name, request, reply, extra);
+		ApplyAlliances(server, ch, name, request, req, tail, reply, extra);
 	}
 
 	//---------------------------------------------------
