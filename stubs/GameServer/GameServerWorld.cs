@@ -111,6 +111,11 @@ public static partial class GameServerWorld
 		case "cts_char_buyitem":
 			{
 				cts_char_buyitem_t r = (cts_char_buyitem_t)request;
+				if (r.byCup7 != 0 || r.byHero5 != 0)
+				{
+					HordeShopBuy(server, ch, r, reply);
+					break;
+				}
 				ch.AddItems(r.nItemID2, r.byUse4 != 0 ? 0 : r.wNum3);
 			}
 			break;
@@ -206,22 +211,6 @@ public static partial class GameServerWorld
 			// a bill is never taken as paid here (no store is asked)
 			SetField(reply, "byRst", -1);
 			break;
-		case "cts_horde_create":
-			{
-				cts_horde_create_t r = (cts_horde_create_t)request;
-				if (ch.data.qwHordeID91 != 0)
-				{
-					SetRst(reply, "rst_horde");
-				}
-				else
-				{
-					ch.data.qwHordeID91 = server.NewID();
-					ch.data.byHordeLevel92 = 1;
-					ch.szHordeName = xd_gameware.BytesToStr(r.szHordeName3);
-					SetField(reply, "qwHordeID", ch.data.qwHordeID91);
-				}
-			}
-			break;
 		case "cts_char_addmail":
 			AddMail(server, ch, (cts_char_addmail_t)request, req, tail, reply);
 			break;
@@ -311,6 +300,8 @@ public static partial class GameServerWorld
 			}
 			break;
 		}
+		ApplyDraws(ch, name, request, reply, extra);
+		ApplyAlliances(server, ch, name, request, req, tail, reply, extra);
 	}
 
 	//---------------------------------------------------
