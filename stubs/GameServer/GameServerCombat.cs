@@ -61,18 +61,6 @@ public static partial class GameServerWorld
 	static readonly object s_simlock = new object();
 	static readonly Random s_seeds = new Random();
 
-	//! The game's tables, read as the client reads them, where this process has not read them yet.
-	static void Tables()
-	{
-		lock (s_simlock)
-		{
-			if (mb.ship_map.Count == 0)
-			{
-				mb.init();
-			}
-		}
-	}
-
 	//---------------------------------------------------
 	// stars: one Star a level played
 	static void TaskStar(GameServerChar ch, object reply, List<byte[]> extra)
@@ -92,7 +80,6 @@ public static partial class GameServerWorld
 	// day; rows 7, 15 and 26 are the bonuses for that many days signed in
 	static void TaskDaily(GameServerChar ch, cts_task_daily_t req, object reply)
 	{
-		Tables();
 		List<int> days = new List<int>();
 		foreach (int id in mb.daily_map.Keys)
 		{
@@ -161,7 +148,6 @@ public static partial class GameServerWorld
 	// game's own simulation of them
 	static void CombatStart(GameServer server, GameServerSession session, GameServerChar ch, cts_combat_start_t req, byte[] msg, int tail)
 	{
-		Tables();
 		object reply = Fill(server, ch, req, typeof(stc_combat_start_rst_t));
 		SetField(reply, "nTimeout", 0);
 		byte[] data = null;

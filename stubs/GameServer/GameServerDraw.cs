@@ -77,7 +77,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void ExploreGet(GameServerChar ch, cts_char_exploreget_t req, object reply)
 	{
-		Tables();
 		int times = ch.Draws(GameServerChar.k_draw_explore);
 		int limit = (int)xd_gameware.GetCmndef((int)CMD_DEF.EXPLORE_LIMIT, 5f);
 		SetField(reply, "byResTimes", times);
@@ -112,7 +111,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void ExploreChoice(GameServerChar ch, cts_char_explorerst_t req, object reply)
 	{
-		Tables();
 		int find = ch.nExploreFind;
 		if (find == 0)
 		{
@@ -168,7 +166,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void LotStart(GameServerChar ch, cts_char_lotstart_t req, object reply)
 	{
-		Tables();
 		mb_lotto row;
 		if (!mb.lotto_map.TryGetValue(req.byID2, out row))
 		{
@@ -197,24 +194,5 @@ public static partial class GameServerWorld
 		ch.AddItems(prize, 1);
 		SetField(reply, "nItemID", prize);
 		SetField(reply, "wItemNum", 1);
-	}
-
-	static readonly object s_tablelock = new object();
-	static bool s_tables = false;
-
-	/// <summary>
-	/// The game's tables, read once as the client reads them, when this process has not read them
-	/// yet (the console program; in the client's own process they are read at its start).
-	/// </summary>
-	static void Tables()
-	{
-		lock (s_tablelock)
-		{
-			if (!s_tables && mb.cmndef_map.Count == 0)
-			{
-				mb.init();
-			}
-			s_tables = true;
-		}
 	}
 }

@@ -122,20 +122,6 @@ public static partial class GameServerWorld
 
 	//---------------------------------------------------
 	// the alliance's records
-	static int Power(GameServerChar ch)
-	{
-		int power = 0;
-		foreach (KeyValuePair<ushort, int> s in ch.ships)
-		{
-			mb_power row;
-			if (mb.power_map.TryGetValue(mb.LvAndIDToInt32(1, s.Key), out row))
-			{
-				power += row.nPower * s.Value;
-			}
-		}
-		return power;
-	}
-
 	static int Power(GameServerHorde h)
 	{
 		int power = 0;
@@ -285,7 +271,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	internal static void HordeCreate(GameServer server, GameServerChar ch, cts_horde_create_t req, object reply)
 	{
-		Tables();
 		string name = xd_gameware.BytesToStr(req.szHordeName3);
 		string nick = xd_gameware.BytesToStr(req.szHordeNick5);
 		uint gold = (uint)xd_gameware.GetCmndef(_CMNDEF_ID_.ALLIANCE_GONGXIANDU_CREATE, 0f);
@@ -405,7 +390,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void HordeGet(GameServer server, GameServerChar ch, cts_horde_get_t req, object reply, List<byte[]> extra)
 	{
-		Tables();
 		GameServerHorde mine = HordeOf(server, ch);
 		GameServerHorde.Member me = mine == null ? null : mine.Find(ch);
 		if (me != null)
@@ -488,7 +472,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void HordeOp(GameServer server, GameServerChar ch, cts_horde_op_t req, object reply, List<byte[]> extra)
 	{
-		Tables();
 		GameServerHorde mine = HordeOf(server, ch);
 		GameServerHorde.Member me = mine == null ? null : mine.Find(ch);
 		if (me != null)
@@ -775,7 +758,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void HordeShopBuy(GameServer server, GameServerChar ch, cts_char_buyitem_t req, object reply)
 	{
-		Tables();
 		GameServerHorde h = HordeOf(server, ch);
 		int level;
 		int price;
@@ -841,7 +823,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void HordeBuildUp(GameServer server, GameServerChar ch, cts_char_hordebuild_t req, object reply)
 	{
-		Tables();
 		GameServerHorde h = HordeOf(server, ch);
 		mb_horde_build row;
 		mb_horde_build_limit site;

@@ -120,7 +120,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void SetOffice(GameServer server, GameServerChar ch, cts_char_setoffice_t req, object reply)
 	{
-		Tables();
 		GameServerKingdom k = server.Kingdom(ch.nWorldID);
 		string name = xd_gameware.BytesToStr(req.szName4);
 		GameServerChar to = server.m_chars.Find(c => c.nWorldID == ch.nWorldID && c.szName == name);
@@ -190,7 +189,6 @@ public static partial class GameServerWorld
 	/// </summary>
 	static void SetKingGift(GameServer server, GameServerChar ch, cts_char_setkinggift_t req, object reply)
 	{
-		Tables();
 		GameServerKingdom k = server.Kingdom(ch.nWorldID);
 		string name = xd_gameware.BytesToStr(req.szName4);
 		GameServerChar to = server.m_chars.Find(c => c.nWorldID == ch.nWorldID && c.szName == name);

@@ -17,16 +17,21 @@ public partial class GameServerChar
 
 public static partial class GameServerWorld
 {
+	static readonly object s_tablelock = new object();
+
 	/// <summary>
-	/// The tables the answers read, the way the client reads them (a console server; in a test the
-	/// client in the same process has read them already).
+	/// The game's tables, read once as the client reads them, where this process has not read them yet (the
+	/// console program; in a test the client in the same process has read them already).
 	/// </summary>
-	public static void ReadTables()
+	public static void Tables()
 	{
-		mb.mb_cmndef_init();
-		mb.mb_power_init();
-		mb.mb_task_init();
-		mb.mb_activity_init();
+		lock (s_tablelock)
+		{
+			if (mb.ship_map.Count == 0)
+			{
+				mb.init();
+			}
+		}
 	}
 
 	/// <summary>

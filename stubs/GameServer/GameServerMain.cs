@@ -38,7 +38,7 @@ public static class GameServerMain
 			// the version the game's own tables give, read the way the client reads them
 			mb.mb_version_init();
 		}
-		GameServerWorld.ReadTables();
+		GameServerWorld.Tables();
 		server.Version = version;
 		server.Start();
 		Console.WriteLine("game servers and update server on " + GameServer.k_host + ":" + server.Port);
