@@ -222,7 +222,7 @@ public class GameServerSession
 				wi.byWOrldID1 = (byte)id;
 				wi.szKingName3 = new byte[0];
 				wi.byCharNum4 = (byte)m_server.m_chars.FindAll(c => c.szAcct == acct && c.nWorldID == id).Count;
-				wi.byOnlineStatus5 = 1;
+				wi.byOnlineStatus5 = 0;	// online
 				wi.byLoadStatus6 = 0;
 				wi.szHordeNick8 = new byte[0];
 				wi.byFlag9 = 0;
