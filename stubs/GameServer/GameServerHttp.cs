@@ -1,5 +1,6 @@
-// Stand-in for the game's update server (and the chat translation server it names): plain HTTP on
-// the stand-in's own port of 127.0.0.1, with no files to patch; and the portal's UDP ping answer.
+// Stand-in for the game's update server (and the chat translation server and the forgotten-password
+// page it names): plain HTTP on the stand-in's own port of 127.0.0.1, with no files to patch; and the
+// portal's UDP ping answer.
 using System;
 using System.Collections.Specialized;
 using System.Net;
@@ -17,6 +18,8 @@ using System.Web;
 ///   text, which the client checks after undoing it);
 /// - login.url + "&amp;gps=1": "host:port" of the access server (this port);
 /// - login.url + "&amp;trans=1": "host:port" of the translation server (this port);
+/// - login.url + "&amp;iforgot=1": the address of the forgotten-password page, "/iforgot" here: a
+///   plain page saying how a password is set on this stand-in;
 /// - "/trans?to=..&amp;q=..": the text back as it came (no translation is made).
 /// A UDP datagram to the same port (xd_gameware.MyPingByUDP, the patcher's portal ping) gets one
 /// byte back.
@@ -24,6 +27,12 @@ using System.Web;
 public class GameServerHttp
 {
 	const string k_patch = "/patch/";
+	const string k_iforgot = "/iforgot";
+	const string k_iforgotpage = "<!DOCTYPE html>\n<html><head><meta charset=\"utf-8\"><title>Forgotten password</title></head><body>\n"
+		+ "<h1>Forgotten password</h1>\n"
+		+ "<p>This game server is a stand-in on this machine: it sends no mail and keeps its accounts only while it runs.</p>\n"
+		+ "<p>To give an account a new password, start it again with <code>--account NAME --password PASSWORD</code>.</p>\n"
+		+ "</body></html>\n";
 	const int k_sniffms = 300;	//!< how long a new link is given to show it is HTTP
 
 	GameServer m_server;
@@ -83,10 +92,12 @@ public class GameServerHttp
 			{
 				string[] line = head.Split(new string[] { "\r\n" }, StringSplitOptions.None)[0].Split(' ');
 				int status;
-				byte[] body = Answer(line.Length > 1 ? line[1] : "/", out status);
+				string target = line.Length > 1 ? line[1] : "/";
+				byte[] body = Answer(target, out status);
 				string reason = status == 200 ? "OK" : "Not Found";
+				string type = target == k_iforgot ? "text/html" : "text/plain";
 				byte[] rsp = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + reason + "\r\n"
-					+ "Content-Type: text/plain; charset=utf-8\r\n"
+					+ "Content-Type: " + type + "; charset=utf-8\r\n"
 					+ "Content-Length: " + body.Length + "\r\n"
 					+ "Connection: close\r\n\r\n");
 				sock.Send(rsp);
@@ -114,6 +125,10 @@ public class GameServerHttp
 			{
 				return Encoding.UTF8.GetBytes(here);
 			}
+			if (query["iforgot"] != null)
+			{
+				return Encoding.UTF8.GetBytes("http://" + here + k_iforgot);
+			}
 			return Encoding.UTF8.GetBytes("http://" + here + k_patch);
 		}
 		if (path == k_patch + "index.txt.md5")
@@ -123,6 +138,10 @@ public class GameServerHttp
 		if (path == k_patch + "index.txt")
 		{
 			return m_index;
+		}
+		if (path == k_iforgot)
+		{
+			return Encoding.UTF8.GetBytes(k_iforgotpage);
 		}
 		if (path == "/trans")
 		{
