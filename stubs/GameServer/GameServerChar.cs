@@ -122,6 +122,20 @@ public class GameServerChar
 		}
 	}
 
+	/// <summary>
+	/// A push notice switched on (1) or off (0), by its type as cts_char_apns_t names it: 1 made,
+	/// 2 attacked, 3 gifts (the allies' gifts).
+	/// </summary>
+	public void SetApns(byte byType, byte byOpen)
+	{
+		switch (byType)
+		{
+		case 1: data.byApnsMade102 = byOpen; break;
+		case 2: data.byApnsCombat103 = byOpen; break;
+		case 3: data.byGift116 = byOpen; break;
+		}
+	}
+
 	public int ItemCount(int nItemID)
 	{
 		int have;

@@ -11,8 +11,8 @@ using System.Text;
 /// the records it announces. A reply is filled the generic way: its command code, its rst_ok, then
 /// every field whose name (less its number) the request has, else CharData has; timers are new IDs
 /// that are done at once (nTimeout 0). The commands that change something (buildings, ships,
-/// techs, items, mails, chat, tasks, name, icon, alliance, account) change the character's state
-/// first, so that later replies and the next load show it.
+/// techs, items, mails, chat, tasks, name, icon, settings, alliance, account) change the
+/// character's state first, so that later replies and the next load show it.
 /// </summary>
 public static class GameServerWorld
 {
@@ -124,6 +124,9 @@ public static class GameServerWorld
 			break;
 		case "cts_char_seticon":
 			ch.data.byIcon80 = ((cts_char_seticon_t)request).byIcon2;
+			break;
+		case "cts_char_apns":
+			ch.SetApns(((cts_char_apns_t)request).byType2, ((cts_char_apns_t)request).byOpen3);
 			break;
 		case "cts_char_rename":
 			{

@@ -60,6 +60,16 @@ public abstract class JobTest : EngineTest
 		return ch;
 	}
 
+	//! The character's data loaded again, as the next start loads it (what a test set on the server's character
+	//! comes to the game).
+	protected static void LoadAgain()
+	{
+		bool loaded = false;
+		UpgradeData.AddOnChaLoadRst(() => loaded = true, true);
+		M3CC_RC.Init();
+		Assert.True(RunUntil(() => loaded, 5));
+	}
+
 	//! A tap on the object at that path, as the start's tap; false when there is none.
 	protected static void Tap(string path)
 	{
@@ -127,10 +137,7 @@ public class StartTests : JobTest
 		Assert.True(RunUntil(() => built, 5));
 
 		BuildData.s_BuildingMap.Clear();
-		bool loaded = false;
-		UpgradeData.AddOnChaLoadRst(() => loaded = true, true);
-		M3CC_RC.Init();
-		Assert.True(RunUntil(() => loaded, 5));
+		LoadAgain();
 		Assert.Equal(2, BuildData.s_BuildingMap[mb.PosAndIDToU16(3, 7)].byLevel3);
 		AssertNoScriptException();
 	}
