@@ -51,6 +51,10 @@ public class GameServer
 	/// </summary>
 	public string Version = null;
 
+	//! What a new character starts with (--stock): its gems, and as much of each resource.
+	public uint StockGems = 1000;
+	public uint StockResources = 100000;
+
 	public int Port { get { return m_port; } }
 
 	internal readonly object m_lock = new object();

@@ -123,6 +123,20 @@ public class GameServerChar
 	}
 
 	/// <summary>
+	/// What a new character starts with: gems, and as much of each resource (gold, metal, oil,
+	/// silicon, uranium).
+	/// </summary>
+	public void SetStock(uint nGems, uint nResources)
+	{
+		data.nGem13 = nGems;
+		data.nGold14 = nResources;
+		data.nMetal15 = nResources;
+		data.nOil16 = nResources;
+		data.nSilicon17 = nResources;
+		data.nUranium18 = nResources;
+	}
+
+	/// <summary>
 	/// A push notice switched on (1) or off (0), by its type as cts_char_apns_t names it: 1 made,
 	/// 2 attacked, 3 gifts (the allies' gifts).
 	/// </summary>

@@ -4,8 +4,10 @@ using System.Threading;
 
 /// <summary>
 /// dotnet run --project stubs/GameServer -- [--port N] [--account NAME --password PW] [--version V]
+///   [--stock GEMS,RESOURCES]
 /// Runs the stand-in servers on 127.0.0.1:N (45501 by default, the player's default server; 0 takes
-/// any free port) until stopped (Ctrl+C).
+/// any free port) until stopped (Ctrl+C). --stock: the gems a new character starts with, and as
+/// much of each resource (1000,100000 by default).
 /// </summary>
 public static class GameServerMain
 {
@@ -15,6 +17,7 @@ public static class GameServerMain
 		string account = null;
 		string password = null;
 		string version = null;
+		string stock = null;
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			switch (args[i])
@@ -23,6 +26,7 @@ public static class GameServerMain
 			case "--account": account = args[i + 1]; break;
 			case "--password": password = args[i + 1]; break;
 			case "--version": version = args[i + 1]; break;
+			case "--stock": stock = args[i + 1]; break;
 			default:
 				Console.Error.WriteLine("unknown option " + args[i]);
 				return 2;
@@ -32,6 +36,12 @@ public static class GameServerMain
 		if (account != null)
 		{
 			server.AddAccount(account, password ?? string.Empty);
+		}
+		if (stock != null)
+		{
+			string[] n = stock.Split(',');
+			server.StockGems = uint.Parse(n[0]);
+			server.StockResources = n.Length > 1 ? uint.Parse(n[1]) : server.StockResources;
 		}
 		if (version == null)
 		{
