@@ -55,6 +55,10 @@ public class GameServer
 	public uint StockGems = 1000;
 	public uint StockResources = 100000;
 
+	//! How long a timer lasts when the game's tables give no length for it (--te-seconds), in
+	//! seconds (see GameServerTimer.cs).
+	public int TimerSeconds = 30;
+
 	public int Port { get { return m_port; } }
 
 	internal readonly object m_lock = new object();
@@ -70,6 +74,7 @@ public class GameServer
 	TcpListener m_listener;
 	Thread m_accept;
 	GameServerHttp m_http;
+	Timer m_ticker;
 	volatile bool m_running;
 	long m_nextid = 1000;
 	int m_guests = 0;
@@ -112,11 +117,13 @@ public class GameServer
 		m_accept.Name = "GameServer accept";
 		m_accept.Start();
 		m_http.StartPing(m_port);
+		m_ticker = new Timer(s => GameServerWorld.EndTimers(this), null, GameServerWorld.k_tickms, GameServerWorld.k_tickms);
 	}
 
 	public void Stop()
 	{
 		m_running = false;
+		m_ticker.Dispose();
 		m_listener.Stop();
 		m_http.Stop();
 		GameServerSession[] sessions;

@@ -4,10 +4,11 @@ using System.Threading;
 
 /// <summary>
 /// dotnet run --project stubs/GameServer -- [--port N] [--account NAME --password PW] [--version V]
-///   [--stock GEMS,RESOURCES]
+///   [--stock GEMS,RESOURCES] [--te-seconds S]
 /// Runs the stand-in servers on 127.0.0.1:N (45501 by default, the player's default server; 0 takes
 /// any free port) until stopped (Ctrl+C). --stock: the gems a new character starts with, and as
-/// much of each resource (1000,100000 by default).
+/// much of each resource (1000,100000 by default); --te-seconds: how long a timer lasts when the
+/// game's tables give it no length (30 by default).
 /// </summary>
 public static class GameServerMain
 {
@@ -18,6 +19,7 @@ public static class GameServerMain
 		string password = null;
 		string version = null;
 		string stock = null;
+		int teseconds = -1;
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			switch (args[i])
@@ -27,6 +29,7 @@ public static class GameServerMain
 			case "--password": password = args[i + 1]; break;
 			case "--version": version = args[i + 1]; break;
 			case "--stock": stock = args[i + 1]; break;
+			case "--te-seconds": teseconds = int.Parse(args[i + 1]); break;
 			default:
 				Console.Error.WriteLine("unknown option " + args[i]);
 				return 2;
@@ -43,11 +46,13 @@ public static class GameServerMain
 			server.StockGems = uint.Parse(n[0]);
 			server.StockResources = n.Length > 1 ? uint.Parse(n[1]) : server.StockResources;
 		}
-		if (version == null)
+		if (teseconds >= 0)
 		{
-			// the version the game's own tables give, read the way the client reads them
-			mb.mb_version_init();
+			server.TimerSeconds = teseconds;
 		}
+		// the game's own tables (the version, the timers' lengths and prices), read the way the
+		// client reads them
+		mb.init();
 		server.Version = version;
 		server.Start();
 		Console.WriteLine("game servers and update server on " + GameServer.k_host + ":" + server.Port);

@@ -10,11 +10,11 @@ using System.Text;
 /// reply struct of the same name as the request (cts_X_t: stc_X_rst_t, else stc_X_t) and, for some,
 /// the records it announces. A reply is filled the generic way: its command code, its rst_ok, then
 /// every field whose name (less its number) the request has, else CharData has; timers are new IDs
-/// that are done at once (nTimeout 0). The commands that change something (buildings, ships,
+/// that run as GameServerTimer.cs tells. The commands that change something (buildings, ships,
 /// techs, items, mails, chat, tasks, name, icon, settings, alliance, account) change the
 /// character's state first, so that later replies and the next load show it.
 /// </summary>
-public static class GameServerWorld
+public static partial class GameServerWorld
 {
 	static Dictionary<byte, Type> s_requests;			//!< command code: cts_X_t
 	static Dictionary<Type, Type> s_replies = new Dictionary<Type, Type>();	//!< cts_X_t: stc_X_rst_t / stc_X_t
@@ -61,12 +61,14 @@ public static class GameServerWorld
 		lock (server.m_lock)
 		{
 			Apply(server, ch, name, request, req, tail, reply, extra);
+			Timers(server, ch, name, request, reply);
 		}
 		List<byte[]> parts = new List<byte[]>();
 		parts.Add(new byte[] { (byte)stc.stc_gms_data });
 		parts.Add(Pack(rsttype, reply));
 		parts.AddRange(extra);
 		session.Send(GameServerSession.Concat(parts));
+		SendAfterReply(session);
 	}
 
 	//---------------------------------------------------
@@ -75,13 +77,6 @@ public static class GameServerWorld
 	{
 		switch (name)
 		{
-		case "cts_char_addbuild":
-			{
-				cts_char_addbuild_t r = (cts_char_addbuild_t)request;
-				ch.SetBuild(r.byBuildID2, r.byPos3, r.byLevel4);
-				ch.data.qwBuildTEID122 = 0;
-			}
-			break;
 		case "cts_char_delbuild":
 			{
 				cts_char_delbuild_t r = (cts_char_delbuild_t)request;
@@ -91,23 +86,8 @@ public static class GameServerWorld
 				}
 			}
 			break;
-		case "cts_char_madeship":
-			{
-				cts_char_madeship_t r = (cts_char_madeship_t)request;
-				ch.AddShips(r.wShipID3, r.wNum4);
-			}
-			break;
-		case "cts_char_addtech":
-			{
-				cts_char_addtech_t r = (cts_char_addtech_t)request;
-				ch.SetTech(r.nTechID2, r.byLevel3);
-			}
-			break;
 		case "cts_char_buyitem":
-			{
-				cts_char_buyitem_t r = (cts_char_buyitem_t)request;
-				ch.AddItems(r.nItemID2, r.byUse4 != 0 ? 0 : r.wNum3);
-			}
+			BuyItem(ch, (cts_char_buyitem_t)request, reply);
 			break;
 		case "cts_char_useitem":
 			{
@@ -299,7 +279,7 @@ public static class GameServerWorld
 
 	//---------------------------------------------------
 	// the character load: stc_char_load_rst_t, the CharData, then the records its counts announce,
-	// in the order of the counts (the kinds kept here: buildings, ships, items)
+	// in the order of the counts (the kinds kept here: buildings, ships, items, and the timers)
 	static void SendLoad(GameServer server, GameServerSession session, GameServerChar ch, cts_char_load_t req)
 	{
 		List<byte[]> parts = new List<byte[]>();
@@ -314,6 +294,20 @@ public static class GameServerWorld
 			rst.byBuildNum5 = (byte)ch.builds.Count;
 			rst.byShipNum7 = (byte)ch.ships.Count;
 			rst.byItemNum12 = (byte)ch.items.Count;
+			List<byte[]> tebuild = TimerRecords(ch, typeof(TEBuild));
+			List<byte[]> teship = TimerRecords(ch, typeof(TEMadeShip));
+			List<byte[]> tetech = TimerRecords(ch, typeof(TETech));
+			List<byte[]> teitem = TimerRecords(ch, typeof(TEMadeItem));
+			List<byte[]> terefit = TimerRecords(ch, typeof(TERefit));
+			List<byte[]> teboost = TimerRecords(ch, typeof(TEBoost));
+			List<byte[]> temech = TimerRecords(ch, typeof(TEMech));
+			rst.byTEBuildNum6 = (byte)tebuild.Count;
+			rst.byTEMadeShipNum8 = (byte)teship.Count;
+			rst.byTETechNum11 = (byte)tetech.Count;
+			rst.byTEMadeItemNum13 = (byte)teitem.Count;
+			rst.byTERefitNum15 = (byte)terefit.Count;
+			rst.byTEBoostNum17 = (byte)teboost.Count;
+			rst.byTEMechNum21 = (byte)temech.Count;
 			ch.data.nServerTick81 = (int)GameServer.Now();
 			parts.Add(xd_pack.StructToByte(rst));
 			parts.Add(xd_pack.StructToByte(ch.data));
@@ -321,6 +315,7 @@ public static class GameServerWorld
 			{
 				parts.Add(xd_pack.StructToByte(b));
 			}
+			parts.AddRange(tebuild);
 			foreach (KeyValuePair<ushort, int> s in ch.ships)
 			{
 				Ship ship = new Ship();
@@ -328,6 +323,8 @@ public static class GameServerWorld
 				ship.wNum2 = (ushort)s.Value;
 				parts.Add(xd_pack.StructToByte(ship));
 			}
+			parts.AddRange(teship);
+			parts.AddRange(tetech);
 			foreach (KeyValuePair<int, int> i in ch.items)
 			{
 				Item item = new Item();
@@ -335,6 +332,10 @@ public static class GameServerWorld
 				item.wNum2 = (ushort)i.Value;
 				parts.Add(xd_pack.StructToByte(item));
 			}
+			parts.AddRange(teitem);
+			parts.AddRange(terefit);
+			parts.AddRange(teboost);
+			parts.AddRange(temech);
 		}
 		session.Send(GameServerSession.Concat(parts));
 	}

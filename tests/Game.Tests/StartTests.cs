@@ -70,6 +70,15 @@ public abstract class JobTest : EngineTest
 		Assert.True(RunUntil(() => loaded, 5));
 	}
 
+	//! A tap on a building of the city, then on one of the tools (1 to 4) that come round it once they have.
+	protected static void TapBuildingTool(string building, int tool)
+	{
+		M3BaseTool.BBID = 0;
+		Tap("/AreaRoot/M3Cityland/Facl/root/" + building + "/TeCol");
+		Assert.True(RunUntil(() => M3BaseTool.BBID != 0, 5));
+		Tap("/AreaRoot/M3Cityland/ScrollObject/CityBaseTool/ToolGo/Tool-" + tool);
+	}
+
 	//! A tap on the object at that path, as the start's tap; false when there is none.
 	protected static void Tap(string path)
 	{
@@ -138,7 +147,9 @@ public class StartTests : JobTest
 
 		BuildData.s_BuildingMap.Clear();
 		LoadAgain();
-		Assert.Equal(2, BuildData.s_BuildingMap[mb.PosAndIDToU16(3, 7)].byLevel3);
+		// at the level below while its timer runs, the timer with it
+		Assert.Equal(1, BuildData.s_BuildingMap[mb.PosAndIDToU16(3, 7)].byLevel3);
+		Assert.Equal(2, BuildData.s_BuildingTeMap[mb.PosAndIDToU16(3, 7)].byLevel4);
 		AssertNoScriptException();
 	}
 

@@ -1,0 +1,488 @@
+// Stand-in for the game's servers: a character's timers (a building's upgrade, a research, ships,
+// items, refits, boosts and mechs being made, a march), how long they last, their end
+// (stc_char_dealte) and what ends one early (cts_char_finte, a speed-up item) or takes it back
+// (cts_char_cancelte).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+/// <summary>
+/// One running timer of a character: the request that started it, the kind it ends as
+/// (stc_char_dealte_t.type) and when it ends (GameServer.Now() seconds). What the request asked
+/// for comes about at its end.
+/// </summary>
+public class GameServerTimer
+{
+	public ulong qwTEID;
+	public int nType;
+	public byte byCombatType;
+	public uint nEnd;
+	public object request;
+	public Type record;		//!< the record a load carries it in (TEBuild, TETech, ...), null for none
+}
+
+/// <summary>
+/// The timers' part of the in-world answers. A request of a kind in k_timerkinds that is answered
+/// with success starts a timer: its length is what the game's tables give for it (the build, tech,
+/// ship_made, item, ship_lvlup and mech_made rows, faster by the VIP row's percent where the client
+/// counts one), else GameServer.TimerSeconds; its price in resources (the same rows) is taken off
+/// as the client takes it off its own; a queue bought with gems (byGem) costs the cmndef row's
+/// gems. When it ends (EndTimers, run by GameServer every k_tickms), its effect is kept and the
+/// character's link gets stc_char_dealte. A load carries the running ones as their records.
+/// </summary>
+public static partial class GameServerWorld
+{
+	public const int k_tickms = 250;
+
+	//! The requests that start a timer: the stc_char_dealte_t type it ends as, and the record
+	//! a load carries it in (none for a march).
+	static readonly Dictionary<string, KeyValuePair<stc_char_dealte_t.type, Type>> k_timerkinds = new Dictionary<string, KeyValuePair<stc_char_dealte_t.type, Type>>
+	{
+		{ "cts_char_addbuild", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_build, typeof(TEBuild)) },
+		{ "cts_char_addtech", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_tech, typeof(TETech)) },
+		{ "cts_char_madeship", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_madeship, typeof(TEMadeShip)) },
+		{ "cts_char_madeitem", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_madeitem, typeof(TEMadeItem)) },
+		{ "cts_char_refit", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_refit, typeof(TERefit)) },
+		{ "cts_char_boost", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_boost, typeof(TEBoost)) },
+		{ "cts_char_mech", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_mech, typeof(TEMech)) },
+		{ "cts_combat_start", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_combat, null) },
+	};
+
+	//! The fights that don't march (the client's end of a march passes them by, TeDeal_onTECombatA).
+	static readonly int[] k_nomarch = { (int)cts_combat_start_t.type.type_pve_gamelvl, (int)cts_combat_start_t.type.type_pvp_arena, (int)cts_combat_start_t.type.type_pvp_horde };
+
+	//! The ends that go out after the reply being answered on this thread (a speed-up's).
+	[ThreadStatic]
+	static List<byte[]> s_after;
+
+	/// <summary>
+	/// What a request does to the timers (under m_lock, once its reply is filled): starts one,
+	/// ends one early (cts_char_finte), takes one back (cts_char_cancelte).
+	/// </summary>
+	static void Timers(GameServer server, GameServerChar ch, string name, object request, object reply)
+	{
+		if (name == "cts_char_finte")
+		{
+			Finish(ch, (cts_char_finte_t)request, reply);
+			return;
+		}
+		if (name == "cts_char_cancelte")
+		{
+			GameServerTimer gone = ch.timers.Find(x => x.qwTEID == ((cts_char_cancelte_t)request).qwTEID2);
+			if (gone == null)
+			{
+				SetRst(reply, "rst_te");
+				return;
+			}
+			ch.timers.Remove(gone);
+			FreeQueue(ch, gone);
+			return;
+		}
+		KeyValuePair<stc_char_dealte_t.type, Type> kind;
+		if (!k_timerkinds.TryGetValue(name, out kind) || System.Convert.ToInt64(Stems(reply.GetType())["byRst"].GetValue(reply)) < 0)
+		{
+			return;
+		}
+		GameServerTimer t = new GameServerTimer();
+		t.qwTEID = System.Convert.ToUInt64(Stems(reply.GetType())["qwTEID"].GetValue(reply));
+		t.nType = (int)kind.Key;
+		t.request = request;
+		t.record = kind.Value;
+		if (request is cts_combat_start_t)
+		{
+			t.byCombatType = ((cts_combat_start_t)request).byCombatType2;
+			if (Array.IndexOf(k_nomarch, (int)t.byCombatType) >= 0)
+			{
+				return;
+			}
+		}
+		if (!BuyQueue(ch, request, t.qwTEID))
+		{
+			SetRst(reply, "rst_gem");
+			return;
+		}
+		object row;
+		int num;
+		int secs = TimerLength(server, ch, request, out row, out num);
+		PayResources(ch, row, num);
+		if (request is cts_char_addbuild_t)
+		{
+			// a new building stands at the level below the one asked for while it is built
+			cts_char_addbuild_t r = (cts_char_addbuild_t)request;
+			if (!ch.builds.Exists(x => x.byBuildID1 == r.byBuildID2 && x.byPos2 == r.byPos3))
+			{
+				ch.SetBuild(r.byBuildID2, r.byPos3, (byte)Math.Max(0, r.byLevel4 - 1));
+			}
+		}
+		t.nEnd = GameServer.Now() + (uint)secs;
+		ch.timers.Add(t);
+		SetField(reply, "nTimeout", secs);
+	}
+
+	//! The seconds a timer lasts, as the game's tables give it (row: the table's row, num: how
+	//! many it makes), else the server's TimerSeconds.
+	static int TimerLength(GameServer server, GameServerChar ch, object request, out object row, out int num)
+	{
+		mb_vip vip;
+		if (!mb.vip_map.TryGetValue(ch.data.byVIP12, out vip))
+		{
+			vip = new mb_vip();
+		}
+		Dictionary<string, FieldInfo> asked = Stems(request.GetType());
+		num = 1;
+		row = null;
+		if (request is cts_char_addbuild_t)
+		{
+			cts_char_addbuild_t r = (cts_char_addbuild_t)request;
+			row = Row(mb.build_map, mb.PosAndIDToU16(r.byBuildID2, r.byLevel4));
+		}
+		else if (request is cts_char_addtech_t)
+		{
+			cts_char_addtech_t r = (cts_char_addtech_t)request;
+			row = Row(mb.tech_map, mb.PosAndIDToU16(r.nTechID2, r.byLevel3));
+		}
+		else if (request is cts_char_madeship_t)
+		{
+			cts_char_madeship_t r = (cts_char_madeship_t)request;
+			num = r.wNum4;
+			row = Row(mb.ship_made_map, r.wShipID3);
+		}
+		else if (request is cts_char_madeitem_t)
+		{
+			cts_char_madeitem_t r = (cts_char_madeitem_t)request;
+			num = r.byNum3;
+			row = Row(mb.item_map, r.nItemID2);
+		}
+		else if (asked.ContainsKey("wShipID"))
+		{
+			// a refit, a boost, a mech: a ship and how many
+			num = (ushort)asked["wNum"].GetValue(request);
+			int ship = (ushort)asked["wShipID"].GetValue(request);
+			row = request is cts_char_mech_t ? Row(mb_mech_sp.mech_made_map, ship) : Row(mb.ship_lvlup_map, ship);
+		}
+		if (row is mb_build)
+		{
+			return Faster(((mb_build)row).nTime, vip.nBuildSpeedUp);
+		}
+		if (row is mb_tech)
+		{
+			return Faster(((mb_tech)row).nTimeCount, vip.nTechDevUp);
+		}
+		if (row is mb_ship_made)
+		{
+			return Faster(((mb_ship_made)row).nTime * num, vip.nShipMadeUp);
+		}
+		if (row is mb_item)
+		{
+			return ((mb_item)row).nMadeTime * num;
+		}
+		if (row is mb_ship_lvlup)
+		{
+			return ((mb_ship_lvlup)row).nTimeCount * num;
+		}
+		if (row is mb_mech_made)
+		{
+			return ((mb_mech_made)row).nTimeCount * num;
+		}
+		return server.TimerSeconds;
+	}
+
+	//! A table's row of that key, null when it has none.
+	static object Row<T>(Dictionary<int, T> map, int key)
+	{
+		T row;
+		return map.TryGetValue(key, out row) ? (object)row : null;
+	}
+
+	//! Seconds shortened by a percent of speed, as the client counts them (M3CC_UNLOCKED.ACCEL_UpgradeTime).
+	static int Faster(int secs, int pct)
+	{
+		return (int)((double)secs / (1.0 + (double)pct * 0.01));
+	}
+
+	//! Takes a table row's price (its columns priceMetal, priceOil, priceSilicon, priceU..,
+	//! priceGold), num times, off the character's resources, none below 0, as the client takes it
+	//! off its own (M3GameTe.SafeDeduct_mine).
+	static void PayResources(GameServerChar ch, object row, int num)
+	{
+		if (row == null)
+		{
+			return;
+		}
+		string[] prices = { "priceMetal", "priceOil", "priceSilicon", "priceU", "priceGold" };
+		long[] have = { ch.data.nMetal15, ch.data.nOil16, ch.data.nSilicon17, ch.data.nUranium18, ch.data.nGold14 };
+		foreach (FieldInfo f in row.GetType().GetFields())
+		{
+			int i = Array.FindIndex(prices, p => f.Name.StartsWith(p));
+			if (i >= 0 && f.FieldType == typeof(int))
+			{
+				have[i] = Math.Max(0L, have[i] - (long)(int)f.GetValue(row) * num);
+			}
+		}
+		ch.data.nMetal15 = (uint)have[0];
+		ch.data.nOil16 = (uint)have[1];
+		ch.data.nSilicon17 = (uint)have[2];
+		ch.data.nUranium18 = (uint)have[3];
+		ch.data.nGold14 = (uint)have[4];
+	}
+
+	//! A building's upgrade or an item's making in a queue bought with gems (byGem 1): the
+	//! cmndef row's gems (118, 139, as the client takes them off), and the character keeps the
+	//! timer as the one in that queue. False when the gems are short.
+	static bool BuyQueue(GameServerChar ch, object request, ulong qwTEID)
+	{
+		bool build = request is cts_char_addbuild_t && ((cts_char_addbuild_t)request).byGem5 == 1;
+		bool item = request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1;
+		if (!build && !item)
+		{
+			return true;
+		}
+		uint gems = build ? (uint)xd_gameware.GetCmndef(118, 50f) : (uint)xd_gameware.GetCmndef((int)en_id_def.id_item_made_gem, 50f);
+		if (ch.data.nGem13 < gems)
+		{
+			return false;
+		}
+		ch.data.nGem13 -= gems;
+		if (build)
+		{
+			ch.data.qwBuildTEID122 = qwTEID;
+		}
+		else
+		{
+			ch.data.qwItemTEID128 = qwTEID;
+		}
+		return true;
+	}
+
+	//! The queue bought with gems is free again once its timer is gone.
+	static void FreeQueue(GameServerChar ch, GameServerTimer t)
+	{
+		if (ch.data.qwBuildTEID122 == t.qwTEID)
+		{
+			ch.data.qwBuildTEID122 = 0;
+		}
+		if (ch.data.qwItemTEID128 == t.qwTEID)
+		{
+			ch.data.qwItemTEID128 = 0;
+		}
+	}
+
+	//---------------------------------------------------
+	// the speed-ups
+	/// <summary>
+	/// cts_char_finte: with an item the character has (nItemID3), one is used and the timer is
+	/// shorter by the item's seconds (its giveData1); without, it ends now for the gems the client
+	/// asks (xd_gameware.GetGemsFiniteNoFree), none for a building, a research or an item under
+	/// the VIP row's free seconds (nSpeedUpFree). rst_te: no such timer (it has ended); rst_gem:
+	/// the gems are short. A timer that ends so ends after the reply.
+	/// </summary>
+	static void Finish(GameServerChar ch, cts_char_finte_t req, object reply)
+	{
+		GameServerTimer t = ch.timers.Find(x => x.qwTEID == req.qwTEID2);
+		if (t == null)
+		{
+			SetRst(reply, "rst_te");
+			return;
+		}
+		uint now = GameServer.Now();
+		if (req.nItemID3 != 0)
+		{
+			if (ch.ItemCount(req.nItemID3) > 0)
+			{
+				ch.AddItems(req.nItemID3, -1);
+				SpeedUp(t, req.nItemID3);
+			}
+		}
+		else
+		{
+			int secs = (int)t.nEnd - (int)now;
+			mb_vip vip;
+			bool free = (t.nType == (int)stc_char_dealte_t.type.type_build || t.nType == (int)stc_char_dealte_t.type.type_tech || t.nType == (int)stc_char_dealte_t.type.type_madeitem)
+				&& mb.vip_map.TryGetValue(ch.data.byVIP12, out vip) && secs <= vip.nSpeedUpFree;
+			int gems = free ? 0 : xd_gameware.GetGemsFiniteNoFree((int)t.nEnd);
+			if (ch.data.nGem13 < gems)
+			{
+				SetRst(reply, "rst_gem");
+				return;
+			}
+			ch.data.nGem13 -= (uint)gems;
+			SetField(reply, "wGem", gems);
+			t.nEnd = Math.Min(t.nEnd, now);
+		}
+		EndAfterReply(ch, t, reply);
+	}
+
+	//! A speed-up item used on the timer: shorter by the item's seconds (giveData1).
+	static void SpeedUp(GameServerTimer t, int nItemID)
+	{
+		mb_item item;
+		if (mb.item_map.TryGetValue(nItemID, out item))
+		{
+			t.nEnd = (uint)Math.Max(0L, (long)t.nEnd - item.giveData1);
+		}
+	}
+
+	//! The reply's seconds left of the timer; one that has ended ends after the reply.
+	static void EndAfterReply(GameServerChar ch, GameServerTimer t, object reply)
+	{
+		int left = Math.Max(0, (int)t.nEnd - (int)GameServer.Now());
+		SetField(reply, "nTimeout", left);
+		if (left == 0)
+		{
+			if (s_after == null)
+			{
+				s_after = new List<byte[]>();
+			}
+			s_after.Add(EndTimer(ch, t));
+		}
+	}
+
+	/// <summary>
+	/// cts_char_buyitem: an item bought with gems costs its row's priceDiamond each (the
+	/// character's gems short: rst_gem); one bought to be used on a timer (qwID6) speeds it up,
+	/// any other is kept, unless used at once.
+	/// </summary>
+	static void BuyItem(GameServerChar ch, cts_char_buyitem_t req, object reply)
+	{
+		mb_item item;
+		if (req.byCup7 == 0 && req.byHero5 == 0 && mb.item_map.TryGetValue(req.nItemID2, out item))
+		{
+			long price = (long)item.priceDiamond * req.wNum3;
+			if (ch.data.nGem13 < price)
+			{
+				SetRst(reply, "rst_gem");
+				return;
+			}
+			ch.data.nGem13 -= (uint)price;
+		}
+		GameServerTimer t = ch.timers.Find(x => x.qwTEID == req.qwID6);
+		if (req.byUse4 == 0)
+		{
+			ch.AddItems(req.nItemID2, req.wNum3);
+		}
+		else if (t != null)
+		{
+			SpeedUp(t, req.nItemID2);
+			EndAfterReply(ch, t, reply);
+		}
+	}
+
+	//---------------------------------------------------
+	// the ends
+	/// <summary>
+	/// Ends the timers whose time has come (GameServer runs it every k_tickms): each one's effect
+	/// is kept, and the character's link, if it is in the world, gets stc_char_dealte.
+	/// </summary>
+	internal static void EndTimers(GameServer server)
+	{
+		List<KeyValuePair<GameServerSession, byte[]>> sends = new List<KeyValuePair<GameServerSession, byte[]>>();
+		lock (server.m_lock)
+		{
+			uint now = GameServer.Now();
+			foreach (GameServerChar ch in server.m_chars)
+			{
+				foreach (GameServerTimer t in ch.timers.FindAll(x => x.nEnd <= now))
+				{
+					byte[] msg = EndTimer(ch, t);
+					GameServerSession s = server.m_sessions.Find(x => x.Char == ch);
+					if (s != null)
+					{
+						sends.Add(new KeyValuePair<GameServerSession, byte[]>(s, msg));
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<GameServerSession, byte[]> send in sends)
+		{
+			send.Key.Send(send.Value);
+		}
+	}
+
+	//! Sends the ends that wait for the reply just sent on this thread.
+	static void SendAfterReply(GameServerSession session)
+	{
+		if (s_after == null)
+		{
+			return;
+		}
+		foreach (byte[] msg in s_after)
+		{
+			session.Send(msg);
+		}
+		s_after = null;
+	}
+
+	//! Ends a timer (under m_lock): what it was for comes about; gives its stc_char_dealte message.
+	static byte[] EndTimer(GameServerChar ch, GameServerTimer t)
+	{
+		ch.timers.Remove(t);
+		FreeQueue(ch, t);
+		object r = t.request;
+		if (r is cts_char_addbuild_t)
+		{
+			ch.SetBuild(((cts_char_addbuild_t)r).byBuildID2, ((cts_char_addbuild_t)r).byPos3, ((cts_char_addbuild_t)r).byLevel4);
+		}
+		else if (r is cts_char_addtech_t)
+		{
+			ch.SetTech(((cts_char_addtech_t)r).nTechID2, ((cts_char_addtech_t)r).byLevel3);
+		}
+		else if (r is cts_char_madeship_t)
+		{
+			ch.AddShips(((cts_char_madeship_t)r).wShipID3, ((cts_char_madeship_t)r).wNum4);
+		}
+		else if (r is cts_char_madeitem_t)
+		{
+			ch.AddItems(((cts_char_madeitem_t)r).nItemID2, ((cts_char_madeitem_t)r).byNum3);
+		}
+		else if (r is cts_char_refit_t || r is cts_char_boost_t || r is cts_char_mech_t)
+		{
+			// the ships come, as the client counts them in (ShipData.SetMadeShipCount)
+			ch.AddShips((ushort)Stems(r.GetType())["wShipID"].GetValue(r), (ushort)Stems(r.GetType())["wNum"].GetValue(r));
+		}
+		stc_char_dealte_t msg = new stc_char_dealte_t();
+		msg.byCmd1 = (byte)stc.stc_char_dealte;
+		msg.qwID2 = t.qwTEID;
+		msg.nType3 = t.nType;
+		msg.byCombatType4 = t.byCombatType;
+		return GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(msg) });
+	}
+
+	//---------------------------------------------------
+	/// <summary>
+	/// The running timers of that record's kind (TEBuild, TETech, ...) as a load carries them:
+	/// the request's fields of the same name, the TE ID and the seconds left.
+	/// </summary>
+	static List<byte[]> TimerRecords(GameServerChar ch, Type record)
+	{
+		List<byte[]> rst = new List<byte[]>();
+		uint now = GameServer.Now();
+		foreach (GameServerTimer t in ch.timers)
+		{
+			if (t.record != record)
+			{
+				continue;
+			}
+			object rec = Activator.CreateInstance(record);
+			Dictionary<string, FieldInfo> from = Stems(t.request.GetType());
+			foreach (FieldInfo f in Fields(record))
+			{
+				string stem = Stem(f.Name);
+				FieldInfo r;
+				if (stem == "qwID")
+				{
+					f.SetValue(rec, t.qwTEID);
+				}
+				else if (stem == "nTimeout")
+				{
+					f.SetValue(rec, Math.Max(0, (int)t.nEnd - (int)now));
+				}
+				else if (from.TryGetValue(stem, out r) && Copyable(r.FieldType, f.FieldType))
+				{
+					f.SetValue(rec, Convert(r.GetValue(t.request), f.FieldType));
+				}
+			}
+			rst.Add(Pack(record, rec));
+		}
+		return rst;
+	}
+}
