@@ -51,6 +51,14 @@ public partial class GameServer
 	/// </summary>
 	public string Version = null;
 
+	//! What a new character starts with (--stock): its gems, and as much of each resource.
+	public uint StockGems = 1000;
+	public uint StockResources = 100000;
+
+	//! How long a timer lasts when the game's tables give no length for it (--te-seconds), in
+	//! seconds (see GameServerTimer.cs).
+	public int TimerSeconds = 30;
+
 	public int Port { get { return m_port; } }
 
 	internal readonly object m_lock = new object();
@@ -66,6 +74,7 @@ public partial class GameServer
 	TcpListener m_listener;
 	Thread m_accept;
 	GameServerHttp m_http;
+	Timer m_ticker;
 	volatile bool m_running;
 	long m_nextid = 1000;
 	int m_guests = 0;
@@ -108,11 +117,13 @@ public partial class GameServer
 		m_accept.Name = "GameServer accept";
 		m_accept.Start();
 		m_http.StartPing(m_port);
+		m_ticker = new Timer(s => GameServerWorld.EndTimers(this), null, GameServerWorld.k_tickms, GameServerWorld.k_tickms);
 	}
 
 	public void Stop()
 	{
 		m_running = false;
+		m_ticker.Dispose();
 		m_listener.Stop();
 		m_http.Stop();
 		GameServerSession[] sessions;

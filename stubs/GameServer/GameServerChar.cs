@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One character of an account in one world: its CharData (sent on every load, changed in place
-/// by the requests that set something in it), its buildings, ships, items, techs, tasks and mails.
+/// by the requests that set something in it), its buildings, ships, items, techs, tasks, mails
+/// and running timers.
 /// Tests may read and set all of it.
 /// </summary>
 public partial class GameServerChar
@@ -20,6 +21,7 @@ public partial class GameServerChar
 	public SortedDictionary<int, byte> techs = new SortedDictionary<int, byte>();		//!< tech ID: level
 	public SortedDictionary<int, byte> tasks = new SortedDictionary<int, byte>();		//!< task ID: k_task_started or k_task_done
 	public List<GameServerMail> mails = new List<GameServerMail>();
+	public List<GameServerTimer> timers = new List<GameServerTimer>();
 
 	public const byte k_task_started = 1;
 	public const byte k_task_done = 2;
@@ -119,6 +121,34 @@ public partial class GameServerChar
 		else
 		{
 			items.Remove(nItemID);
+		}
+	}
+
+	/// <summary>
+	/// What a new character starts with: gems, and as much of each resource (gold, metal, oil,
+	/// silicon, uranium).
+	/// </summary>
+	public void SetStock(uint nGems, uint nResources)
+	{
+		data.nGem13 = nGems;
+		data.nGold14 = nResources;
+		data.nMetal15 = nResources;
+		data.nOil16 = nResources;
+		data.nSilicon17 = nResources;
+		data.nUranium18 = nResources;
+	}
+
+	/// <summary>
+	/// A push notice switched on (1) or off (0), by its type as cts_char_apns_t names it: 1 made,
+	/// 2 attacked, 3 gifts (the allies' gifts).
+	/// </summary>
+	public void SetApns(byte byType, byte byOpen)
+	{
+		switch (byType)
+		{
+		case 1: data.byApnsMade102 = byOpen; break;
+		case 2: data.byApnsCombat103 = byOpen; break;
+		case 3: data.byGift116 = byOpen; break;
 		}
 	}
 

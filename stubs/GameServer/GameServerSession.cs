@@ -222,7 +222,7 @@ public class GameServerSession
 				wi.byWOrldID1 = (byte)id;
 				wi.szKingName3 = new byte[0];
 				wi.byCharNum4 = (byte)m_server.m_chars.FindAll(c => c.szAcct == acct && c.nWorldID == id).Count;
-				wi.byOnlineStatus5 = 1;
+				wi.byOnlineStatus5 = 0;	// online
 				wi.byLoadStatus6 = 0;
 				wi.szHordeNick8 = new byte[0];
 				wi.byFlag9 = 0;
@@ -375,6 +375,7 @@ public class GameServerSession
 			else
 			{
 				GameServerChar ch = new GameServerChar(m_server.NewID(), name, m_ticket.szAcct, m_ticket.byWorldID, req.byIcon4);
+				ch.SetStock(m_server.StockGems, m_server.StockResources);
 				m_server.m_chars.Add(ch);
 				rst.byRst2 = (sbyte)stc_gms_createchar_rst_t.rst.rst_ok;
 				rst.qwCharID3 = ch.qwCharID;

@@ -10,9 +10,9 @@ using System.Text;
 /// reply struct of the same name as the request (cts_X_t: stc_X_rst_t, else stc_X_t) and, for some,
 /// the records it announces. A reply is filled the generic way: its command code, its rst_ok, then
 /// every field whose name (less its number) the request has, else CharData has; timers are new IDs
-/// that are done at once (nTimeout 0). The commands that change something (buildings, ships,
-/// techs, items, mails, chat, tasks, name, icon, alliance, account) change the character's state
-/// first, so that later replies and the next load show it.
+/// that run as GameServerTimer.cs tells. The commands that change something (buildings, ships,
+/// techs, items, mails, chat, tasks, name, icon, settings, alliance, account) change the
+/// character's state first, so that later replies and the next load show it.
 /// </summary>
 public static partial class GameServerWorld
 {
@@ -66,12 +66,14 @@ public static partial class GameServerWorld
 		lock (server.m_lock)
 		{
 			Apply(server, ch, name, request, req, tail, reply, extra);
+			Timers(server, ch, name, request, reply);
 		}
 		List<byte[]> parts = new List<byte[]>();
 		parts.Add(new byte[] { (byte)stc.stc_gms_data });
 		parts.Add(Pack(rsttype, reply));
 		parts.AddRange(extra);
 		session.Send(GameServerSession.Concat(parts));
+		SendAfterReply(session);
 	}
 
 	//---------------------------------------------------
@@ -80,13 +82,6 @@ public static partial class GameServerWorld
 	{
 		switch (name)
 		{
-		case "cts_char_addbuild":
-			{
-				cts_char_addbuild_t r = (cts_char_addbuild_t)request;
-				ch.SetBuild(r.byBuildID2, r.byPos3, r.byLevel4);
-				ch.data.qwBuildTEID122 = 0;
-			}
-			break;
 		case "cts_char_delbuild":
 			{
 				cts_char_delbuild_t r = (cts_char_delbuild_t)request;
@@ -94,18 +89,6 @@ public static partial class GameServerWorld
 				{
 					SetRst(reply, "rst_null");
 				}
-			}
-			break;
-		case "cts_char_madeship":
-			{
-				cts_char_madeship_t r = (cts_char_madeship_t)request;
-				ch.AddShips(r.wShipID3, r.wNum4);
-			}
-			break;
-		case "cts_char_addtech":
-			{
-				cts_char_addtech_t r = (cts_char_addtech_t)request;
-				ch.SetTech(r.nTechID2, r.byLevel3);
 			}
 			break;
 		case "cts_char_buyitem":
@@ -116,7 +99,7 @@ public static partial class GameServerWorld
 					HordeShopBuy(server, ch, r, reply);
 					break;
 				}
-				ch.AddItems(r.nItemID2, r.byUse4 != 0 ? 0 : r.wNum3);
+				BuyItem(ch, r, reply);
 			}
 			break;
 		case "cts_char_useitem":
@@ -134,6 +117,9 @@ public static partial class GameServerWorld
 			break;
 		case "cts_char_seticon":
 			ch.data.byIcon80 = ((cts_char_seticon_t)request).byIcon2;
+			break;
+		case "cts_char_apns":
+			ch.SetApns(((cts_char_apns_t)request).byType2, ((cts_char_apns_t)request).byOpen3);
 			break;
 		case "cts_char_rename":
 			{
@@ -306,7 +292,7 @@ public static partial class GameServerWorld
 
 	//---------------------------------------------------
 	// the character load: stc_char_load_rst_t, the CharData, then the records its counts announce,
-	// in the order of the counts (the kinds kept here: buildings, ships, items)
+	// in the order of the counts (the kinds kept here: buildings, ships, items, and the timers)
 	static void SendLoad(GameServer server, GameServerSession session, GameServerChar ch, cts_char_load_t req)
 	{
 		List<byte[]> parts = new List<byte[]>();
@@ -321,6 +307,20 @@ public static partial class GameServerWorld
 			rst.byBuildNum5 = (byte)ch.builds.Count;
 			rst.byShipNum7 = (byte)ch.ships.Count;
 			rst.byItemNum12 = (byte)ch.items.Count;
+			List<byte[]> tebuild = TimerRecords(ch, typeof(TEBuild));
+			List<byte[]> teship = TimerRecords(ch, typeof(TEMadeShip));
+			List<byte[]> tetech = TimerRecords(ch, typeof(TETech));
+			List<byte[]> teitem = TimerRecords(ch, typeof(TEMadeItem));
+			List<byte[]> terefit = TimerRecords(ch, typeof(TERefit));
+			List<byte[]> teboost = TimerRecords(ch, typeof(TEBoost));
+			List<byte[]> temech = TimerRecords(ch, typeof(TEMech));
+			rst.byTEBuildNum6 = (byte)tebuild.Count;
+			rst.byTEMadeShipNum8 = (byte)teship.Count;
+			rst.byTETechNum11 = (byte)tetech.Count;
+			rst.byTEMadeItemNum13 = (byte)teitem.Count;
+			rst.byTERefitNum15 = (byte)terefit.Count;
+			rst.byTEBoostNum17 = (byte)teboost.Count;
+			rst.byTEMechNum21 = (byte)temech.Count;
 			ch.data.nServerTick81 = (int)GameServer.Now();
 			parts.Add(xd_pack.StructToByte(rst));
 			parts.Add(xd_pack.StructToByte(ch.data));
@@ -328,6 +328,7 @@ public static partial class GameServerWorld
 			{
 				parts.Add(xd_pack.StructToByte(b));
 			}
+			parts.AddRange(tebuild);
 			foreach (KeyValuePair<ushort, int> s in ch.ships)
 			{
 				Ship ship = new Ship();
@@ -335,6 +336,8 @@ public static partial class GameServerWorld
 				ship.wNum2 = (ushort)s.Value;
 				parts.Add(xd_pack.StructToByte(ship));
 			}
+			parts.AddRange(teship);
+			parts.AddRange(tetech);
 			foreach (KeyValuePair<int, int> i in ch.items)
 			{
 				Item item = new Item();
@@ -342,6 +345,10 @@ public static partial class GameServerWorld
 				item.wNum2 = (ushort)i.Value;
 				parts.Add(xd_pack.StructToByte(item));
 			}
+			parts.AddRange(teitem);
+			parts.AddRange(terefit);
+			parts.AddRange(teboost);
+			parts.AddRange(temech);
 		}
 		session.Send(GameServerSession.Concat(parts));
 		if (req.byMode3 == (byte)cts_char_load_t.mode.full)
