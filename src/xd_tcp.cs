@@ -168,7 +168,7 @@ class xd_tcp{
 			bool rv = m_sock.ConnectAsync(m_asyncConnect);
 			if (rv == false)
 			{
-				async_recv_begin();
+				async_dispatcher(m_sock, m_asyncConnect);
 				return;
 			}
 			sette_connect(m_timeout);

@@ -1,0 +1,61 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Logging in (jobs 1 and 4): the links to the game's servers, and the world the first login goes to.</summary>
+public class LoginTests : JobTest
+{
+	//! A link whose connect completes at once (a few in a hundred on the loopback) reads the server's settings as one
+	//! completed in the handler does, and so goes on to send (its heartbeat, its hello). The links are made here alone,
+	//! with no frame of the start, against a link's server end.
+	[Fact]
+	public void EveryLinkReadsTheServersSettings()
+	{
+		Thread.Sleep(200);	// the game's link of the test before closes in its own time, on the links' shared state
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		// threads that keep the cores busy, as on a loaded machine, where a connect more often completes at once
+		CancellationTokenSource busy = new CancellationTokenSource();
+		for (int k = 0; k < 2 * System.Environment.ProcessorCount; ++k)
+			new Thread(() => { while (!busy.IsCancellationRequested) { } }) { IsBackground = true }.Start();
+		try
+		{
+			for (int i = 0; i < 200; ++i)
+			{
+				xd_client client = new xd_client();
+				client.init();
+				client.connect(GameServer.k_host, ((IPEndPoint)listener.LocalEndpoint).Port, GameServer.k_account, GameServer.k_password, 0, "");
+				using (Socket sock = listener.AcceptSocket())
+				{
+					new GameServerLink(sock).SendCfg();
+					Assert.True(TickUntil(client, () => sock.Available > 0), "link " + i + " sent nothing");
+					// the server ends the link, as its receive sees it, before the next link uses the links' shared state
+					sock.Shutdown(SocketShutdown.Send);
+					byte[] msg = null;
+					Assert.True(TickUntil(client, () => client.dealmsg(ref msg) > 0), "link " + i + " did not end");
+				}
+			}
+		}
+		finally
+		{
+			busy.Cancel();
+			listener.Stop();
+		}
+	}
+
+	static bool TickUntil(xd_client client, System.Func<bool> done)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done())
+		{
+			if (clock.Elapsed.TotalSeconds > 2)
+				return false;
+			client.tick();
+			Thread.Sleep(1);
+		}
+		return true;
+	}
+}
