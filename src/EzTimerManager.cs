@@ -87,7 +87,7 @@ public class xd_timer
         m_lastTick += Time.fixedDeltaTime;
         ++m_lastFrame;
 
-        foreach (var kv in m_telist)
+        foreach (var kv in new List<KeyValuePair<te_t, int>>(m_telist))
         {
             te_t t = kv.Key;
             if (t.del)
