@@ -58,4 +58,24 @@ public class LoginTests : JobTest
 		}
 		return true;
 	}
+
+	//! With no world picked, the login screen offers the server table's default world, and the login enters it.
+	[Fact]
+	public void FirstLoginGoesToTheDefaultWorld()
+	{
+		SettingsData.SaveProtocolOpen(1);
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
+		int world = mb.server_goodest_id;
+		Assert.Contains("serverLabel  \"" + mb.GetLangByTag(mb.server_map[world].szAreaName) + "\"", Scenes.Show());
+		lock (server.m_lock)
+			server.m_chars.Add(new GameServerChar(server.NewID(), "Homer", GameServer.k_account, world, 1));
+		ChaID.szAcctName = GameServer.k_account;
+		ChaID.szPwd = GameServer.k_password;
+		Tap("/UIRoot/M3UIGlue/startButton");
+
+		Assert.True(RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20));
+		Assert.Equal("Homer", ChaID.szCharName);
+		Assert.Equal(world, ChaID.sGuestServerId);
+		AssertNoScriptException();
+	}
 }
