@@ -449,6 +449,7 @@ public static class mb
 		mb_kingwar_sp.init();
 		mb_boss_sp.init();
 		mb_fortress.init();
+		mb_autoname_sp.init();
 	}
 
 	//---------------------------------------------------

@@ -515,6 +515,7 @@ public class net : MonoBehaviour
                         connectok = true;
                         M3UICreate.M3UI_DOGotoGlue();
 						ChaID.qwCharID = st_gms_createchar_rst.qwCharID3;
+						ChaID.sGuestServerId = ChaID.sServerId;
 						GuideData.SaveGuidePoint(1);//开启新手任务
 
                         M3UIGlue.g_rept("login_ok");
