@@ -29,7 +29,8 @@ public class M3UI2DFrame : MonoBehaviour
 	List<EventDelegate>	onDismissed	= new List<EventDelegate>();
 
 	float				mDepth			= 0f;
-	bool				mInBackground	= false;
+	//! A frame just made is not shown yet: it counts as in the background until Popup or ToSlide.
+	bool				mInBackground	= true;
 	Tweener				mPopper			= null;
 
 	public bool	DepthInBackground
