@@ -162,8 +162,8 @@ public class M3UISettings : M3UI2DFrame
 		M3CC_LABEL.PlayCloseSound();
 
 		M3GameTe.TouchProtect();
-		SScaler.SetOnFinished(DismissPanel);
-		SScaler.AddOnFinished(M3GameTe.TouchProtect_dis);
+		SScaler.SetOnFinished(DismissPanel, true);
+		SScaler.AddOnFinished(M3GameTe.TouchProtect_dis, true);
 		M3CC_LABEL.ForceScaleOut(SScaler);
 		M3CC_LABEL.ForceFadeOut(ref SFader_s);
 	}
