@@ -71,7 +71,8 @@ public class login : MonoBehaviour
 				break;
 			case status.waittable:
                 mb.init();
-                ChaID.sServerId = mb.server_goodest_id;
+                if (ChaID.sServerId == 0)
+                    ChaID.sServerId = mb.server_goodest_id;
                 M3Debuger.Log("table ok");
                 int nDefinePer = (int)xd_gameware.GetCmndef((int)defineCmndef.k_setSDKUsePer, 0);
 

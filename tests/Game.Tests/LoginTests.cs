@@ -63,6 +63,7 @@ public class LoginTests : JobTest
 	[Fact]
 	public void FirstLoginGoesToTheDefaultWorld()
 	{
+		ChaID.sServerId = 0;	// as in a new process
 		SettingsData.SaveProtocolOpen(1);
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
 		int world = mb.server_goodest_id;
@@ -76,6 +77,27 @@ public class LoginTests : JobTest
 		Assert.True(RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20));
 		Assert.Equal("Homer", ChaID.szCharName);
 		Assert.Equal(world, ChaID.sGuestServerId);
+		AssertNoScriptException();
+	}
+
+	//! A world picked stays picked when the account is changed in the game, as the login scene and its tables load again.
+	[Fact]
+	public void ChangingTheAccountKeepsThePickedWorld()
+	{
+		EnterAsCharacter("Stayer");
+		RunUntilShown("/UIRoot/M3UIGame/settingsButton", 10);
+		Tap("/UIRoot/M3UIGame/settingsButton");
+		RunUntilShown("/UIRoot/M3UIOption/TbRoot/Opt-01", 5);
+		Tap("/UIRoot/M3UIOption/TbRoot/Opt-01");
+		Assert.True(RunUntil(() => Application.loadedLevelName == "LoginScene" && login.m_s == login.status.waitlogin, 20));
+		RunUntilShown("/UIRoot/M3UIGlue/startButton", 10);
+		ChaID.szAcctName = GameServer.k_account;	// as EnterAsCharacter logged in
+		ChaID.szPwd = GameServer.k_password;
+		Tap("/UIRoot/M3UIGlue/startButton");
+
+		Assert.True(RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20));
+		Assert.Equal(1, ChaID.sGuestServerId);
+		Assert.Equal("Stayer", ChaID.szCharName);
 		AssertNoScriptException();
 	}
 }
