@@ -350,9 +350,9 @@ public class M3HordeJob : M3UI2DFrame
                 kickButtonLabel.text = mb.GetLangByTag("alliance_impeach_leader" );
 		
 		   	    // Impeaching is offered only after the leader has been offline longer than config
-		   	    // 86, which defaults to 7*24*60*60 = 604800 seconds (one week).
+		   	    // 87 (as M3HordeImpeach reads it), which defaults to 7*24*60*60 = 604800 seconds (one week).
 		   	    int tim = xd_gameware.GetCurTime() - HordeAnnounce.nLeaderLastLoginTime22;
-                float limit1 = xd_gameware.GetCmndef(86, 7f*24f*60f*60f);
+                float limit1 = xd_gameware.GetCmndef(87, 7f*24f*60f*60f);
                 int limit = (int)limit1;
                 M3CC_LABEL.SetImageButtonInst(kickButton, tim > limit );
                 UIEventListener.Get(kickButton).onClick = M3UI_onImpeachHandler;
