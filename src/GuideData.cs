@@ -225,12 +225,13 @@ public static class GuideData
 	}
 
 	/// <summary>
-	/// Moves on to the next step, then runs the SetOnGotoGuide step after ms milliseconds.
+	/// After ms milliseconds moves on to the next step and runs the SetOnGotoGuide step. The
+	/// step held until then is the series' first, as the game's start keeps it when it reads the
+	/// tutorial point again (M3GameTe.CanBeOpenNewbieGUI).
 	/// </summary>
 	public static void DOGotnextOnTime(int ms)
 	{
-		DOGotnext();
-		StartGuideTe(ms, Guide_onGotoGuide);
+		StartGuideTe(ms, Guide_onGotnext);
 	}
 
 	/// <summary>
@@ -274,13 +275,22 @@ public static class GuideData
 		M3GameTe.AddTe(f, Mathf.Max(0, ms) * 0.001f, ref mGuideTe);
 	}
 
+	/// <summary>
+	/// Runs the step set when the wait ends, once: a step that it sets in turn waits for its own
+	/// DOGuideOnTime (run from the list itself, EventDelegate.Execute would run it at once).
+	/// </summary>
 	static void Guide_onGotoGuide(int d)
 	{
 		mGuideTe = null;
-		if (EventDelegate.IsValid(onGotoGuide))
-		{
-			EventDelegate.Execute(onGotoGuide);
-		}
+		List<EventDelegate> run = new List<EventDelegate>(onGotoGuide);
+		onGotoGuide.RemoveAll(x => x.oneShot);
+		EventDelegate.Execute(run);
+	}
+
+	static void Guide_onGotnext(int d)
+	{
+		DOGotnext();
+		Guide_onGotoGuide(d);
 	}
 
 	static void Guide_onGotoPoint(int d)
