@@ -275,16 +275,13 @@ public static class GuideData
 		M3GameTe.AddTe(f, Mathf.Max(0, ms) * 0.001f, ref mGuideTe);
 	}
 
-	/// <summary>
-	/// Runs the step set when the wait ends, once: a step that it sets in turn waits for its own
-	/// DOGuideOnTime (run from the list itself, EventDelegate.Execute would run it at once).
-	/// </summary>
 	static void Guide_onGotoGuide(int d)
 	{
 		mGuideTe = null;
-		List<EventDelegate> run = new List<EventDelegate>(onGotoGuide);
-		onGotoGuide.RemoveAll(x => x.oneShot);
-		EventDelegate.Execute(run);
+		if (EventDelegate.IsValid(onGotoGuide))
+		{
+			EventDelegate.Execute(onGotoGuide);
+		}
 	}
 
 	static void Guide_onGotnext(int d)

@@ -14,22 +14,8 @@ public static class GuideIsle
 		int[] path = M3Isle.Guide_GotoScoutButton_1st();
 		GuideSeries.GotoClickBorder(ref path);
 		GuideSeries.GotoMarkBorder(0, 50);
-		M3UIGuide.SetOnClickBorder(Isle_1st_onClickBorder, true);
+		M3UIGuide.SetOnClickBorder(Isle_2nd_onGotoGuide, true);
 		GuideData.DOGuide();
-	}
-
-	//! The tap goes on through the step's wait: a step that set the tap's next step from the tap
-	//! itself would run at once (EventDelegate.Execute).
-	static void Isle_1st_onClickBorder()
-	{
-		GuideData.SetOnGotoGuide(Isle_2nd_onGotoGuide, true);
-		GuideData.DOGuideOnTime();
-	}
-
-	static void Isle_2nd_onClickBorder()
-	{
-		GuideData.SetOnGotoGuide(Isle_3rd_onGotoGuide, true);
-		GuideData.DOGuideOnTime();
 	}
 
 	static void Isle_2nd_onGotoGuide()
@@ -38,7 +24,7 @@ public static class GuideIsle
 		int[] path = M3Isle.Guide_GotoAttackButton_1st();
 		GuideSeries.GotoClickBorder(ref path);
 		GuideSeries.GotoMarkBorder(0, 50);
-		M3UIGuide.SetOnClickBorder(Isle_2nd_onClickBorder, true);
+		M3UIGuide.SetOnClickBorder(Isle_3rd_onGotoGuide, true);
 		GuideData.DOGotnext();
 		GuideData.DOGuide();
 	}

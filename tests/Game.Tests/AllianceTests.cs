@@ -9,7 +9,9 @@ public class AllianceTests : JobTest
 	[Fact]
 	public void AnAllianceIsJoinedAndListsItsMembers()
 	{
+		GameServerChar ch = EnterAsCharacter("Joiner");
 		GameServerChar founder = new GameServerChar(server.NewID(), "Founder", "another", 1, 2);
+		founder.data.nGold14 = (uint)xd_gameware.GetCmndef(_CMNDEF_ID_.ALLIANCE_GONGXIANDU_CREATE, 0f);	// what a founding takes
 		server.m_chars.Add(founder);
 		cts_horde_create_t create = new cts_horde_create_t
 		{
@@ -21,7 +23,6 @@ public class AllianceTests : JobTest
 		ulong horde = founder.data.qwHordeID91;
 		Assert.NotEqual(0ul, horde);
 
-		GameServerChar ch = EnterAsCharacter("Joiner");
 		Tap("/UIRoot/M3UIGame/alliansButton");
 		Assert.True(RunUntil(() => HordeData.s_HordeMap.ContainsKey(horde), 5));
 		Assert.Equal("Alpha", HordeData.s_HordeMap[horde].name);

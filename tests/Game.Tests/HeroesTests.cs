@@ -1,12 +1,20 @@
 using Xunit;
 
-/// <summary>Job 11, heroes: a hero found exploring and kept (the explore tab is not reachable by taps yet: its own requests).</summary>
+/// <summary>Job 11, heroes: with none, the hero screen's got-hero opens the explore; a hero found exploring and kept
+/// joins the heroes (the explore's own requests).</summary>
 public class HeroesTests : JobTest
 {
 	[Fact]
-	public void AnExploreFindKeptJoinsTheHeroes()
+	public void GotHeroOpensTheExploreAndAFindKeptJoinsTheHeroes()
 	{
 		GameServerChar ch = EnterAsCharacter("Finder");
+		RunUntilShown("/UIRoot/M3UIGame/heroButton", 10);
+		Tap("/UIRoot/M3UIGame/heroButton");
+		RunUntilShown("/UIRoot/M3UICaptain/M3TabHero/heroGotHero", 5);
+		Tap("/UIRoot/M3UICaptain/M3TabHero/heroGotHero");
+		RunUntilShown("/UIRoot/M3UILotto/M3TabExplore/exploreButton", 5);
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UICaptain>().DepthInBackground, 5));
+
 		bool found = false;
 		HeroSData.onAckExploreGotRst = () => found = true;
 		HeroSData.ReqGetExplore(0);

@@ -19,7 +19,7 @@ public class ItemsTests : JobTest
 		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
 		Tap("/UIRoot/M3UIConfirm/okButton");
 
-		RunUntilShown("use_prop_success", 5);
+		RunUntilShown("\"Used ", 5);
 		lock (server.m_lock)
 		{
 			Assert.Equal(server.StockGems - (uint)mb.item_map[506].priceDiamond, ch.data.nGem13);

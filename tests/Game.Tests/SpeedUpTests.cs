@@ -22,10 +22,10 @@ public class SpeedUpTests : JobTest
 		TapBuildingTool("commandCenter", 2);
 		RunUntilShown("/UIRoot/M3AccelProps/finiButton", 5);
 		Tap("/UIRoot/M3AccelProps/finiButton");
-		RunUntilShown("\"speedUp\"", 5);
+		RunUntilShown("Finish now for ", 5);
 		Tap("/UIRoot/M3UIConfirm/okButton");
 
-		RunUntilShown("promptBuildFinish", 5);
+		RunUntilShown("has reached level 2", 5);
 		Assert.Equal(2, BuildData.GetBuildLevel(7, 1));
 		lock (server.m_lock)
 		{

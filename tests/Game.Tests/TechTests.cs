@@ -26,7 +26,7 @@ public class TechTests : JobTest
 			Assert.Equal(mb.tech_map[mb.PosAndIDToU16(1, 1)].nTimeCount, (int)(t.nEnd - GameServer.Now()), 1.0);
 			t.nEnd = GameServer.Now();
 		}
-		RunUntilShown("promptResearchFinish", 5);
+		RunUntilShown("Research finished: ", 5);
 		Assert.Equal(1, TechData.s_TechMap[1].nLevel);
 		Assert.Empty(TechData.s_TechTeMap);
 		lock (server.m_lock)

@@ -82,30 +82,23 @@ public class EventDelegate
 	//! list helpers --------------------------------------------------------------------------------
 
 	/// <summary>
-	/// Runs every delegate of the list in order; one-shot delegates are removed after they ran.
-	/// Delegates may add to or remove from the list while it runs.
+	/// Runs the delegates that the list holds when the call begins, in order; one-shot delegates are removed after
+	/// they ran. Delegates may add to or remove from the list while it runs: one removed before its turn does not
+	/// run, and one added runs on the next call.
 	/// </summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null)
 			return;
-		for (int i = 0; i < list.Count; )
+		foreach (EventDelegate del in list.ToArray())
 		{
-			EventDelegate del = list[i];
-			if (del != null)
-			{
-				del.Execute();
-				if (i >= list.Count)
-					break;
-				if (list[i] != del)
-					continue;
-				if (del.oneShot)
-				{
-					list.RemoveAt(i);
-					continue;
-				}
-			}
-			++i;
+			int i = list.FindIndex(x => ReferenceEquals(x, del));
+			if (del == null || i < 0)
+				continue;
+			del.Execute();
+			i = list.FindIndex(x => ReferenceEquals(x, del));
+			if (del.oneShot && i >= 0)
+				list.RemoveAt(i);
 		}
 	}
 
