@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the engine's own components and assets the scripts use (colliders, renderers,
-// materials, animator, scriptable objects). Nothing is drawn and there is no physics world. The Animator plays only its
+// materials, animator, scriptable objects). Nothing is drawn; a ray hits the colliders by their bounds. The Animator plays only its
 // clip's events: a clip is the text file Resources/Anim/<object name>.anim, one line an event (seconds TAB method
 // [TAB int or string]), a line "loop" to loop (see Animator).
 using System;
@@ -8,7 +8,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	/// <summary>A shape for hit tests; there is no physics world here, so nothing is ever hit.</summary>
+	/// <summary>A shape for hit tests (Physics.Raycast), by its bounds in the world.</summary>
 	public class Collider : Component
 	{
 		[SerializeField] bool m_Enabled = true;
@@ -264,15 +264,19 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Hit tests against colliders: nothing is rendered and there is no physics world, so nothing is hit.</summary>
+	/// <summary>
+	/// Hit tests against the colliders of the scene: a ray hits the enabled colliders on active objects of the mask's
+	/// layers whose bounds it enters within maxDistance (not those it starts in), nearest first.
+	/// </summary>
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
+			hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+			return hits.Length > 0;
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
@@ -287,8 +291,58 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, float maxDistance) { return Raycast(ray, maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray) { return Raycast(ray, Mathf.Infinity, DefaultRaycastLayers); }
 
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return new RaycastHit[0]; }
-		public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Object o in Player.FindObjects(typeof(Collider)))
+			{
+				Collider c = (Collider)o;
+				RaycastHit hit;
+				if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && Enter(ray, c.bounds, out hit) && hit.m_Distance <= maxDistance)
+				{
+					hit.m_Collider = c;
+					hits.Add(hit);
+				}
+			}
+			hits.Sort((a, b) => a.m_Distance.CompareTo(b.m_Distance));
+			return hits.ToArray();
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray, maxDistance, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
+
+		//! Where the ray enters the box: the distance along it, the point and the face's normal; false when it misses
+		//! the box or starts inside it.
+		static bool Enter(Ray ray, Bounds b, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			Vector3 o = ray.origin, d = ray.direction, lo = b.min, hi = b.max;
+			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+			int face = -1;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				if (d[axis] == 0f)
+				{
+					if (o[axis] < lo[axis] || o[axis] > hi[axis])
+						return false;
+					continue;
+				}
+				float t1 = (lo[axis] - o[axis]) / d[axis], t2 = (hi[axis] - o[axis]) / d[axis];
+				if (Mathf.Min(t1, t2) > enter)
+				{
+					enter = Mathf.Min(t1, t2);
+					face = axis;
+				}
+				exit = Mathf.Min(exit, Mathf.Max(t1, t2));
+			}
+			if (face < 0 || enter < 0f || enter > exit)
+				return false;
+			Vector3 normal = Vector3.zero;
+			normal[face] = d[face] > 0f ? -1f : 1f;
+			hit.m_Distance = enter;
+			hit.m_Point = ray.GetPoint(enter);
+			hit.m_Normal = normal;
+			return true;
+		}
 	}
 }

@@ -221,10 +221,12 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		//! The layers the engine defines itself; the project's own layers are not known here.
-		static readonly string[] s_names =
+		//! The layers the engine defines itself (0 to 7), then the project's own (8 to 31), as the start names them
+		//! (Player.NameLayer).
+		internal static readonly string[] s_names =
 		{
 			"Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+			"", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "",
 		};
 
 		int m_Mask;

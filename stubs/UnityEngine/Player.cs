@@ -67,6 +67,12 @@ namespace UnityEngine
 			s_scenes[name] = build;
 		}
 
+		/// <summary>Names one of the project's layers (8 to 31), as its tag manager does, for LayerMask.NameToLayer.</summary>
+		public static void NameLayer(int layer, string name)
+		{
+			LayerMask.s_names[layer] = name;
+		}
+
 		/// <summary>
 		/// One frame of 1/30 s of game time (1/Application.targetFrameRate when set), in Unity's order: a pending level
 		/// load, Start of new scripts, FixedUpdate steps, Update, Invokes and coroutines, Animators, LateUpdate,
