@@ -52,6 +52,11 @@ public class UICamera : MonoBehaviour
 	public bool stickyPress = true;
 
 	/// <summary>
+	/// The layers whose objects a touch can reach through this camera (with the camera's culling mask).
+	/// </summary>
+	public LayerMask eventReceiverMask = -1;
+
+	/// <summary>
 	/// Gets a copy of every event message sent to any object.
 	/// </summary>
 	public static GameObject genericEventHandler;
@@ -190,6 +195,27 @@ public class UICamera : MonoBehaviour
 		if (uicam != null && uicam.cachedCamera != null)
 			pos = uicam.cachedCamera.WorldToScreenPoint(go.transform.position);
 		return SimulateClick(go, pos);
+	}
+
+	/// <summary>
+	/// Touches the screen at pos as a finger would: the nearest collider there that a UI camera takes events from
+	/// (on its culling and event layers, the highest camera first) is tapped there. False when there is none.
+	/// </summary>
+	public static bool SimulateTouch(Vector2 pos)
+	{
+		List<UICamera> cams = mList.FindAll(c => c != null && c.enabled && c.cachedCamera != null);
+		cams.Sort((a, b) => b.cachedCamera.depth.CompareTo(a.cachedCamera.depth));
+		foreach (UICamera cam in cams)
+		{
+			RaycastHit hit;
+			Ray ray = cam.cachedCamera.ScreenPointToRay(pos);
+			if (Physics.Raycast(ray, out hit, Mathf.Infinity, cam.cachedCamera.cullingMask & cam.eventReceiverMask))
+			{
+				lastHit = hit;
+				return SimulateClick(hit.collider.gameObject, pos);
+			}
+		}
+		return false;
 	}
 
 	/// <summary>

@@ -14,9 +14,15 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	[SerializeField] protected int _spriteId = 0;
 
 	/// <summary>
-	/// The collider 2D Toolkit made from the sprite's mesh, if any.
+	/// The collider 2D Toolkit made from the sprite's mesh, if any: here the box collider that the sprite's prefab put
+	/// on its object (there is no mesh). Build makes it again, as it was, when it was taken away.
 	/// </summary>
-	public Collider meshCollider = null;
+	[HideInInspector] public Collider meshCollider = null;
+
+	//! The box of the sprite's collider as the prefab gave it, for Build.
+	[System.NonSerialized] bool mHasCollider;
+	[System.NonSerialized] Vector3 mColliderCenter;
+	[System.NonSerialized] Vector3 mColliderSize;
 
 	int mSortingOrder;
 
@@ -166,10 +172,33 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 		return CurrentSprite;
 	}
 
+	void Awake()
+	{
+		BoxCollider box = GetComponent<BoxCollider>();
+		if (box != null)
+		{
+			meshCollider = box;
+			mHasCollider = true;
+			mColliderCenter = box.center;
+			mColliderSize = box.size;
+		}
+	}
+
 	/// <summary>
-	/// Rebuilds the sprite from its settings (here: marks it built).
+	/// Rebuilds the sprite from its settings (here: marks it built, and makes its collider again).
 	/// </summary>
 	public abstract void Build();
+
+	protected void BuildCollider()
+	{
+		if (mHasCollider && meshCollider == null)
+		{
+			BoxCollider box = gameObject.AddComponent<BoxCollider>();
+			box.center = mColliderCenter;
+			box.size = mColliderSize;
+			meshCollider = box;
+		}
+	}
 
 	public virtual void ForceBuild()
 	{

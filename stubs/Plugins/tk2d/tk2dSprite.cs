@@ -9,6 +9,7 @@ public class tk2dSprite : tk2dBaseSprite
 	public override void Build()
 	{
 		mDirty = false;
+		BuildCollider();
 	}
 
 	/// <summary>
