@@ -115,11 +115,9 @@ public static class Program
 				break;
 			case "tap":
 			{
-				GameObject go = GameObject.Find(rest);
-				if (go == null)
-					Console.WriteLine("no object at " + rest);
-				else
-					UICamera.SimulateClick(go);
+				string failed = Scenes.Tap(rest);
+				if (failed != null)
+					Console.WriteLine(failed);
 				break;
 			}
 			case "type":

@@ -20,11 +20,16 @@ public static class Scenes
 	public const string	k_HOST	= "127.0.0.1";
 	public const int	k_PORT	= 45501;
 
+	//! The project's layer of the world map's tiles (its tag manager's; the scenes' other objects are on Default).
+	public const int	k_LAYER_MAP	= 8;
+
 	/// <summary>
-	/// Registers both scenes with the player, so that Application.LoadLevel finds them (LoginScene is level 0).
+	/// Registers both scenes with the player, so that Application.LoadLevel finds them (LoginScene is level 0), and
+	/// names the project's layer that the views use.
 	/// </summary>
 	public static void	Register()
 	{
+		Player.NameLayer(k_LAYER_MAP, "NGUI-map");
 		Player.RegisterScene("LoginScene", LoginScene);
 		Player.RegisterScene("Homeland", Homeland);
 	}
@@ -109,7 +114,14 @@ public static class Scenes
 
 		// The UI root: frames are made under M3UI2DParent.sCreateRoot; M3GameTe makes the HUD and runs the game's
 		// timers (FixedUpdate); DragDropRoot is where a dragged item goes (DragDropCf).
-		tops.Add(UIRoot("UIRoot", typeof(M3UI2DParent), typeof(M3GameTe), typeof(DragDropRoot)));
+		GameObject ui = UIRoot("UIRoot", typeof(M3UI2DParent), typeof(M3GameTe), typeof(DragDropRoot));
+		tops.Add(ui);
+
+		// The world map's tiles are seen by the maps' camera only, and take no touch of their own: the map's TiledCol
+		// takes it, and the map finds the tile under it (M3UIWorld.M3UI_onTiledHandler).
+		int map = 1 << k_LAYER_MAP;
+		area.GetComponentInChildren<UICamera>(true).eventReceiverMask = ~map;
+		ui.GetComponentInChildren<Camera>(true).cullingMask = ~map;
 
 		Activate(tops);
 	}
@@ -213,9 +225,28 @@ public static class Scenes
 			sb.Append("  bar     ").Append(path).Append("  ").Append(slider.sliderValue.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
 		if (Tappable(t.gameObject))
 			sb.Append("  button  ").Append(path).Append('\n');
+		TiledStorgeSlot tile = t.GetComponent<TiledStorgeSlot>();
+		if (tile != null && !tile.CheckOutsideScreen())
+			sb.Append("  tile    ").Append(path).Append('\n');
 
 		for (int i = 0; i < t.childCount; i++)
 			ShowItems(sb, t.GetChild(i), top);
+	}
+
+	/// <summary>
+	/// A person's tap on the object at path: an object that takes taps (Tappable) is tapped at its place; another (a tile
+	/// of the world map) is touched on the screen at its point, through the camera of its layer, and what a finger
+	/// meets there takes the tap, else the object itself. Null when tapped, else what stopped it.
+	/// </summary>
+	public static string	Tap(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null)
+			return "no object at " + path;
+		UICamera cam = UICamera.FindCameraForLayer(go.layer);
+		if (Tappable(go) || cam == null || !UICamera.SimulateTouch(cam.cachedCamera.WorldToScreenPoint(go.transform.position)))
+			UICamera.SimulateClick(go);
+		return null;
 	}
 
 	//! A tap acts on the object when a script of it has OnClick (UIButton, UICheckbox, the game's items), or when its

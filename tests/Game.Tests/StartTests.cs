@@ -60,12 +60,11 @@ public abstract class JobTest : EngineTest
 		return ch;
 	}
 
-	//! A tap on the object at that path, as the start's tap; false when there is none.
+	//! A tap on the object at that path, as the start's tap; fails when there is none.
 	protected static void Tap(string path)
 	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, "no object at " + path + "\n" + Scenes.Show());
-		UICamera.SimulateClick(go);
+		string failed = Scenes.Tap(path);
+		Assert.True(failed == null, failed + "\n" + Scenes.Show());
 	}
 
 	//! Frames until the screen shows that text (a path, a label's text), or fails with what it shows.
