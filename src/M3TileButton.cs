@@ -30,11 +30,12 @@ static string[] FeaturesIconArray = {
 	"tile_pop_icon1",
 	"tile_pop_icon1",
 	"tile_pop_icon1",
-	"tile_pop_icon1"
+	"tile_pop_icon1",
+	"tile_pop_icon3"
 };
 /// <summary>
 /// Slot 0 is a no-op so tool 0 renders as an uncolored, inert button; ids 11 to 14 all route to the
-/// attack flow.
+/// attack flow; 15 opens the tile's own panel.
 /// </summary>
 static Action<int,int>[] FeaturesFunc = {
 	TileTool_DOGotoDummy,
@@ -51,7 +52,8 @@ static Action<int,int>[] FeaturesFunc = {
 	TileTool_DOGotoAttack,
 	TileTool_DOGotoAttack,
 	TileTool_DOGotoAttack,
-	TileTool_DOGotoAttack
+	TileTool_DOGotoAttack,
+	TileTool_DOGotoIsle
 };
 
 /// <summary>
@@ -156,6 +158,31 @@ static void TileTool_DOGotoInfo(int X,int Y) {
 		frame.Popup(M3UI2DParent.DEPTH_TOP2);
 	}
 	
+}
+
+/// <summary>
+/// The tile's own panel, for the target that the tap on the map set in M3CC_COMBAT: its scout,
+/// attack, assist and bookmark buttons, or only its details on another server.
+/// </summary>
+static void TileTool_DOGotoIsle(int X,int Y) {
+	TiledName entry = TiledStorgeCacheData.GetTiled(X,Y);
+	if( entry == null ) {
+		return;
+	}
+	M3Isle frame = M3UI2DParent.GetOrCreateFrame<M3Isle>();
+	if( frame == null ) {
+		return;
+	}
+	M3GameTe.TouchProtect(true);
+	frame.Set1stOnFinished(M3GameTe.TouchProtect_dis);
+	frame.AddOnFinished(frame.M3UI_DOUpdateFader);
+	frame.AddOnFinished(frame.M3UI_DOUpdateScaler);
+	if( net.m_mode == 1 ) {
+		frame.Build(X,Y,entry);
+	} else {
+		frame.BuildGuest(X,Y,entry);
+	}
+	frame.Popup(M3UI2DParent.DEPTH_TOP2);
 }
 
 static void TileTool_DOGotoOccupied(int X,int Y) {

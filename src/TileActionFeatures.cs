@@ -8,7 +8,7 @@ public enum TileActionFeatures
 	eInfoF = 1,	//!< tile or fortress info
 	eOpenV = 2,	//!< march to an alliance mine (the attack flow, which spares the shield there)
 	eCollcetF = 3,	//!< back to the base
-	eOperatorF = 4,	//!< scout, the default action
+	eOperatorF = 15,	//!< the tile's own panel (M3Isle), the default action
 	eCombatF = 5,	//!< attack
 	eOpenTWithoutEnemys = 6,	//!< reinforce
 	eHordeBuilds = 7,	//!< troops at an alliance building

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The world map's tiles: a fixed grid of TiledStorgeSlot objects under this panel, laid out as
-/// diamonds (rows half a tile high, odd rows shifted by half a tile, as M3Blackearth lays its
-/// tiles). TiledDraggablePanel moves the content rather than the clipped panel: Drag shifts every
+/// diamonds (rows half a tile high, every other row shifted by half a tile, as M3Blackearth lays
+/// its tiles; the middle row holds the origin tile). TiledDraggablePanel moves the content rather than the clipped panel: Drag shifts every
 /// slot, a slot pushed off one side of the grid comes back on the other, and each slot shows the
 /// map tile at its place. A tile (x, y) is drawn at the origin plus ((x - y) * spBaseX / 2,
 /// -(x + y) * spBaseY / 2) from the origin tile, so x grows down-right and y down-left.
@@ -109,7 +109,7 @@ public class TiledStorge : MonoBehaviour
 			for (int j = 0; j < rowSize; j++)
 			{
 				GameObject go = NGUITools.AddChild(gameObject, prefabSlot);
-				float x = -halfW + j * spBaseX + (i & 1) * (spBaseX * 0.5f);
+				float x = -halfW + j * spBaseX + ((i + numRows / 2) & 1) * (spBaseX * 0.5f);
 				float y = halfH - i * (spBaseY * 0.5f);
 				go.transform.localPosition = new Vector3(x, y, go.transform.localPosition.z);
 				TiledStorgeSlot slot = go.GetComponent<TiledStorgeSlot>();
@@ -164,6 +164,9 @@ public class TiledStorge : MonoBehaviour
 		return sInst.TileToLocal(x, y);
 	}
 
+	/// <summary>
+	/// The slot shows the tile drawn at its place, and is named after it ("x,y").
+	/// </summary>
 	private void SetSlotTile(TiledStorgeSlot slot)
 	{
 		int x;
@@ -171,6 +174,7 @@ public class TiledStorge : MonoBehaviour
 		LocalToTile(slot.transform.localPosition, out x, out y);
 		slot.mapX = x;
 		slot.mapY = y;
+		slot.name = string.Format("{0},{1}", x, y);
 	}
 
 	/// <summary>
