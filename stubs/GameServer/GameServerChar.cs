@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One character of an account in one world: its CharData (sent on every load, changed in place
-/// by the requests that set something in it), its buildings, ships, items, techs, tasks and mails.
+/// by the requests that set something in it), its buildings, ships, items, techs, tasks, mails and
+/// bookmarks.
 /// Tests may read and set all of it.
 /// </summary>
 public class GameServerChar
@@ -20,6 +21,7 @@ public class GameServerChar
 	public SortedDictionary<int, byte> techs = new SortedDictionary<int, byte>();		//!< tech ID: level
 	public SortedDictionary<int, byte> tasks = new SortedDictionary<int, byte>();		//!< task ID: k_task_started or k_task_done
 	public List<GameServerMail> mails = new List<GameServerMail>();
+	public List<KeyValuePair<byte, Collect>> collects = new List<KeyValuePair<byte, Collect>>();	//!< the map's bookmarks, by list (1 own, 2 alliance)
 
 	public const byte k_task_started = 1;
 	public const byte k_task_done = 2;

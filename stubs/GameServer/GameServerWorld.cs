@@ -14,7 +14,7 @@ using System.Text;
 /// techs, items, mails, chat, tasks, name, icon, alliance, account) change the character's state
 /// first, so that later replies and the next load show it.
 /// </summary>
-public static class GameServerWorld
+public static partial class GameServerWorld
 {
 	static Dictionary<byte, Type> s_requests;			//!< command code: cts_X_t
 	static Dictionary<Type, Type> s_replies = new Dictionary<Type, Type>();	//!< cts_X_t: stc_X_rst_t / stc_X_t
@@ -202,6 +202,18 @@ public static class GameServerWorld
 					SetField(reply, "qwHordeID", ch.data.qwHordeID91);
 				}
 			}
+			break;
+		case "cts_map_getdesc":
+			MapDesc(server, ch, (cts_map_getdesc_t)request, reply, extra);
+			break;
+		case "cts_map_scout":
+			Scout(server, ch, (cts_map_scout_t)request, reply, extra);
+			break;
+		case "cts_map_collect_set":
+			CollectSet(server, ch, (cts_map_collect_set_t)request, reply);
+			break;
+		case "cts_map_collect_get":
+			CollectGet(ch, (cts_map_collect_get_t)request, reply, extra);
 			break;
 		case "cts_char_addmail":
 			AddMail(server, ch, (cts_char_addmail_t)request, req, tail, reply);
