@@ -1,0 +1,107 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The world map (jobs 18 and 20): a tile tapped through the start as a finger would, its tool, the city's panel
+/// (scout, bookmark) and the capital's palace.
+/// </summary>
+public class WorldMapTests : JobTest
+{
+	//! Into the game as Mapper, with a neighbour's city next to Mapper's; the world map shown. Returns the neighbour.
+	GameServerChar EnterBesideANeighbour()
+	{
+		GameServerChar me = EnterAsCharacter("Mapper");
+		GameServerChar rival = new GameServerChar(server.NewID(), "Rival", "rival", 1, 1);
+		rival.data.wPosX1 = (ushort)(me.data.wPosX1 + 1);
+		rival.data.wPosY2 = me.data.wPosY2;
+		rival.AddShips(101, 5);
+		lock (server.m_lock)
+			server.m_chars.Add(rival);
+		RunUntilShown("/UIRoot/M3UIGame/worldButton", 10);
+		Tap("/UIRoot/M3UIGame/worldButton");
+		RunUntilShown("== M3Mineland", 10);
+		Tap("/UIRoot/M3UIGame/worldButton");
+		RunUntilShown(TileOf(me) + "/cityNameLabel  \"[77D966]Mapper[-]\"", 10);	// the tiles around have come
+		return rival;
+	}
+
+	static string TileOf(GameServerChar ch)
+	{
+		return "/AreaRoot/M3UIWorld/GPS/" + ch.data.wPosX1 + "," + ch.data.wPosY2;
+	}
+
+	//! The neighbour's city tapped on the map, then its tool's first button: the city's panel.
+	void OpenTheCityPanel(GameServerChar city)
+	{
+		Assert.Contains(TileOf(city) + "/cityNameLabel  \"[C0504A]Rival[-]\"", Scenes.Show());
+		Tap(TileOf(city));
+		RunUntilShown(TileOf(city) + "/M3TileTool/ToolGo/Tool-1", 5);
+		Tap(TileOf(city) + "/M3TileTool/ToolGo/Tool-1");
+		RunUntilShown("/UIRoot/M3Isle/scoutButton", 5);
+	}
+
+	[Fact]
+	public void TapOnACityOpensItsTool()
+	{
+		GameServerChar rival = EnterBesideANeighbour();
+		Assert.Contains("  tile    " + TileOf(rival) + "\n", Scenes.Show());
+
+		OpenTheCityPanel(rival);
+		Assert.Equal(rival.qwCharID, M3CC_COMBAT.qwObjID);
+		Assert.Contains("/UIRoot/M3Isle/collectButton", Scenes.Show());
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void ScoutOfACityShowsItsFleet()
+	{
+		GameServerChar rival = EnterBesideANeighbour();
+		ChaID.sData.nGold14 = 100000;	// what the scout costs
+		OpenTheCityPanel(rival);
+
+		Tap("/UIRoot/M3Isle/scoutButton");
+		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		RunUntilShown("== M3UIScout", 5);
+		Assert.Equal(rival.qwCharID, ScoutData.s_ScoutPlayer.qwCharID6);
+		RunUntilShown("\"ship_name_101(5)\"", 5);
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void BookmarkOfACityIsKeptForTheList()
+	{
+		GameServerChar rival = EnterBesideANeighbour();
+		OpenTheCityPanel(rival);
+
+		Tap("/UIRoot/M3Isle/collectButton");
+		RunUntilShown("\"add bookMark success\"", 5);
+		GameServerChar me = server.FindChar("Mapper");
+		Assert.Equal(rival.qwCharID, Assert.Single(me.collects).Value.qwID7);
+
+		// the list, asked of the server again, holds it under the city's name
+		CollectData.s_CollectMap_private.Clear();
+		M3UIBookmark.FirstGetData_private = false;
+		Tap("/UIRoot/M3UISearch/collectButton");
+		Assert.True(RunUntil(() => CollectData.s_CollectMap_private.Count == 1, 5));
+		foreach (CollectSCard card in CollectData.s_CollectMap_private.Values)
+			Assert.Equal("Rival", card.name2);
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void CapitalOpensThePalace()
+	{
+		EnterBesideANeighbour();
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UISearch/X"), "450", true);
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UISearch/Y"), "450", true);
+		Tap("/UIRoot/M3UISearch/searchButton");
+		RunUntilShown("/AreaRoot/M3UIWorld/GPS/450,450/cityNameLabel", 5);
+
+		Tap("/AreaRoot/M3UIWorld/TiledCol");	// the middle of the screen, where the search put the capital
+		RunUntilShown("/AreaRoot/M3UIWorld/GPS/450,450/M3TileTool/ToolGo/Tool-1", 5);
+		Tap("/AreaRoot/M3UIWorld/GPS/450,450/M3TileTool/ToolGo/Tool-1");
+		RunUntilShown("== M3UIPalace", 5);
+		AssertNoScriptException();
+	}
+}
