@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// One character of an account in one world: its CharData (sent on every load, changed in place
-/// by the requests that set something in it), its buildings, ships, items, techs, tasks, mails
-/// and running timers.
+/// by the requests that set something in it), its buildings, ships, items, techs, tasks, mails,
+/// running timers and bookmarks.
 /// Tests may read and set all of it.
 /// </summary>
 public partial class GameServerChar
@@ -22,6 +22,7 @@ public partial class GameServerChar
 	public SortedDictionary<int, byte> tasks = new SortedDictionary<int, byte>();		//!< task ID: k_task_started or k_task_done
 	public List<GameServerMail> mails = new List<GameServerMail>();
 	public List<GameServerTimer> timers = new List<GameServerTimer>();
+	public List<KeyValuePair<byte, Collect>> collects = new List<KeyValuePair<byte, Collect>>();	//!< the map's bookmarks, by list (1 own, 2 alliance)
 
 	public const byte k_task_started = 1;
 	public const byte k_task_done = 2;

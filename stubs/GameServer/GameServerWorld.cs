@@ -197,6 +197,18 @@ public static partial class GameServerWorld
 			// a bill is never taken as paid here (no store is asked)
 			SetField(reply, "byRst", -1);
 			break;
+		case "cts_map_getdesc":
+			MapDesc(server, ch, (cts_map_getdesc_t)request, reply, extra);
+			break;
+		case "cts_map_scout":
+			Scout(server, ch, (cts_map_scout_t)request, reply, extra);
+			break;
+		case "cts_map_collect_set":
+			CollectSet(server, ch, (cts_map_collect_set_t)request, reply);
+			break;
+		case "cts_map_collect_get":
+			CollectGet(ch, (cts_map_collect_get_t)request, reply, extra);
+			break;
 		case "cts_char_addmail":
 			AddMail(server, ch, (cts_char_addmail_t)request, req, tail, reply);
 			break;
