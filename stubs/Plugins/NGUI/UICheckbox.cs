@@ -21,8 +21,9 @@ public class UICheckbox : MonoBehaviour
 	public UISprite checkSprite;
 
 	/// <summary>
-	/// Gets functionName(bool checked) on each change (this object when left empty).
+	/// Gets functionName(bool checked) on each change (this object when left empty). Empty unless the view names it.
 	/// </summary>
+	[HideInInspector]
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
 
@@ -30,8 +31,10 @@ public class UICheckbox : MonoBehaviour
 
 	/// <summary>
 	/// The check boxes under this transform with the same root form a radio group: checking one
-	/// unchecks the others, and a checked one can't be unchecked by a click.
+	/// unchecks the others, and a checked one can't be unchecked by a click. Empty (a check box on
+	/// its own) unless the view or the code names it.
 	/// </summary>
+	[HideInInspector]
 	public Transform radioButtonRoot;
 
 	/// <summary>
