@@ -37,8 +37,9 @@ public class UIInput : MonoBehaviour
 	public Color activeColor = Color.white;
 
 	/// <summary>
-	/// Gets functionName(string text) on submit (this object when left empty).
+	/// Gets functionName(string text) on submit (this object when left empty). Empty unless the view names it.
 	/// </summary>
+	[HideInInspector]
 	public GameObject eventReceiver;
 	public string functionName = "OnSubmit";
 
