@@ -8,11 +8,6 @@ public class BaseTests : JobTest
 	public void BuildingGoesUpWhenItsTimerEnds()
 	{
 		GameServerChar ch = EnterAsCharacter("Builder");
-		lock (server.m_lock)
-		{
-			ch.SetStock(server.StockGems, server.StockResources);
-		}
-		LoadAgain();
 		TapBuildingTool("commandCenter", 2);
 		RunUntilShown("/UIRoot/M3BaseUpgrade/opCreate", 5);
 		RunUntilShown("Micro-02/propLabel  \"0/1\"", 5);

@@ -64,6 +64,9 @@ public class CampaignTests : JobTest
 	{
 		GameServerChar ch = EnterAsCharacter("Signer");
 		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-00/TeCol");
+		RunUntilShown("/UIRoot/M3UILotto/M3BoardTab3/tabCheck2", 5);
+		Player.Frame();	// the screen starts before it is tapped, as on the phone
+		Tap("/UIRoot/M3UILotto/M3BoardTab3/tabCheck2");
 		RunUntilShown("/UIRoot/M3UILotto/M3TabBoon", 5);
 		// the sign-in state, as the sign-in activity's opening asks for it
 		LottoData.ReqGetDayAward(0);

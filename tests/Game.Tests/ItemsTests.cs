@@ -1,30 +1,34 @@
+using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10, items: an item is bought with the gems a new character starts with.</summary>
+/// <summary>Job 10, items: the props screen's tabs switch its pages, and a row of the shop buys its item with the gems a
+/// new character starts with, into the bundle.</summary>
 public class ItemsTests : JobTest
 {
 	[Fact]
-	public void ItemIsBoughtWithTheStartingGems()
+	public void ARowOfTheShopBuysItsItemWithTheStartingGems()
 	{
 		GameServerChar ch = EnterAsCharacter("Shopper");
-		lock (server.m_lock)
-		{
-			ch.SetStock(server.StockGems, server.StockResources);	// as a new character
-		}
-		LoadAgain();
-		// the boosts' list, whose rows buy an item and use it (the shop's rows are the views')
-		Tap("/UIRoot/M3UIMicro/DownRoot/Micro-01/TeCol");
-		RunUntilShown("/UIRoot/M3IslandCenter/M3TabBuff/TeList/root/TeBuff-000/opButton", 5);
-		Tap("/UIRoot/M3IslandCenter/M3TabBuff/TeList/root/TeBuff-000/opButton");
+		Tap("/UIRoot/M3UIGame/shopButton");
+		RunUntilShown("/UIRoot/M3UIProps/M3BoardTab2/tabCheck2", 5);
+		Player.Frame();	// the screen starts before it is tapped, as on the phone
+		Tap("/UIRoot/M3UIProps/M3BoardTab2/tabCheck2");
+		RunUntilShown("/UIRoot/M3UIProps/M3TabShop/TeSV/root/Scroll-000/propctrl/namedLabel", 5);
+		Assert.Null(GameObject.Find("/UIRoot/M3UIProps/M3TabBundle"));
+
+		Tap("/UIRoot/M3UIProps/M3TabShop/TeSV/root/Scroll-000/payButton");
 		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
 		Tap("/UIRoot/M3UIConfirm/okButton");
-
-		RunUntilShown("\"Used ", 5);
+		Assert.True(RunUntil(() => PropData.s_ItemMap.Count == 1, 5));
 		lock (server.m_lock)
 		{
-			Assert.Equal(server.StockGems - (uint)mb.item_map[506].priceDiamond, ch.data.nGem13);
+			int item = Assert.Single(ch.items).Key;
+			Assert.Equal(server.StockGems - (uint)mb.item_map[item].priceDiamond, ch.data.nGem13);
 			Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
 		}
+		Tap("/UIRoot/M3UIProps/M3BoardTab2/tabCheck1");
+		RunUntilShown("/UIRoot/M3UIProps/M3TabBundle/TeSV/root/Scroll-000/opButton", 5);
+		Assert.Null(GameObject.Find("/UIRoot/M3UIProps/M3TabShop"));
 		AssertNoScriptException();
 	}
 }

@@ -16,7 +16,6 @@ public class SpeedUpTests : JobTest
 			// the command center on its way to level 2, ten minutes left: past the free minutes of VIP 0
 			ch.SetBuild(7, 1, 1);
 			ch.timers.Add(new GameServerTimer { qwTEID = server.NewID(), nType = (int)stc_char_dealte_t.type.type_build, nEnd = GameServer.Now() + 600, request = upgrade, record = typeof(TEBuild) });
-			ch.SetStock(server.StockGems, server.StockResources);
 		}
 		LoadAgain();
 		TapBuildingTool("commandCenter", 2);

@@ -44,10 +44,12 @@ public abstract class JobTest : EngineTest
 		return true;
 	}
 
-	//! Into the game as a character the server already keeps in world 1 (the way a later start goes), in seconds.
+	//! Into the game as a character the server already keeps in world 1, with a new character's stock (the way a later
+	//! start goes), in seconds.
 	protected GameServerChar EnterAsCharacter(string name)
 	{
 		GameServerChar ch = new GameServerChar(server.NewID(), name, GameServer.k_account, 1, 1);
+		ch.SetStock(server.StockGems, server.StockResources);
 		lock (server.m_lock)
 			server.m_chars.Add(ch);
 		SettingsData.SaveProtocolOpen(1);

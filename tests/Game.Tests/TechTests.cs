@@ -11,7 +11,6 @@ public class TechTests : JobTest
 		{
 			ch.SetBuild(7, 1, 1);
 			ch.SetBuild(8, 1, 1);	// the research center
-			ch.SetStock(server.StockGems, server.StockResources);
 		}
 		LoadAgain();
 		TapBuildingTool("yanjiuyuan", 3);
