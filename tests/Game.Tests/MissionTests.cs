@@ -23,11 +23,10 @@ public class MissionTests : JobTest
 
 		Assert.True(RunUntil(() => MissionData.s_MissionHadGot.Contains(2), 5));
 		Assert.Equal(GameServerChar.k_task_done, ch.tasks[2]);
-		Assert.Equal((uint)mb.task_map[2].giveGem, ch.data.nGem13);
+		Assert.Equal(server.StockGems + (uint)mb.task_map[2].giveGem, ch.data.nGem13);
 		Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
-		// the reward's popup has no rows yet (the views of RewardGotList), so its list is asked here
-		MissionData.ReqGetMission(5, 1, false);
 		Assert.True(RunUntil(() => MissionData.s_ChaMissionList.SequenceEqual(new[] { 1 }), 5));
+		AssertNoScriptException();
 	}
 
 	[Fact]
