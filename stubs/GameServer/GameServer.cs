@@ -51,9 +51,10 @@ public partial class GameServer
 	/// </summary>
 	public string Version = null;
 
-	//! What a new character starts with (--stock): its gems, and as much of each resource.
+	//! What a new character starts with (--stock): its gems, and as much of each resource (enough
+	//! gold to found an alliance, cmndef 57, and to build on).
 	public uint StockGems = 1000;
-	public uint StockResources = 100000;
+	public uint StockResources = 1000000;
 
 	//! How long a timer lasts when the game's tables give no length for it (--te-seconds), in
 	//! seconds (see GameServerTimer.cs).

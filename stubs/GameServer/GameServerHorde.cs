@@ -78,6 +78,7 @@ public partial class GameServer
 public static partial class GameServerWorld
 {
 	const int k_applies_max = 5;	//!< applications a character may have waiting, as M3HordeSmp counts them
+	const int k_help_seconds = 60;	//!< what a member's help takes off a timer (nothing in the tables gives it)
 
 	//! The alliances' and the kingdom's commands (from Apply).
 	static void ApplyAlliances(GameServer server, GameServerChar ch, string name, object request, byte[] req, int tail, object reply, List<byte[]> extra)
@@ -211,12 +212,34 @@ public static partial class GameServerWorld
 		return o;
 	}
 
+	//! The owner's timer that a help request is for; null once it has ended.
+	static GameServerTimer HelpTimer(GameServerHorde.Help help)
+	{
+		return help.owner.timers.Find(t => t.qwTEID == help.qwTEID);
+	}
+
+	//! A help request as the members see it: its timer's seconds left, and the building or research with its level.
 	static HordeHelp HelpRecord(GameServerHorde.Help help)
 	{
 		HordeHelp o = new HordeHelp();
 		o.qwID1 = help.qwTEID;
 		o.byType2 = help.byType;
 		o.szCharName7 = xd_gameware.StrToBytes(help.owner.szName);
+		GameServerTimer t = HelpTimer(help);
+		if (t != null)
+		{
+			o.nTime3 = Math.Max(0, (int)t.nEnd - (int)GameServer.Now());
+		}
+		if (t != null && t.request is cts_char_addbuild_t)
+		{
+			o.nID4 = ((cts_char_addbuild_t)t.request).byBuildID2;
+			o.nData5 = ((cts_char_addbuild_t)t.request).byLevel4;
+		}
+		else if (t != null && t.request is cts_char_addtech_t)
+		{
+			o.nID4 = ((cts_char_addtech_t)t.request).nTechID2;
+			o.nData5 = ((cts_char_addtech_t)t.request).byLevel3;
+		}
 		return o;
 	}
 
@@ -470,13 +493,14 @@ public static partial class GameServerWorld
 	/// An alliance operation (cts_horde_op_t.op); a failure answers the code the client shows for
 	/// it (HordeData.AckHordeOperateRst_err), an operation the stand-in keeps nothing for answers -1.
 	/// </summary>
-	static void HordeOp(GameServer server, GameServerChar ch, cts_horde_op_t req, object reply, List<byte[]> extra)
+	internal static void HordeOp(GameServer server, GameServerChar ch, cts_horde_op_t req, object reply, List<byte[]> extra)
 	{
 		GameServerHorde mine = HordeOf(server, ch);
 		GameServerHorde.Member me = mine == null ? null : mine.Find(ch);
 		if (me != null)
 		{
 			me.nLastSeen = (int)GameServer.Now();
+			mine.helps.RemoveAll(x => HelpTimer(x) == null);	// the requests whose timers have ended are over
 		}
 		SetField(reply, "byRst", HordeOpRst(server, ch, mine, me, req, extra));
 	}
@@ -615,15 +639,16 @@ public static partial class GameServerWorld
 			mine.byOpen = (byte)(req.qwObjID3 != 0 ? 1 : 0);
 			return 0;
 		case cts_horde_op_t.op.op_help_add:
-			if (mine == null)
-				return -114;
-			if (mine.helps.Exists(x => x.owner == ch))
-				return -113;
 			{
+				GameServerTimer t = ch.timers.Find(x => x.qwTEID == req.qwObjID3 && (x.request is cts_char_addbuild_t || x.request is cts_char_addtech_t));
+				if (mine == null || t == null)
+					return -114;
+				if (mine.helps.Exists(x => x.owner == ch))
+					return -113;
 				GameServerHorde.Help help = new GameServerHorde.Help();
 				help.qwTEID = req.qwObjID3;
 				help.owner = ch;
-				help.byType = (byte)(req.qwObjID3 == ch.data.qwBuildTEID122 ? ghordehelp.k_hordehelp_build : ghordehelp.k_hordehelp_tech);
+				help.byType = (byte)(t.request is cts_char_addbuild_t ? ghordehelp.k_hordehelp_build : ghordehelp.k_hordehelp_tech);
 				mine.helps.Add(help);
 				ch.data.qwHordeHelpID106 = help.qwTEID;
 				HordeNotice(server, mine, ch, horde_change_type.MODIFY_HHELP_NEW, xd_pack.StructToByte(HelpRecord(help)));
@@ -634,7 +659,7 @@ public static partial class GameServerWorld
 				if (mine == null)
 					return -115;
 				List<GameServerHorde.Help> open = mine.helps.FindAll(x => x.byType == (byte)req.qwObjID3 && x.owner != ch && !x.helpers.Contains(ch.qwCharID));
-				int first = Math.Min(req.wSkillID5, open.Count);
+				int first = Math.Min(req.wSkillID5 * req.byJob4, open.Count);	// a page index, pages of byJob4
 				int n = Math.Min(req.byJob4, open.Count - first);
 				HordeGetHelp got = new HordeGetHelp();
 				got.byType1 = (byte)req.qwObjID3;
@@ -650,21 +675,27 @@ public static partial class GameServerWorld
 		case cts_horde_op_t.op.op_help_do:
 			{
 				GameServerHorde.Help help = mine == null ? null : mine.helps.Find(x => x.qwTEID == req.qwObjID3);
-				if (help == null || help.owner == ch || !help.helpers.Add(ch.qwCharID))
+				GameServerTimer t = help == null ? null : HelpTimer(help);
+				if (t == null || help.owner == ch || !help.helpers.Add(ch.qwCharID))
 					return -115;
+				// the timer is shorter by a help's seconds; the helper gets a cup, as many a day as
+				// the client counts (cmndef 80)
+				t.nEnd = Math.Max(GameServer.Now(), t.nEnd - k_help_seconds);
+				if (ch.data.byHordeCupToday107 < (int)xd_gameware.GetCmndef(80, 10f))
+				{
+					++ch.data.byHordeCupToday107;
+					++ch.data.nHordeHonor105;
+				}
 				HordeDoHelp done = new HordeDoHelp();
 				done.qwID1 = help.qwTEID;
 				extra.Add(xd_pack.StructToByte(done));
-				// a request is over once every other member helped
-				if (help.helpers.Count >= mine.members.Count - 1)
+				HordeNotice(server, mine, ch, horde_change_type.MODIFY_HHELP, xd_pack.StructToByte(HelpRecord(help)));
+				// a request is over once its timer is, or every other member helped
+				if (t.nEnd <= GameServer.Now() || help.helpers.Count >= mine.members.Count - 1)
 				{
 					mine.helps.Remove(help);
 					help.owner.data.qwHordeHelpID106 = 0;
 					HordeNotice(server, mine, ch, horde_change_type.MODIFY_HHELP_DEL, BitConverter.GetBytes(help.qwTEID));
-				}
-				else
-				{
-					HordeNotice(server, help.owner, horde_change_type.MODIFY_HHELP, xd_pack.StructToByte(HelpRecord(help)));
 				}
 			}
 			return 0;

@@ -7,7 +7,7 @@ using System.Threading;
 ///   [--stock GEMS,RESOURCES] [--te-seconds S]
 /// Runs the stand-in servers on 127.0.0.1:N (45501 by default, the player's default server; 0 takes
 /// any free port) until stopped (Ctrl+C). --stock: the gems a new character starts with, and as
-/// much of each resource (1000,100000 by default); --te-seconds: how long a timer lasts when the
+/// much of each resource (1000,1000000 by default); --te-seconds: how long a timer lasts when the
 /// game's tables give it no length (30 by default).
 /// </summary>
 public static class GameServerMain

@@ -1,42 +1,147 @@
+using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 17, alliance: one made by another character, joined from the alliance list, its members listed (the
-/// list's rows and the member screen are not reachable by taps yet: their own requests).
+/// Job 17, alliance, through its screens: one founded from the create tab with the starting gold, joined by a second
+/// character, its members listed, help asked for a building's timer and given by the other; a gift opened, the shop's
+/// item bought with cups, the fortress and a building put on tiles of the world map.
 /// </summary>
 public class AllianceTests : JobTest
 {
-	[Fact]
-	public void AnAllianceIsJoinedAndListsItsMembers()
+	//! An operation of the alliance asked by a character the test plays on the server side.
+	void Op(GameServerChar ch, cts_horde_op_t.op op, ulong qwObjID)
 	{
-		GameServerChar ch = EnterAsCharacter("Joiner");
-		GameServerChar founder = new GameServerChar(server.NewID(), "Founder", "another", 1, 2);
-		founder.data.nGold14 = (uint)xd_gameware.GetCmndef(_CMNDEF_ID_.ALLIANCE_GONGXIANDU_CREATE, 0f);	// what a founding takes
-		server.m_chars.Add(founder);
-		cts_horde_create_t create = new cts_horde_create_t
+		lock (server.m_lock)
 		{
-			szHordeName3 = xd_gameware.StrToBytes("Alpha"),
-			szHordeNick5 = xd_gameware.StrToBytes("ALP"),
-			byOpen9 = 1,
-		};
-		GameServerWorld.HordeCreate(server, founder, create, new stc_horde_create_rst_t());
-		ulong horde = founder.data.qwHordeID91;
-		Assert.NotEqual(0ul, horde);
+			stc_horde_op_rst_t reply = new stc_horde_op_rst_t();
+			object boxed = reply;
+			GameServerWorld.HordeOp(server, ch, new cts_horde_op_t { byOP2 = (byte)op, qwObjID3 = qwObjID }, boxed, new List<byte[]>());
+			Assert.Equal(0, ((stc_horde_op_rst_t)boxed).byRst2);
+		}
+	}
+
+	//! A tap once the object is shown, the screens have slid in (the taps are let through again) and a frame has
+	//! filled the rows, as a person sees them.
+	static void TapShown(string path)
+	{
+		RunUntilShown(path, 5);
+		Assert.True(RunUntil(() => M3GameTe.dummyUI.DepthInBackground, 5));
+		Player.Frame();
+		Tap(path);
+	}
+
+	//! Into the game as the founder of Alpha, founded from the create tab, with a second member; returns the member.
+	GameServerChar FoundAndBeJoined(GameServerChar me)
+	{
+		Tap("/UIRoot/M3UIGame/alliansButton");
+		RunUntilShown("/UIRoot/M3UIJoin/M3HordeList/Pag/nextButton", 5);	// the list's tab first
+		TapShown("/UIRoot/M3UIJoin/M3BoardTab2/tabCheck2");
+		RunUntilShown("/UIRoot/M3UIJoin/M3HordeCreate/createButton", 5);
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UIJoin/M3HordeCreate/nameInputor"), "Alpha", true);
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UIJoin/M3HordeCreate/sTagInputor"), "ALP", true);
+		Tap("/UIRoot/M3UIJoin/M3HordeCreate/createButton");
+		RunUntilShown("\"Alliance Alpha has been founded\"", 5);
+		Assert.Equal(server.StockResources - (uint)xd_gameware.GetCmndef(_CMNDEF_ID_.ALLIANCE_GONGXIANDU_CREATE, 0f), me.data.nGold14);
+
+		// the other character joins it from the list (open: at once)
+		GameServerChar mate = new GameServerChar(server.NewID(), "Mate", "mate", 1, 2);
+		lock (server.m_lock)
+			server.m_chars.Add(mate);
+		Op(mate, cts_horde_op_t.op.op_join, me.data.qwHordeID91);
+		Assert.True(RunUntil(() => HordeAnnounce.qwHordeID1 == me.data.qwHordeID91 && HordeAnnounce.byNum == 2, 5));
+		return mate;
+	}
+
+	[Fact]
+	public void AnAllianceIsFoundedJoinedAndHelps()
+	{
+		GameServerChar me = EnterAsCharacter("Founder");
+		GameServerChar mate = FoundAndBeJoined(me);
 
 		Tap("/UIRoot/M3UIGame/alliansButton");
-		Assert.True(RunUntil(() => HordeData.s_HordeMap.ContainsKey(horde), 5));
-		Assert.Equal("Alpha", HordeData.s_HordeMap[horde].name);
+		TapShown("/UIRoot/M3UIHorde/M3TabHorde/memberButton");
+		RunUntilShown("/UIRoot/M3HordeMan/M3HordeMember/TeRoll/Scroll-001/chaname  \"Mate\"", 5);
+		Assert.Contains("/UIRoot/M3HordeMan/M3HordeMember/TeRoll/Scroll-000/chaname  \"Founder\"", Scenes.Show());
+		Tap("/UIRoot/M3HordeMan/M3BoardTab3/closeButton");
+		Tap("/UIRoot/M3UIHorde/M3BoardTab/closeButton");
 
-		HordeData.SetOnHordeOperateRst(M3UIJoin.BeJoinFromHorde);
-		HordeData.ReqOpHordeApply((int)cts_horde_op_t.op.op_join, horde);
-		Assert.True(RunUntil(() => HordeAnnounce.qwHordeID1 == horde && HordeAnnounce.byNum == 2, 10));
-		Assert.Equal("Founder", HordeAnnounce.szLeaderName);
-		Assert.Equal(horde, ch.data.qwHordeID91);
+		// a building's minute, help asked from its row of the island center, given by the mate
+		TapBuildingTool("commandCenter", 2);
+		RunUntilShown("/UIRoot/M3BaseUpgrade/opCreate", 5);
+		Tap("/UIRoot/M3BaseUpgrade/opCreate");
+		Assert.True(RunUntil(() => BuildData.s_BuildTeMap.Count == 1, 5));
+		Tap("/UIRoot/M3InfoBar/islandCenter");
+		TapShown("/UIRoot/M3IslandCenter/M3BoardTab3/tabCheck2");
+		string help = "/UIRoot/M3IslandCenter/M3TabSUpgrade/TeTabRoll/Scroll-000/teUpgrade/opHordeHelp";
+		TapShown(help);
+		Assert.True(RunUntil(() => ChaID.sData.qwHordeHelpID106 != 0, 5));
+		Op(mate, cts_horde_op_t.op.op_help_do, ChaID.sData.qwHordeHelpID106);
+		Assert.True(RunUntil(() => BuildData.GetBuildLevel(7, 1) == 1, 5));	// a minute less: done
+		Assert.Equal(0ul, ChaID.sData.qwHordeHelpID106);
+		Assert.Equal(1, mate.data.nHordeHonor105);	// the helper's cup
+		AssertNoScriptException();
+	}
 
-		HordeData.ReqGetHordeMan(0, HordeData.k_hordeman_num_per_page);
-		Assert.True(RunUntil(() => HordeData.GotmanMap_per_page.Count == 2, 5));
-		Assert.Equal(M3HordeJob.k_post_leader, HordeData.GotmanMap_per_page[founder.qwCharID].byJob5);
-		Assert.Equal("Joiner", HordeData.GotmanMap_per_page[ch.qwCharID].name);
+	//! The world map's tile that far right of the character's city tapped (a free one), then the check floor's
+	//! fortress button: the alliance's sites to build on there; the site's create button.
+	void BuildOnATile(GameServerChar me, int right, string site)
+	{
+		string tile = "/AreaRoot/M3UIWorld/GPS/" + (me.data.wPosX1 + right) + "," + me.data.wPosY2;
+		RunUntilShown(tile, 10);
+		Tap(tile);
+		TapShown("/UIRoot/M3CheckFloor/IntroTop/FortButton");
+		TapShown("/UIRoot/M3HordeBuildable/TeRoll/" + site + "/Intro/createButton");
+		Assert.True(RunUntil(() => M3UI2DParent.Find<M3HordeBuildable>() == null, 5));
+	}
+
+	[Fact]
+	public void AGiftIsOpenedTheShopSellsForCupsAndTheFortressGoesUp()
+	{
+		GameServerChar me = EnterAsCharacter("Founder");
+		FoundAndBeJoined(me);
+		GameServerHorde h = server.FindHorde(me.data.qwHordeID91);
+		lock (server.m_lock)
+		{
+			h.Find(me).gifts[1] = 1;	// as an ally's purchase gives one
+			me.data.nHordeHonor105 = 10;	// ten helps' cups
+		}
+		LoadAgain();
+
+		Tap("/UIRoot/M3UIGame/alliansButton");
+		TapShown("/UIRoot/M3UIHorde/M3TabHorde/giftButton");
+		TapShown("/UIRoot/M3HordeGift/TeRoll/Scroll-000/gotButton");
+		Assert.True(RunUntil(() => HordeGiftData.GetHordeGiftNum() == 0, 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal(1, me.ItemCount(1001));	// what the gift table's gift 1 holds
+			Assert.Equal(server.StockGems + 100, me.data.nGem13);
+		}
+		Tap("/UIRoot/M3HordeGift/M3BoardTab/closeButton");
+
+		TapShown("/UIRoot/M3UIHorde/M3TabHorde/shopButton");
+		TapShown("/UIRoot/M3HordeShop/tabProp/root/Scroll-000/payButton");
+		TapShown("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => ChaID.sData.nHordeHonor105 == 0, 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal(1, me.ItemCount(2001));
+			Assert.Equal(0, me.data.nHordeHonor105);
+		}
+		Tap("/UIRoot/M3HordeShop/M3BoardTab2/closeButton");
+		Tap("/UIRoot/M3UIHorde/M3BoardTab/closeButton");
+
+		// the fortress on a free tile, then the alliance's building that the fortress allows
+		Tap("/UIRoot/M3UIGame/worldButton");
+		RunUntilShown("== M3Mineland", 10);
+		Tap("/UIRoot/M3UIGame/worldButton");
+		BuildOnATile(me, 2, "Scroll-000/BD-00");
+		BuildOnATile(me, 3, "Scroll-001/BD-00");
+		lock (server.m_lock)
+		{
+			Assert.Equal(new[] { "1:1@" + (me.data.wPosX1 + 2), "2:1@" + (me.data.wPosX1 + 3) },
+				h.builds.ConvertAll(b => b.byBuildID1 + ":" + b.byLevel3 + "@" + b.wPosX4));
+		}
 		AssertNoScriptException();
 	}
 }
