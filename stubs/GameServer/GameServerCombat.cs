@@ -174,6 +174,10 @@ public static partial class GameServerWorld
 			{
 				data = Fight(server, ch, req, sides);
 			}
+			else if (req.byCombatType2 == (byte)cts_combat_start_t.type.type_kingwar)
+			{
+				KingWarMarch(server, ch, req, reply);
+			}
 		}
 		session.Send(GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, Pack(typeof(stc_combat_start_rst_t), reply) }));
 		if (data != null)

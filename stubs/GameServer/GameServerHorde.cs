@@ -678,8 +678,8 @@ public static partial class GameServerWorld
 				GameServerTimer t = help == null ? null : HelpTimer(help);
 				if (t == null || help.owner == ch || !help.helpers.Add(ch.qwCharID))
 					return -115;
-				// the timer is shorter by a help's seconds; the helper gets a cup, as many a day as
-				// the client counts (cmndef 80)
+				// the timer is shorter by a help's seconds; the helper gets a cup, up to the count of
+				// today's cups that the client shows (cmndef 80)
 				t.nEnd = Math.Max(GameServer.Now(), t.nEnd - k_help_seconds);
 				if (ch.data.byHordeCupToday107 < (int)xd_gameware.GetCmndef(80, 10f))
 				{

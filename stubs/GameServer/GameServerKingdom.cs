@@ -1,14 +1,18 @@
-// Stand-in for the game's servers: the kingdom of a world as the game server keeps it (its king, the
-// offices the king gives, the flag, the king's gifts and the kings so far), with the game server's
-// answers to the palace's commands (cts_char_getoffice, setoffice, getkinggift, setkinggift,
-// getkingwarlog).
+// Stand-in for the game's servers: the kingdom of a world as the game server keeps it (the king's
+// war for its capital, its king, the offices the king gives, the flag, the king's gifts and the
+// kings so far), with the game server's answers to the palace's commands (cts_char_getoffice,
+// setoffice, getkinggift, setkinggift, getkingwarlog), the king's war's march (cts_combat_start
+// type_kingwar), the war's activity and the capital on the map.
 using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// One world's kingdom. The king holds office 1 (gofficer.king) and gives the other offices of the
-/// office table and the king's gifts (KingsGiftSCard's), each gift as many times as giftsMax allows
-/// (nothing in the tables gives a count, so none until it is set). Tests may read and set all of it.
+/// One world's kingdom. The king's war (activity M3CC_ACTId.k_goto_kingswar) is fought while no
+/// alliance holds the capital: the first alliance whose march reaches it holds it, and the war is
+/// over (the capital protected). The leader of the alliance holding it names the king, who holds
+/// office 1 (gofficer.king) and gives the other offices of the office table and the king's gifts
+/// (KingsGiftSCard's), each gift as many times a reign as giftsMax allows (nothing in the tables
+/// gives a count: once each). Tests may read and set all of it.
 /// </summary>
 public class GameServerKingdom
 {
@@ -16,6 +20,7 @@ public class GameServerKingdom
 	public const byte k_flag = 100;		//!< the office record that carries the kingdom's flag
 
 	public int nWorldID;
+	public GameServerHorde holder;		//!< the alliance holding the capital; none while the king's war is fought
 	public GameServerChar king;
 	public byte byFlag;
 	public SortedDictionary<byte, GameServerChar> offices = new SortedDictionary<byte, GameServerChar>();
@@ -41,6 +46,10 @@ public class GameServerKingdom
 			}
 			offices.Clear();
 			giftsGiven.Clear();
+			foreach (int gift in new[] { KingsGiftSCard.nGiftId1, KingsGiftSCard.nGiftId2, KingsGiftSCard.nGiftId3 })
+			{
+				giftsMax[gift] = 1;
+			}
 			king = ch;
 			ch.data.byOffice113 = k_king;
 			GameServerHorde h = server.m_hordes.Find(x => x.qwHordeID == ch.data.qwHordeID91);
@@ -56,6 +65,12 @@ public class GameServerKingdom
 			log.nKingTime12 = (int)GameServer.Now();
 			kings.Insert(0, log);
 		}
+	}
+
+	//! The king's war's status (TiledConst.k_status_*): fought while no alliance holds the capital.
+	public byte WarStatus
+	{
+		get { return (byte)(holder == null ? TiledConst.k_status_fighting : TiledConst.k_status_protecting); }
 	}
 }
 
@@ -123,7 +138,11 @@ public static partial class GameServerWorld
 		GameServerKingdom k = server.Kingdom(ch.nWorldID);
 		string name = xd_gameware.BytesToStr(req.szName4);
 		GameServerChar to = server.m_chars.Find(c => c.nWorldID == ch.nWorldID && c.szName == name);
-		if (k.king != ch)
+		if (req.byOffice2 == GameServerKingdom.k_king)
+		{
+			NameKing(server, k, ch, to, reply);
+		}
+		else if (k.king != ch)
 		{
 			SetRst(reply, "rst_noper");
 		}
@@ -131,7 +150,7 @@ public static partial class GameServerWorld
 		{
 			k.byFlag = req.byFlag5;
 		}
-		else if (req.byOffice2 == GameServerKingdom.k_king || !mb_kingwar_sp.office_map.ContainsKey(req.byOffice2) || k.offices.ContainsKey(req.byOffice2))
+		else if (!mb_kingwar_sp.office_map.ContainsKey(req.byOffice2) || k.offices.ContainsKey(req.byOffice2))
 		{
 			SetRst(reply, "rst_office");
 		}
@@ -147,18 +166,135 @@ public static partial class GameServerWorld
 		{
 			k.offices[req.byOffice2] = to;
 			to.data.byOffice113 = req.byOffice2;
-			SetField(reply, "byIcon", to.data.byIcon80);
-			byte[] rec = xd_pack.StructToByte(OfficeRecord(req.byOffice2, to, to.data.byIcon80));
-			GameServerHorde h = HordeOf(server, to);
-			if (h == null)
+			OfficeNotice(server, req.byOffice2, to, reply);
+		}
+	}
+
+	//! The appointee's icon in the reply; the appointee's alliance (or the appointee) hears of it.
+	static void OfficeNotice(GameServer server, byte byOffice, GameServerChar to, object reply)
+	{
+		SetField(reply, "byIcon", to.data.byIcon80);
+		byte[] rec = xd_pack.StructToByte(OfficeRecord(byOffice, to, to.data.byIcon80));
+		GameServerHorde h = HordeOf(server, to);
+		if (h == null)
+		{
+			HordeNotice(server, to, horde_change_type.MODIFY_CANOTCE_CASHIER, rec);
+		}
+		else
+		{
+			HordeNotice(server, h, null, horde_change_type.MODIFY_CANOTCE_CASHIER, rec);
+		}
+	}
+
+	/// <summary>
+	/// The king named by the leader of the alliance holding the capital, while it has none: a member
+	/// of that alliance who holds no office.
+	/// </summary>
+	static void NameKing(GameServer server, GameServerKingdom k, GameServerChar ch, GameServerChar to, object reply)
+	{
+		GameServerHorde h = HordeOf(server, ch);
+		if (h == null || h.Leader == null || h.Leader.ch != ch)
+		{
+			SetRst(reply, "rst_noper");
+		}
+		else if (k.holder != h)
+		{
+			SetRst(reply, "rst_horde");
+		}
+		else if (k.king != null)
+		{
+			SetRst(reply, "rst_office");
+		}
+		else if (to == null)
+		{
+			SetRst(reply, "rst_nochar");
+		}
+		else if (h.Find(to) == null)
+		{
+			SetRst(reply, "rst_nohorde");
+		}
+		else if (to.data.byOffice113 != 0)
+		{
+			SetRst(reply, "rst_char");
+		}
+		else
+		{
+			k.Crown(server, to);
+			OfficeNotice(server, GameServerKingdom.k_king, to, reply);
+		}
+	}
+
+	/// <summary>
+	/// The king's war's march (cts_combat_start type_kingwar) to the capital: while no alliance holds
+	/// it, the marcher's alliance does, and every character of the world hears that the war is over.
+	/// </summary>
+	static void KingWarMarch(GameServer server, GameServerChar ch, cts_combat_start_t req, object reply)
+	{
+		GameServerKingdom k = server.Kingdom(ch.nWorldID);
+		GameServerHorde h = HordeOf(server, ch);
+		if (h == null)
+		{
+			SetRst(reply, "rst_horde_null");
+		}
+		else if (req.wPosX4 != TiledConst.map_ccp || req.wPosY5 != TiledConst.map_ccp)
+		{
+			SetRst(reply, "rst_null");
+		}
+		else if (k.holder != null && k.holder != h)
+		{
+			SetRst(reply, "rst_capital_protect");
+		}
+		else if (k.holder == null)
+		{
+			k.holder = h;
+			foreach (GameServerSession s in server.m_sessions)
 			{
-				HordeNotice(server, to, horde_change_type.MODIFY_CANOTCE_CASHIER, rec);
-			}
-			else
-			{
-				HordeNotice(server, h, null, horde_change_type.MODIFY_CANOTCE_CASHIER, rec);
+				if (s.Char != null && s.Char.nWorldID == ch.nWorldID)
+				{
+					s.Send(KingWarPush(server, s.Char));
+				}
 			}
 		}
+	}
+
+	//! The king's war's activity (id M3CC_ACTId.k_goto_kingswar, open for the character's level): its status is the war's.
+	static byte KingWarStatus(GameServer server, GameServerChar ch, int id, byte status)
+	{
+		return id == M3CC_ACTId.k_goto_kingswar && status == ActivityItem.k_status_open ? server.Kingdom(ch.nWorldID).WarStatus : status;
+	}
+
+	//! The activity push (stc_char_actpush_rst) of the king's war's status to a character.
+	static byte[] KingWarPush(GameServer server, GameServerChar ch)
+	{
+		stc_char_actpush_rst_t push = new stc_char_actpush_rst_t();
+		push.byCmd1 = (byte)stc.stc_char_actpush_rst;
+		push.byNum2 = 1;
+		Act a = new Act();
+		a.byID1 = (byte)M3CC_ACTId.k_goto_kingswar;
+		a.byStatus2 = KingWarStatus(server, ch, a.byID1, ActivityItem.k_status_open);
+		a.nSort5 = new List<int>(mb.activity_map.Keys).FindAll(id => id < a.byID1).Count;
+		return GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(push), xd_pack.StructToByte(a) });
+	}
+
+	//! The capital on the map: the alliance holding it, its king and the kingdom's flag.
+	static void CapitalRecord(GameServer server, int nWorldID, ref KingCityDesc d)
+	{
+		GameServerKingdom k = server.Kingdom(nWorldID);
+		if (k.holder != null)
+		{
+			d.qwHordeID10 = k.holder.qwHordeID;
+			d.szHordeName12 = xd_gameware.StrToBytes(k.holder.szName);
+			d.szHordeNick6 = xd_gameware.StrToBytes(k.holder.szNick);
+			d.byIconColor7 = k.holder.byIconColor;
+			d.byIconShape8 = k.holder.byIconShape;
+			d.byIconPat9 = k.holder.byIconPat;
+		}
+		if (k.king != null)
+		{
+			d.szKingName14 = xd_gameware.StrToBytes(k.king.szName);
+			d.byKingIcon15 = k.king.data.byIcon80;
+		}
+		d.byFlag16 = k.byFlag;
 	}
 
 	static readonly int[] k_kinggifts = { KingsGiftSCard.nGiftId1, KingsGiftSCard.nGiftId2, KingsGiftSCard.nGiftId3 };

@@ -66,7 +66,7 @@ public static partial class GameServerWorld
 	/// cts_char_actget: one Act a row of the activity table, in its order: open, or held back
 	/// (ActivityItem.k_status_req) while the character's level is under the row's.
 	/// </summary>
-	static void ActList(GameServerChar ch, object reply, List<byte[]> extra)
+	static void ActList(GameServer server, GameServerChar ch, object reply, List<byte[]> extra)
 	{
 		List<int> ids = new List<int>(mb.activity_map.Keys);
 		ids.Sort();
@@ -75,7 +75,7 @@ public static partial class GameServerWorld
 			mb_activity row = mb.activity_map[id];
 			Act a = new Act();
 			a.byID1 = (byte)id;
-			a.byStatus2 = (byte)(ch.data.byLevel3 >= row.byLevel ? ActivityItem.k_status_open : ActivityItem.k_status_req);
+			a.byStatus2 = KingWarStatus(server, ch, id, (byte)(ch.data.byLevel3 >= row.byLevel ? ActivityItem.k_status_open : ActivityItem.k_status_req));
 			a.byData3 = (byte)row.byData;
 			a.nSort5 = extra.Count;
 			extra.Add(xd_pack.StructToByte(a));

@@ -51,6 +51,10 @@ public static partial class GameServerWorld
 				k.wPosY2 = (ushort)p.y;
 				k.byType3 = (byte)(100 + i);
 				k.qwID4 = (ulong)(i + 1);
+				if (i == 0)
+				{
+					CapitalRecord(server, ch.nWorldID, ref k);
+				}
 				extra.Add(xd_pack.StructToByte(k));
 				++sites;
 			}

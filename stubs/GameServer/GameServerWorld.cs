@@ -174,7 +174,7 @@ public static partial class GameServerWorld
 			TasksDone(ch, reply, extra);
 			break;
 		case "cts_char_actget":
-			ActList(ch, reply, extra);
+			ActList(server, ch, reply, extra);
 			break;
 		case "cts_char_getlad":
 			LadList(server, ch, (cts_char_getlad_t)request, reply, extra);

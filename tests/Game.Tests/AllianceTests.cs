@@ -21,16 +21,6 @@ public class AllianceTests : JobTest
 		}
 	}
 
-	//! A tap once the object is shown, the screens have slid in (the taps are let through again) and a frame has
-	//! filled the rows, as a person sees them.
-	static void TapShown(string path)
-	{
-		RunUntilShown(path, 5);
-		Assert.True(RunUntil(() => M3GameTe.dummyUI.DepthInBackground, 5));
-		Player.Frame();
-		Tap(path);
-	}
-
 	//! Into the game as the founder of Alpha, founded from the create tab, with a second member; returns the member.
 	GameServerChar FoundAndBeJoined(GameServerChar me)
 	{

@@ -88,6 +88,16 @@ public abstract class JobTest : EngineTest
 		Assert.True(failed == null, failed + "\n" + Scenes.Show());
 	}
 
+	//! A tap once the object is shown, the screens have slid in (the taps are let through again) and a frame has
+	//! filled the rows, as a person sees them.
+	protected static void TapShown(string path)
+	{
+		RunUntilShown(path, 5);
+		Assert.True(RunUntil(() => M3GameTe.dummyUI.DepthInBackground, 5));
+		Player.Frame();
+		Tap(path);
+	}
+
 	//! Frames until the screen shows that text (a path, a label's text), or fails with what it shows.
 	protected static void RunUntilShown(string text, double seconds)
 	{

@@ -1,9 +1,8 @@
-using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The world map (jobs 18 and 20): a tile tapped through the start as a finger would, its tool, the city's panel
-/// (scout, bookmark) and the capital's palace.
+/// (scout, bookmark); the capital's palace is KingdomTests'.
 /// </summary>
 public class WorldMapTests : JobTest
 {
@@ -69,7 +68,7 @@ public class WorldMapTests : JobTest
 	}
 
 	[Fact]
-	public void BookmarkOfACityIsKeptForTheList()
+	public void BookmarkOfACityIsKeptForTheListAndRemovedFromIt()
 	{
 		GameServerChar rival = EnterBesideANeighbour();
 		OpenTheCityPanel(rival);
@@ -86,22 +85,13 @@ public class WorldMapTests : JobTest
 		Assert.True(RunUntil(() => CollectData.s_CollectMap_private.Count == 1, 5));
 		foreach (CollectSCard card in CollectData.s_CollectMap_private.Values)
 			Assert.Equal("Rival", card.name2);
-		AssertNoScriptException();
-	}
 
-	[Fact]
-	public void CapitalOpensThePalace()
-	{
-		EnterBesideANeighbour();
-		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UISearch/X"), "450", true);
-		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3UISearch/Y"), "450", true);
-		Tap("/UIRoot/M3UISearch/searchButton");
-		RunUntilShown("/AreaRoot/M3UIWorld/GPS/450,450/", 5);
-
-		Tap("/AreaRoot/M3UIWorld/TiledCol");	// the middle of the screen, where the search put the capital
-		RunUntilShown("/AreaRoot/M3UIWorld/GPS/450,450/M3TileTool/ToolGo/Tool-1", 5);
-		Tap("/AreaRoot/M3UIWorld/GPS/450,450/M3TileTool/ToolGo/Tool-1");
-		RunUntilShown("== M3UIPalace", 5);
+		// its row's delete takes it off the list and off the server
+		TapShown("/UIRoot/M3UIBookmark/M3TabPrivate/TeRoll/Scroll-000/deleteMe");
+		Assert.True(RunUntil(() => CollectData.s_CollectMap_private.Count == 0
+			&& !Scenes.Show().Contains("/M3TabPrivate/TeRoll/Scroll-000/namedLabel"), 5));
+		lock (server.m_lock)
+			Assert.Empty(me.collects);
 		AssertNoScriptException();
 	}
 }
