@@ -28,20 +28,41 @@ public class GameServerKills
 	public GameServerKill first;
 	public GameServerKill best;
 	public List<GameServerKill> recent = new List<GameServerKill>();
+
+	//! The records in the order the list sends them: best, first, recent.
+	public IEnumerable<GameServerKill> All()
+	{
+		List<GameServerKill> all = new List<GameServerKill>();
+		if (best != null) all.Add(best);
+		if (first != null) all.Add(first);
+		all.AddRange(recent);
+		return all;
+	}
 }
 
 /// <summary>
-/// One kill record: who won, and the fight as sent (seed, result, check sum, the 12 Combat records).
+/// One fight as the game's simulation played it: the 12 Combat records as they stood at its
+/// start, its seed, check sum, result (1 when the defenders were all destroyed), rounds and score.
+/// </summary>
+public class GameServerFight
+{
+	public byte[] combats;
+	public int nSeed;
+	public uint nCheckSum;
+	public byte byRst;
+	public byte byRound;
+	public int nScore;
+}
+
+/// <summary>
+/// One kill record: who won, and the fight.
 /// </summary>
 public class GameServerKill
 {
 	public ulong qwID;
 	public string szName;
 	public byte byLevel;
-	public int nSeed;
-	public byte byRound;
-	public int nCheckSum;
-	public byte[] combats;
+	public GameServerFight fight;
 
 	public GameServerKill Copy(ulong id)
 	{
@@ -144,8 +165,9 @@ public static partial class GameServerWorld
 
 	//---------------------------------------------------
 	// a fight: the start's reply, then, for the fights played at once (a campaign level, an arena
-	// match, the alliance challenge), stc_combat_data with the two sides and the result of the
-	// game's own simulation of them
+	// match, the alliance challenge, a boss), stc_combat_data with the two sides and the result of
+	// the game's own simulation of them; an attack on a city sets off a march (a timer), and the
+	// fight is played when it arrives (GameServerMarch.cs)
 	static void CombatStart(GameServer server, GameServerSession session, GameServerChar ch, cts_combat_start_t req, byte[] msg, int tail)
 	{
 		object reply = Fill(server, ch, req, typeof(stc_combat_start_rst_t));
@@ -161,18 +183,23 @@ public static partial class GameServerWorld
 				ch.ships.TryGetValue(own[i].wShipID1, out have);
 				sides[i] = Fleet(i + 1, own[i].wShipID1, Math.Min(own[i].wNum2, have), 0, 0);
 			}
+			string refused = Refused(server, ch, req);
 			bool fought = Enemy(server, ch, req, sides);
 			if (Array.TrueForAll(sides, c => c == null || c.nLife6 <= 0 || Array.IndexOf(sides, c) >= 6))
 			{
 				SetRst(reply, "rst_ship");
 			}
-			else if (req.byCombatType2 == (byte)cts_combat_start_t.type.type_pve_gamelvl && ch.data.byEnergyRT63 < 1)
+			else if (refused != null)
 			{
-				SetRst(reply, "rst_energy");
+				SetRst(reply, refused);
 			}
 			else if (fought)
 			{
 				data = Fight(server, ch, req, sides);
+			}
+			else if (req.byCombatType2 == (byte)cts_combat_start_t.type.type_pvp_player)
+			{
+				March(server, ch, req, reply, sides);
 			}
 		}
 		session.Send(GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, Pack(typeof(stc_combat_start_rst_t), reply) }));
@@ -180,6 +207,27 @@ public static partial class GameServerWorld
 		{
 			session.Send(data);
 		}
+	}
+
+	//! Why the fight can't start (the rst member of stc_combat_start_rst_t), null when it can.
+	static string Refused(GameServer server, GameServerChar ch, cts_combat_start_t req)
+	{
+		switch ((cts_combat_start_t.type)req.byCombatType2)
+		{
+		case cts_combat_start_t.type.type_pve_gamelvl:
+			return ch.data.byEnergyRT63 < 1 ? "rst_energy" : null;
+		case cts_combat_start_t.type.type_pvp_arena:
+			return ArenaRefused(server, ch, req);
+		case cts_combat_start_t.type.type_pve_worldboss:
+			return BossRefused(server, ch, req);
+		case cts_combat_start_t.type.type_pvp_player:
+			if (req.qwObjID3 == ch.qwCharID)
+			{
+				return "rst_self";
+			}
+			return server.m_chars.Exists(c => c.qwCharID == req.qwObjID3 && c.nWorldID == ch.nWorldID) ? null : "rst_null";
+		}
+		return null;
 	}
 
 	//! One fleet slot from the ship table: attack and life are a ship's (or the given ones, when not 0) times the count.
@@ -203,7 +251,21 @@ public static partial class GameServerWorld
 		return c;
 	}
 
-	//! The defending side (slots 6 to 11): the level's or the challenge's fleets, or the other character's ships; false for the fights that are not played at once.
+	//! The defending slots (6 to 11) from a character's fleets (ship, count), in turn, the empty ones left out.
+	static void Defenders(Combat[] sides, IEnumerable<KeyValuePair<ushort, int>> fleets)
+	{
+		int slot = 0;
+		foreach (KeyValuePair<ushort, int> s in fleets)
+		{
+			if (slot < 6 && s.Value > 0)
+			{
+				sides[6 + slot] = Fleet(slot + 1, s.Key, s.Value, 0, 0);
+				++slot;
+			}
+		}
+	}
+
+	//! The defending side (slots 6 to 11): the level's, the challenge's or the boss's fleets, or the other character's arena defence; false for the fights that are not played at once.
 	static bool Enemy(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
 		int[] fleets = null;
@@ -224,18 +286,14 @@ public static partial class GameServerWorld
 			}
 			break;
 		case cts_combat_start_t.type.type_pvp_arena:
+			GameServerChar other = server.m_chars.Find(c => c.qwCharID == req.qwObjID3 && c.nWorldID == ch.nWorldID);
+			if (other != null)
 			{
-				GameServerChar other = server.m_chars.Find(c => c.qwCharID == req.qwObjID3 && c.nWorldID == ch.nWorldID);
-				int slot = 0;
-				foreach (KeyValuePair<ushort, int> s in other == null ? new SortedDictionary<ushort, int>() : other.ships)
-				{
-					if (slot < 6 && s.Value > 0)
-					{
-						sides[6 + slot] = Fleet(slot + 1, s.Key, s.Value, 0, 0);
-						++slot;
-					}
-				}
+				Defenders(sides, ArenaFleets(other));
 			}
+			return true;
+		case cts_combat_start_t.type.type_pve_worldboss:
+			BossFleets(server, ch, (int)req.qwObjID3, sides);
 			return true;
 		default:
 			return false;
@@ -252,13 +310,13 @@ public static partial class GameServerWorld
 
 	/// <summary>
 	/// Plays the fight with the game's own simulation (CombatSim over CombatSCard, as the client
-	/// replays stc_combat_data) from a new seed, and gives that message: the header with the
-	/// result (1 when the defenders are all destroyed) and the simulation's check sum, then the 12
-	/// records. A campaign level won keeps its stars, moves the character's progress on and is
-	/// filed in the level's kill records; a level fought costs one energy.
+	/// replays it) from a new seed: byXianShou says who moves first, as the client's replay of that
+	/// kind of fight sets it. The slots' counts and lives are left as the fight left them; the
+	/// result is 1 when the defenders are all destroyed.
 	/// </summary>
-	static byte[] Fight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
+	static GameServerFight Simulate(Combat[] sides, byte byXianShou, int item1, int item2)
 	{
+		GameServerFight f = new GameServerFight();
 		List<byte[]> records = new List<byte[]>();
 		for (int i = 0; i < 12; ++i)
 		{
@@ -268,17 +326,11 @@ public static partial class GameServerWorld
 			}
 			records.Add(xd_pack.StructToByte(sides[i]));
 		}
-		stc_combat_data_t rst = new stc_combat_data_t();
-		rst.byCmd1 = (byte)stc.stc_combat_data;
+		f.combats = GameServerSession.Concat(records);
 		lock (s_seeds)
 		{
-			rst.nCombatSeed2 = s_seeds.Next();
+			f.nSeed = s_seeds.Next();
 		}
-		rst.wDataSize4 = (ushort)(records.Count * records[0].Length);
-		rst.w1UseItem7 = req.w1UseItem7;
-		rst.w2UseItem8 = req.w2UseItem8;
-		int score;
-		byte rounds;
 		lock (s_simlock)
 		{
 			CombatSCard.sFleets.Clear();
@@ -291,9 +343,9 @@ public static partial class GameServerWorld
 					if (i < 6) CombatSCard.byNumA++; else CombatSCard.byNumD++;
 				}
 			}
-			CombatSCard.byXianShou = 1;
-			CombatSCard.nSeed = rst.nCombatSeed2;
-			CombatSCard.wUseItem7 = new int[] { req.w1UseItem7, req.w2UseItem8 };
+			CombatSCard.byXianShou = byXianShou;
+			CombatSCard.nSeed = f.nSeed;
+			CombatSCard.wUseItem7 = new int[] { item1, item2 };
 			CombatSCard.byCannon11 = 0;
 			CombatSCard.Clear();
 			System.Collections.IEnumerator perf = (System.Collections.IEnumerator)typeof(CombatSim)
@@ -301,22 +353,44 @@ public static partial class GameServerWorld
 			while (perf.MoveNext())
 			{
 			}
-			rst.nCheckSum6 = (uint)CombatSCard.combat_nCheckSum;
-			rst.byCombatRst3 = (byte)(Array.TrueForAll(sides, c => Array.IndexOf(sides, c) < 6 || c.nLife6 <= 0) ? 1 : 0);
-			rounds = CombatSCard.byRound;
-			score = (int)typeof(M3UICombat).GetMethod("M3CF_GetScore", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			f.nCheckSum = (uint)CombatSCard.combat_nCheckSum;
+			f.byRst = (byte)(Array.TrueForAll(sides, c => Array.IndexOf(sides, c) < 6 || c.nLife6 <= 0) ? 1 : 0);
+			f.byRound = CombatSCard.byRound;
+			f.nScore = (int)typeof(M3UICombat).GetMethod("M3CF_GetScore", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 			CombatSCard.sFleets.Clear();
 			CombatSCard.Clear();
 		}
-		if (req.byCombatType2 == (byte)cts_combat_start_t.type.type_pve_gamelvl)
+		return f;
+	}
+
+	/// <summary>
+	/// A fight played at once: the simulation's result as stc_combat_data (the header with the
+	/// result and the check sum, then the 12 records), and what it changes. A campaign level won
+	/// keeps its stars, moves the character's progress on and is filed in the level's kill
+	/// records; a level fought costs one energy. An arena match and a boss fight are kept as
+	/// GameServerArena.cs and GameServerBoss.cs tell.
+	/// </summary>
+	static byte[] Fight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
+	{
+		GameServerFight f = Simulate(sides, 1, req.w1UseItem7, req.w2UseItem8);
+		stc_combat_data_t rst = new stc_combat_data_t();
+		rst.byCmd1 = (byte)stc.stc_combat_data;
+		rst.nCombatSeed2 = f.nSeed;
+		rst.byCombatRst3 = f.byRst;
+		rst.wDataSize4 = (ushort)f.combats.Length;
+		rst.nCheckSum6 = f.nCheckSum;
+		rst.w1UseItem7 = req.w1UseItem7;
+		rst.w2UseItem8 = req.w2UseItem8;
+		switch ((cts_combat_start_t.type)req.byCombatType2)
 		{
+		case cts_combat_start_t.type.type_pve_gamelvl:
 			ch.data.byEnergyRT63--;
 			int lvl = (int)req.qwObjID3;
-			if (rst.byCombatRst3 == 1)
+			if (f.byRst == 1)
 			{
 				byte had;
 				ch.stars.TryGetValue((ushort)lvl, out had);
-				ch.stars[(ushort)lvl] = (byte)Math.Max(had, score);
+				ch.stars[(ushort)lvl] = (byte)Math.Max(had, f.nScore);
 				if (lvl == ch.data.nGameLvl62 + 1)
 				{
 					ch.data.nGameLvl62 = lvl;
@@ -324,16 +398,18 @@ public static partial class GameServerWorld
 				GameServerKill k = new GameServerKill();
 				k.szName = ch.szName;
 				k.byLevel = ch.data.byLevel3;
-				k.nSeed = rst.nCombatSeed2;
-				k.byRound = rounds;
-				k.nCheckSum = (int)rst.nCheckSum6;
-				k.combats = GameServerSession.Concat(records);
+				k.fight = f;
 				FileKill(server, ch.nWorldID, lvl, k);
 			}
+			break;
+		case cts_combat_start_t.type.type_pvp_arena:
+			ArenaFought(server, ch, req, f);
+			break;
+		case cts_combat_start_t.type.type_pve_worldboss:
+			BossFought(server, ch, (int)req.qwObjID3, sides);
+			break;
 		}
-		List<byte[]> parts = new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(rst) };
-		parts.AddRange(records);
-		return GameServerSession.Concat(parts);
+		return GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(rst), f.combats });
 	}
 
 	//! Files a level's win: the first one, the best one (fewest rounds), and the last three.
@@ -350,7 +426,7 @@ public static partial class GameServerWorld
 		{
 			kills.first = k.Copy(server.NewID());
 		}
-		if (kills.best == null || k.byRound < kills.best.byRound)
+		if (kills.best == null || k.fight.byRound < kills.best.fight.byRound)
 		{
 			kills.best = k.Copy(server.NewID());
 		}
@@ -362,42 +438,38 @@ public static partial class GameServerWorld
 	}
 
 	//---------------------------------------------------
-	// a level's kill records: with qwID4 0 the list (best, first, recent), else that record to
-	// replay (CombatLogData, the 12 records)
+	// a level's kill records: with qwID4 0 the level's list (best, first, recent), else the record
+	// of that ID to replay (CombatLogData, the 12 records), which the client asks for by its ID
+	// alone (M3UIKill.M3UI_onGetKillData sends level 0)
 	static void CombatLog(GameServer server, GameServerChar ch, cts_char_combatlog_t req, object reply, List<byte[]> extra)
 	{
-		GameServerKills kills;
-		server.m_kills.TryGetValue(((long)ch.nWorldID << 32) + (long)req.qwSubID2, out kills);
-		List<GameServerKill> best = new List<GameServerKill>();
-		List<GameServerKill> first = new List<GameServerKill>();
-		List<GameServerKill> recent = new List<GameServerKill>();
-		if (kills != null)
-		{
-			if (kills.best != null) best.Add(kills.best);
-			if (kills.first != null) first.Add(kills.first);
-			recent.AddRange(kills.recent);
-		}
 		if (req.qwID4 != 0)
 		{
-			GameServerKill k = best.Concat(first).Concat(recent).FirstOrDefault(x => x.qwID == req.qwID4);
+			GameServerKill k = server.m_kills.Where(w => (w.Key >> 32) == ch.nWorldID)
+				.SelectMany(w => w.Value.All()).FirstOrDefault(x => x.qwID == req.qwID4);
 			CombatLogData d = new CombatLogData();
 			if (k != null)
 			{
 				d.szName2 = xd_gameware.StrToBytes(k.szName);
 				d.byLevel3 = k.byLevel;
-				d.nCombatSeed4 = k.nSeed;
-				d.byCombatRst5 = 1;
-				d.nCheckSum6 = k.nCheckSum;
-				d.wDataSize7 = (ushort)k.combats.Length;
+				d.nCombatSeed4 = k.fight.nSeed;
+				d.byCombatRst5 = k.fight.byRst;
+				d.nCheckSum6 = (int)k.fight.nCheckSum;
+				d.wDataSize7 = (ushort)k.fight.combats.Length;
 			}
 			extra.Add(xd_pack.StructToByte(d));
-			extra.Add(k != null ? k.combats : new byte[0]);
+			extra.Add(k != null ? k.fight.combats : new byte[0]);
 			return;
 		}
-		SetField(reply, "byBestNum", best.Count);
-		SetField(reply, "byInitNum", first.Count);
-		SetField(reply, "byLastNum", recent.Count);
-		foreach (GameServerKill k in best.Concat(first).Concat(recent))
+		GameServerKills kills;
+		if (!server.m_kills.TryGetValue(((long)ch.nWorldID << 32) + (long)req.qwSubID2, out kills))
+		{
+			kills = new GameServerKills();
+		}
+		SetField(reply, "byBestNum", kills.best != null ? 1 : 0);
+		SetField(reply, "byInitNum", kills.first != null ? 1 : 0);
+		SetField(reply, "byLastNum", kills.recent.Count);
+		foreach (GameServerKill k in kills.All())
 		{
 			CombatLog e = new CombatLog();
 			e.qwID1 = k.qwID;

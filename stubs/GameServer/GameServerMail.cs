@@ -12,5 +12,6 @@ public class GameServerMail
 	public bool bReaded;
 	public string szName;		//!< the other side: the sender of a received mail, the addressee of a sent one
 	public byte[] title;
-	public byte[] words;
+	public byte[] words;		//!< a combat report's: the fight's 12 Combat records
+	public Mail report;			//!< a combat report's record: its fight and its two sides (GameServerMarch.FileReport)
 }

@@ -19,6 +19,7 @@ public class GameServerTimer
 	public uint nEnd;
 	public object request;
 	public Type record;		//!< the record a load carries it in (TEBuild, TETech, ...), null for none
+	public Action onEnd;	//!< what else its end brings about (a march's fight), under m_lock
 }
 
 /// <summary>
@@ -417,6 +418,10 @@ public static partial class GameServerWorld
 	{
 		ch.timers.Remove(t);
 		FreeQueue(ch, t);
+		if (t.onEnd != null)
+		{
+			t.onEnd();
+		}
 		object r = t.request;
 		if (r is cts_char_addbuild_t)
 		{

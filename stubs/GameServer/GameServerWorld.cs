@@ -300,6 +300,8 @@ public static partial class GameServerWorld
 		}
 		ApplyDraws(ch, name, request, reply, extra);
 		ApplyAlliances(server, ch, name, request, req, tail, reply, extra);
+		ApplyArena(server, ch, name, request, req, tail, reply, extra);
+		ApplyBoss(server, ch, name, request, reply, extra);
 	}
 
 	//---------------------------------------------------
@@ -503,10 +505,11 @@ public static partial class GameServerWorld
 		SetField(reply, "qwMailID", sent.qwMailID);
 	}
 
+	//! The mails a list of that type holds: the arena's reports in the arena's list, the other reports in type_combat's.
 	static List<GameServerMail> MailsOfType(GameServerChar ch, byte byType)
 	{
-		return ch.mails.FindAll(m => m.byType == byType
-			|| (byType == (byte)cts_char_getmaillist_t.type.type_combat && m.byType < (byte)cts_char_getmaillist_t.type.type_txt));
+		return ch.mails.FindAll(m => IsArenaReport(m.byType) ? byType == (byte)cts_char_getmaillist_t.type.type_combat_arena : (m.byType == byType
+			|| (byType == (byte)cts_char_getmaillist_t.type.type_combat && m.byType < (byte)cts_char_getmaillist_t.type.type_txt)));
 	}
 
 	static void MailList(GameServerChar ch, cts_char_getmaillist_t req, object reply, List<byte[]> extra)
@@ -530,6 +533,7 @@ public static partial class GameServerWorld
 			e.byType3 = m.byType;
 			e.byReaded4 = (byte)(m.bReaded ? 1 : 0);
 			e.szName6 = xd_gameware.StrToBytes(m.szName);
+			e.byRst7 = m.report.byRst8;
 			e.wTitleSize8 = (ushort)m.title.Length;
 			extra.Add(xd_pack.StructToByte(e));
 			extra.Add(m.title);
@@ -550,7 +554,7 @@ public static partial class GameServerWorld
 		m.bReaded = true;
 		SetField(reply, "byNum", 1);
 		SetField(reply, "nMaxPageNum", 1);
-		Mail e = new Mail();
+		Mail e = m.report;
 		e.qwMailID1 = m.qwMailID;
 		e.nTime2 = m.nTime;
 		e.byType3 = m.byType;

@@ -1,22 +1,66 @@
+using UnityEngine;
 using Xunit;
 
-/// <summary>Job 19 (arena): the arena screen lists its opponents and switches to the defence.</summary>
+/// <summary>
+/// Job 19 (arena): opened from the activity list, a defence set and saved on its tab, a match fought against the
+/// character in the first place, and its result: the places swapped and a report for each side.
+/// </summary>
 public class ArenaScreenTests : JobTest
 {
 	[Fact]
-	public void TheArenaListsItsOpponentsAndSwitchesToTheDefence()
+	public void AMatchFoughtFromTheActivityListTakesTheBetterPlace()
 	{
-		EnterAsCharacter("Gladiator");
-		ArenaData.s_ArenaMap[12] = new ArenaSCard { nID1 = 12, qwChaID2 = 99, szName3 = "Rival", byLevel5 = 3 };
-		// as the arena's activity opens it on the arena's reply
-		M3UIArena arena = M3UI2DParent.GetOrCreateFrame<M3UIArena>();
-		arena.ToSlide(M3UI2DParent.DEPTH_TOP2);
-		arena.Build();
-		RunUntilShown("/UIRoot/M3UIArena/M3TabMatch/TeRoll/Scroll-000/namedLabel  \"Rival\"", 5);
+		GameServerChar rival = new GameServerChar(server.NewID(), "Duelist", "duelist", 1, 2);
+		rival.AddShips(1, 2);
+		rival.arenaDefense[0] = new Mirror { wShipID1 = 1, wNum2 = 2 };
+		lock (server.m_lock)
+		{
+			server.m_chars.Add(rival);
+			server.m_arenas[1] = new System.Collections.Generic.List<GameServerChar> { rival };
+		}
+		GameServerChar me = EnterAsCharacter("Gladiator");
+		lock (server.m_lock)
+			me.AddShips(1, 50);
+		LoadAgain();
 
+		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-01/TeCol");
+		RunUntilShown("/UIRoot/M3UIActivity/TeRoll/Scroll-000/goButton", 5);
+		Player.Frame();	// the row takes its activity as it starts
+		Tap("/UIRoot/M3UIActivity/TeRoll/Scroll-000/goButton");
+		RunUntilShown("/UIRoot/M3UIArena/M3TabMatch/TeRoll/Scroll-000/namedLabel  \"Duelist\"", 5);
+		Assert.Contains("/UIRoot/M3UIArena/M3TabMatch/myLadLabel  \"[00FF00]2[-]\"", Scenes.Show());
+
+		// the defence: the first slot, the ships picked from the list
+		Player.Frame();
 		Tap("/UIRoot/M3UIArena/M3BoardTab3/tabCheck3");
-		RunUntilShown("/UIRoot/M3UIArena/M3TabArena/TeDefendRoot/root/M3Defend-000/boxCol", 5);
-		Assert.DoesNotContain("Rival", Scenes.Show());
-		AssertNoScriptException();
+		RunUntilShown("/UIRoot/M3UIArena/M3TabArena/dispButton", 5);
+		Tap("/UIRoot/M3UIArena/M3TabArena/dispButton");
+		Tap("/UIRoot/M3UIArena/M3TabArena/TeDefendRoot/root/M3Defend-000/boxCol");
+		RunUntilShown("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000", 5);
+		Tap("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000");
+		Tap("/UIRoot/M3UIWarship/okButton");
+		Tap("/UIRoot/M3UIArena/M3TabArena/okayButton");
+		Assert.True(RunUntil(() => { lock (server.m_lock) return me.arenaDefense[0].wNum2 == 50; }, 5));
+
+		Tap("/UIRoot/M3UIArena/M3BoardTab3/tabCheck1");
+		RunUntilShown("/UIRoot/M3UIArena/M3TabMatch/TeRoll/Scroll-000/fightButton", 5);
+		Player.Frame();
+		Tap("/UIRoot/M3UIArena/M3TabMatch/TeRoll/Scroll-000/fightButton");
+		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		RunUntilShown("== M3UICombat", 5);
+		AssertNoScriptException();	// up to the playback, which stops at ShellsAni.FlipX for now (the fight's part)
+		// the server's simulation and the client's replay of the same seed end alike: 50 ships beat 2
+		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
+		Assert.Equal(1, CombatSCard.byCombatRst);
+		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
+		// the arena under the fight, asked again, has the first place
+		RunUntilShown("/UIRoot/M3UIArena/M3TabMatch/myLadLabel  \"[00FF00]1[-]\"", 5);
+		lock (server.m_lock)
+		{
+			Assert.Same(me, server.m_arenas[1][0]);
+			Assert.Equal(8, Assert.Single(me.mails).byType);
+			Assert.Equal(9, Assert.Single(rival.mails).byType);
+		}
 	}
 }
