@@ -1,0 +1,60 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 21 (boss): a boss of the boss table fought by an alliance's member, from the activity list through the boss's
+/// channel and the fleet's choice; the ships it destroys are gone from the boss and counted as the member's damage.
+/// </summary>
+public class BossTests : JobTest
+{
+	[Fact]
+	public void ABossFoughtLosesTheShipsDestroyedToTheFightersDamage()
+	{
+		GameServerChar me = EnterAsCharacter("Slayer");
+		lock (server.m_lock)
+		{
+			GameServerHorde horde = new GameServerHorde { qwHordeID = server.NewID(), nWorldID = 1, szName = "Hunters", szNick = "HNT" };
+			horde.members.Add(new GameServerHorde.Member { ch = me });
+			server.m_hordes.Add(horde);
+			me.data.qwHordeID91 = horde.qwHordeID;
+			me.szHordeName = horde.szName;
+			me.AddShips(1, 50);
+		}
+		LoadAgain();
+
+		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-01/TeCol");
+		RunUntilShown("/UIRoot/M3UIActivity/TeRoll/Scroll-001/goButton", 5);
+		Player.Frame();	// the row takes its activity as it starts
+		Tap("/UIRoot/M3UIActivity/TeRoll/Scroll-001/goButton");
+		RunUntilShown("/UIRoot/M3UIBoss/TeRoll/Scroll-000/TeCol", 5);
+		Player.Frame();
+		Tap("/UIRoot/M3UIBoss/TeRoll/Scroll-000/TeCol");
+		RunUntilShown("/UIRoot/M3BossChannel/killedButton", 5);
+		Tap("/UIRoot/M3BossChannel/killedButton");
+
+		// the fleet: the first slot, the ships picked from the list
+		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol", 5);
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol");
+		RunUntilShown("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000", 5);
+		Tap("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000");
+		Tap("/UIRoot/M3UIWarship/okButton");
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
+		RunUntilShown("== M3UICombat", 5);
+		AssertNoScriptException();	// up to the playback, which stops at ShellsAni.FlipX for now (the fight's part)
+		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
+		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
+		// the channel under the fight, asked again, ranks the fighter by its damage
+		RunUntilShown("/UIRoot/M3BossChannel/TeRoll/Scroll-000/GE/namedLabel  \"Slayer\"", 5);
+
+		lock (server.m_lock)
+		{
+			GameServerBoss boss = server.m_bosses[(1L << 32) + 1];
+			int lost = 0;
+			foreach (EGameSvrCmd.mb_boss_ship s in mb_boss_sp.boss_map[1].sixShip)
+				lost += (s.num - boss.left[s.Pos - 1]) * s.nHP;
+			Assert.True(lost > 0);
+			Assert.Equal(lost, boss.men["Slayer"]);
+			Assert.True(me.nBossCDEnd > GameServer.Now());
+		}
+	}
+}
