@@ -23,10 +23,7 @@ public class ArenaScreenTests : JobTest
 			me.AddShips(1, 50);
 		LoadAgain();
 
-		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-01/TeCol");
-		RunUntilShown("/UIRoot/M3UIActivity/TeRoll/Scroll-000/goButton", 5);
-		Player.Frame();	// the row takes its activity as it starts
-		Tap("/UIRoot/M3UIActivity/TeRoll/Scroll-000/goButton");
+		GoToActivity(0);
 		RunUntilShown("/UIRoot/M3UIArena/M3TabMatch/TeRoll/Scroll-000/namedLabel  \"Duelist\"", 5);
 		Assert.Contains("/UIRoot/M3UIArena/M3TabMatch/myLadLabel  \"[00FF00]2[-]\"", Scenes.Show());
 
@@ -35,10 +32,7 @@ public class ArenaScreenTests : JobTest
 		Tap("/UIRoot/M3UIArena/M3BoardTab3/tabCheck3");
 		RunUntilShown("/UIRoot/M3UIArena/M3TabArena/dispButton", 5);
 		Tap("/UIRoot/M3UIArena/M3TabArena/dispButton");
-		Tap("/UIRoot/M3UIArena/M3TabArena/TeDefendRoot/root/M3Defend-000/boxCol");
-		RunUntilShown("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000", 5);
-		Tap("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000");
-		Tap("/UIRoot/M3UIWarship/okButton");
+		PickShips("/UIRoot/M3UIArena/M3TabArena/TeDefendRoot/root/M3Defend-000/boxCol");
 		Tap("/UIRoot/M3UIArena/M3TabArena/okayButton");
 		Assert.True(RunUntil(() => { lock (server.m_lock) return me.arenaDefense[0].wNum2 == 50; }, 5));
 

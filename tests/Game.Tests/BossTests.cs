@@ -22,10 +22,7 @@ public class BossTests : JobTest
 		}
 		LoadAgain();
 
-		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-01/TeCol");
-		RunUntilShown("/UIRoot/M3UIActivity/TeRoll/Scroll-001/goButton", 5);
-		Player.Frame();	// the row takes its activity as it starts
-		Tap("/UIRoot/M3UIActivity/TeRoll/Scroll-001/goButton");
+		GoToActivity(1);
 		RunUntilShown("/UIRoot/M3UIBoss/TeRoll/Scroll-000/TeCol", 5);
 		Player.Frame();
 		Tap("/UIRoot/M3UIBoss/TeRoll/Scroll-000/TeCol");
@@ -34,10 +31,7 @@ public class BossTests : JobTest
 
 		// the fleet: the first slot, the ships picked from the list
 		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol", 5);
-		Tap("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol");
-		RunUntilShown("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000", 5);
-		Tap("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000");
-		Tap("/UIRoot/M3UIWarship/okButton");
+		PickShips("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol");
 		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
 		RunUntilShown("== M3UICombat", 5);
 		AssertNoScriptException();	// up to the playback, which stops at ShellsAni.FlipX for now (the fight's part)

@@ -81,6 +81,25 @@ public abstract class JobTest : EngineTest
 		Tap("/AreaRoot/M3Cityland/ScrollObject/CityBaseTool/ToolGo/Tool-" + tool);
 	}
 
+	//! The activity of that row of the activity list (M3UIActivity) gone to, as its go button does.
+	protected static void GoToActivity(int row)
+	{
+		string go = "/UIRoot/M3UIActivity/TeRoll/Scroll-" + row.ToString("D3") + "/goButton";
+		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-01/TeCol");
+		RunUntilShown(go, 5);
+		Player.Frame();	// the row takes its activity as it starts
+		Tap(go);
+	}
+
+	//! A fleet slot tapped, and the first kind of ship of the list that opens put in it, all of that kind.
+	protected static void PickShips(string slot)
+	{
+		Tap(slot);
+		RunUntilShown("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000", 5);
+		Tap("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000");
+		Tap("/UIRoot/M3UIWarship/okButton");
+	}
+
 		//! A tap on the object at that path, as the start's tap; fails when there is none.
 	protected static void Tap(string path)
 	{
