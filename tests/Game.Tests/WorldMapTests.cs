@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world map (jobs 18 and 20): a tile tapped through the start as a finger would, its tool, the city's panel
-/// (scout, bookmark) and the capital's palace.
+/// The world map (jobs 18 and 20, and 13's fight on a tile): a tile tapped through the start as a finger would, its
+/// tool, the city's panel (scout, bookmark, attack) and the capital's palace.
 /// </summary>
 public class WorldMapTests : JobTest
 {
@@ -87,6 +87,44 @@ public class WorldMapTests : JobTest
 		foreach (CollectSCard card in CollectData.s_CollectMap_private.Values)
 			Assert.Equal("Rival", card.name2);
 		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void AnAttackedCityFightsWhenTheMarchArrivesAndTheReportIsReadInTheMail()
+	{
+		server.TimerSeconds = 1;	// the march
+		GameServerChar rival = EnterBesideANeighbour();
+		GameServerChar me = server.FindChar("Mapper");
+		lock (server.m_lock)
+		{
+			me.AddShips(1, 500);
+			me.data.byEnergyRT63 = 1;	// an attack takes some
+		}
+		LoadAgain();
+		OpenTheCityPanel(rival);
+		Tap("/UIRoot/M3Isle/attackButton");
+		PickShips("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol");
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
+
+		// the march arrives: a report for each side, the defender's result the other way round
+		Assert.True(RunUntil(() => { lock (server.m_lock) return me.mails.Count == 1; }, 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal(1, me.mails[0].byType);
+			Assert.Equal(2, Assert.Single(rival.mails).byType);
+			Assert.Equal(1, me.mails[0].report.byRst8 + rival.mails[0].report.byRst8);
+		}
+		Tap("/UIRoot/M3UIGame/emailButton");
+		RunUntilShown("/UIRoot/M3UIMail/M3TabCombat/TeRoll/Scroll-000", 5);
+		Player.Frame();
+		Tap("/UIRoot/M3UIMail/M3TabCombat/TeRoll/Scroll-000");
+		RunUntilShown("/UIRoot/M3MailTe/TitleLabel  \"You attacked Rival\"", 5);
+		Tap("/UIRoot/M3MailTe/playButton");
+		RunUntilShown("== M3UICombat", 5);
+		AssertNoScriptException();	// up to the playback, which stops at ShellsAni.FlipX for now (the fight's part)
+		// the report's replay ends as the server's fight did
+		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
+		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
 	}
 
 	[Fact]
