@@ -76,7 +76,8 @@ public partial class GameServer
 	GameServerHttp m_http;
 	Timer m_ticker;
 	volatile bool m_running;
-	long m_nextid = 1000;
+	long m_nextid = 1000 + 1000000L * Interlocked.Increment(ref s_servers);	//!< IDs no other server of this process gives (a real server's never repeat), so a client kept from one server holds nothing under another's ID; a multiple of 1000000 leaves the cities' places (from their IDs) as they were
+	static long s_servers = -1;
 	int m_guests = 0;
 
 	public GameServer(int port)

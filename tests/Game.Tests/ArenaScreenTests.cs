@@ -42,12 +42,8 @@ public class ArenaScreenTests : JobTest
 		Tap("/UIRoot/M3UIArena/M3TabMatch/TeRoll/Scroll-000/fightButton");
 		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
 		Tap("/UIRoot/M3UIConfirm/okButton");
-		RunUntilShown("== M3UICombat", 5);
-		AssertNoScriptException();	// up to the playback, which stops at ShellsAni.FlipX for now (the fight's part)
-		// the server's simulation and the client's replay of the same seed end alike: 50 ships beat 2
-		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
-		Assert.Equal(1, CombatSCard.byCombatRst);
-		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
+		AssertFightReplayed();
+		Assert.Equal(1, CombatSCard.byCombatRst);	// 50 ships beat 2
 		// the arena under the fight, asked again, has the first place
 		RunUntilShown("/UIRoot/M3UIArena/M3TabMatch/myLadLabel  \"[00FF00]1[-]\"", 5);
 		lock (server.m_lock)

@@ -30,16 +30,11 @@ public class BossTests : JobTest
 		Tap("/UIRoot/M3BossChannel/killedButton");
 
 		// the fleet: the first slot, the ships picked from the list
-		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol", 5);
 		PickShips("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol");
 		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
-		RunUntilShown("== M3UICombat", 5);
-		AssertNoScriptException();	// up to the playback, which stops at ShellsAni.FlipX for now (the fight's part)
-		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
-		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
+		AssertFightReplayed();
 		// the channel under the fight, asked again, ranks the fighter by its damage
 		RunUntilShown("/UIRoot/M3BossChannel/TeRoll/Scroll-000/GE/namedLabel  \"Slayer\"", 5);
-
 		lock (server.m_lock)
 		{
 			GameServerBoss boss = server.m_bosses[(1L << 32) + 1];

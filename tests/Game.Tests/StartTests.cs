@@ -91,13 +91,28 @@ public abstract class JobTest : EngineTest
 		Tap(go);
 	}
 
-	//! A fleet slot tapped, and the first kind of ship of the list that opens put in it, all of that kind.
+	//! A fleet slot (its boxCol) tapped, and the first kind of ship of the list that opens put in it, all of that kind;
+	//! a slot that holds ships already (the game puts the last fight's fleet back) is emptied first by a tap.
 	protected static void PickShips(string slot)
 	{
+		RunUntilShown(slot, 5);
+		Player.Frame();	// the screen starts before it is tapped
+		if (Scenes.Show().Contains(slot.Replace("/boxCol", "/StickLeft/Label")))
+			Tap(slot);
 		Tap(slot);
 		RunUntilShown("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000", 5);
 		Tap("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000");
 		Tap("/UIRoot/M3UIWarship/okButton");
+	}
+
+	//! The fight's screen up with no script exception so far (its playback, to M3FightOver, stops at ShellsAni.FlipX
+	//! for now: the fight's part), and its replay ended as the server's simulation did, with the same check sum.
+	protected void AssertFightReplayed()
+	{
+		RunUntilShown("== M3UICombat", 5);
+		AssertNoScriptException();
+		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
+		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
 	}
 
 		//! A tap on the object at that path, as the start's tap; fails when there is none.

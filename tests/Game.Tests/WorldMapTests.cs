@@ -120,11 +120,7 @@ public class WorldMapTests : JobTest
 		Tap("/UIRoot/M3UIMail/M3TabCombat/TeRoll/Scroll-000");
 		RunUntilShown("/UIRoot/M3MailTe/TitleLabel  \"You attacked Rival\"", 5);
 		Tap("/UIRoot/M3MailTe/playButton");
-		RunUntilShown("== M3UICombat", 5);
-		AssertNoScriptException();	// up to the playback, which stops at ShellsAni.FlipX for now (the fight's part)
-		// the report's replay ends as the server's fight did
-		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
-		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
+		AssertFightReplayed();
 	}
 
 	[Fact]
