@@ -231,7 +231,7 @@ public static partial class GameServerWorld
 	}
 
 	//! One fleet slot from the ship table: attack and life are a ship's (or the given ones, when not 0) times the count.
-	static Combat Fleet(int slot, int wShipID, int n, int nAP, int nHP)
+	internal static Combat Fleet(int slot, int wShipID, int n, int nAP, int nHP)
 	{
 		Combat c = new Combat();
 		mb_ship ship;
@@ -266,7 +266,7 @@ public static partial class GameServerWorld
 	}
 
 	//! The defending side (slots 6 to 11): the level's, the challenge's or the boss's fleets, or the other character's arena defence; false for the fights that are not played at once.
-	static bool Enemy(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
+	internal static bool Enemy(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
 		int[] fleets = null;
 		switch ((cts_combat_start_t.type)req.byCombatType2)
@@ -370,7 +370,7 @@ public static partial class GameServerWorld
 	/// records; a level fought costs one energy. An arena match and a boss fight are kept as
 	/// GameServerArena.cs and GameServerBoss.cs tell.
 	/// </summary>
-	static byte[] Fight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
+	internal static byte[] Fight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
 		GameServerFight f = Simulate(sides, 1, req.w1UseItem7, req.w2UseItem8);
 		stc_combat_data_t rst = new stc_combat_data_t();
