@@ -99,6 +99,8 @@ public class WorldMapTests : JobTest
 		{
 			me.AddShips(1, 500);
 			me.data.byEnergyRT63 = 1;	// an attack takes some
+			rival.ships.Clear();
+			rival.AddShips(2, 20);
 		}
 		LoadAgain();
 		OpenTheCityPanel(rival);
