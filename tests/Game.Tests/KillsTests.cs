@@ -10,18 +10,19 @@ public class KillsTests : JobTest
 	public void ALevelsKillsAreListedAndOneIsReplayed()
 	{
 		GameServerChar me = EnterAsCharacter("Rookie");
+		int level = mb_gamelvl_sp.gamelvl_index_map[1].list[0];	// the first chapter's first level
 		lock (server.m_lock)
 		{
-			// level 101 won by another character, as the server files its fights
+			// the level won by another character, as the server files its fights
 			GameServerChar ace = new GameServerChar(server.NewID(), "Ace", "ace", 1, 2);
 			ace.data.byEnergyRT63 = 1;
 			server.m_chars.Add(ace);
-			cts_combat_start_t req = new cts_combat_start_t { byCombatType2 = (byte)cts_combat_start_t.type.type_pve_gamelvl, qwObjID3 = 101 };
+			cts_combat_start_t req = new cts_combat_start_t { byCombatType2 = (byte)cts_combat_start_t.type.type_pve_gamelvl, qwObjID3 = (ulong)level };
 			Combat[] sides = new Combat[12];
 			sides[0] = GameServerWorld.Fleet(1, 1, 50, 0, 0);
 			GameServerWorld.Enemy(server, ace, req, sides);
 			GameServerWorld.Fight(server, ace, req, sides);
-			me.data.nGameLvl62 = 100;
+			me.data.nGameLvl62 = level - 1;
 		}
 		LoadAgain();
 
