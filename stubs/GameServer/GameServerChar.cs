@@ -37,6 +37,11 @@ public partial class GameServerChar
 		data.byLevel3 = 1;
 		data.byIcon80 = icon;
 		data.byIconCreate114 = icon;
+		// no campaign stage cleared yet (the stages count from 10001, the stone stages from 14001, as
+		// M3CC_MISSION and M3CheckPoint number them), and its energy full
+		data.nGameLvl62 = 10000;
+		data.nGameLvlStone97 = 14000;
+		data.byEnergy5 = data.byEnergyRT63 = 30;
 		// a place of its own on the world map, from its ID
 		data.wPosX1 = (ushort)(id * 7 % 500);
 		data.wPosY2 = (ushort)(id * 13 % 500);

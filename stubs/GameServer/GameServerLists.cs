@@ -89,13 +89,16 @@ public static partial class GameServerWorld
 		int power = 0;
 		foreach (KeyValuePair<ushort, int> s in c.ships)
 		{
-			mb_power p;
-			if (mb.power_map.TryGetValue(mb.LvAndIDToInt32(c.data.byLevel3, s.Key), out p))
-			{
-				power += p.nPower * s.Value;
-			}
+			power += ShipPower(c, s.Key) * s.Value;
 		}
 		return power;
+	}
+
+	//! One ship's power at the character's level, as the power table gives it (0 where it gives none).
+	static int ShipPower(GameServerChar c, ushort wShipID)
+	{
+		mb_power p;
+		return mb.power_map.TryGetValue(mb.LvAndIDToInt32(c.data.byLevel3, wShipID), out p) ? p.nPower : 0;
 	}
 
 	//! What a ranking ranks: power, the last campaign stage, PvP wins, arena coins.

@@ -53,6 +53,8 @@ public static class GameServerMain
 		// the game's own tables (the version, the timers' lengths and prices), read the way the
 		// client reads them
 		GameServerWorld.Tables();
+		// the game's remote log started as the client starts it, before a fight is simulated (no address: it sends nothing)
+		GM_TOOL.TcpClient.Load(null);
 		server.Version = version;
 		server.Start();
 		Console.WriteLine("game servers and update server on " + GameServer.k_host + ":" + server.Port);

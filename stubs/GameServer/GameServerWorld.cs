@@ -346,6 +346,7 @@ public static partial class GameServerWorld
 				Ship ship = new Ship();
 				ship.wShipID1 = s.Key;
 				ship.wNum2 = (ushort)s.Value;
+				ship.wPower4 = (ushort)ShipPower(ch, s.Key);
 				parts.Add(xd_pack.StructToByte(ship));
 			}
 			parts.AddRange(teship);
