@@ -7,8 +7,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Animates the tk2dBaseSprite beside it.
+/// Animates the tk2dBaseSprite beside it (a plain sprite, where it is made without one: a placeholder's).
 /// </summary>
+[RequireComponent(typeof(tk2dSprite))]
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	[SerializeField] tk2dSpriteAnimation library;
