@@ -4,59 +4,48 @@ using Xunit;
 /// <summary>The campaign (job 14), a level fought (job 13) and the daily sign-in (job 23) through the start.</summary>
 public class CampaignTests : JobTest
 {
-	//! Into the game as a character at the campaign's start (the tables' first level, 101, next), with ships and energy.
-	GameServerChar EnterAsAdmiral()
-	{
-		GameServerChar ch = EnterAsCharacter("Admiral");
-		lock (server.m_lock)
-		{
-			ch.stars[101] = 2;
-			ch.data.nGameLvl62 = 100;
-			ch.data.byEnergyRT63 = 5;
-			ch.AddShips(1, 50);
-		}
-		bool loaded = false;
-		UpgradeData.AddOnChaLoadRst(() => loaded = true, true);
-		M3CC_RC.Init();
-		Assert.True(RunUntil(() => loaded, 5));
-		return ch;
-	}
-
 	[Fact]
 	public void CampaignOpensWithTheStarsWon()
 	{
-		EnterAsAdmiral();
+		GameServerChar ch = EnterAsCharacter("Starred");
+		lock (server.m_lock)
+			ch.stars[10001] = 2;
 		Tap("/UIRoot/M3UIGame/storyButton");
 		RunUntilShown("/UIRoot/M3Storyline/closeButton", 5);
-		Assert.Equal(2, StoryData.s_StarMap[101].byStar2);
+		Assert.Equal(2, StoryData.s_StarMap[10001].byStar2);
 	}
 
+	//! A new character's first checkpoint, attacked with the fleet that "auto max forces" picks from its ships, played
+	//! to its result as the server's simulation decided it.
 	[Fact]
-	public void ALevelIsFoughtAndPlayedAsTheServerDecidedIt()
+	public void TheFirstCheckpointIsFoughtToItsResult()
 	{
-		GameServerChar ch = EnterAsAdmiral();
+		GameServerChar ch = EnterAsCharacter("Admiral");
+		lock (server.m_lock)
+			ch.AddShips(1, 50);
+		LoadAgain();
 		Tap("/UIRoot/M3UIGame/storyButton");
 		RunUntilShown("/UIRoot/M3Storyline/TeSects/root/M3Chapter-000", 5);
 		Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-000");
 		RunUntilShown("/UIRoot/M3UIChapter/kGamelvlList/root/Point-000/TeCol", 5);
 		Tap("/UIRoot/M3UIChapter/kGamelvlList/root/Point-000/TeCol");
-		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/btnAttack", 5);
-		// the slots as the formation picks them (auto max forces needs the ships' power, which the load does not carry yet)
-		M3CC_SHIP_DEFIND.s_STShipList[0].wShipID1 = 1;
-		M3CC_SHIP_DEFIND.s_STShipList[0].wNum2 = 50;
+		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/btnMaxForces", 5);
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnMaxForces");
+		RunUntilShown("M3Defend-000/StickLeft/shipCount  \"50\"", 2);
 		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
 		RunUntilShown("== M3UICombat", 5);
-		// 50 ships against the level's 10 of the same kind: the game's simulation gives the win, and the
-		// client's replay of the same seed reaches the same end and check sum
-		Assert.True(RunUntil(() => CombatSCard.combat_allover, 5));
+		// 50 ships against the level's 10 of the same kind: the simulation gives the win, and the client's replay of
+		// the same seed reaches the same end and check sum
+		RunUntilShown("== M3FightOver", 20);
 		Assert.Equal(1, CombatSCard.byCombatRst);
 		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
 		lock (server.m_lock)
 		{
-			Assert.Equal(101, ch.data.nGameLvl62);
-			Assert.Equal(4, ch.data.byEnergyRT63);
-			Assert.Equal("Admiral", server.m_kills[(1L << 32) + 101].recent[0].szName);
+			Assert.Equal(10001, ch.data.nGameLvl62);
+			Assert.Equal(29, ch.data.byEnergyRT63);
+			Assert.Equal("Admiral", server.m_kills[(1L << 32) + 10001].recent[0].szName);
 		}
+		AssertNoScriptException();
 	}
 
 	[Fact]
