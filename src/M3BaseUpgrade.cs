@@ -197,8 +197,8 @@ public class M3BaseUpgrade : M3UI2DFrame
 				}
 			}
 
-			// Rows left over after requirements are hidden; at most one building row plus five
-			// resources are written, so idx can reach 6 while the tab holds RequiredMaxNum rows.
+			// Rows left over after requirements are hidden; a level asks at most four resources
+			// beside its building row, so idx stays within the RequiredMaxNum rows of the tab.
 			for (; idx < 5; idx++)
 			{
 				DemandList.SetDemandCtrl(tab[idx], false);
