@@ -91,6 +91,8 @@ public class UpgradeData : MonoBehaviour
 				n_offset = AckChaLoadRst_Ship_get(data, rst.byShipNum7, n_offset);
 			if (Carries(mode, rst.byTEMadeShipNum8, cts_char_load_t.mode.ship))
 				n_offset = AckChaLoadRst_TEMadeShip_get(data, rst.byTEMadeShipNum8, n_offset);
+			if (Carries(mode, 0, cts_char_load_t.mode.defense))
+				n_offset = AckChaLoadRst_Defense_get(data, n_offset);
 			if (Carries(mode, rst.byTECombatANum9, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
 				n_offset = CombatData.AckChaLoadRst_TECombatA_get(data, rst.byTECombatANum9, n_offset, now);
 			if (Carries(mode, rst.byTECombatDNum10, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
@@ -193,6 +195,19 @@ public class UpgradeData : MonoBehaviour
 			ShipData.SetTEMadeShip(tes[i].wShipID3, tes[i].byPos2, tes[i].wNum4, tes[i].qwID1, tes[i].byTEType6, tes[i].nTimeout5);
 		}
 		return n_offset + xd_gameware.getsize<TEMadeShip>() * byTEMadeShipNum8;
+	}
+
+	//数据化 防守舰队 (the defence fleet: its slots 1 to 6, as many as cts_char_setdefense sets; the header counts none)
+	static int AckChaLoadRst_Defense_get(byte[] data, int n_offset)
+	{
+		ShipData.s_ShipDefenseMap.Clear();
+		Defense[] slots = xd_pack.ByteToStructArray<Defense>(data, n_offset, DefendList.IDs.Length);
+		for (int i = 0; i < slots.Length; i++)
+		{
+			ShipData.s_ShipDefenseMap[DefendList.IDs[i]] = slots[i];
+		}
+		M3CC_SHIP_DEFIND.SaveDefend();
+		return n_offset + xd_gameware.getsize<Defense>() * slots.Length;
 	}
 
 	//数据化 科技研究 (the research timers)

@@ -182,6 +182,12 @@ public static partial class GameServerWorld
 		case "cts_map_chardesc":
 			CharCard(server, ch, (cts_map_chardesc_t)request, reply, extra);
 			break;
+		case "cts_char_setdefense":
+			SetDefense(ch, (cts_char_setdefense_t)request, req, tail, reply);
+			break;
+		case "cts_char_repair":
+			Repair(ch, (cts_char_repair_t)request, reply, extra);
+			break;
 		case "cts_char_setformat":
 			SetFormat(ch, (cts_char_setformat_t)request, req, tail, reply);
 			break;
@@ -304,7 +310,8 @@ public static partial class GameServerWorld
 
 	//---------------------------------------------------
 	// the character load: stc_char_load_rst_t, the CharData, then the records its counts announce,
-	// in the order of the counts (the kinds kept here: buildings, ships, items, and the timers)
+	// in the order of the counts (the kinds kept here: buildings, ships, items, and the timers), and
+	// in the full and the defence loads the defence fleet's six slots after the ships
 	static void SendLoad(GameServer server, GameServerSession session, GameServerChar ch, cts_char_load_t req)
 	{
 		List<byte[]> parts = new List<byte[]>();
@@ -317,7 +324,9 @@ public static partial class GameServerWorld
 		{
 			rst.nClientID4 = (int)ch.qwCharID;
 			rst.byBuildNum5 = (byte)ch.builds.Count;
-			rst.byShipNum7 = (byte)ch.ships.Count;
+			SortedSet<ushort> kinds = new SortedSet<ushort>(ch.ships.Keys);
+			kinds.UnionWith(ch.broken.Keys);
+			rst.byShipNum7 = (byte)kinds.Count;
 			rst.byItemNum12 = (byte)ch.items.Count;
 			List<byte[]> tebuild = TimerRecords(ch, typeof(TEBuild));
 			List<byte[]> teship = TimerRecords(ch, typeof(TEMadeShip));
@@ -341,14 +350,15 @@ public static partial class GameServerWorld
 				parts.Add(xd_pack.StructToByte(b));
 			}
 			parts.AddRange(tebuild);
-			foreach (KeyValuePair<ushort, int> s in ch.ships)
+			foreach (ushort k in kinds)
 			{
-				Ship ship = new Ship();
-				ship.wShipID1 = s.Key;
-				ship.wNum2 = (ushort)s.Value;
-				parts.Add(xd_pack.StructToByte(ship));
+				parts.Add(xd_pack.StructToByte(ShipRecord(ch, k)));
 			}
 			parts.AddRange(teship);
+			if (req.byMode3 == (byte)cts_char_load_t.mode.full || req.byMode3 == (byte)cts_char_load_t.mode.defense)
+			{
+				parts.AddRange(DefenseRecords(ch));
+			}
 			parts.AddRange(tetech);
 			foreach (KeyValuePair<int, int> i in ch.items)
 			{
