@@ -202,7 +202,8 @@ public static partial class GameServerWorld
 
 	//! Takes a table row's price (its columns priceMetal, priceOil, priceSilicon, priceU..,
 	//! priceGold), num times, off the character's resources, none below 0, as the client takes it
-	//! off its own (M3GameTe.SafeDeduct_mine).
+	//! off its own (M3GameTe.SafeDeduct_mine); and the ships or items of its pairs of ID and count
+	//! (priceItem), as the client takes them (M3GameTe.Deduct_Refit).
 	static void PayResources(GameServerChar ch, object row, int num)
 	{
 		if (row == null)
@@ -217,6 +218,19 @@ public static partial class GameServerWorld
 			if (i >= 0 && f.FieldType == typeof(int))
 			{
 				have[i] = Math.Max(0L, have[i] - (long)(int)f.GetValue(row) * num);
+			}
+			int[] pairs = f.Name == "priceItem" ? (int[])f.GetValue(row) : new int[0];
+			for (int j = 0; j + 1 < pairs.Length; j += 2)
+			{
+				int owned;
+				if (mb.ship_app_map.ContainsKey(pairs[j]) && ch.ships.TryGetValue((ushort)pairs[j], out owned))
+				{
+					ch.ships[(ushort)pairs[j]] = Math.Max(0, owned - pairs[j + 1] * num);
+				}
+				else if (!mb.ship_app_map.ContainsKey(pairs[j]))
+				{
+					ch.AddItems(pairs[j], -Math.Min(ch.ItemCount(pairs[j]), pairs[j + 1] * num));
+				}
 			}
 		}
 		ch.data.nMetal15 = (uint)have[0];
