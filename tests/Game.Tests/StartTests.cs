@@ -81,6 +81,12 @@ public abstract class JobTest : EngineTest
 		Tap("/AreaRoot/M3Cityland/ScrollObject/CityBaseTool/ToolGo/Tool-" + tool);
 	}
 
+	//! Until the screen takes taps again (a frame that opens, or the camera that moves when one closes, holds them).
+	protected static void WaitForTouch()
+	{
+		Assert.True(RunUntil(() => !NGUITools.GetActive(M3GameTe.dummyUI.gameObject), 5));
+	}
+
 		//! A tap on the object at that path, as the start's tap; fails when there is none.
 	protected static void Tap(string path)
 	{
