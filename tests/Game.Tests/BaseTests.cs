@@ -1,20 +1,26 @@
 using Xunit;
 
-/// <summary>Job 6, the base: a building goes up at VIP 0 (the build queue of the vip table's VIP-0 row, no gem offer),
-/// and shows its new level when its timer ends.</summary>
+/// <summary>Job 6, the base: a building goes up through its panel at VIP 0 (the build queue of the vip table's VIP-0
+/// row, no gem offer) and shows its new level when its timer ends; the next level through the same panel, and that
+/// upgrade cancelled from the island's building tab.</summary>
 public class BaseTests : JobTest
 {
 	[Fact]
-	public void BuildingGoesUpWhenItsTimerEnds()
+	public void BuildingGoesUpIsUpgradedAndTheUpgradeCancelled()
 	{
 		GameServerChar ch = EnterAsCharacter("Builder");
-		TapBuildingTool("commandCenter", 2);
-		RunUntilShown("/UIRoot/M3BaseUpgrade/opCreate", 5);
+		lock (server.m_lock)
+		{
+			ch.SetBuild(7, 1, 1);
+		}
+		LoadAgain();
+		// the research center: the command center's row above the four resources
+		TapBuildingTool("yanjiuyuan", 2);
+		RunUntilShown("/UIRoot/M3BaseUpgrade/RequiredList/root/Required-0/typeid  \"build_name_7\"", 5);
 		RunUntilShown("Micro-02/propLabel  \"0/1\"", 5);
 		Tap("/UIRoot/M3BaseUpgrade/opCreate");
-		RunUntilShown("/AreaRoot/M3Cityland/Facl/root/commandCenter/TeTimectrl", 5);
+		RunUntilShown("/AreaRoot/M3Cityland/Facl/root/yanjiuyuan/TeTimectrl", 5);
 		Assert.DoesNotContain("M3UIConfirm", Scenes.Show());
-
 		lock (server.m_lock)
 		{
 			// as long as the build table's minute; then that time passes
@@ -22,11 +28,35 @@ public class BaseTests : JobTest
 			Assert.InRange((int)(t.nEnd - GameServer.Now()), 59, 60);
 			t.nEnd = GameServer.Now();
 		}
-		RunUntilShown("has reached level 1", 5);
-		Assert.Equal(1, BuildData.GetBuildLevel(7, 1));
-		Assert.False(BuildData.GetBuildOnUpgrade(7, 1));
+		RunUntilShown("build_name_8 has reached level 1", 5);
+		Assert.Equal(1, BuildData.GetBuildLevel(8, 1));
+
+		// the command center to level 2, which the research center opens
+		WaitForTouch();
+		TapBuildingTool("commandCenter", 2);
+		RunUntilShown("/UIRoot/M3BaseUpgrade/opUpgrade", 5);
+		Tap("/UIRoot/M3BaseUpgrade/opUpgrade");
+		RunUntilShown("/AreaRoot/M3Cityland/Facl/root/commandCenter/TeTimectrl", 5);
 		lock (server.m_lock)
 		{
+			Assert.Equal(2, ((cts_char_addbuild_t)Assert.Single(ch.timers).request).byLevel4);
+		}
+
+		WaitForTouch();
+		Tap("/UIRoot/M3InfoBar/islandCenter");
+		RunUntilShown("/UIRoot/M3IslandCenter/M3BoardTab3/tabCheck2", 5);
+		WaitForTouch();
+		Tap("/UIRoot/M3IslandCenter/M3BoardTab3/tabCheck2");
+		RunUntilShown("/UIRoot/M3IslandCenter/M3TabSUpgrade/TeTabRoll/Scroll-000/teUpgrade/opCancel", 5);
+		Tap("/UIRoot/M3IslandCenter/M3TabSUpgrade/TeTabRoll/Scroll-000/teUpgrade/opCancel");
+		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => BuildData.s_BuildingTeMap.Count == 0, 5));
+		RunUntilShown("/UIRoot/M3IslandCenter/M3TabSUpgrade/TeTabRoll/Scroll-000/teUpgrade/opUpgrade", 5);
+		Assert.Equal(1, BuildData.GetBuildLevel(7, 1));
+		lock (server.m_lock)
+		{
+			Assert.Empty(ch.timers);
 			Assert.Equal(1, ch.builds.Find(b => b.byBuildID1 == 7).byLevel3);
 		}
 		AssertNoScriptException();

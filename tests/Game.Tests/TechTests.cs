@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 8, research: a research finishes when its timer ends.</summary>
+/// <summary>Job 8, research: a research started from a row of the research list finishes when its timer ends.</summary>
 public class TechTests : JobTest
 {
 	[Fact]
@@ -14,10 +14,16 @@ public class TechTests : JobTest
 		}
 		LoadAgain();
 		TapBuildingTool("yanjiuyuan", 3);
-		RunUntilShown("/UIRoot/M3UITechCenter", 5);
-		// the research of tech 1, as a row of the research list asks it (M3TechBuiltin)
-		TechData.ReqAddTech(1, 1);
-		Assert.True(RunUntil(() => TechData.s_TechTeMap.Count == 1, 5));
+		RunUntilShown("/UIRoot/M3UITechCenter/M3BoardTab2/tabCheck2", 5);
+		WaitForTouch();
+		Tap("/UIRoot/M3UITechCenter/M3BoardTab2/tabCheck2");
+		// the first row of the research list, then its panel's button
+		RunUntilShown("/UIRoot/M3UITechCenter/M3TabTech/TeRoll/Scroll-000/Intro/nameLabel  \"tech_name_1 Lv.0\"", 5);
+		Tap("/UIRoot/M3UITechCenter/M3TabTech/TeRoll/Scroll-000/TeCol");
+		RunUntilShown("/UIRoot/M3UITechCenter/M3TechBuiltin/madeButton", 5);
+		Tap("/UIRoot/M3UITechCenter/M3TechBuiltin/madeButton");
+		RunUntilShown("/UIRoot/M3UITechCenter/M3TabTech/TeRoll/Scroll-000/opGE/techCountdown", 5);
+		Assert.Single(TechData.s_TechTeMap);
 
 		lock (server.m_lock)
 		{
