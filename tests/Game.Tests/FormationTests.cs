@@ -1,7 +1,8 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 12: the formations on M3XForm, kept by the server: shown from it, and one saved over.</summary>
+/// <summary>Job 12: the defence fleet's slots as the server keeps them, one filled and saved; the formations on M3XForm,
+/// one saved from that fleet.</summary>
 public class FormationTests : JobTest
 {
 	static string Icon(int form)
@@ -10,30 +11,37 @@ public class FormationTests : JobTest
 	}
 
 	[Fact]
-	public void TheFormationsKeptAreShownAndOneIsSavedOver()
+	public void TheDefenceFleetIsShownSetAndSavedAsAFormation()
 	{
 		GameServerChar ch = EnterAsCharacter("Former");
-		ch.forms[0] = new format { wShipID1 = 1, wNum2 = 20 };
-		ch.forms[GameServerChar.k_formslots] = new format { wShipID1 = 2, wNum2 = 5 };
+		lock (server.m_lock)
+		{
+			ch.AddShips(1, 20);
+			ch.defense[0] = new SetDefense { wShipID1 = 1, wNum2 = 5 };
+			ch.forms[GameServerChar.k_formslots] = new format { wShipID1 = 2, wNum2 = 5 };
+		}
+		LoadAgain();
 
 		Tap("/UIRoot/M3UIGame/fleetButton");
-		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/btnSetform", 5);
+		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/StickLeft/shipCount  \"5\"", 5);
+		WaitForTouch();
+		// the second slot takes the other fifteen
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-001/boxCol");
+		RunUntilShown("/UIRoot/M3UIWarship/tabWarshipRoot/root/M3Warship-000/namedLabel", 5);
+		Tap("/UIRoot/M3UIWarship/okButton");
+		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-001/StickLeft/shipCount  \"15\"", 5);
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnSetDefend");
+		Assert.True(RunUntil(() => ch.defense[1].wNum2 == 15, 5));
+		Assert.Equal(1, ch.defense[1].wShipID1);
+
+		WaitForTouch();
 		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnSetform");
 		RunUntilShown("/UIRoot/M3XForm/ButtonBot/saveButton", 5);
-		Assert.Equal(mb.ship_app_map[1].szIconAddr, Icon(1));
 		Assert.Equal(mb.ship_app_map[2].szIconAddr, Icon(2));
-
-		// formation 1 saved from the defence fleet, which has no ships
+		// formation 1 saved from the defence fleet
 		Tap("/UIRoot/M3XForm/ButtonBot/saveButton");
-		Assert.True(RunUntil(() => ch.forms[0].wShipID1 == 0 && GameObject.Find("/UIRoot/M3XForm") == null, 5));
-
-		// as in a later session: the form asks the server again
-		CombatForm.FirstUpdateCFalse = false;
-		CombatForm.s_CombatForm = new FormSCard[CombatForm.combatform_maxnum];
-		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnSetform");
-		RunUntilShown("/UIRoot/M3XForm/ButtonBot/saveButton", 5);
-		Assert.Equal("format", Icon(1));
-		Assert.Equal(mb.ship_app_map[2].szIconAddr, Icon(2));
+		Assert.True(RunUntil(() => ch.forms[1].wNum2 == 15 && GameObject.Find("/UIRoot/M3XForm") == null, 5));
+		Assert.Equal(5, ch.forms[0].wNum2);
 		AssertNoScriptException();
 	}
 }

@@ -1,10 +1,11 @@
 using Xunit;
 
-/// <summary>Job 29, speed-ups: the gems end a building's running upgrade at once.</summary>
+/// <summary>Job 29, speed-ups and boosts: the gems end a building's running upgrade at once through its speed-up panel;
+/// a boost of the island's state tab is bought and used.</summary>
 public class SpeedUpTests : JobTest
 {
 	[Fact]
-	public void GemsEndARunningUpgrade()
+	public void GemsEndARunningUpgradeAndABoostIsUsed()
 	{
 		GameServerChar ch = EnterAsCharacter("Hasty");
 		cts_char_addbuild_t upgrade = new cts_char_addbuild_t();
@@ -32,6 +33,24 @@ public class SpeedUpTests : JobTest
 			Assert.Equal(2, ch.builds.Find(b => b.byBuildID1 == 7).byLevel3);
 			Assert.InRange(server.StockGems - ch.data.nGem13, 9u, 10u);	// a gem a minute left
 			Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
+		}
+
+		// a boost of the island's state tab, bought and used at once
+		uint gems = ChaID.sData.nGem13;
+		WaitForTouch();
+		Tap("/UIRoot/M3InfoBar/islandCenter");
+		RunUntilShown("/UIRoot/M3IslandCenter/M3BoardTab3/tabCheck3", 5);
+		WaitForTouch();
+		Tap("/UIRoot/M3IslandCenter/M3BoardTab3/tabCheck3");
+		RunUntilShown("/UIRoot/M3IslandCenter/M3TabBuff/TeList/root/TeBuff-000/propUseLabel  \"buyAndUse\"", 5);
+		Tap("/UIRoot/M3IslandCenter/M3TabBuff/TeList/root/TeBuff-000/opButton");
+		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		RunUntilShown("Used [77D966]item_name_506[-]", 5);
+		lock (server.m_lock)
+		{
+			Assert.Equal(gems - (uint)mb.item_map[506].priceDiamond, ch.data.nGem13);
+			Assert.Equal(0, ch.ItemCount(506));
 		}
 		AssertNoScriptException();
 	}
