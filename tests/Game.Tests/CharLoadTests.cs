@@ -4,7 +4,8 @@ using Xunit;
 /// <summary>The character load reply (the rules that what a player does shows up on the next load rests on).</summary>
 public class CharLoadTests : EngineTest
 {
-	//! A load reply as the dispatcher hands it on: the reply code, the header, the CharData, then the records.
+	//! A load reply as the dispatcher hands it on: the reply code, the header, the CharData, then the records (in a
+	//! full load the defence fleet's slots after the ships).
 	static byte[] Reply(cts_char_load_t.mode mode, Build[] builds, Ship[] ships)
 	{
 		stc_char_load_rst_t head = new stc_char_load_rst_t
@@ -21,6 +22,8 @@ public class CharLoadTests : EngineTest
 			data.AddRange(xd_pack.StructToByte(b));
 		foreach (Ship s in ships)
 			data.AddRange(xd_pack.StructToByte(s));
+		if (mode == cts_char_load_t.mode.full)
+			data.AddRange(new byte[DefendList.IDs.Length * xd_gameware.getsize<Defense>()]);	// the defence fleet's empty slots
 		return data.ToArray();
 	}
 
