@@ -1,10 +1,9 @@
 /// <summary>
 /// The player's character state as the server sends it, held in ChaID.sData and updated in place
 /// by the replies that change it. The numeric suffix of each field is its position in the message.
-/// Positions 20, 22, 24, 26, 28, 30, 32, 64, 66, 68, 70, 72, 74, 111 and 115 are not read by the
-/// client and have no field here; each of the even ones sits right after a boost amount (wGoldGrow19,
-/// wDmg29, wHit65...) whose end time the client keeps elsewhere (RESOURCE_GrowTe and M3CC_BUFF
-/// *EndTimeSecs).
+/// Positions 64, 111 and 115 are not read by the client and have no field here. Each boost amount
+/// (wGoldGrow19, wDmg29, wHit65...) is followed by its seconds left, which the load turns into the
+/// end times the client keeps (RESOURCE_GrowTe and M3CC_BUFF *EndTimeSecs).
 /// Resources, experience and the tick counters are unsigned; the client casts them to int to
 /// compute and back to uint to store.
 /// </summary>
@@ -29,12 +28,19 @@ public struct CharData
 	public uint		nSilicon17;					//!< silicon
 	public uint		nUranium18;					//!< uranium
 	public ushort		wGoldGrow19;				//!< gold output boost
+	public int		nGoldGrowTe20;				//!< seconds left of the gold boost
 	public ushort		wMetalGrow21;				//!< metal output boost
+	public int		nMetalGrowTe22;				//!< seconds left of the metal boost
 	public ushort		wOilGrow23;					//!< oil output boost
+	public int		nOilGrowTe24;				//!< seconds left of the oil boost
 	public ushort		wSiliconGrow25;				//!< silicon output boost
+	public int		nSiliconGrowTe26;			//!< seconds left of the silicon boost
 	public ushort		wUraniumGrow27;				//!< uranium output boost
+	public int		nUraniumGrowTe28;			//!< seconds left of the uranium boost
 	public ushort		wDmg29;						//!< damage boost
+	public int		nDmgTe30;					//!< seconds left of the damage boost
 	public ushort		wAntiDmg31;					//!< damage reduction boost
+	public int		nAntiDmgTe32;				//!< seconds left of the damage reduction boost
 	public byte		bySkillHit33;				//!< skill levels, SkillSCard ids 1 to 12
 	public byte		bySkillDodge34;
 	public byte		bySkillCrit35;
@@ -67,10 +73,15 @@ public struct CharData
 	public int		nGameLvl62;					//!< last campaign stage cleared
 	public byte		byEnergyRT63;				//!< current energy
 	public ushort		wHit65;						//!< hit boost
+	public int		nHitTe66;					//!< seconds left of the hit boost
 	public ushort		wDodge67;					//!< dodge boost
+	public int		nDodgeTe68;					//!< seconds left of the dodge boost
 	public ushort		wCrit69;					//!< crit boost
+	public int		nCritTe70;					//!< seconds left of the crit boost
 	public ushort		wResist71;					//!< resist boost
+	public int		nResistTe72;					//!< seconds left of the resist boost
 	public ushort		wMarch73;					//!< march speed boost
+	public int		nMarchTe74;					//!< seconds left of the march speed boost
 	public int		nProtectTe75;				//!< protection time left, above 0 while protected
 	public byte		byEnergyBuyTimes76;			//!< energy purchases today
 	public byte		byPVELvl77;

@@ -66,8 +66,8 @@ public class UpgradeData : MonoBehaviour
 	/// the header's counts announce, kind after kind in the order of the counts. A kind that the
 	/// mode asks for (Carries) replaces all the client holds of it, so a count of 0 empties it;
 	/// the kinds it does not ask for keep theirs, unless records of them came all the same. The
-	/// skill and tech maps are made again from the new CharData. A full load ends the login
-	/// (login.setstatus working). The listeners run last.
+	/// skill and tech maps and the boosts' end times are made again from the new CharData. A full
+	/// load ends the login (login.setstatus working). The listeners run last.
 	/// </summary>
 	public static void AckChaLoadRst(byte[] data)
 	{
@@ -82,6 +82,7 @@ public class UpgradeData : MonoBehaviour
 			n_offset += xd_gameware.getsize<CharData>();
 			M3CC_SKILL.ToStatsSkillData();
 			M3CC_TECH.ToStatsTechData();
+			AckChaLoadRst_Boosts_get(now);
 
 			if (Carries(mode, rst.byBuildNum5, cts_char_load_t.mode.build))
 				n_offset = AckChaLoadRst_Build_get(data, rst.byBuildNum5, n_offset);
@@ -144,6 +145,27 @@ public class UpgradeData : MonoBehaviour
 			return true;
 		}
 		return Array.IndexOf(modes, (cts_char_load_t.mode)mode) >= 0;
+	}
+
+	//数据化 增益 (the boosts: their seconds left in CharData become the end times the client keeps; the island's
+	//boost tab, if open, shows them)
+	static void AckChaLoadRst_Boosts_get(int now)
+	{
+		CharData d = ChaID.sData;
+		RESOURCE_GrowTe.BUFF_GoldEndTimeSecs = now + d.nGoldGrowTe20;
+		RESOURCE_GrowTe.BUFF_MetalEndTimeSecs = now + d.nMetalGrowTe22;
+		RESOURCE_GrowTe.BUFF_OilEndTimeSecs = now + d.nOilGrowTe24;
+		RESOURCE_GrowTe.BUFF_SiliconEndTimeSecs = now + d.nSiliconGrowTe26;
+		RESOURCE_GrowTe.BUFF_UraniumEndTimeSecs = now + d.nUraniumGrowTe28;
+		M3CC_BUFF.BUFF_DmgEndTimeSecs = now + d.nDmgTe30;
+		M3CC_BUFF.BUFF_AntiDmgEndTimeSecs = now + d.nAntiDmgTe32;
+		M3CC_BUFF.BUFF_HitTeEndTimeSecs = now + d.nHitTe66;
+		M3CC_BUFF.BUFF_DodgeTeEndTimeSecs = now + d.nDodgeTe68;
+		M3CC_BUFF.BUFF_CritTeEndTimeSecs = now + d.nCritTe70;
+		M3CC_BUFF.BUFF_ResistTeEndTimeSecs = now + d.nResistTe72;
+		M3CC_BUFF.BUFF_MarchTeEndTimeSecs = now + d.nMarchTe74;
+		M3CC_BUFF.BUFF_ProtectTeEndTimeSecs = now + d.nProtectTe75;
+		M3IslandCenter.StatsUpgradeBuff_now();
 	}
 
 	//数据化 建筑 (the buildings, by building and site)

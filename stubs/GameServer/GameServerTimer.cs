@@ -22,6 +22,14 @@ public class GameServerTimer
 }
 
 /// <summary>
+/// When each boost a character used ends, by its seconds-left field of CharData (less its number).
+/// </summary>
+public partial class GameServerChar
+{
+	public Dictionary<string, uint> boostEnds = new Dictionary<string, uint>();
+}
+
+/// <summary>
 /// The timers' part of the in-world answers. A request of a kind in k_timerkinds that is answered
 /// with success starts a timer: its length is what the game's tables give for it (the build, tech,
 /// ship_made, item, ship_lvlup and mech_made rows, faster by the VIP row's percent where the client
@@ -354,7 +362,7 @@ public static partial class GameServerWorld
 	/// <summary>
 	/// cts_char_buyitem: an item bought with gems costs its row's priceDiamond each (the
 	/// character's gems short: rst_gem); one bought to be used on a timer (qwID6) speeds it up,
-	/// any other is kept, unless used at once.
+	/// one used at once otherwise is a boost (UseBoost); any other is kept.
 	/// </summary>
 	static void BuyItem(GameServerChar ch, cts_char_buyitem_t req, object reply)
 	{
@@ -379,6 +387,46 @@ public static partial class GameServerWorld
 			SpeedUp(t, req.nItemID2);
 			EndAfterReply(ch, t, reply);
 		}
+		else
+		{
+			UseBoost(ch, req.nItemID2);
+		}
+	}
+
+	/// <summary>
+	/// A boost of the island's boost tab used (M3TabBuff.IDs: its item and kind): the kind's amount in
+	/// CharData becomes the item's giveData1 for its nTimeout seconds (the shield, kind 8, has its
+	/// time alone).
+	/// </summary>
+	static void UseBoost(GameServerChar ch, int nItemID)
+	{
+		M3TabBuff.BUFF_SID kind = Array.Find(M3TabBuff.IDs, b => b.id == nItemID);
+		mb_item item;
+		if (kind == null || !mb.item_map.TryGetValue(nItemID, out item))
+		{
+			return;
+		}
+		string[] stems = { null, "Hit", "Dodge", "Crit", "Resist", "Dmg", "AntiDmg", "March", "Protect" };
+		string stem = stems[kind.s % 10];
+		FieldInfo amount;
+		object d = ch.data;
+		if (Stems(typeof(CharData)).TryGetValue("w" + stem, out amount))
+		{
+			amount.SetValue(d, (ushort)item.giveData1);
+		}
+		ch.data = (CharData)d;
+		ch.boostEnds["n" + stem + "Te"] = GameServer.Now() + (uint)item.nTimeout;
+	}
+
+	//! The boosts' seconds left in CharData, as a load carries them.
+	static void BoostsLeft(GameServerChar ch)
+	{
+		object d = ch.data;
+		foreach (KeyValuePair<string, uint> b in ch.boostEnds)
+		{
+			Stems(typeof(CharData))[b.Key].SetValue(d, Math.Max(0, (int)b.Value - (int)GameServer.Now()));
+		}
+		ch.data = (CharData)d;
 	}
 
 	//---------------------------------------------------

@@ -108,6 +108,7 @@ public static partial class GameServerWorld
 				if (ch.ItemCount(r.nItemID2) > 0)
 				{
 					ch.AddItems(r.nItemID2, -1);
+					UseBoost(ch, r.nItemID2);
 				}
 				else
 				{
@@ -343,6 +344,7 @@ public static partial class GameServerWorld
 			rst.byTEBoostNum17 = (byte)teboost.Count;
 			rst.byTEMechNum21 = (byte)temech.Count;
 			ch.data.nServerTick81 = (int)GameServer.Now();
+			BoostsLeft(ch);
 			parts.Add(xd_pack.StructToByte(rst));
 			parts.Add(xd_pack.StructToByte(ch.data));
 			foreach (Build b in ch.builds)

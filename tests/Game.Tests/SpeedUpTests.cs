@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>Job 29, speed-ups and boosts: the gems end a building's running upgrade at once through its speed-up panel;
-/// a boost of the island's state tab is bought and used.</summary>
+/// a boost of the island's state tab is bought and used, and runs for its time.</summary>
 public class SpeedUpTests : JobTest
 {
 	[Fact]
@@ -47,10 +47,13 @@ public class SpeedUpTests : JobTest
 		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
 		Tap("/UIRoot/M3UIConfirm/okButton");
 		RunUntilShown("Used [77D966]item_name_506[-]", 5);
+		// the damage reduction of the item's row, for the item's hour
+		RunUntilShown("/UIRoot/M3IslandCenter/M3TabBuff/TeList/root/TeBuff-000/propCountdown  \"+20% 00:59:5", 5);
 		lock (server.m_lock)
 		{
 			Assert.Equal(gems - (uint)mb.item_map[506].priceDiamond, ch.data.nGem13);
 			Assert.Equal(0, ch.ItemCount(506));
+			Assert.Equal(20, ch.data.wAntiDmg31);
 		}
 		AssertNoScriptException();
 	}
