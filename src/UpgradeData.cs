@@ -66,8 +66,8 @@ public class UpgradeData : MonoBehaviour
 	/// the header's counts announce, kind after kind in the order of the counts. A kind that the
 	/// mode asks for (Carries) replaces all the client holds of it, so a count of 0 empties it;
 	/// the kinds it does not ask for keep theirs, unless records of them came all the same. The
-	/// skill and tech maps are made again from the new CharData. A full load ends the login
-	/// (login.setstatus working). The listeners run last.
+	/// skill and tech maps and the boosts' end times are made again from the new CharData. A full
+	/// load ends the login (login.setstatus working). The listeners run last.
 	/// </summary>
 	public static void AckChaLoadRst(byte[] data)
 	{
@@ -82,6 +82,7 @@ public class UpgradeData : MonoBehaviour
 			n_offset += xd_gameware.getsize<CharData>();
 			M3CC_SKILL.ToStatsSkillData();
 			M3CC_TECH.ToStatsTechData();
+			AckChaLoadRst_Boosts_get(now);
 
 			if (Carries(mode, rst.byBuildNum5, cts_char_load_t.mode.build))
 				n_offset = AckChaLoadRst_Build_get(data, rst.byBuildNum5, n_offset);
@@ -91,6 +92,8 @@ public class UpgradeData : MonoBehaviour
 				n_offset = AckChaLoadRst_Ship_get(data, rst.byShipNum7, n_offset);
 			if (Carries(mode, rst.byTEMadeShipNum8, cts_char_load_t.mode.ship))
 				n_offset = AckChaLoadRst_TEMadeShip_get(data, rst.byTEMadeShipNum8, n_offset);
+			if (Carries(mode, 0, cts_char_load_t.mode.defense))
+				n_offset = AckChaLoadRst_Defense_get(data, n_offset);
 			if (Carries(mode, rst.byTECombatANum9, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
 				n_offset = CombatData.AckChaLoadRst_TECombatA_get(data, rst.byTECombatANum9, n_offset, now);
 			if (Carries(mode, rst.byTECombatDNum10, cts_char_load_t.mode.combat, cts_char_load_t.mode.combat_ship))
@@ -144,6 +147,27 @@ public class UpgradeData : MonoBehaviour
 		return Array.IndexOf(modes, (cts_char_load_t.mode)mode) >= 0;
 	}
 
+	//数据化 增益 (the boosts: their seconds left in CharData become the end times the client keeps; the island's
+	//boost tab, if open, shows them)
+	static void AckChaLoadRst_Boosts_get(int now)
+	{
+		CharData d = ChaID.sData;
+		RESOURCE_GrowTe.BUFF_GoldEndTimeSecs = now + d.nGoldGrowTe20;
+		RESOURCE_GrowTe.BUFF_MetalEndTimeSecs = now + d.nMetalGrowTe22;
+		RESOURCE_GrowTe.BUFF_OilEndTimeSecs = now + d.nOilGrowTe24;
+		RESOURCE_GrowTe.BUFF_SiliconEndTimeSecs = now + d.nSiliconGrowTe26;
+		RESOURCE_GrowTe.BUFF_UraniumEndTimeSecs = now + d.nUraniumGrowTe28;
+		M3CC_BUFF.BUFF_DmgEndTimeSecs = now + d.nDmgTe30;
+		M3CC_BUFF.BUFF_AntiDmgEndTimeSecs = now + d.nAntiDmgTe32;
+		M3CC_BUFF.BUFF_HitTeEndTimeSecs = now + d.nHitTe66;
+		M3CC_BUFF.BUFF_DodgeTeEndTimeSecs = now + d.nDodgeTe68;
+		M3CC_BUFF.BUFF_CritTeEndTimeSecs = now + d.nCritTe70;
+		M3CC_BUFF.BUFF_ResistTeEndTimeSecs = now + d.nResistTe72;
+		M3CC_BUFF.BUFF_MarchTeEndTimeSecs = now + d.nMarchTe74;
+		M3CC_BUFF.BUFF_ProtectTeEndTimeSecs = now + d.nProtectTe75;
+		M3IslandCenter.StatsUpgradeBuff_now();
+	}
+
 	//数据化 建筑 (the buildings, by building and site)
 	static int AckChaLoadRst_Build_get(byte[] data, int byBuildNum5, int n_offset)
 	{
@@ -193,6 +217,19 @@ public class UpgradeData : MonoBehaviour
 			ShipData.SetTEMadeShip(tes[i].wShipID3, tes[i].byPos2, tes[i].wNum4, tes[i].qwID1, tes[i].byTEType6, tes[i].nTimeout5);
 		}
 		return n_offset + xd_gameware.getsize<TEMadeShip>() * byTEMadeShipNum8;
+	}
+
+	//数据化 防守舰队 (the defence fleet: its slots 1 to 6, as many as cts_char_setdefense sets; the header counts none)
+	static int AckChaLoadRst_Defense_get(byte[] data, int n_offset)
+	{
+		ShipData.s_ShipDefenseMap.Clear();
+		Defense[] slots = xd_pack.ByteToStructArray<Defense>(data, n_offset, DefendList.IDs.Length);
+		for (int i = 0; i < slots.Length; i++)
+		{
+			ShipData.s_ShipDefenseMap[DefendList.IDs[i]] = slots[i];
+		}
+		M3CC_SHIP_DEFIND.SaveDefend();
+		return n_offset + xd_gameware.getsize<Defense>() * slots.Length;
 	}
 
 	//数据化 科技研究 (the research timers)

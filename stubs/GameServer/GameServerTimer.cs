@@ -23,6 +23,14 @@ public class GameServerTimer
 }
 
 /// <summary>
+/// When each boost a character used ends, by its seconds-left field of CharData (less its number).
+/// </summary>
+public partial class GameServerChar
+{
+	public Dictionary<string, uint> boostEnds = new Dictionary<string, uint>();
+}
+
+/// <summary>
 /// The timers' part of the in-world answers. A request of a kind in k_timerkinds that is answered
 /// with success starts a timer: its length is what the game's tables give for it (the build, tech,
 /// ship_made, item, ship_lvlup and mech_made rows, faster by the VIP row's percent where the client
@@ -203,7 +211,8 @@ public static partial class GameServerWorld
 
 	//! Takes a table row's price (its columns priceMetal, priceOil, priceSilicon, priceU..,
 	//! priceGold), num times, off the character's resources, none below 0, as the client takes it
-	//! off its own (M3GameTe.SafeDeduct_mine).
+	//! off its own (M3GameTe.SafeDeduct_mine); and the ships or items of its pairs of ID and count
+	//! (priceItem), as the client takes them (M3GameTe.Deduct_Refit).
 	static void PayResources(GameServerChar ch, object row, int num)
 	{
 		if (row == null)
@@ -218,6 +227,19 @@ public static partial class GameServerWorld
 			if (i >= 0 && f.FieldType == typeof(int))
 			{
 				have[i] = Math.Max(0L, have[i] - (long)(int)f.GetValue(row) * num);
+			}
+			int[] pairs = f.Name == "priceItem" ? (int[])f.GetValue(row) : new int[0];
+			for (int j = 0; j + 1 < pairs.Length; j += 2)
+			{
+				int owned;
+				if (mb.ship_app_map.ContainsKey(pairs[j]) && ch.ships.TryGetValue((ushort)pairs[j], out owned))
+				{
+					ch.ships[(ushort)pairs[j]] = Math.Max(0, owned - pairs[j + 1] * num);
+				}
+				else if (!mb.ship_app_map.ContainsKey(pairs[j]))
+				{
+					ch.AddItems(pairs[j], -Math.Min(ch.ItemCount(pairs[j]), pairs[j + 1] * num));
+				}
 			}
 		}
 		ch.data.nMetal15 = (uint)have[0];
@@ -341,7 +363,7 @@ public static partial class GameServerWorld
 	/// <summary>
 	/// cts_char_buyitem: an item bought with gems costs its row's priceDiamond each (the
 	/// character's gems short: rst_gem); one bought to be used on a timer (qwID6) speeds it up,
-	/// any other is kept, unless used at once.
+	/// one used at once otherwise is a boost (UseBoost); any other is kept.
 	/// </summary>
 	static void BuyItem(GameServerChar ch, cts_char_buyitem_t req, object reply)
 	{
@@ -366,6 +388,46 @@ public static partial class GameServerWorld
 			SpeedUp(t, req.nItemID2);
 			EndAfterReply(ch, t, reply);
 		}
+		else
+		{
+			UseBoost(ch, req.nItemID2);
+		}
+	}
+
+	/// <summary>
+	/// A boost of the island's boost tab used (M3TabBuff.IDs: its item and kind): the kind's amount in
+	/// CharData becomes the item's giveData1 for its nTimeout seconds (the shield, kind 8, has its
+	/// time alone).
+	/// </summary>
+	static void UseBoost(GameServerChar ch, int nItemID)
+	{
+		M3TabBuff.BUFF_SID kind = Array.Find(M3TabBuff.IDs, b => b.id == nItemID);
+		mb_item item;
+		if (kind == null || !mb.item_map.TryGetValue(nItemID, out item))
+		{
+			return;
+		}
+		string[] stems = { null, "Hit", "Dodge", "Crit", "Resist", "Dmg", "AntiDmg", "March", "Protect" };
+		string stem = stems[kind.s % 10];
+		FieldInfo amount;
+		object d = ch.data;
+		if (Stems(typeof(CharData)).TryGetValue("w" + stem, out amount))
+		{
+			amount.SetValue(d, (ushort)item.giveData1);
+		}
+		ch.data = (CharData)d;
+		ch.boostEnds["n" + stem + "Te"] = GameServer.Now() + (uint)item.nTimeout;
+	}
+
+	//! The boosts' seconds left in CharData, as a load carries them.
+	static void BoostsLeft(GameServerChar ch)
+	{
+		object d = ch.data;
+		foreach (KeyValuePair<string, uint> b in ch.boostEnds)
+		{
+			Stems(typeof(CharData))[b.Key].SetValue(d, Math.Max(0, (int)b.Value - (int)GameServer.Now()));
+		}
+		ch.data = (CharData)d;
 	}
 
 	//---------------------------------------------------

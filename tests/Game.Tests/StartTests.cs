@@ -105,8 +105,8 @@ public abstract class JobTest : EngineTest
 		Tap("/UIRoot/M3UIWarship/okButton");
 	}
 
-	//! The fight's screen up with no script exception so far (its playback, to M3FightOver, stops at ShellsAni.FlipX
-	//! for now: the fight's part), and its replay ended as the server's simulation did, with the same check sum.
+	//! The fight's screen up with no script exception so far, and its replay ended as the server's simulation did, with
+	//! the same check sum (the playback on to the result's screen is CampaignTests').
 	protected void AssertFightReplayed()
 	{
 		RunUntilShown("== M3UICombat", 5);
@@ -115,7 +115,13 @@ public abstract class JobTest : EngineTest
 		Assert.Equal((int)CombatSCard.nCheckSum6, CombatSCard.combat_nCheckSum);
 	}
 
-		//! A tap on the object at that path, as the start's tap; fails when there is none.
+	//! Until the screen takes taps again (a frame that opens, or the camera that moves when one closes, holds them).
+	protected static void WaitForTouch()
+	{
+		Assert.True(RunUntil(() => !NGUITools.GetActive(M3GameTe.dummyUI.gameObject), 5));
+	}
+
+	//! A tap on the object at that path, as the start's tap; fails when there is none.
 	protected static void Tap(string path)
 	{
 		string failed = Scenes.Tap(path);
