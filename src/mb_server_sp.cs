@@ -4,7 +4,7 @@ namespace TileProtocol
 {
 	/// <summary>
 	/// The layout of the servers (kingdoms) on the world screen. Each server of mb.server_map stands
-	/// in tile TileID (from 1) at slot byPos (0-6) of it; the table "neighour" (nID, TileID, then
+	/// in tile TileID (from 1) at slot byPos (1-6, the icons of the tile) of it; the table "neighour" (nID, TileID, then
 	/// the edge servers x1, up, x2, down) gives each server's neighbours. Read by mb.init, after
 	/// mb.server_map.
 	/// </summary>
