@@ -108,7 +108,7 @@ namespace DG.Tweening
 		{
 			if (!startupDone)
 			{
-				if (!Startup())
+				if (!Safely(() => Startup()))
 					return false;
 				startupDone = true;
 				creationLocked = true;
@@ -163,20 +163,8 @@ namespace DG.Tweening
 			if (isComplete)
 				isPlaying = false;
 
-			if (TargetDestroyed())
+			if (TargetDestroyed() || !Safely(() => { Render(fromFull, withCallbacks); return true; }))
 				return false;
-			try
-			{
-				Render(fromFull, withCallbacks);
-			}
-			catch (Exception e)
-			{
-				if (!DOTween.useSafeMode)
-					throw;
-				if (DOTween.logBehaviour == LogBehaviour.Verbose)
-					Debug.LogWarning("DOTween: a tween's setter failed and the tween was killed > " + e.Message);
-				return false;
-			}
 			if (!active)
 				return true;
 
@@ -207,6 +195,26 @@ namespace DG.Tweening
 			if (!EnsureStartup())
 				return false;
 			return Goto(fullPosition + deltaTime, true);
+		}
+
+		/// <summary>
+		/// Reads or sets the tween's value (its getter at the start, its setter as it plays); in safe
+		/// mode a getter or setter that fails (its object destroyed) kills the tween: false.
+		/// </summary>
+		bool Safely(Func<bool> step)
+		{
+			try
+			{
+				return step();
+			}
+			catch (Exception e)
+			{
+				if (!DOTween.useSafeMode)
+					throw;
+				if (DOTween.logBehaviour == LogBehaviour.Verbose)
+					Debug.LogWarning("DOTween: a tween's getter or setter failed and the tween was killed > " + e.Message);
+				return false;
+			}
 		}
 
 		/// <summary>
