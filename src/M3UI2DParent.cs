@@ -70,7 +70,13 @@ public class M3UI2DParent : MonoBehaviour
 	{
 		T frame = Find<T>();
 		if (frame != null)
+		{
+			// A frame kept in the background is handed back active, as a frame just made is, so the
+			// screen builds its shown tab before Popup or ToSlide brings it to the front.
+			if (frame.DepthInBackground)
+				NGUITools.SetActiveSelf(frame.gameObject, true);
 			return frame;
+		}
 
 		GameObject go = Spawn(typeof(T).Name, parent);
 		if (go == null)
