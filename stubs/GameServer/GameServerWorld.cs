@@ -161,6 +161,9 @@ public static partial class GameServerWorld
 		case "cts_task_daily":
 			TaskDaily(ch, (cts_task_daily_t)request, reply);
 			break;
+		case "cts_char_gotxx":
+			Gotxx(ch, (cts_char_gotxx_t)request, reply, extra);
+			break;
 		case "cts_char_combatlog":
 			CombatLog(server, ch, (cts_char_combatlog_t)request, reply, extra);
 			break;
