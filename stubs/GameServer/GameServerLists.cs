@@ -36,7 +36,8 @@ public static partial class GameServerWorld
 
 	/// <summary>
 	/// After a full load, what the client keeps without asking for it: its tasks of each kind, the
-	/// tasks it has finished, and the activities, each answered as if asked.
+	/// tasks it has finished, the activities and its heroes, each answered as if asked; then the
+	/// sign-in activity's opening is pushed, on which the client asks for the sign-in's state.
 	/// </summary>
 	static void SendAfterLoad(GameServer server, GameServerSession session)
 	{
@@ -56,9 +57,24 @@ public static partial class GameServerWorld
 		cts_char_actget_t act = new cts_char_actget_t();
 		act.byCmd1 = (byte)cts.cts_char_actget;
 		asks.Add(act);
+		cts_char_heroget_t heroes = new cts_char_heroget_t();
+		heroes.byCmd1 = (byte)cts.cts_char_heroget;
+		asks.Add(heroes);
 		foreach (object a in asks)
 		{
 			Answer(server, session, Pack(a.GetType(), a));
+		}
+		if (mb.activity_map.ContainsKey(M3CC_ACTId.k_goto_signin))
+		{
+			stc_char_actpush_rst_t push = new stc_char_actpush_rst_t();
+			push.byCmd1 = (byte)stc.stc_char_actpush_rst;
+			push.byNum2 = 1;
+			byte[] signin;
+			lock (server.m_lock)
+			{
+				signin = xd_pack.StructToByte(ActOf(session.Char, M3CC_ACTId.k_goto_signin));
+			}
+			session.Send(GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(push), signin }));
 		}
 	}
 
@@ -72,15 +88,23 @@ public static partial class GameServerWorld
 		ids.Sort();
 		foreach (int id in ids)
 		{
-			mb_activity row = mb.activity_map[id];
-			Act a = new Act();
-			a.byID1 = (byte)id;
-			a.byStatus2 = (byte)(ch.data.byLevel3 >= row.byLevel ? ActivityItem.k_status_open : ActivityItem.k_status_req);
-			a.byData3 = (byte)row.byData;
-			a.nSort5 = extra.Count;
-			extra.Add(xd_pack.StructToByte(a));
+			extra.Add(xd_pack.StructToByte(ActOf(ch, id)));
 		}
 		SetField(reply, "byNum", extra.Count);
+	}
+
+	//! A row of the activity table as the character has it, at its place in the table's order.
+	static Act ActOf(GameServerChar ch, int id)
+	{
+		List<int> ids = new List<int>(mb.activity_map.Keys);
+		ids.Sort();
+		mb_activity row = mb.activity_map[id];
+		Act a = new Act();
+		a.byID1 = (byte)id;
+		a.byStatus2 = (byte)(ch.data.byLevel3 >= row.byLevel ? ActivityItem.k_status_open : ActivityItem.k_status_req);
+		a.byData3 = (byte)row.byData;
+		a.nSort5 = ids.IndexOf(id);
+		return a;
 	}
 
 	//! A character's power: each of its ships at the power the table gives that ship at the character's level.

@@ -68,8 +68,6 @@ public class CampaignTests : JobTest
 		Player.Frame();	// the screen starts before it is tapped, as on the phone
 		Tap("/UIRoot/M3UILotto/M3BoardTab3/tabCheck2");
 		RunUntilShown("/UIRoot/M3UILotto/M3TabBoon", 5);
-		// the sign-in state, as the sign-in activity's opening asks for it
-		LottoData.ReqGetDayAward(0);
 		RunUntilShown("/UIRoot/M3UILotto/M3TabBoon/BoonRoot/Boon-000/GotButton", 5);
 		uint gems = ChaID.sData.nGem13;
 		Tap("/UIRoot/M3UILotto/M3TabBoon/BoonRoot/Boon-000/GotButton");
