@@ -1,27 +1,29 @@
-using System.Linq;
+using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Job 23, lotto: a draw (the lotto tab is not reachable by taps yet: its own requests; the reward popup's view
-/// lacks its slots yet, so the draw's own callback is not waited for).
-/// </summary>
+/// <summary>Job 23, lotto: a draw from the lotto tab, paid in gems, its prize in the bag and on the reward popup.</summary>
 public class LottoTests : JobTest
 {
 	[Fact]
-	public void ADrawPutsItsPrizeInTheBagAndCountsForTheDay()
+	public void ADrawOfTheLottoTabPutsItsPrizeInTheBag()
 	{
 		GameServerChar ch = EnterAsCharacter("Drawer");
-		ch.data.nGem13 = 100;
-		LottoData.ReqLottoStart(1);
-		int prize = 0;
-		Assert.True(RunUntil(() => ch.items.Count > 0 && PropData.s_ItemMap.ContainsKey(prize = ch.items.Keys.First()), 5));
-		Assert.Equal(1, PropData.s_ItemMap[prize].wNum2);
-		Assert.Equal(100u - (uint)mb.lotto_map[1].priceGem, ch.data.nGem13);
-
-		bool counted = false;
-		LottoData.SetOnLottoGetRst(() => counted = true, true);
-		LottoData.ReqGetLotto();
-		Assert.True(RunUntil(() => counted, 5));
-		Assert.Equal(1, SLottoSCard.byLotFree3);
+		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-00/TeCol");
+		RunUntilShown("/UIRoot/M3UILotto/M3BoardTab3/tabCheck1", 5);
+		Player.Frame();	// the screen starts before it is tapped, as on the phone
+		Tap("/UIRoot/M3UILotto/M3BoardTab3/tabCheck1");
+		// the luxury pool: no limit a day, its price from the lotto table
+		int price = mb.lotto_map[3].priceGem;
+		RunUntilShown("Lotto-002/lottoButtonLabel  \"" + price + " (G)\"", 5);
+		Tap("/UIRoot/M3UILotto/M3TabLotto/LottoRoot/Lotto-002/lottoButton");
+		RunUntilShown("/UIRoot/M3GotxxIntro/GotList/TbGots/Got-00/namedLabel", 5);
+		lock (server.m_lock)
+		{
+			int prize = Assert.Single(ch.items).Key;
+			Assert.Equal(1, PropData.s_ItemMap[prize].wNum2);
+			Assert.Equal(server.StockGems - (uint)price, ch.data.nGem13);
+			Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
+		}
+		AssertNoScriptException();
 	}
 }
