@@ -29,24 +29,31 @@ public class MissionTests : JobTest
 		AssertNoScriptException();
 	}
 
+	//! A daily task of the dailies' tab taken, then finished at once for its price in gems (cmndef 48 a unit of
+	//! its count), its reward given on both sides.
 	[Fact]
-	public void ANewListOfDailiesIsPaidInGemsAndRefusedWithoutThem()
+	public void ADailyTaskIsTakenAndFinishedWithGems()
 	{
 		GameServerChar ch = EnterAsCharacter("Daily");
-		int cost = (int)xd_gameware.GetCmndef(49);
-		ch.data.nGem13 = (uint)(cost + cost / 2);
-		M3CC_RC.Init();
-		Assert.True(RunUntil(() => ChaID.sData.nGem13 == ch.data.nGem13, 5));
-
-		// as the refresh button of the dailies' tab asks (the tab does not switch yet: its view)
-		MissionData.ReqGetDailies(5, (int)cts_task_recv_t.flush.flush_f);
-		Assert.True(RunUntil(() => ChaID.sData.nGem13 == cost / 2, 5));
-		Assert.Equal((uint)(cost / 2), ch.data.nGem13);
-
-		MissionData.ReqGetDailies(5, (int)cts_task_recv_t.flush.flush_f);
-		RunUntilShown("\"not enough gems\"", 5);
-		Assert.Equal((uint)(cost / 2), ch.data.nGem13);
-		Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
+		Tap("/UIRoot/M3UIGame/taskButton");
+		RunUntilShown("/UIRoot/M3UIMission/M3BoardTab2/tabCheck2", 5);
+		Player.Frame();	// the screen starts before it is tapped, as on the phone
+		Tap("/UIRoot/M3UIMission/M3BoardTab2/tabCheck2");
+		const string row = "/UIRoot/M3UIMission/M3TabDailies/tabDailiesRoot/M3Daily-000/";
+		RunUntilShown(row + "gotButton", 5);
+		mb_task task = mb.task_map[MissionData.s_DailyMissionList[0]];
+		Tap(row + "gotButton");
+		RunUntilShown(row + "giveButton", 5);
+		Tap(row + "giveButton");
+		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		RunUntilShown("dailyDoneLabel  \"Done today: 1/5\"", 5);
+		lock (server.m_lock)
+		{
+			Assert.Equal(GameServerChar.k_task_done, ch.tasks[task.nID]);
+			Assert.Equal(server.StockGems - (uint)(xd_gameware.GetCmndef(48) * task.doneConditions[1]) + (uint)task.giveGem, ch.data.nGem13);
+			Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
+		}
 		AssertNoScriptException();
 	}
 }
