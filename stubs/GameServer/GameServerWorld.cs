@@ -136,8 +136,14 @@ public static partial class GameServerWorld
 				{
 					SetRst(reply, "rst_used");
 				}
+				else if (ch.ItemCount(M3CC_UID.ITEM_RENAME_601) == 0)
+				{
+					SetRst(reply, "rst_item");
+				}
 				else
 				{
+					// the rename item is used up, as the client counts it (PropData.AckUsePropRst_prop)
+					ch.AddItems(M3CC_UID.ITEM_RENAME_601, -1);
 					ch.szName = newname;
 				}
 			}

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 27, settings: the settings screen, from the options.</summary>
+/// <summary>Job 27, profile and settings: the settings screen, from the options; the rename, with the item the shop sells.</summary>
 public class SettingsTests : JobTest
 {
 	//! The allies' gift switch is kept for the next load; closed, the settings open again and stay (the close's
@@ -28,6 +28,38 @@ public class SettingsTests : JobTest
 		lock (server.m_lock)
 		{
 			Assert.Equal(1, ch.data.byGift116);
+		}
+		AssertNoScriptException();
+	}
+
+	//! The rename item, bought in the shop's "other" tab and used from the bundle, renames the character on both sides.
+	[Fact]
+	public void TheRenameItemOfTheShopRenamesTheCharacter()
+	{
+		GameServerChar ch = EnterAsCharacter("Before");
+		Tap("/UIRoot/M3UIGame/shopButton");
+		RunUntilShown("/UIRoot/M3UIProps/M3BoardTab2/tabCheck2", 5);
+		UnityEngine.Player.Frame();	// the screen starts before it is tapped, as on the phone
+		Tap("/UIRoot/M3UIProps/M3BoardTab2/tabCheck2");
+		Tap("/UIRoot/M3UIProps/tabCheck3");
+		RunUntilShown("Scroll-001/propctrl/namedLabel  \"[77D966]item_name_601[-]\"", 5);
+		Tap("/UIRoot/M3UIProps/M3TabShop/TeSV/root/Scroll-001/payButton");
+		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => PropData.s_ItemMap.ContainsKey(M3CC_UID.ITEM_RENAME_601), 5));
+		Tap("/UIRoot/M3UIProps/M3BoardTab2/tabCheck1");
+		RunUntilShown("/UIRoot/M3UIProps/M3TabBundle/TeSV/root/Scroll-000/opButton", 5);
+		Tap("/UIRoot/M3UIProps/M3TabBundle/TeSV/root/Scroll-000/opButton");
+		RunUntilShown("/UIRoot/M3XRename/IntroNas/okayButton", 5);
+		UICamera.SimulateInput(UnityEngine.GameObject.Find("/UIRoot/M3XRename/IntroNas/XY/X-Input"), "After", true);
+		Tap("/UIRoot/M3XRename/IntroNas/okayButton");
+		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => ChaID.szCharName == "After", 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal("After", ch.szName);
+			Assert.False(ch.items.ContainsKey(M3CC_UID.ITEM_RENAME_601));
 		}
 		AssertNoScriptException();
 	}
