@@ -1,6 +1,7 @@
 using Xunit;
 
-/// <summary>Job 24: the activities of the activity table, listed for the character on entering and on M3UIActivity.</summary>
+/// <summary>Job 24: the activities of the activity table, listed for the character on entering and on M3UIActivity; the
+/// funds open from their rows.</summary>
 public class ActivityTests : JobTest
 {
 	[Fact]
@@ -16,6 +17,14 @@ public class ActivityTests : JobTest
 		RunUntilShown("\"activity_scene_title\"", 5);
 		// all but the sign-in and the first recharge, which open elsewhere
 		Assert.Equal(mb.activity_map.Count - 2, M3CC_ACTId.IDs.Count);
+
+		// the fund plan, from its row's go button, with the rows of the fund table
+		int row = 0;
+		while (M3CC_ACTId.Get(row).byID1 != M3CC_ACTId.k_goto_fundplan)
+			++row;
+		Assert.True(RunUntil(() => !Scenes.Show().Contains("== M3Dummy"), 5));	// the list has popped up
+		Tap("/UIRoot/M3UIActivity/TeRoll/Scroll-" + row.ToString("D3") + "/goButton");
+		RunUntilShown("/UIRoot/M3Fundin/fundTab/Tab/Scroll-000/GotButton", 5);
 		AssertNoScriptException();
 	}
 }
