@@ -1,15 +1,32 @@
+using UnityEngine;
 using Xunit;
 
-/// <summary>Job 15: the texts that the code fills with values (en/text_app) show them: the mailbox's counts.</summary>
+/// <summary>Job 15, mail: a mail written to another character lands in its box and in the writer's sent tab, with the
+/// counts that the code fills into their texts (en/text_app).</summary>
 public class FormattedTextTests : JobTest
 {
 	[Fact]
-	public void TheMailboxShowsItsCounts()
+	public void AMailWrittenToAnotherCharacterIsSentAndCounted()
 	{
 		EnterAsCharacter("Reader");
+		GameServerChar rival = new GameServerChar(server.NewID(), "Rival", "another", 1, 2);
+		lock (server.m_lock)
+			server.m_chars.Add(rival);
 		Tap("/UIRoot/M3UIGame/emailButton");
 		RunUntilShown("UnReadedLabel  \"Unread: 0\"", 5);
-		Assert.Contains("TotalLabel  \"Total: 0\"", Scenes.Show());
+		Tap("/UIRoot/M3UIMail/writeButton");
+		RunUntilShown("/UIRoot/M3MailWriter/sendButton", 5);
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3MailWriter/inputRecv"), "Rival", false);
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3MailWriter/inputTitle"), "Hello", false);
+		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3MailWriter/inputContent"), "Words", false);
+		Tap("/UIRoot/M3MailWriter/sendButton");
+		RunUntilShown("\"email_send_sucess\"", 5);
+		lock (server.m_lock)
+			Assert.Equal("Hello", xd_gameware.BytesToStr(Assert.Single(rival.mails).title));
+
+		Tap("/UIRoot/M3UIMail/M3BoardTab3/tabCheck3");
+		RunUntilShown("M3TabSend/TeRoll/Scroll-000/fromLabel  \"To: Rival\"", 5);
+		Assert.Contains("TotalLabel  \"Total: 1\"", Scenes.Show());
 		AssertNoScriptException();
 	}
 }
