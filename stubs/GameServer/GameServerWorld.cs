@@ -137,8 +137,14 @@ public static partial class GameServerWorld
 				{
 					SetRst(reply, "rst_used");
 				}
+				else if (ch.ItemCount(M3CC_UID.ITEM_RENAME_601) == 0)
+				{
+					SetRst(reply, "rst_item");
+				}
 				else
 				{
+					// the rename item is used up, as the client counts it (PropData.AckUsePropRst_prop)
+					ch.AddItems(M3CC_UID.ITEM_RENAME_601, -1);
 					ch.szName = newname;
 				}
 			}
@@ -161,6 +167,9 @@ public static partial class GameServerWorld
 			break;
 		case "cts_task_daily":
 			TaskDaily(ch, (cts_task_daily_t)request, reply);
+			break;
+		case "cts_char_gotxx":
+			Gotxx(ch, (cts_char_gotxx_t)request, reply, extra);
 			break;
 		case "cts_char_combatlog":
 			CombatLog(server, ch, (cts_char_combatlog_t)request, reply, extra);
