@@ -13,7 +13,7 @@ public class FormattedTextTests : JobTest
 		lock (server.m_lock)
 			server.m_chars.Add(rival);
 		Tap("/UIRoot/M3UIGame/emailButton");
-		RunUntilShown("UnReadedLabel  \"Unread: 0\"", 5);
+		RunUntilShown("/UIRoot/M3UIMail/writeButton", 5);
 		Tap("/UIRoot/M3UIMail/writeButton");
 		RunUntilShown("/UIRoot/M3MailWriter/sendButton", 5);
 		UICamera.SimulateInput(GameObject.Find("/UIRoot/M3MailWriter/inputRecv"), "Rival", false);
