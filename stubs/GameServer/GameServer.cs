@@ -60,6 +60,10 @@ public partial class GameServer
 	//! seconds (see GameServerTimer.cs).
 	public int TimerSeconds = 30;
 
+	//! The folder whose tables the update service offers as the patch (--patch; see GameServerHttp); null offers
+	//! none.
+	public string PatchFolder = null;
+
 	public int Port { get { return m_port; } }
 
 	internal readonly object m_lock = new object();

@@ -1,8 +1,10 @@
 // Stand-in for the game's update server (and the chat translation server and the forgotten-password
-// page it names): plain HTTP on the stand-in's own port of 127.0.0.1, with no files to patch; and the
-// portal's UDP ping answer.
+// page it names): plain HTTP on the stand-in's own port of 127.0.0.1, offering as the patch the tables of
+// its patch folder (none without one); and the portal's UDP ping answer.
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -13,9 +15,14 @@ using System.Web;
 /// The update server shares GameServer's port: a peer that speaks first is an HTTP client (the
 /// game's own links wait for the server's waitcfg_t). It answers what patcher asks, in its order:
 /// - login.url ("/update?clitype=..&amp;cliver=..&amp;platform=.."): the base URL of the patch files;
-/// - base + "index.txt.md5" and base + "index.txt": an index with its version line and no file
-///   (the index goes through xd_gameware.Cipher as the client undoes it; the md5 is of the plain
-///   text, which the client checks after undoing it);
+/// - base + "index.txt.md5" and base + "index.txt": an index with its version line and a row for
+///   each table of the patch folder (GameServer.PatchFolder, --patch; no row without one): a file
+///   NAME.txt there, a plain table as in Resources/mb/ ("item.txt", "en/text_app.txt"), is the
+///   patch file NAME, of type client, its checksum the md5 of its plain bytes (the index goes
+///   through xd_gameware.Cipher as the client undoes it; the md5 is of the plain text, which the
+///   client checks after undoing it);
+/// - base + NAME + ".txt": that table through xd_gameware.Cipher, as the client keeps it in its
+///   cache folder and reads it (mb.getstr_encrypt);
 /// - login.url + "&amp;gps=1": "host:port" of the access server (this port);
 /// - login.url + "&amp;trans=1": "host:port" of the translation server (this port);
 /// - login.url + "&amp;iforgot=1": the address of the forgotten-password page, "/iforgot" here: a
@@ -38,17 +45,50 @@ public class GameServerHttp
 	GameServer m_server;
 	UdpClient m_ping;
 	Thread m_pingthread;
-	byte[] m_index;
-	string m_indexmd5;
+	string m_version;	//!< the index's version line
 
 	public GameServerHttp(GameServer server)
 	{
 		m_server = server;
-		string plain = DateTime.UtcNow.ToString("yyyy-M-d HH:mm:ss") + "\r\n";
-		byte[] index = Encoding.UTF8.GetBytes(plain);
-		m_indexmd5 = new xd_md5().digest_str(index);
-		xd_gameware.Cipher(ref index, true);
-		m_index = index;
+		m_version = DateTime.UtcNow.ToString("yyyy-M-d HH:mm:ss") + "\r\n";
+	}
+
+	//! The patch files the stand-in holds, by name (a table's path in the patch folder, less ".txt"): their plain
+	//! bytes; none without a patch folder.
+	SortedDictionary<string, byte[]> PatchFiles()
+	{
+		SortedDictionary<string, byte[]> files = new SortedDictionary<string, byte[]>(StringComparer.Ordinal);
+		string folder = m_server.PatchFolder;
+		if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
+		{
+			return files;
+		}
+		foreach (string file in Directory.GetFiles(folder, "*.txt", SearchOption.AllDirectories))
+		{
+			string name = Path.GetRelativePath(folder, file).Replace(Path.DirectorySeparatorChar, '/');
+			files[name.Substring(0, name.Length - 4)] = File.ReadAllBytes(file);
+		}
+		return files;
+	}
+
+	//! The plain index: the version line, then a row a patch file (name, path, type, def, table, checksum, size).
+	byte[] Index()
+	{
+		StringBuilder sb = new StringBuilder(m_version);
+		xd_md5 md5 = new xd_md5();
+		foreach (KeyValuePair<string, byte[]> f in PatchFiles())
+		{
+			sb.Append(f.Key + "\t" + f.Key + "\t2\t\t" + f.Key + "\t" + md5.digest_str(f.Value) + "\t" + f.Value.Length + "\r\n");
+		}
+		return Encoding.UTF8.GetBytes(sb.ToString());
+	}
+
+	//! Bytes through xd_gameware.Cipher, as the client stores them.
+	static byte[] Ciphered(byte[] plain)
+	{
+		byte[] b = (byte[])plain.Clone();
+		xd_gameware.Cipher(ref b, true);
+		return b;
 	}
 
 	/// <summary>
@@ -133,11 +173,17 @@ public class GameServerHttp
 		}
 		if (path == k_patch + "index.txt.md5")
 		{
-			return Encoding.UTF8.GetBytes(m_indexmd5);
+			return Encoding.UTF8.GetBytes(new xd_md5().digest_str(Index()));
 		}
 		if (path == k_patch + "index.txt")
 		{
-			return m_index;
+			return Ciphered(Index());
+		}
+		byte[] file;
+		if (path.StartsWith(k_patch) && path.EndsWith(".txt")
+			&& PatchFiles().TryGetValue(path.Substring(k_patch.Length, path.Length - k_patch.Length - 4), out file))
+		{
+			return Ciphered(file);
 		}
 		if (path == k_iforgot)
 		{

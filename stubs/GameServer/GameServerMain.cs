@@ -4,11 +4,12 @@ using System.Threading;
 
 /// <summary>
 /// dotnet run --project stubs/GameServer -- [--port N] [--account NAME --password PW] [--version V]
-///   [--stock GEMS,RESOURCES] [--te-seconds S]
+///   [--stock GEMS,RESOURCES] [--te-seconds S] [--patch FOLDER]
 /// Runs the stand-in servers on 127.0.0.1:N (45501 by default, the player's default server; 0 takes
 /// any free port) until stopped (Ctrl+C). --stock: the gems a new character starts with, and as
 /// much of each resource (1000,1000000 by default); --te-seconds: how long a timer lasts when the
-/// game's tables give it no length (30 by default).
+/// game's tables give it no length (30 by default); --patch: a folder of tables (NAME.txt, plain, as in
+/// Resources/mb/) that the update service offers as the patch (none by default).
 /// </summary>
 public static class GameServerMain
 {
@@ -20,6 +21,7 @@ public static class GameServerMain
 		string version = null;
 		string stock = null;
 		int teseconds = -1;
+		string patch = null;
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			switch (args[i])
@@ -30,6 +32,7 @@ public static class GameServerMain
 			case "--version": version = args[i + 1]; break;
 			case "--stock": stock = args[i + 1]; break;
 			case "--te-seconds": teseconds = int.Parse(args[i + 1]); break;
+			case "--patch": patch = args[i + 1]; break;
 			default:
 				Console.Error.WriteLine("unknown option " + args[i]);
 				return 2;
@@ -56,6 +59,7 @@ public static class GameServerMain
 		// the game's remote log started as the client starts it, before a fight is simulated (no address: it sends nothing)
 		GM_TOOL.TcpClient.Load(null);
 		server.Version = version;
+		server.PatchFolder = patch;
 		server.Start();
 		Console.WriteLine("game servers and update server on " + GameServer.k_host + ":" + server.Port);
 		ManualResetEvent quit = new ManualResetEvent(false);
