@@ -79,6 +79,7 @@ public static partial class GameServerWorld
 {
 	const int k_applies_max = 5;	//!< applications a character may have waiting, as M3HordeSmp counts them
 	const int k_help_seconds = 60;	//!< what a member's help takes off a timer (nothing in the tables gives it)
+	const int k_build_value = 10000;	//!< a building's full value, whole when built (nothing in the tables gives it)
 
 	//! The alliances' and the kingdom's commands (from Apply).
 	static void ApplyAlliances(GameServer server, GameServerChar ch, string name, object request, byte[] req, int tail, object reply, List<byte[]> extra)
@@ -706,8 +707,11 @@ public static partial class GameServerWorld
 				return -72;
 			if (!Manages(me))
 				return -2;
-			if (mine.builds.RemoveAll(b => b.byBuildID1 == req.qwObjID3 && b.byPos2 == req.byJob4) == 0)
+			int at = mine.builds.FindIndex(b => b.byBuildID1 == req.qwObjID3 && b.byPos2 == req.byJob4);
+			if (at < 0)
 				return -3;
+			HordeBuildGone(server, mine, mine.builds[at]);
+			mine.builds.RemoveAt(at);
 			return 0;
 		}
 		return -1;
@@ -848,7 +852,7 @@ public static partial class GameServerWorld
 
 	/// <summary>
 	/// An alliance building built (level 1, on a free site of the building table, at the tile
-	/// given) or raised one level, by the leader or an officer: the fortress as the alliance's
+	/// given, its value whole) or raised one level, by the leader or an officer: the fortress as the alliance's
 	/// members and power reach the level's (building table), the others as its fortress's level
 	/// reaches the level's and the site's.
 	/// </summary>
@@ -902,11 +906,74 @@ public static partial class GameServerWorld
 			{
 				b.wPosX4 = (ushort)req.wPosX5;
 				b.wPosY5 = (ushort)req.wPosY6;
+				b.nVal6 = k_build_value;
+				b.nCurVal7 = k_build_value;
 				h.builds.Add(b);
 			}
 			else
 			{
 				h.builds[at] = b;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The buildings of the world's alliances in the area x - dx .. x + dx, y - dy .. y + dy, as the world map's
+	/// BuildDesc records with their alliance's name, nick and flag; returns how many were added.
+	/// </summary>
+	static int HordeBuildsIn(GameServer server, int world, int x, int y, int dx, int dy, List<byte[]> extra)
+	{
+		int n = 0;
+		foreach (GameServerHorde h in server.m_hordes.FindAll(o => o.nWorldID == world))
+		{
+			foreach (HordeBuild b in h.builds.FindAll(o => Math.Abs(o.wPosX4 - x) <= dx && Math.Abs(o.wPosY5 - y) <= dy))
+			{
+				BuildDesc d = new BuildDesc();
+				d.wPosX1 = b.wPosX4;
+				d.wPosY2 = b.wPosY5;
+				d.byBuildID3 = b.byBuildID1;
+				d.byPos4 = b.byPos2;
+				d.byLevel5 = b.byLevel3;
+				d.byStatus6 = b.byStatus8;
+				d.nVal7 = b.nVal6;
+				d.nCurVal8 = b.nCurVal7;
+				d.nSpeed9 = b.nSpeed10;
+				d.byType10 = b.byType9;
+				d.qwHordeID11 = h.qwHordeID;
+				d.szHordeName13 = xd_gameware.StrToBytes(h.szName);
+				d.szHordeNick15 = xd_gameware.StrToBytes(h.szNick);
+				d.byIconColor16 = h.byIconColor;
+				d.byIconShape17 = h.byIconShape;
+				d.byIconPat18 = h.byIconPat;
+				extra.Add(xd_pack.StructToByte(d));
+				++n;
+			}
+		}
+		return n;
+	}
+
+	/// <summary>
+	/// A building removed, as its members' games learn of one whose value is gone (stc_char_hordebuild_data with
+	/// nothing left): off their lists and the world map.
+	/// </summary>
+	static void HordeBuildGone(GameServer server, GameServerHorde h, HordeBuild b)
+	{
+		stc_char_hordebuild_data_t d = new stc_char_hordebuild_data_t();
+		d.byCmd1 = (byte)stc.stc_char_hordebuild_data;
+		d.qwHordeID2 = h.qwHordeID;
+		d.byBuildID3 = b.byBuildID1;
+		d.byPos4 = b.byPos2;
+		d.byLevel5 = b.byLevel3;
+		d.nVal7 = b.nVal6;
+		d.wPosX11 = b.wPosX4;
+		d.wPosY12 = b.wPosY5;
+		d.byType13 = b.byType9;
+		byte[] msg = GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(d) });
+		foreach (GameServerSession s in server.m_sessions)
+		{
+			if (h.Find(s.Char) != null)
+			{
+				s.Send(msg);
 			}
 		}
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: the world map's answers (cts_map_getdesc, cts_map_scout, cts_map_collect_get and
-// cts_map_collect_set), from the characters kept and the kingdom's sites (TiledConst.MySite); the map holds no
-// resources, mechs or alliance buildings here.
+// cts_map_collect_set), from the characters kept, the kingdom's sites (TiledConst.MySite) and the alliances'
+// buildings; the map holds no resources or mechs here.
 using System;
 using System.Collections.Generic;
 
@@ -21,7 +21,8 @@ public static partial class GameServerWorld
 
 	/// <summary>
 	/// The tiles of the area asked for: the cities of the world's characters (PlayerDesc), then the kingdom's capital
-	/// and airports (KingCityDesc, type 100 and up), the records in the reply's order.
+	/// and airports (KingCityDesc, type 100 and up), then the alliances' buildings (BuildDesc), the records in the
+	/// reply's order.
 	/// </summary>
 	static void MapDesc(GameServer server, GameServerChar ch, cts_map_getdesc_t req, object reply, List<byte[]> extra)
 	{
@@ -61,6 +62,7 @@ public static partial class GameServerWorld
 		}
 		SetField(reply, "wPlayerNum", cities.Count);
 		SetField(reply, "wKingCityNum", sites);
+		SetField(reply, "wBuildNum", HordeBuildsIn(server, ch.nWorldID, req.wPosX2, req.wPosY3, req.byX4, req.byY5, extra));
 	}
 
 	/// <summary>
