@@ -5,7 +5,8 @@ using Xunit;
 /// <summary>
 /// Job 17, alliance, through its screens: one founded from the create tab with the starting gold, joined by a second
 /// character, its members listed, help asked for a building's timer and given by the other; a gift opened, the shop's
-/// item bought with cups, the fortress and a building put on tiles of the world map.
+/// item bought with cups, the fortress and a building put on tiles of the world map; the fortress found from the
+/// alliance's buildings on its tile, its panel, and removed.
 /// </summary>
 public class AllianceTests : JobTest
 {
@@ -86,7 +87,7 @@ public class AllianceTests : JobTest
 	}
 
 	[Fact]
-	public void AGiftIsOpenedTheShopSellsForCupsAndTheFortressGoesUp()
+	public void AGiftIsOpenedTheShopSellsForCupsAndTheFortressGoesUpAndIsRemoved()
 	{
 		GameServerChar me = EnterAsCharacter("Founder");
 		FoundAndBeJoined(me);
@@ -132,6 +133,29 @@ public class AllianceTests : JobTest
 			Assert.Equal(new[] { "1:1@" + (me.data.wPosX1 + 2), "2:1@" + (me.data.wPosX1 + 3) },
 				h.builds.ConvertAll(b => b.byBuildID1 + ":" + b.byLevel3 + "@" + b.wPosX4));
 		}
+
+		// the alliance's buildings: the fortress's row, whose place goes to its tile on the world map
+		int x = me.data.wPosX1 + 2, y = me.data.wPosY2;
+		WaitForTouch();
+		Tap("/UIRoot/M3UIGame/alliansButton");
+		TapShown("/UIRoot/M3UIHorde/M3TabHorde/fortressButton");
+		string place = "/UIRoot/M3HordeBuildable/TeRoll/Scroll-000/BD-00/Intro/Position";
+		RunUntilShown(place + "/Label  \"X:" + x + " Y:" + y + "\"", 5);
+		TapShown(place);
+		string tile = "/AreaRoot/M3UIWorld/GPS/" + x + "," + y;
+		RunUntilShown(tile + "/cityGrade/Label  \"1\"", 10);
+
+		// its panel from the tile's info: the alliance and the building's value; removed from there
+		RunUntil(() => false, 1);	// the map slides on to the fortress first
+		Tap(tile);
+		TapShown(tile + "/M3TileTool/ToolGo/Tool-3");
+		RunUntilShown("/UIRoot/M3SIDFort/AlliesGo/alliesName  \"Alpha\"", 5);
+		Assert.Contains("/UIRoot/M3SIDFort/BaseTop/BuildValue  \"building_value 10.00K\"", Scenes.Show());
+		TapShown("/UIRoot/M3SIDFort/breakButton");
+		TapShown("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => TiledStorgeCacheData.GetTiled(x, y) == null, 5));
+		lock (server.m_lock)
+			Assert.Equal(2, Assert.Single(h.builds).byBuildID1);
 		AssertNoScriptException();
 	}
 }
