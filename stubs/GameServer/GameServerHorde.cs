@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the alliances of a world as the game server keeps them (members,
 // applications, help requests, gifts, buildings), with the game server's answers to the alliance
-// commands (cts_horde_*, cts_char_hordebuild, the alliance shop's purchases) and its notices
+// commands (cts_horde_*, cts_char_hordebuild, the alliance shop's purchases; the storage's in
+// GameServerStorage.cs) and its notices
 // (stc_horde_data_rst_t) to the members.
 using System;
 using System.Collections.Generic;
@@ -9,7 +10,7 @@ using System.Text;
 /// <summary>
 /// One alliance: its name, nick and flag, whether anyone may join at once (byOpen), its members with
 /// their posts, the characters waiting on their application, the members' help requests, the gifts
-/// each member holds and its buildings. Tests may read and set all of it.
+/// each member holds and keeps in its storage, and its buildings. Tests may read and set all of it.
 /// </summary>
 public class GameServerHorde
 {
@@ -21,6 +22,9 @@ public class GameServerHorde
 		public int nPoint;										//!< contribution
 		public int nLastSeen;									//!< last time it asked something of the alliance
 		public SortedDictionary<int, int> gifts = new SortedDictionary<int, int>();	//!< gift ID: count held
+		public int[] stored = new int[6];						//!< by resource type 1-5: what it keeps in the alliance's storage
+		public int[] storedToday = new int[6];					//!< by resource type: what it put in on nStoreDay
+		public long nStoreDay;									//!< the day (days since 1970) that storedToday counts
 	}
 
 	//! A member's call for help with one of its timers, and the members who helped.
@@ -702,6 +706,10 @@ public static partial class GameServerWorld
 			return 0;
 		case cts_horde_op_t.op.op_gift:
 			return HordeGift(ch, me, (int)req.qwObjID3, extra);
+		case cts_horde_op_t.op.op_store_get:
+		case cts_horde_op_t.op.op_store_in:
+		case cts_horde_op_t.op.op_store_out:
+			return HordeStorage(mine, me, req, extra);
 		case cts_horde_op_t.op.op_build_del:
 			if (mine == null)
 				return -72;

@@ -220,7 +220,7 @@ public static partial class GameServerWorld
 			return;
 		}
 		string[] prices = { "priceMetal", "priceOil", "priceSilicon", "priceU", "priceGold" };
-		long[] have = { ch.data.nMetal15, ch.data.nOil16, ch.data.nSilicon17, ch.data.nUranium18, ch.data.nGold14 };
+		long[] have = Resources(ch);
 		foreach (FieldInfo f in row.GetType().GetFields())
 		{
 			int i = Array.FindIndex(prices, p => f.Name.StartsWith(p));
@@ -242,11 +242,7 @@ public static partial class GameServerWorld
 				}
 			}
 		}
-		ch.data.nMetal15 = (uint)have[0];
-		ch.data.nOil16 = (uint)have[1];
-		ch.data.nSilicon17 = (uint)have[2];
-		ch.data.nUranium18 = (uint)have[3];
-		ch.data.nGold14 = (uint)have[4];
+		SetResources(ch, have);
 	}
 
 	//! A building's upgrade or an item's making in a queue bought with gems (byGem 1): the

@@ -6,7 +6,7 @@ using Xunit;
 /// Job 17, alliance, through its screens: one founded from the create tab with the starting gold, joined by a second
 /// character, its members listed, help asked for a building's timer and given by the other; a gift opened, the shop's
 /// item bought with cups, the fortress and a building put on tiles of the world map; the fortress found from the
-/// alliance's buildings on its tile, its panel, and removed.
+/// alliance's buildings on its tile, its panel, and removed; the storage built, resources put in it and taken back.
 /// </summary>
 public class AllianceTests : JobTest
 {
@@ -25,6 +25,7 @@ public class AllianceTests : JobTest
 	//! Into the game as the founder of Alpha, founded from the create tab, with a second member; returns the member.
 	GameServerChar FoundAndBeJoined(GameServerChar me)
 	{
+		FortressData.ResetHordeBuildData();	// as in a new process: no buildings of an earlier test's alliance
 		Tap("/UIRoot/M3UIGame/alliansButton");
 		RunUntilShown("/UIRoot/M3UIJoin/M3HordeList/Pag/nextButton", 5);	// the list's tab first
 		TapShown("/UIRoot/M3UIJoin/M3BoardTab2/tabCheck2");
@@ -156,6 +157,53 @@ public class AllianceTests : JobTest
 		Assert.True(RunUntil(() => TiledStorgeCacheData.GetTiled(x, y) == null, 5));
 		lock (server.m_lock)
 			Assert.Equal(2, Assert.Single(h.builds).byBuildID1);
+		AssertNoScriptException();
+	}
+
+	//! The storage's row of that tab (tabStore, tabTake) of resource row i (0 metal): its slider dragged to that
+	//! share and its button tapped.
+	void StorageSlideAndTap(string tab, int i, string button, float share)
+	{
+		string row = "/UIRoot/M3HordeStorage/" + tab + "/root/Scroll-00" + i;
+		RunUntilShown(row + "/" + button, 5);
+		GameObject.Find(row + "/SliderValue/todayValue").GetComponent<UISlider>().value = share;
+		Tap(row + "/" + button);
+	}
+
+	[Fact]
+	public void ResourcesGoIntoTheAllianceStorageAndComeBack()
+	{
+		GameServerChar me = EnterAsCharacter("Keeper");
+		FoundAndBeJoined(me);
+		Tap("/UIRoot/M3UIGame/worldButton");
+		RunUntilShown("== M3Mineland", 10);
+		Tap("/UIRoot/M3UIGame/worldButton");
+		BuildOnATile(me, -2, "Scroll-000/BD-00");	// the fortress, then the storage it allows
+		BuildOnATile(me, -3, "Scroll-001/BD-01");
+		string tile = "/AreaRoot/M3UIWorld/GPS/" + (me.data.wPosX1 - 3) + "," + me.data.wPosY2;
+		WaitForTouch();
+		Tap("/UIRoot/M3UIGame/alliansButton");	// the storage's place in the alliance's buildings, to its tile
+		TapShown("/UIRoot/M3UIHorde/M3TabHorde/fortressButton");
+		TapShown("/UIRoot/M3HordeBuildable/TeRoll/Scroll-001/BD-01/Intro/Position");
+		RunUntilShown(tile + "/cityGrade", 10);
+		RunUntil(() => false, 1);	// the map slides on to it first
+		Tap(tile);
+		TapShown(tile + "/M3TileTool/ToolGo/Tool-2");
+
+		// a fifth of the day's room of metal put in, then half of it taken back
+		uint metal = ChaID.sData.nMetal15;
+		StorageSlideAndTap("tabStore", 0, "StoreButton", 0.2f);
+		int today = (int)(0.2f * FortressData.s_HordeStore.nTodayMax2);
+		Assert.True(RunUntil(() => ChaID.sData.nMetal15 == metal - today, 5));
+		Assert.Equal(today, FortressData.s_HordeStore.nTodayMetal8);
+		Tap("/UIRoot/M3HordeStorage/M3BoardTab2/tabCheck2");
+		StorageSlideAndTap("tabTake", 0, "TakeButton", 0.5f);
+		Assert.True(RunUntil(() => ChaID.sData.nMetal15 == metal - today / 2, 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal(today / 2, server.FindHorde(me.data.qwHordeID91).Find(me).stored[1]);
+			Assert.Equal(ChaID.sData.nMetal15, me.data.nMetal15);
+		}
 		AssertNoScriptException();
 	}
 }
