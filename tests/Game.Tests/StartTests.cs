@@ -21,6 +21,8 @@ public abstract class JobTest : EngineTest
 
 	public override void Dispose()
 	{
+		net.Close();
+		Thread.Sleep(200);	// the link's last receive comes back, aborted, before the next test's link is made
 		base.Dispose();
 		server.Stop();
 	}
