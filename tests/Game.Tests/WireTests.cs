@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 public class WireTests
@@ -26,5 +28,24 @@ public class WireTests
 		Assert.Equal(0x1234, back.wPort4);
 		Assert.Equal(stc_gps_gotoworld_rst_t.nLen2, back.szIP3.Length);
 		Assert.Equal("host", xd_gameware.BytesToStr(back.szIP3));
+	}
+
+	//! A body sent on the game's thread while one received is decoded on the socket's callback: each comes back whole.
+	[Fact]
+	public void BodiesCodedOnTwoThreadsAtOnceComeBackWhole()
+	{
+		Parallel.For(0, 2, side =>
+		{
+			byte[] body = Enumerable.Range(0, 300 + side).Select(i => (byte)(i * 7 + side)).ToArray();
+			for (int round = 0; round < 2000; ++round)
+			{
+				byte[] sendkey = Enumerable.Repeat((byte)(side + 1), 32).ToArray(), recvkey = (byte[])sendkey.Clone();
+				byte[] coded = (byte[])body.Clone();
+				xd_csm.encode2(coded, sendkey);
+				xd_csm.decode2(coded, recvkey);
+				Assert.Equal(body, coded);
+				Assert.Equal(sendkey, recvkey);
+			}
+		});
 	}
 }
