@@ -205,6 +205,10 @@ public static partial class GameServerWorld
 			{
 				March(server, ch, req, reply, sides);
 			}
+			else if (req.byCombatType2 == (byte)cts_combat_start_t.type.type_pvp_assist)
+			{
+				AssistMarch(server, ch, req, reply, sides);
+			}
 		}
 		session.Send(GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, Pack(typeof(stc_combat_start_rst_t), reply) }));
 		if (data != null)
@@ -230,6 +234,8 @@ public static partial class GameServerWorld
 				return "rst_self";
 			}
 			return server.m_chars.Exists(c => c.qwCharID == req.qwObjID3 && c.nWorldID == ch.nWorldID) ? null : "rst_null";
+		case cts_combat_start_t.type.type_pvp_assist:
+			return AssistRefused(server, ch, req);
 		}
 		return null;
 	}

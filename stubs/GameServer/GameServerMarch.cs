@@ -9,9 +9,10 @@ public static partial class GameServerWorld
 {
 	/// <summary>
 	/// The fleets set off (they are off the character's count while they march); the timer of the
-	/// march starts, and when it ends, the city is fought (CityFight).
+	/// march starts, and when it ends, what it arrives for comes about (by default the city is
+	/// fought, CityFight). Gives the march's timer, null when it didn't start.
 	/// </summary>
-	static void March(GameServer server, GameServerChar ch, cts_combat_start_t req, object reply, Combat[] sides)
+	static GameServerTimer March(GameServer server, GameServerChar ch, cts_combat_start_t req, object reply, Combat[] sides, Action arrive = null)
 	{
 		object request = req;
 		Timers(server, ch, "cts_combat_start", request, reply);
@@ -19,8 +20,9 @@ public static partial class GameServerWorld
 		if (t != null)
 		{
 			AddFleets(ch, sides, 0, -1);
-			t.onEnd = () => CityFight(server, ch, req, sides);
+			t.onEnd = arrive ?? (() => CityFight(server, ch, req, sides));
 		}
+		return t;
 	}
 
 	/// <summary>

@@ -195,6 +195,9 @@ public static partial class GameServerWorld
 		case "cts_char_setdefense":
 			SetDefense(ch, (cts_char_setdefense_t)request, req, tail, reply);
 			break;
+		case "cts_char_assist":
+			AssistOp(server, ch, (cts_char_assist_t)request, reply);
+			break;
 		case "cts_char_repair":
 			Repair(ch, (cts_char_repair_t)request, reply, extra);
 			break;
@@ -322,8 +325,8 @@ public static partial class GameServerWorld
 
 	//---------------------------------------------------
 	// the character load: stc_char_load_rst_t, the CharData, then the records its counts announce,
-	// in the order of the counts (the kinds kept here: buildings, ships, items, and the timers), and
-	// in the full and the defence loads the defence fleet's six slots after the ships
+	// in the order of the counts (the kinds kept here: buildings, ships, items, the timers and the
+	// assists), and in the full and the defence loads the defence fleet's six slots after the ships
 	static void SendLoad(GameServer server, GameServerSession session, GameServerChar ch, cts_char_load_t req)
 	{
 		List<byte[]> parts = new List<byte[]>();
@@ -354,6 +357,10 @@ public static partial class GameServerWorld
 			rst.byTERefitNum15 = (byte)terefit.Count;
 			rst.byTEBoostNum17 = (byte)teboost.Count;
 			rst.byTEMechNum21 = (byte)temech.Count;
+			List<byte[]> assistA = AssistRecords(server, ch, true);
+			List<byte[]> assistD = AssistRecords(server, ch, false);
+			rst.byTEAssistANum18 = (byte)(assistA.Count / 7);
+			rst.byTEAssistDNum19 = (byte)(assistD.Count / 7);
 			ch.data.nServerTick81 = (int)GameServer.Now();
 			BoostsLeft(ch);
 			parts.Add(xd_pack.StructToByte(rst));
@@ -383,6 +390,8 @@ public static partial class GameServerWorld
 			parts.AddRange(teitem);
 			parts.AddRange(terefit);
 			parts.AddRange(teboost);
+			parts.AddRange(assistA);
+			parts.AddRange(assistD);
 			parts.AddRange(temech);
 		}
 		session.Send(GameServerSession.Concat(parts));
