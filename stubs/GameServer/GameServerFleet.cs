@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: a character's defence fleet (cts_char_setdefense, carried by the
-// full and the defence loads) and its broken ships' repair (cts_char_repair).
+// full and the defence loads), the ships a fight leaves broken and their repair (cts_char_repair).
 using System;
 using System.Collections.Generic;
 
@@ -116,6 +116,30 @@ public static partial class GameServerWorld
 		if (!new List<int>(ch.broken.Values).Exists(b => b > 0))
 		{
 			SetRst(reply, "rst_ok_all");
+		}
+	}
+
+	/// <summary>
+	/// The ships a character lost in a fight (each of its six slots from that one: the count at
+	/// the fight's start less what is left) are broken, as the fight's report lists them (the
+	/// combat mail's broken section, M3MailTe.ToSetCombatDesc): off its ships when they are still
+	/// counted there, and on its broken ones, to be repaired.
+	/// </summary>
+	static void BreakLost(GameServerChar c, Combat[] sides, int from, bool counted)
+	{
+		for (int i = from; i < from + 6; ++i)
+		{
+			int lost = sides[i] == null ? 0 : sides[i].wNumInit13 - sides[i].wNum2;
+			if (sides[i] != null && sides[i].wShipID1 != 0 && lost > 0)
+			{
+				int broken;
+				c.broken.TryGetValue(sides[i].wShipID1, out broken);
+				c.broken[sides[i].wShipID1] = broken + lost;
+				if (counted)
+				{
+					c.AddShips(sides[i].wShipID1, -lost);
+				}
+			}
 		}
 	}
 

@@ -28,8 +28,9 @@ public static partial class GameServerWorld
 	/// <summary>
 	/// A march arrived: the city's ships (its first six kinds, as a scout sees them) defend, the
 	/// defender striking first as the client replays such a report (MailData.UnpackMail_combat_sim).
-	/// Each side loses the ships destroyed; the attacker's survivors come home. Each side gets its
-	/// report (mail type 1 for the attacker, 2 for the defender, each with its own result).
+	/// The ships each side lost are broken (BreakLost); the attacker's survivors come home. Each
+	/// side gets its report (mail type 1 for the attacker, 2 for the defender, each with its own
+	/// result).
 	/// </summary>
 	static void CityFight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
@@ -38,22 +39,22 @@ public static partial class GameServerWorld
 		{
 			Defenders(sides, other.ships);
 			GameServerFight f = Simulate(sides, 0, req.w1UseItem7, req.w2UseItem8);
-			AddFleets(other, sides, 6, 1);
-			AddFleets(other, sides, 6, -1, true);
+			BreakLost(other, sides, 6, true);
 			FileReport(server, ch, 1, f, f.byRst, ch, other, req.wPosX4, req.wPosY5);
 			FileReport(server, other, 2, f, (byte)(1 - f.byRst), ch, other, req.wPosX4, req.wPosY5);
 		}
 		AddFleets(ch, sides, 0, 1);
+		BreakLost(ch, sides, 0, false);
 	}
 
-	//! Adds the ships of six slots from that one (times sign), as they stand or as they were at the start.
-	static void AddFleets(GameServerChar c, Combat[] sides, int from, int sign, bool atStart = false)
+	//! Adds the ships of six slots from that one (times sign), as they stand.
+	static void AddFleets(GameServerChar c, Combat[] sides, int from, int sign)
 	{
 		for (int i = from; i < from + 6; ++i)
 		{
 			if (sides[i] != null && sides[i].wShipID1 != 0)
 			{
-				c.AddShips(sides[i].wShipID1, sign * (atStart ? sides[i].wNumInit13 : sides[i].wNum2));
+				c.AddShips(sides[i].wShipID1, sign * sides[i].wNum2);
 			}
 		}
 	}

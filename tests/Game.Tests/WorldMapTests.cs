@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -122,7 +123,11 @@ public class WorldMapTests : JobTest
 			Assert.Equal(1, me.mails[0].byType);
 			Assert.Equal(2, Assert.Single(rival.mails).byType);
 			Assert.Equal(1, me.mails[0].report.byRst8 + rival.mails[0].report.byRst8);
+			// what each side lost is broken, the attacker's as its fleet comes home
+			Assert.Equal(20, rival.ships[2] + rival.broken.GetValueOrDefault((ushort)2));
+			Assert.Equal(500, me.ships[1] + me.broken.GetValueOrDefault((ushort)1));
 		}
+		Assert.True(RunUntil(() => ShipData.s_ShipMap[1].wNumBroken3 == me.broken.GetValueOrDefault((ushort)1) && ShipData.GetShipCount(1) == me.ships[1], 5));
 		Tap("/UIRoot/M3UIGame/emailButton");
 		RunUntilShown("/UIRoot/M3UIMail/M3TabCombat/TeRoll/Scroll-000", 5);
 		Player.Frame();
