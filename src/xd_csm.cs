@@ -227,6 +227,10 @@ public class xd_csm
 
     public static void encode2(Byte[] dat, Byte[] key)
     {
+        // The work arrays are shared: a send (the game's thread) and a receive (a socket's
+        // thread) take them in turn.
+        lock (_dat4)
+        {
         nm_bit8_to_bit4array(_dat4, dat);
         nm_bit8_to_bit4array(_key4, key);
         nm_4bit_encode(_dat4, _key4);
@@ -236,10 +240,13 @@ public class xd_csm
         nm_bit4_to_bit8array(_key4, key);
         _dat4.Clear();
         _key4.Clear();
+        }
     }
 
     public static void decode2(Byte[] dat, Byte[] key)
     {
+        lock (_dat4)
+        {
         nm_bit8_to_bit4array(_dat4, dat);
         nm_bit8_to_bit4array(_key4, key);
         nm_bit8_to_bit4array(_nkey4, key);
@@ -251,6 +258,7 @@ public class xd_csm
         _dat4.Clear();
         _key4.Clear();
         _nkey4.Clear();
+        }
     }
 
     // 4bit循环左移加密
