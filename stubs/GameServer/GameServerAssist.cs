@@ -85,14 +85,14 @@ public static partial class GameServerWorld
 	{
 		stc_char_dealte_t msg = new stc_char_dealte_t();
 		msg.nType3 = (int)stc_char_dealte_t.type.type_assist;
+		msg.byCombatType4 = (byte)cts_combat_start_t.type.type_pvp_assist;
 		Tell(server, null, c, msg);
 	}
 
-	//! A stc_char_dealte (of an assist's march) to the character's link: after the reply when it is the asker's own.
+	//! A stc_char_dealte to the character's link, if it is in the world: after the reply when it is the asker's own.
 	static void Tell(GameServer server, GameServerChar asker, GameServerChar c, stc_char_dealte_t msg)
 	{
 		msg.byCmd1 = (byte)stc.stc_char_dealte;
-		msg.byCombatType4 = (byte)cts_combat_start_t.type.type_pvp_assist;
 		byte[] data = GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(msg) });
 		GameServerSession s = server.m_sessions.Find(l => l.Char == c);
 		if (c == asker)
@@ -176,6 +176,7 @@ public static partial class GameServerWorld
 		stc_char_dealte_t end = new stc_char_dealte_t();
 		end.qwID2 = a.qwTEID;
 		end.nType3 = (int)stc_char_dealte_t.type.type_combat;
+		end.byCombatType4 = (byte)cts_combat_start_t.type.type_pvp_assist;
 		Tell(server, ch, a.from, end);
 		if (a.to != ch)
 		{

@@ -135,19 +135,18 @@ public static partial class GameServerWorld
 		SetField(reply, "byClass", Math.Max(1, app.nStars));
 	}
 
-	//! The heroes held, one Hero record each, free; no devices, nobody jailed.
+	//! The heroes held, one Hero record each with its status (GameServerJail.cs); no devices; the heroes its jail holds.
 	static void HeroGet(GameServerChar ch, object reply, List<byte[]> extra)
 	{
 		SetField(reply, "byHeroNum", ch.heroes.Count);
 		SetField(reply, "byDevNum", 0);
-		SetField(reply, "byJailNum", 0);
 		foreach (int id in ch.heroes)
 		{
-			Hero h = new Hero();
-			h.nHeroID1 = id;
-			h.byStatus2 = M3CC_HERO.k_hero_status_free;
-			extra.Add(xd_pack.StructToByte(h));
+			extra.Add(xd_pack.StructToByte(HeroRecord(ch, id)));
 		}
+		List<byte[]> jail = JailRecords(ch);
+		SetField(reply, "byJailNum", jail.Count);
+		extra.AddRange(jail);
 	}
 
 	//! Today's draws of each lotto pool.

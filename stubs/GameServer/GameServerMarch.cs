@@ -30,7 +30,7 @@ public static partial class GameServerWorld
 	/// defender striking first as the client replays such a report (MailData.UnpackMail_combat_sim).
 	/// The ships each side lost are broken (BreakLost); the attacker's survivors come home. Each
 	/// side gets its report (mail type 1 for the attacker, 2 for the defender, each with its own
-	/// result).
+	/// result). An attacker who wins may take the city's defence hero captive (Capture).
 	/// </summary>
 	static void CityFight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
@@ -39,6 +39,7 @@ public static partial class GameServerWorld
 		{
 			Defenders(sides, other.ships);
 			GameServerFight f = Simulate(sides, 0, req.w1UseItem7, req.w2UseItem8);
+			Capture(server, ch, other, req, f);
 			BreakLost(other, sides, 6, true);
 			FileReport(server, ch, 1, f, f.byRst, ch, other, req.wPosX4, req.wPosY5);
 			FileReport(server, other, 2, f, (byte)(1 - f.byRst), ch, other, req.wPosX4, req.wPosY5);

@@ -195,6 +195,9 @@ public static partial class GameServerWorld
 		case "cts_char_setdefense":
 			SetDefense(ch, (cts_char_setdefense_t)request, req, tail, reply);
 			break;
+		case "cts_char_herokill":
+			HeroKill(server, ch, (cts_char_herokill_t)request, reply);
+			break;
 		case "cts_char_assist":
 			AssistOp(server, ch, (cts_char_assist_t)request, reply);
 			break;

@@ -1,0 +1,142 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 30's assists and jail, from a neighbour's city on the world map. Assists: fleets sent to an alliance member's
+/// city, listed on the city's side (M3UIAssist, from the HUD's tip) and on the sender's (its marches, M3UIDefended),
+/// as the server keeps them; one sent from the city's panel. The jail: the defence hero of a city taken captive when
+/// an attack that asked for captives wins, listed in the captor's jail (the hero screen's third tab) and released
+/// from its row.
+/// </summary>
+public class AssistJailTests : JobTest
+{
+	//! A character of world 1 whose city is next to that one's, kept by the server.
+	GameServerChar Neighbour(GameServerChar me, string name)
+	{
+		GameServerChar other = new GameServerChar(server.NewID(), name, name.ToLower(), 1, 2);
+		other.data.wPosX1 = (ushort)(me.data.wPosX1 + 1);
+		other.data.wPosY2 = me.data.wPosY2;
+		lock (server.m_lock)
+			server.m_chars.Add(other);
+		return other;
+	}
+
+	//! The world map from the HUD, the city's tile tapped, its tool's first button: the city's panel.
+	static void OpenCityPanel(GameServerChar city)
+	{
+		string tile = "/AreaRoot/M3UIWorld/GPS/" + city.data.wPosX1 + "," + city.data.wPosY2;
+		TapShown("/UIRoot/M3UIGame/worldButton");
+		RunUntilShown("== M3Mineland", 10);
+		Tap("/UIRoot/M3UIGame/worldButton");
+		RunUntilShown(tile + "/cityNameLabel", 10);
+		Tap(tile);
+		TapShown(tile + "/M3TileTool/ToolGo/Tool-1");
+		RunUntilShown("/UIRoot/M3Isle/closeButton", 5);
+	}
+
+	[Fact]
+	public void AnAssistSentToAnAllysCityIsListedOnBothSides()
+	{
+		server.TimerSeconds = 1;	// the march
+		GameServerChar me = EnterAsCharacter("Helper");
+		GameServerChar ally = Neighbour(me, "Ally");
+		lock (server.m_lock)
+		{
+			GameServerWorld.HordeCreate(server, me, new cts_horde_create_t { szHordeName3 = xd_gameware.StrToBytes("Aid"), szHordeNick5 = xd_gameware.StrToBytes("AID"), byOpen9 = 1 }, new stc_horde_create_rst_t());
+			GameServerWorld.HordeOp(server, ally, new cts_horde_op_t { byOP2 = (byte)cts_horde_op_t.op.op_join, qwObjID3 = me.data.qwHordeID91 }, new stc_horde_op_rst_t(), new List<byte[]>());
+			me.AddShips(1, 50);
+		}
+		LoadAgain();
+		M3CC_RC.RC_ReqGetMyHorde();
+		Assert.True(RunUntil(() => HordeAnnounce.byNum == 2, 5));
+
+		// the ally's assist covers this city: the HUD's tip opens the city's list of them
+		lock (server.m_lock)
+		{
+			server.m_assists.Add(new GameServerAssist { qwTEID = server.NewID(), from = ally, to = me, byStatus = (byte)E_MARCH_STATUS.auxiliary });
+			GameServerWorld.TellAssisted(server, me);
+		}
+		TapShown("/UIRoot/M3UIMicro/TipRoot/Micro-02/TeCol");
+		RunUntilShown("/UIRoot/M3UIAssist/TeRoll/Scroll-000/assistLabel  \"Ally Lv.1\"", 5);
+		WaitForTouch();
+		Tap("/UIRoot/M3UIAssist/M3UIBoard/closeButton");
+		WaitForTouch();
+
+		// the ally's city on the map, its panel from the tile's tool, its assist button
+		OpenCityPanel(ally);
+		TapShown("/UIRoot/M3Isle/assistButton");
+		PickShips("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol");
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
+		Assert.True(RunUntil(() => AssistData.s_TEAssistAMap.ContainsKey(ally.qwCharID), 5));
+
+		// it arrives and covers the city, as the sender's marches list it; called back, its ships are home
+		string row = "/UIRoot/M3UIDefended/M3TabWarTe/TeTaskRoot/root/M3WarTe-000";
+		RunUntilShown(row + "/StickLeft/Label  \"Ally Lv.1 (" + ally.data.wPosX1 + ", " + ally.data.wPosY2 + ")\"", 5);
+		Assert.True(RunUntil(() => AssistData.s_TEAssistAMap.ContainsKey(ally.qwCharID)
+			&& AssistData.s_TEAssistAMap[ally.qwCharID].byStatus7 == (int)E_MARCH_STATUS.auxiliary, 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal(0, me.ships[1]);
+			Assert.Equal(50, server.m_assists.Find(x => x.from == me && x.to == ally).ships[0].wNum2);
+		}
+		WaitForTouch();
+		Tap(row + "/opBackhome");
+		Assert.True(RunUntil(() => !Scenes.Show().Contains(row + "/StickLeft/Label"), 5));
+		Assert.True(RunUntil(() => ShipData.GetShipCount(1) == 50, 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal(50, me.ships[1]);
+			Assert.DoesNotContain(server.m_assists, x => x.from == me);
+		}
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void AHeroCapturedInACityFightIsListedInTheJailAndReleased()
+	{
+		server.TimerSeconds = 1;	// the march
+		GameServerChar me = EnterAsCharacter("Warden");
+		int hero = mb_explore_sp.explore_hero_app_map.Keys.First();
+		GameServerChar rival = Neighbour(me, "Rival");
+		lock (server.m_lock)
+		{
+			rival.heroes.Add(hero);
+			rival.data.nHeroID100 = hero;	// its defence's hero
+			me.AddShips(1, 500);
+			me.data.byLevel3 = (byte)xd_gameware.GetCmndef((int)CMDDEF.CMDDEF_NAILVLPVE, 40f);	// the level that takes captives
+		}
+		LoadAgain();
+
+		// the attack, with the captive box ticked
+		OpenCityPanel(rival);
+		TapShown("/UIRoot/M3Isle/attackButton");
+		PickShips("/UIRoot/M3UIDefended/M3TabDefend/TeRoot/root/M3Defend-000/boxCol");
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/captiveHero");
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
+		Assert.True(RunUntil(() => HeroSData.s_HeroJailSList.Count == 1, 5));
+		Tap("/UIRoot/M3UIDefended/M3BoardTab3/closeButton");
+		WaitForTouch();
+
+		// the hero screen's jail tab lists it with its owner; its release, confirmed, frees it
+		TapShown("/UIRoot/M3UIGame/heroButton");
+		RunUntilShown("/UIRoot/M3UICaptain/M3BoardTab3/tabCheck3", 5);
+		WaitForTouch();
+		Tap("/UIRoot/M3UICaptain/M3BoardTab3/tabCheck3");
+		string row = "/UIRoot/M3UICaptain/M3TabJail/TeSV/root/Scroll-000";
+		RunUntilShown(row + "/Intro/charName  \"Rival\"", 5);
+		lock (server.m_lock)
+			Assert.Same(me, Assert.Single(rival.caught).captor);
+		Player.Frame();
+		Tap(row + "/JailOpt/JailButton");
+		TapShown("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => HeroSData.s_HeroJailSList.Count == 0 && !Scenes.Show().Contains(row + "/Intro/charName"), 5));
+		lock (server.m_lock)
+		{
+			Assert.Empty(me.jail);
+			Assert.Empty(rival.caught);
+		}
+		AssertNoScriptException();
+	}
+}
