@@ -144,12 +144,18 @@ public static partial class GameServerWorld
 	/// cts_char_assist: the sender calls its fleet back (type 1, the city's owner's ID), the city's
 	/// owner sends one back (type 2, the sender's ID): the assist ends and its ships are home at
 	/// once (a plain choice: no march back), both sides told; the city's owner takes one in to
-	/// cover it (type 3) or lets it go (type 4), CharData.qwAssistID104.
+	/// cover it (type 3) or lets it go (type 4), CharData.qwAssistID104. rst_assist: no such
+	/// assist. Its other types (a march of the king's war or to a fortress) are left to the plain
+	/// reply.
 	/// </summary>
 	static void AssistOp(GameServer server, GameServerChar ch, cts_char_assist_t req, object reply)
 	{
+		if (req.byType2 < 1 || req.byType2 > 4)
+		{
+			return;
+		}
 		GameServerAssist a = server.m_assists.Find(x => req.byType2 == 1 ? x.from == ch && x.to.qwCharID == req.qwObjID3 : x.to == ch && x.from.qwCharID == req.qwObjID3);
-		if (a == null || req.byType2 > 4)
+		if (a == null)
 		{
 			SetRst(reply, "rst_assist");
 			return;
