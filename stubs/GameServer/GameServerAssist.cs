@@ -58,6 +58,7 @@ public static partial class GameServerWorld
 		GameServerTimer t = March(server, ch, req, reply, sides, () =>
 		{
 			a.byStatus = (byte)E_MARCH_STATUS.auxiliary;
+			a.nEnd = GameServer.Now();	// arrived, maybe early (a speed-up)
 			TellAssisted(server, a.to);
 		});
 		if (t == null)
