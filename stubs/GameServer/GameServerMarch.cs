@@ -9,9 +9,10 @@ public static partial class GameServerWorld
 {
 	/// <summary>
 	/// The fleets set off (they are off the character's count while they march); the timer of the
-	/// march starts, and when it ends, the city is fought (CityFight).
+	/// march starts, and when it ends, what it arrives for comes about (by default the city is
+	/// fought, CityFight). Gives the march's timer, null when it didn't start.
 	/// </summary>
-	static void March(GameServer server, GameServerChar ch, cts_combat_start_t req, object reply, Combat[] sides)
+	static GameServerTimer March(GameServer server, GameServerChar ch, cts_combat_start_t req, object reply, Combat[] sides, Action arrive = null)
 	{
 		object request = req;
 		Timers(server, ch, "cts_combat_start", request, reply);
@@ -19,15 +20,17 @@ public static partial class GameServerWorld
 		if (t != null)
 		{
 			AddFleets(ch, sides, 0, -1);
-			t.onEnd = () => CityFight(server, ch, req, sides);
+			t.onEnd = arrive ?? (() => CityFight(server, ch, req, sides));
 		}
+		return t;
 	}
 
 	/// <summary>
 	/// A march arrived: the city's ships (its first six kinds, as a scout sees them) defend, the
 	/// defender striking first as the client replays such a report (MailData.UnpackMail_combat_sim).
-	/// Each side loses the ships destroyed; the attacker's survivors come home. Each side gets its
-	/// report (mail type 1 for the attacker, 2 for the defender, each with its own result).
+	/// The ships each side lost are broken (BreakLost); the attacker's survivors come home. Each
+	/// side gets its report (mail type 1 for the attacker, 2 for the defender, each with its own
+	/// result). An attacker who wins may take the city's defence hero captive (Capture).
 	/// </summary>
 	static void CityFight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
@@ -36,22 +39,23 @@ public static partial class GameServerWorld
 		{
 			Defenders(sides, other.ships);
 			GameServerFight f = Simulate(sides, 0, req.w1UseItem7, req.w2UseItem8);
-			AddFleets(other, sides, 6, 1);
-			AddFleets(other, sides, 6, -1, true);
+			Capture(server, ch, other, req, f);
+			BreakLost(other, sides, 6, true);
 			FileReport(server, ch, 1, f, f.byRst, ch, other, req.wPosX4, req.wPosY5);
 			FileReport(server, other, 2, f, (byte)(1 - f.byRst), ch, other, req.wPosX4, req.wPosY5);
 		}
 		AddFleets(ch, sides, 0, 1);
+		BreakLost(ch, sides, 0, false);
 	}
 
-	//! Adds the ships of six slots from that one (times sign), as they stand or as they were at the start.
-	static void AddFleets(GameServerChar c, Combat[] sides, int from, int sign, bool atStart = false)
+	//! Adds the ships of six slots from that one (times sign), as they stand.
+	static void AddFleets(GameServerChar c, Combat[] sides, int from, int sign)
 	{
 		for (int i = from; i < from + 6; ++i)
 		{
 			if (sides[i] != null && sides[i].wShipID1 != 0)
 			{
-				c.AddShips(sides[i].wShipID1, sign * (atStart ? sides[i].wNumInit13 : sides[i].wNum2));
+				c.AddShips(sides[i].wShipID1, sign * sides[i].wNum2);
 			}
 		}
 	}
