@@ -28,6 +28,7 @@ public class CampaignTests : JobTest
 		RunUntilShown("/UIRoot/M3Storyline/TeSects/root/M3Chapter-000", 5);
 		Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-000");
 		RunUntilShown("/UIRoot/M3UIChapter/kGamelvlList/root/Point-000/TeCol", 5);
+		Assert.DoesNotContain("Point-015/TeCol", Scenes.Show());	// each of the 16 points holds a stage, locked after the first
 		Tap("/UIRoot/M3UIChapter/kGamelvlList/root/Point-000/TeCol");
 		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/btnMaxForces", 5);
 		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnMaxForces");
