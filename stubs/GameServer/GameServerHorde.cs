@@ -701,6 +701,14 @@ public static partial class GameServerWorld
 			return 0;
 		case cts_horde_op_t.op.op_gift:
 			return HordeGift(ch, me, (int)req.qwObjID3, extra);
+		case cts_horde_op_t.op.op_gather_get:
+			if (mine == null)
+				return -72;
+			// the donation screen's state: no cooldown, and the alliance's own entry (skill 0) at its level; the
+			// stand-in keeps no donated points or alliance skills
+			extra.Add(xd_pack.StructToByte(new HordeGather { byNum4 = 1 }));
+			extra.Add(xd_pack.StructToByte(new HordeSkill { byLevel2 = mine.byLevel }));
+			return 0;
 		case cts_horde_op_t.op.op_build_del:
 			if (mine == null)
 				return -72;

@@ -85,6 +85,19 @@ public class AllianceTests : JobTest
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3HordeBuildable>() == null, 5));
 	}
 
+	//! The donation screen gets the alliance's state from the server (its growth row at the alliance's level) and
+	//! lets the screen take taps again.
+	[Fact]
+	public void TheDonationScreenShowsTheAlliancesLevel()
+	{
+		FoundAndBeJoined(EnterAsCharacter("Donor"));
+		Tap("/UIRoot/M3UIGame/alliansButton");
+		TapShown("/UIRoot/M3UIHorde/M3TabHorde/donatedButton");
+		RunUntilShown("/UIRoot/M3UIDonate/hordeItem/DonateIntro/nameLabel  \"Alpha Lv.1\"", 5);
+		WaitForTouch();
+		AssertNoScriptException();
+	}
+
 	[Fact]
 	public void AGiftIsOpenedTheShopSellsForCupsAndTheFortressGoesUp()
 	{
