@@ -701,6 +701,11 @@ public static partial class GameServerWorld
 			return 0;
 		case cts_horde_op_t.op.op_gift:
 			return HordeGift(ch, me, (int)req.qwObjID3, extra);
+		case cts_horde_op_t.op.op_got_get:
+			if (mine == null)
+				return -72;
+			HordeChallenges(extra);
+			return 0;
 		case cts_horde_op_t.op.op_gather_get:
 			if (mine == null)
 				return -72;
@@ -719,6 +724,32 @@ public static partial class GameServerWorld
 			return 0;
 		}
 		return -1;
+	}
+
+	/// <summary>
+	/// The alliance's challenges (the elite fleets of the challenge table), none fought yet today: each row's fleet,
+	/// its spec in fives (slot, ship, count, ...), as six slots of ship and count.
+	/// </summary>
+	static void HordeChallenges(List<byte[]> extra)
+	{
+		extra.Add(xd_pack.StructToByte(new HordeChallenge { byNumChallenge2 = (byte)mb_horde_sp.horde_challenge_map.Count }));
+		foreach (mb_horde_challenge row in mb_horde_sp.horde_challenge_map.Values)
+		{
+			extra.Add(xd_pack.StructToByte(new HordeChallengeShip { wID1 = (ushort)row.nID }));
+			for (int slot = 1; slot <= 6; slot++)
+			{
+				HordeChallengeShipDesc desc = new HordeChallengeShipDesc();
+				for (int i = 0; i + 2 < row.fleets.Length; i += 5)
+				{
+					if (row.fleets[i] == slot)
+					{
+						desc.wShipID1 = (ushort)row.fleets[i + 1];
+						desc.wNum2 = (ushort)row.fleets[i + 2];
+					}
+				}
+				extra.Add(xd_pack.StructToByte(desc));
+			}
+		}
 	}
 
 	/// <summary>

@@ -85,16 +85,20 @@ public class AllianceTests : JobTest
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3HordeBuildable>() == null, 5));
 	}
 
-	//! The donation screen gets the alliance's state from the server (its growth row at the alliance's level) and
-	//! lets the screen take taps again.
+	//! The donation and challenge screens get the alliance's state from the server (the growth row at the alliance's
+	//! level, the challenge table's fleets) and let the screen take taps again.
 	[Fact]
-	public void TheDonationScreenShowsTheAlliancesLevel()
+	public void TheDonationAndChallengeScreensGetTheAlliancesState()
 	{
 		FoundAndBeJoined(EnterAsCharacter("Donor"));
 		Tap("/UIRoot/M3UIGame/alliansButton");
 		TapShown("/UIRoot/M3UIHorde/M3TabHorde/donatedButton");
 		RunUntilShown("/UIRoot/M3UIDonate/hordeItem/DonateIntro/nameLabel  \"Alpha Lv.1\"", 5);
 		WaitForTouch();
+		Tap("/UIRoot/M3UIDonate/M3UIBoard/closeButton");
+		TapShown("/UIRoot/M3UIHorde/M3TabHorde/bossButton");
+		TapShown("/UIRoot/M3HordeChallenge/TeSects/Elite-000");
+		RunUntilShown("/UIRoot/M3UIScoutElite/tabRoot/root/M3Fleet-001/teShipCount  \"(10)\"", 5);
 		AssertNoScriptException();
 	}
 
