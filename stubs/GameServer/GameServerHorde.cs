@@ -710,6 +710,19 @@ public static partial class GameServerWorld
 		case cts_horde_op_t.op.op_store_in:
 		case cts_horde_op_t.op.op_store_out:
 			return HordeStorage(mine, me, req, extra);
+		case cts_horde_op_t.op.op_got_get:
+			if (mine == null)
+				return -72;
+			HordeChallenges(extra);
+			return 0;
+		case cts_horde_op_t.op.op_gather_get:
+			if (mine == null)
+				return -72;
+			// the donation screen's state: no cooldown, and the alliance's own entry (skill 0) at its level; the
+			// stand-in keeps no donated points or alliance skills
+			extra.Add(xd_pack.StructToByte(new HordeGather { byNum4 = 1 }));
+			extra.Add(xd_pack.StructToByte(new HordeSkill { byLevel2 = mine.byLevel }));
+			return 0;
 		case cts_horde_op_t.op.op_build_del:
 			if (mine == null)
 				return -72;
@@ -723,6 +736,32 @@ public static partial class GameServerWorld
 			return 0;
 		}
 		return -1;
+	}
+
+	/// <summary>
+	/// The alliance's challenges (the elite fleets of the challenge table), none fought yet today: each row's fleet,
+	/// its spec in fives (slot, ship, count, ...), as six slots of ship and count.
+	/// </summary>
+	static void HordeChallenges(List<byte[]> extra)
+	{
+		extra.Add(xd_pack.StructToByte(new HordeChallenge { byNumChallenge2 = (byte)mb_horde_sp.horde_challenge_map.Count }));
+		foreach (mb_horde_challenge row in mb_horde_sp.horde_challenge_map.Values)
+		{
+			extra.Add(xd_pack.StructToByte(new HordeChallengeShip { wID1 = (ushort)row.nID }));
+			for (int slot = 1; slot <= 6; slot++)
+			{
+				HordeChallengeShipDesc desc = new HordeChallengeShipDesc();
+				for (int i = 0; i + 2 < row.fleets.Length; i += 5)
+				{
+					if (row.fleets[i] == slot)
+					{
+						desc.wShipID1 = (ushort)row.fleets[i + 1];
+						desc.wNum2 = (ushort)row.fleets[i + 2];
+					}
+				}
+				extra.Add(xd_pack.StructToByte(desc));
+			}
+		}
 	}
 
 	/// <summary>
