@@ -107,7 +107,10 @@ public class GameServerHttp
 	{
 		if (m_ping != null)
 		{
-			m_ping.Close();
+			lock (m_ping)
+			{
+				m_ping.Close();
+			}
 		}
 	}
 
@@ -226,7 +229,14 @@ public class GameServerHttp
 			{
 				IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
 				m_ping.Receive(ref from);
-				m_ping.Send(new byte[] { 0 }, 1, from);
+				lock (m_ping)	// not while Stop closes it
+				{
+					if (m_ping.Client == null)
+					{
+						break;
+					}
+					m_ping.Send(new byte[] { 0 }, 1, from);
+				}
 			}
 			catch (SocketException)
 			{
