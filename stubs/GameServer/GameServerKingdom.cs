@@ -251,7 +251,7 @@ public static partial class GameServerWorld
 			{
 				if (s.Char != null && s.Char.nWorldID == ch.nWorldID)
 				{
-					s.Send(KingWarPush(server, s.Char));
+					s.Send(ActPush(server, s.Char, M3CC_ACTId.k_goto_kingswar));
 				}
 			}
 		}
@@ -261,19 +261,6 @@ public static partial class GameServerWorld
 	static byte KingWarStatus(GameServer server, GameServerChar ch, int id, byte status)
 	{
 		return id == M3CC_ACTId.k_goto_kingswar && status == ActivityItem.k_status_open ? server.Kingdom(ch.nWorldID).WarStatus : status;
-	}
-
-	//! The activity push (stc_char_actpush_rst) of the king's war's status to a character.
-	static byte[] KingWarPush(GameServer server, GameServerChar ch)
-	{
-		stc_char_actpush_rst_t push = new stc_char_actpush_rst_t();
-		push.byCmd1 = (byte)stc.stc_char_actpush_rst;
-		push.byNum2 = 1;
-		Act a = new Act();
-		a.byID1 = (byte)M3CC_ACTId.k_goto_kingswar;
-		a.byStatus2 = KingWarStatus(server, ch, a.byID1, ActivityItem.k_status_open);
-		a.nSort5 = new List<int>(mb.activity_map.Keys).FindAll(id => id < a.byID1).Count;
-		return GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(push), xd_pack.StructToByte(a) });
 	}
 
 	//! The capital on the map: the alliance holding it, its king and the kingdom's flag.

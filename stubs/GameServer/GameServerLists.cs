@@ -66,15 +66,12 @@ public static partial class GameServerWorld
 		}
 		if (mb.activity_map.ContainsKey(M3CC_ACTId.k_goto_signin))
 		{
-			stc_char_actpush_rst_t push = new stc_char_actpush_rst_t();
-			push.byCmd1 = (byte)stc.stc_char_actpush_rst;
-			push.byNum2 = 1;
 			byte[] signin;
 			lock (server.m_lock)
 			{
-				signin = xd_pack.StructToByte(ActOf(server, session.Char, M3CC_ACTId.k_goto_signin));
+				signin = ActPush(server, session.Char, M3CC_ACTId.k_goto_signin);
 			}
-			session.Send(GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(push), signin }));
+			session.Send(signin);
 		}
 	}
 
@@ -105,6 +102,15 @@ public static partial class GameServerWorld
 		a.byData3 = (byte)row.byData;
 		a.nSort5 = ids.IndexOf(id);
 		return a;
+	}
+
+	//! The activity push (stc_char_actpush_rst) of a row of the activity table as the character has it.
+	static byte[] ActPush(GameServer server, GameServerChar ch, int id)
+	{
+		stc_char_actpush_rst_t push = new stc_char_actpush_rst_t();
+		push.byCmd1 = (byte)stc.stc_char_actpush_rst;
+		push.byNum2 = 1;
+		return GameServerSession.Concat(new List<byte[]> { new byte[] { (byte)stc.stc_gms_data }, xd_pack.StructToByte(push), xd_pack.StructToByte(ActOf(server, ch, id)) });
 	}
 
 	//! A character's power: each of its ships at the power the table gives that ship at the character's level.
