@@ -46,7 +46,7 @@ public class GameServerKingdom
 			}
 			offices.Clear();
 			giftsGiven.Clear();
-			foreach (int gift in new[] { KingsGiftSCard.nGiftId1, KingsGiftSCard.nGiftId2, KingsGiftSCard.nGiftId3 })
+			foreach (int gift in GameServerWorld.k_kinggifts)
 			{
 				giftsMax[gift] = 1;
 			}
@@ -284,7 +284,7 @@ public static partial class GameServerWorld
 		d.byFlag16 = k.byFlag;
 	}
 
-	static readonly int[] k_kinggifts = { KingsGiftSCard.nGiftId1, KingsGiftSCard.nGiftId2, KingsGiftSCard.nGiftId3 };
+	internal static readonly int[] k_kinggifts = { KingsGiftSCard.nGiftId1, KingsGiftSCard.nGiftId2, KingsGiftSCard.nGiftId3 };
 
 	static int GiftsGiven(GameServerKingdom k, int nGiftID)
 	{
