@@ -15,7 +15,7 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 
 	/// <summary>
 	/// The collider 2D Toolkit made from the sprite's mesh, if any: here the box collider that the sprite's prefab put
-	/// on its object (there is no mesh). Build makes it again, as it was, when it was taken away.
+	/// on its object (there is no mesh). A tk2dSprite's Build makes it again, as it was, when it was taken away.
 	/// </summary>
 	[HideInInspector] public Collider meshCollider = null;
 
@@ -185,7 +185,7 @@ public abstract class tk2dBaseSprite : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rebuilds the sprite from its settings (here: marks it built, and makes its collider again).
+	/// Rebuilds the sprite from its settings (here: marks it built; a tk2dSprite makes its collider again).
 	/// </summary>
 	public abstract void Build();
 
