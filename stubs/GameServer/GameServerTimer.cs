@@ -57,9 +57,6 @@ public static partial class GameServerWorld
 		{ "cts_combat_start", new KeyValuePair<stc_char_dealte_t.type, Type>(stc_char_dealte_t.type.type_combat, null) },
 	};
 
-	//! The fights that don't march (the client's end of a march passes them by, TeDeal_onTECombatA).
-	static readonly int[] k_nomarch = { (int)cts_combat_start_t.type.type_pve_gamelvl, (int)cts_combat_start_t.type.type_pvp_arena, (int)cts_combat_start_t.type.type_pvp_horde };
-
 	//! The ends that go out after the reply being answered on this thread (a speed-up's).
 	[ThreadStatic]
 	static List<byte[]> s_after;
@@ -100,10 +97,6 @@ public static partial class GameServerWorld
 		if (request is cts_combat_start_t)
 		{
 			t.byCombatType = ((cts_combat_start_t)request).byCombatType2;
-			if (Array.IndexOf(k_nomarch, (int)t.byCombatType) >= 0)
-			{
-				return;
-			}
 		}
 		if (!BuyQueue(ch, request, t.qwTEID))
 		{
