@@ -98,11 +98,7 @@ public static partial class GameServerWorld
 		GameServerSession s = server.m_sessions.Find(l => l.Char == c);
 		if (c == asker)
 		{
-			if (s_after == null)
-			{
-				s_after = new List<byte[]>();
-			}
-			s_after.Add(data);
+			AfterReply(data);
 		}
 		else if (s != null)
 		{

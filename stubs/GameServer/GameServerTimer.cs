@@ -341,12 +341,18 @@ public static partial class GameServerWorld
 		SetField(reply, "nTimeout", left);
 		if (left == 0)
 		{
-			if (s_after == null)
-			{
-				s_after = new List<byte[]>();
-			}
-			s_after.Add(EndTimer(ch, t));
+			AfterReply(EndTimer(ch, t));
 		}
+	}
+
+	//! Keeps a message to go out after the reply being answered on this thread.
+	static void AfterReply(byte[] msg)
+	{
+		if (s_after == null)
+		{
+			s_after = new List<byte[]>();
+		}
+		s_after.Add(msg);
 	}
 
 	/// <summary>
