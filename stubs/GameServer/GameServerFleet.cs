@@ -83,8 +83,9 @@ public static partial class GameServerWorld
 			{
 				continue;
 			}
+			Func<int, long> price = m => gems ? (long)Math.Ceiling(row.priceGem * m) : (long)row.priceGold * m;
 			int n = ch.broken[k];
-			while (n > 0 && (gems ? (long)Math.Ceiling(row.priceGem * n) : (long)row.priceGold * n) > purse)
+			while (n > 0 && price(n) > purse)
 			{
 				--n;
 			}
@@ -92,7 +93,7 @@ public static partial class GameServerWorld
 			{
 				continue;
 			}
-			purse -= gems ? (long)Math.Ceiling(row.priceGem * n) : (long)row.priceGold * n;
+			purse -= price(n);
 			ch.broken[k] -= n;
 			ch.AddShips(k, n);
 			extra.Add(xd_pack.StructToByte(ShipRecord(ch, k)));
