@@ -32,7 +32,7 @@ public static partial class GameServerWorld
 	/// side gets its report (mail type 1 for the attacker, 2 for the defender, each with its own
 	/// result). An attacker who wins may take the city's defence hero captive (Capture).
 	/// </summary>
-	static void CityFight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
+	internal static void CityFight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
 		GameServerChar other = server.m_chars.Find(c => c.qwCharID == req.qwObjID3 && c.nWorldID == ch.nWorldID);
 		if (other != null)

@@ -8,7 +8,7 @@ using Xunit;
 /// city, listed on the city's side (M3UIAssist, from the HUD's tip) and on the sender's (its marches, M3UIDefended),
 /// as the server keeps them; one sent from the city's panel. The jail: the defence hero of a city taken captive when
 /// an attack that asked for captives wins, listed in the captor's jail (the hero screen's third tab) and released
-/// from its row.
+/// from its row; the defence's hero picked in the hero picker (job 12) and taken so.
 /// </summary>
 public class AssistJailTests : JobTest
 {
@@ -137,6 +137,41 @@ public class AssistJailTests : JobTest
 			Assert.Empty(me.jail);
 			Assert.Empty(rival.caught);
 		}
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void ADefenceHeroPickedInThePickerIsTakenCaptive()
+	{
+		GameServerChar me = EnterAsCharacter("Keeper");
+		int hero = mb_explore_sp.explore_hero_app_map.Keys.First();
+		GameServerChar raider = Neighbour(me, "Raider");
+		lock (server.m_lock)
+		{
+			me.heroes.Add(hero);
+			raider.AddShips(1, 50);
+		}
+		LoadAgain();
+
+		// the defence's hero slot opens the picker; its first row, checked (its details seen), is the defence's hero once saved
+		Tap("/UIRoot/M3UIGame/fleetButton");
+		TapShown("/UIRoot/M3UIDefended/M3TabDefend/heroDefend/boxCol");
+		TapShown("/UIRoot/M3UIPickHero/PickHeroRoot/root/M3Pick-000");
+		Tap("/UIRoot/M3UIPickHero/PickHeroRoot/root/M3Pick-000/PickSDev");
+		TapShown("/UIRoot/M3UIPickHero/M3DevSOBuiltin/backButton");
+		TapShown("/UIRoot/M3UIPickHero/okButton");
+		Assert.Equal(hero, M3CC_SHIP_DEFIND.s_DefendHeroID);
+		WaitForTouch();
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnSetDefend");
+		Assert.True(RunUntil(() => me.data.nHeroID100 == hero, 5));
+
+		// the raider's march on the city, asking for captives, ends in its win: the hero is in its jail
+		lock (server.m_lock)
+			GameServerWorld.CityFight(server, raider, new cts_combat_start_t { byCombatType2 = (byte)cts_combat_start_t.type.type_pvp_player, qwObjID3 = me.qwCharID, byCaptive12 = 1 },
+				new Combat[] { GameServerWorld.Fleet(1, 1, 50, 0, 0), null, null, null, null, null, null, null, null, null, null, null });
+		Assert.True(RunUntil(() => HeroSData.s_HeroDevSMap[hero].byStatus2 == M3CC_HERO.k_hero_status_catch, 5));
+		lock (server.m_lock)
+			Assert.Same(raider, Assert.Single(me.caught).captor);
 		AssertNoScriptException();
 	}
 }
