@@ -80,7 +80,6 @@ public class M3InfoBar : M3UI2DFrame
             this.chaIcon.spriteName = "photo_icon_" + (chaIconID - 50);
         }
 
-        this.playerNamed.text = ChaID.szCharName;
         this.MoneyUI.Init();
     }
 
@@ -216,6 +215,7 @@ public class M3InfoBar : M3UI2DFrame
         this.energy.ForceUpdate();
 
         this.playerLevelLabel.text = string.Format("{0}", ChaID.sData.byLevel3);
+        this.playerNamed.text = ChaID.szCharName;
 
         string strVIPDescY = M3MoneyPro.GetVIPDesc();
         this.VIP.text = string.Format(strVIPDescY, ChaID.sData.byVIP12);

@@ -41,7 +41,6 @@ public class M3StatusExp : MonoBehaviour
 		expNum = M3CC_LABEL.FindCall_labelX(StickLeft, "el-exp/expNum");
 		
 		namedLabel = M3CC_LABEL.FindCall_labelX(this.gameObject, "StickNas/chaNamed");
-		namedLabel.text = ChaID.szCharName;
 		
 		GameObject eNE = M3CC_LABEL.FindCall_objX(StickLeft, "el-exp/Slider");
 		exp = eNE.GetComponent<UISlider>();
@@ -51,6 +50,7 @@ public class M3StatusExp : MonoBehaviour
 
 	public void ToBuild()
 	{
+		namedLabel.text = ChaID.szCharName;
 		string amend = mb.GetLangByTag("fightLevel");
 		chaLevel.text = string.Format(amend, ChaID.sData.byLevel3);
 		

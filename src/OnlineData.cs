@@ -195,6 +195,7 @@ public class OnlineData : MonoBehaviour {
             ChaID.szCharName = M3XRename.S_RenameStr;
             M3UI2DParent.DestroyFrame<M3XRename>();
             M3UIPlayer.StatsUpdateSetIcon();
+            M3GameTe.ForceUpdateData_now();
 			M3UIProps.StatsUpdatePropCount();
         }
         else if (rcvBack.byRst2 == 5)

@@ -1,6 +1,7 @@
 using Xunit;
 
-/// <summary>Job 27, profile and settings: the settings screen, from the options; the rename, with the item the shop sells.</summary>
+/// <summary>Job 27, profile and settings: the settings screen, from the options; the rename, with the item the shop sells,
+/// and the new name shown at once.</summary>
 public class SettingsTests : JobTest
 {
 	//! The allies' gift switch is kept for the next load; closed, the settings open again and stay (the close's
@@ -37,6 +38,12 @@ public class SettingsTests : JobTest
 	public void TheRenameItemOfTheShopRenamesTheCharacter()
 	{
 		GameServerChar ch = EnterAsCharacter("Before");
+		// the profile, built under the old name, is kept when it closes
+		const string profileName = "/UIRoot/M3UIPlayer/M3TabProfile/tabRoot/StatusExp/StickNas/chaNamed  ";
+		TapShown("/UIRoot/M3InfoBar/playerGUI");
+		RunUntilShown(profileName + "\"Before\"", 5);
+		TapShown("/UIRoot/M3UIPlayer/M3BoardTab2/closeButton");
+		WaitForTouch();
 		Tap("/UIRoot/M3UIGame/shopButton");
 		RunUntilShown("/UIRoot/M3UIProps/M3BoardTab2/tabCheck2", 5);
 		UnityEngine.Player.Frame();	// the screen starts before it is tapped, as on the phone
@@ -56,6 +63,12 @@ public class SettingsTests : JobTest
 		RunUntilShown("/UIRoot/M3UIConfirm/okButton", 5);
 		Tap("/UIRoot/M3UIConfirm/okButton");
 		Assert.True(RunUntil(() => ChaID.szCharName == "After", 5));
+		// the info bar and the profile show the new name at once
+		Assert.Equal("After", M3GameTe.infoUI.playerNamed.text);
+		TapShown("/UIRoot/M3UIProps/M3BoardTab2/closeButton");
+		WaitForTouch();
+		Tap("/UIRoot/M3InfoBar/playerGUI");
+		RunUntilShown(profileName + "\"After\"", 5);
 		lock (server.m_lock)
 		{
 			Assert.Equal("After", ch.szName);
