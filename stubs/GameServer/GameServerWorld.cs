@@ -171,6 +171,9 @@ public static partial class GameServerWorld
 		case "cts_char_gotxx":
 			Gotxx(ch, (cts_char_gotxx_t)request, reply, extra);
 			break;
+		case "cts_char_fund":
+			Fund(ch, (cts_char_fund_t)request, reply, extra);
+			break;
 		case "cts_char_combatlog":
 			CombatLog(server, ch, (cts_char_combatlog_t)request, reply, extra);
 			break;
