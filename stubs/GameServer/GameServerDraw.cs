@@ -135,14 +135,19 @@ public static partial class GameServerWorld
 		SetField(reply, "byClass", Math.Max(1, app.nStars));
 	}
 
-	//! The heroes held, one Hero record each with its status (GameServerJail.cs); no devices; the heroes its jail holds.
+	//! The heroes held, one Hero record each with its status (GameServerJail.cs); their devices (GameServerHero.cs); the heroes its jail holds.
 	static void HeroGet(GameServerChar ch, object reply, List<byte[]> extra)
 	{
+		List<HeroDev> devs = ch.devs.FindAll(d => ch.heroes.Contains(d.nHeroID1));
 		SetField(reply, "byHeroNum", ch.heroes.Count);
-		SetField(reply, "byDevNum", 0);
+		SetField(reply, "byDevNum", devs.Count);
 		foreach (int id in ch.heroes)
 		{
 			extra.Add(xd_pack.StructToByte(HeroRecord(ch, id)));
+		}
+		foreach (HeroDev d in devs)
+		{
+			extra.Add(xd_pack.StructToByte(d));
 		}
 		List<byte[]> jail = JailRecords(ch);
 		SetField(reply, "byJailNum", jail.Count);

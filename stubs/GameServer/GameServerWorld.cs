@@ -201,6 +201,15 @@ public static partial class GameServerWorld
 		case "cts_char_herokill":
 			HeroKill(server, ch, (cts_char_herokill_t)request, reply);
 			break;
+		case "cts_char_herodev":
+			HeroDevice(ch, (cts_char_herodev_t)request, reply);
+			break;
+		case "cts_char_addskill":
+			AddSkill(ch, (cts_char_addskill_t)request, reply);
+			break;
+		case "cts_char_resetskill":
+			ResetSkill(ch, reply);
+			break;
 		case "cts_char_assist":
 			AssistOp(server, ch, (cts_char_assist_t)request, reply);
 			break;
