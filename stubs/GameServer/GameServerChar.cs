@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: the little a character keeps between its requests.
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// One character of an account in one world: its CharData (sent on every load, changed in place
@@ -142,6 +143,17 @@ public partial class GameServerChar
 		data.nOil16 = nResources;
 		data.nSilicon17 = nResources;
 		data.nUranium18 = nResources;
+	}
+
+	/// <summary>
+	/// What a new character holds when made, beside its stock: the command center at level 1, which the tutorial's
+	/// first steps upgrade and which opens the shipyard, and one hero for its hero step, the hero table's first (nothing
+	/// in the code or the tables names another).
+	/// </summary>
+	public void SetStart()
+	{
+		SetBuild((byte)BUILD_ID.eCommandCenter, 1, 1);
+		heroes.Add(mb_explore_sp.explore_hero_app_map.Keys.First());
 	}
 
 	/// <summary>

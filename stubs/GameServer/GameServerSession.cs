@@ -376,6 +376,7 @@ public class GameServerSession
 			{
 				GameServerChar ch = new GameServerChar(m_server.NewID(), name, m_ticket.szAcct, m_ticket.byWorldID, req.byIcon4);
 				ch.SetStock(m_server.StockGems, m_server.StockResources);
+				ch.SetStart();
 				m_server.m_chars.Add(ch);
 				rst.byRst2 = (sbyte)stc_gms_createchar_rst_t.rst.rst_ok;
 				rst.qwCharID3 = ch.qwCharID;

@@ -47,8 +47,9 @@ public abstract class JobTest : EngineTest
 	}
 
 	//! Into the game as a character the server already keeps in world 1, with a new character's stock (the way a later
-	//! start goes), in seconds.
-	protected GameServerChar EnterAsCharacter(string name)
+	//! start goes), in seconds; made: with what the server's creation gives a character too (SetStart), else no
+	//! building and no hero.
+	protected GameServerChar EnterAsCharacter(string name, bool made = false)
 	{
 		GameServerChar ch = new GameServerChar(server.NewID(), name, GameServer.k_account, 1, 1);
 		ch.SetStock(server.StockGems, server.StockResources);
@@ -56,6 +57,8 @@ public abstract class JobTest : EngineTest
 			server.m_chars.Add(ch);
 		SettingsData.SaveProtocolOpen(1);
 		Assert.True(RunUntil(() => M3UI2DParent.Find<M3UIGlue>() != null, 20));
+		if (made)
+			ch.SetStart();	// once the launcher has read the tables
 		ChaID.szAcctName = GameServer.k_account;
 		ChaID.szPwd = GameServer.k_password;
 		ChaID.sServerId = 1;
