@@ -223,7 +223,7 @@ public static class Scenes
 		UISlider slider = t.GetComponent<UISlider>();
 		if (slider != null && slider.enabled)
 			sb.Append("  bar     ").Append(path).Append("  ").Append(slider.sliderValue.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
-		if (Tappable(t.gameObject))
+		if (Tappable(t.gameObject) && UICamera.Touchable(t.gameObject))
 			sb.Append("  button  ").Append(path).Append('\n');
 		TiledStorgeSlot tile = t.GetComponent<TiledStorgeSlot>();
 		if (tile != null && !tile.CheckOutsideScreen())
@@ -236,7 +236,8 @@ public static class Scenes
 	/// <summary>
 	/// A person's tap on the object at path: an object that takes taps (Tappable) is tapped at its place; another (a tile
 	/// of the world map) is touched on the screen at its point, through the camera of its layer, and what a finger
-	/// meets there takes the tap, else the object itself. Null when tapped, else what stopped it.
+	/// meets there takes the tap, else the object itself. An object that a touch can't reach (its collider off) takes
+	/// none. Null when tapped, else what stopped it.
 	/// </summary>
 	public static string	Tap(string path)
 	{
@@ -244,8 +245,9 @@ public static class Scenes
 		if (go == null)
 			return "no object at " + path;
 		UICamera cam = UICamera.FindCameraForLayer(go.layer);
-		if (Tappable(go) || cam == null || !UICamera.SimulateTouch(cam.cachedCamera.WorldToScreenPoint(go.transform.position)))
-			UICamera.SimulateClick(go);
+		if ((Tappable(go) || cam == null || !UICamera.SimulateTouch(cam.cachedCamera.WorldToScreenPoint(go.transform.position)))
+			&& !UICamera.SimulateClick(go))
+			return "no touch reaches " + path;
 		return null;
 	}
 

@@ -4,8 +4,9 @@ using Xunit;
 /// <summary>The campaign (job 14), a level fought (job 13) and the daily sign-in (job 23) through the start.</summary>
 public class CampaignTests : JobTest
 {
+	//! The campaign opens with the stars won; the second chapter, locked before the first's last stage, takes no tap.
 	[Fact]
-	public void CampaignOpensWithTheStarsWon()
+	public void CampaignOpensWithTheStarsWonAndALockedChapterShut()
 	{
 		GameServerChar ch = EnterAsCharacter("Starred");
 		lock (server.m_lock)
@@ -13,6 +14,8 @@ public class CampaignTests : JobTest
 		Tap("/UIRoot/M3UIGame/storyButton");
 		RunUntilShown("/UIRoot/M3Storyline/closeButton", 5);
 		Assert.Equal(2, StoryData.s_StarMap[10001].byStar2);
+		Assert.NotNull(Scenes.Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-001"));
+		Assert.False(RunUntil(() => M3UI2DParent.Find<M3UIChapter>() != null, 1));
 	}
 
 	//! A new character's first checkpoint, attacked with the fleet that "auto max forces" picks from its ships, played

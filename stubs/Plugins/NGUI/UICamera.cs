@@ -219,15 +219,26 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Whether a touch can reach the object: it is active, and its collider, where it has one, is on
+	/// (a touch meets only the colliders that are on; the game locks a button or a row by turning its
+	/// collider off). An object with no collider, as the plain views leave most, is reached.
+	/// </summary>
+	public static bool Touchable(GameObject go)
+	{
+		Collider col = go != null ? go.GetComponent<Collider>() : null;
+		return NGUITools.GetActive(go) && (col == null || col.enabled);
+	}
+
+	/// <summary>
 	/// Taps the object with the touch at the given screen position: the object is pressed
 	/// (OnPress(true)), selected (OnSelect), released (OnPress(false)) and clicked (OnClick), as NGUI
 	/// does on a tap. OnClick runs the object's UIEventListener.onClick, the UIButton onClick event
-	/// delegates, the UICheckbox toggle and the OnClick methods of its other scripts. An inactive
-	/// object gets nothing, as it can't be touched: false then.
+	/// delegates, the UICheckbox toggle and the OnClick methods of its other scripts. An object that
+	/// a finger can't touch (Touchable) gets nothing: false then.
 	/// </summary>
 	public static bool SimulateClick(GameObject go, Vector2 pos)
 	{
-		if (!NGUITools.GetActive(go))
+		if (!Touchable(go))
 			return false;
 		UICamera uicam = FindCameraForLayer(go.layer);
 		current = uicam;
