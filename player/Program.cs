@@ -6,7 +6,8 @@
 // --data: the folder kept between runs (Application.persistentDataPath), by default "data" beside the build.
 // --server: the server the game asks first (its update service, which names the game server), by default 127.0.0.1:45501
 // as stubs/GameServer. --log: the game's own log on (login.enablelog).
-// Commands, one a line on standard input: show, tap PATH, type PATH TEXT, wait SECONDS, quit (also at the end).
+// Commands, one a line on standard input: show, tap PATH, drag PATH VALUE (a slider, 0 to 1), type PATH TEXT,
+// wait SECONDS, quit (also at the end).
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -120,6 +121,20 @@ public static class Program
 					Console.WriteLine(failed);
 				break;
 			}
+			case "drag":
+			{
+				int end = rest.IndexOf(' ');
+				float value;
+				if (end < 0 || !float.TryParse(rest.Substring(end + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+					Console.WriteLine("drag PATH VALUE");
+				else
+				{
+					string failed = Scenes.Drag(rest.Substring(0, end), value);
+					if (failed != null)
+						Console.WriteLine(failed);
+				}
+				break;
+			}
 			case "type":
 			{
 				int end = rest.IndexOf(' ');
@@ -144,7 +159,7 @@ public static class Program
 				Application.Quit();
 				break;
 			default:
-				Console.WriteLine("commands: show, tap PATH, type PATH TEXT, wait SECONDS, quit");
+				Console.WriteLine("commands: show, tap PATH, drag PATH VALUE, type PATH TEXT, wait SECONDS, quit");
 				break;
 		}
 	}

@@ -251,6 +251,18 @@ public static class Scenes
 		return null;
 	}
 
+	/// <summary>
+	/// A person's drag of the slider at path to that value (0 to 1, as show gives a bar's). Null when dragged, else what
+	/// stopped it.
+	/// </summary>
+	public static string	Drag(string path, float value)
+	{
+		GameObject go = GameObject.Find(path);
+		if (go == null)
+			return "no object at " + path;
+		return UICamera.SimulateDrag(go, value) ? null : "no slider a touch reaches at " + path;
+	}
+
 	//! A tap acts on the object when a script of it has OnClick (UIButton, UICheckbox, the game's items), or when its
 	//! UIEventListener has an onClick.
 	static bool	Tappable(GameObject go)

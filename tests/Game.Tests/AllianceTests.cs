@@ -183,7 +183,7 @@ public class AllianceTests : JobTest
 	{
 		string row = "/UIRoot/M3HordeStorage/" + tab + "/root/Scroll-00" + i;
 		RunUntilShown(row + "/" + button, 5);
-		GameObject.Find(row + "/SliderValue/todayValue").GetComponent<UISlider>().value = share;
+		Assert.Null(Scenes.Drag(row + "/SliderValue/todayValue", share));
 		Tap(row + "/" + button);
 	}
 

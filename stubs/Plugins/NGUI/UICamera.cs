@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICamera: the event system of the UI. There is no pointer or keyboard here,
-// so a tap or typing reaches the game through SimulateClick and SimulateInput, which send the same
-// event messages (OnPress, OnSelect, OnClick, OnInput, OnSubmit) that NGUI sends on a real touch.
+// so a tap, a slider's drag or typing reaches the game through SimulateClick, SimulateDrag and
+// SimulateInput, which send the same event messages (OnPress, OnSelect, OnClick, OnInput, OnSubmit)
+// and slider changes that NGUI sends on a real touch.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -272,6 +273,24 @@ public class UICamera : MonoBehaviour
 		touch.touchBegan = false;
 		touch.pressed = null;
 		currentTouch = null;
+		current = null;
+		return true;
+	}
+
+	/// <summary>
+	/// Drags the UISlider on the object to the value (0 to 1), as a finger slides its thumb along it: the
+	/// slider takes the value and reports the change. False when a touch can't reach the object
+	/// (Touchable) or it has no enabled UISlider (nothing happens then).
+	/// </summary>
+	public static bool SimulateDrag(GameObject go, float value)
+	{
+		UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+		if (!Touchable(go) || slider == null || !slider.enabled)
+			return false;
+		UICamera uicam = FindCameraForLayer(go.layer);
+		current = uicam;
+		currentCamera = uicam != null ? uicam.cachedCamera : Camera.main;
+		slider.sliderValue = value;
 		current = null;
 		return true;
 	}
