@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICamera: the event system of the UI. There is no pointer or keyboard here,
-// so a tap or typing reaches the game through SimulateClick and SimulateInput, which send the same
-// event messages (OnPress, OnSelect, OnClick, OnInput, OnSubmit) that NGUI sends on a real touch.
+// so a tap, a slider's drag or typing reaches the game through SimulateClick, SimulateDrag and
+// SimulateInput, which send the same event messages (OnPress, OnSelect, OnClick, OnInput, OnSubmit)
+// and slider changes that NGUI sends on a real touch.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -219,15 +220,26 @@ public class UICamera : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Whether a touch can reach the object: it is active, and its collider, where it has one, is on
+	/// (a touch meets only the colliders that are on; the game locks a button or a row by turning its
+	/// collider off). An object with no collider, as the plain views leave most, is reached.
+	/// </summary>
+	public static bool Touchable(GameObject go)
+	{
+		Collider col = go != null ? go.GetComponent<Collider>() : null;
+		return NGUITools.GetActive(go) && (col == null || col.enabled);
+	}
+
+	/// <summary>
 	/// Taps the object with the touch at the given screen position: the object is pressed
 	/// (OnPress(true)), selected (OnSelect), released (OnPress(false)) and clicked (OnClick), as NGUI
 	/// does on a tap. OnClick runs the object's UIEventListener.onClick, the UIButton onClick event
-	/// delegates, the UICheckbox toggle and the OnClick methods of its other scripts. An inactive
-	/// object gets nothing, as it can't be touched: false then.
+	/// delegates, the UICheckbox toggle and the OnClick methods of its other scripts. An object that
+	/// a finger can't touch (Touchable) gets nothing: false then.
 	/// </summary>
 	public static bool SimulateClick(GameObject go, Vector2 pos)
 	{
-		if (!NGUITools.GetActive(go))
+		if (!Touchable(go))
 			return false;
 		UICamera uicam = FindCameraForLayer(go.layer);
 		current = uicam;
@@ -261,6 +273,24 @@ public class UICamera : MonoBehaviour
 		touch.touchBegan = false;
 		touch.pressed = null;
 		currentTouch = null;
+		current = null;
+		return true;
+	}
+
+	/// <summary>
+	/// Drags the UISlider on the object to the value (0 to 1), as a finger slides its thumb along it: the
+	/// slider takes the value and reports the change. False when a touch can't reach the object
+	/// (Touchable) or it has no enabled UISlider (nothing happens then).
+	/// </summary>
+	public static bool SimulateDrag(GameObject go, float value)
+	{
+		UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+		if (!Touchable(go) || slider == null || !slider.enabled)
+			return false;
+		UICamera uicam = FindCameraForLayer(go.layer);
+		current = uicam;
+		currentCamera = uicam != null ? uicam.cachedCamera : Camera.main;
+		slider.sliderValue = value;
 		current = null;
 		return true;
 	}
