@@ -4,6 +4,7 @@
 // (cts_char_cancelte).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 /// <summary>
@@ -35,9 +36,10 @@ public partial class GameServerChar
 /// with success starts a timer: its length is what the game's tables give for it (the build, tech,
 /// ship_made, item, ship_lvlup and mech_made rows, faster by the VIP row's percent where the client
 /// counts one), else GameServer.TimerSeconds; its price in resources (the same rows) is taken off
-/// as the client takes it off its own; a queue bought with gems (byGem) costs the cmndef row's
-/// gems. When it ends (EndTimers, run by GameServer every k_tickms), its effect is kept and the
-/// character's link gets stc_char_dealte. A load carries the running ones as their records.
+/// as the client takes it off its own, and an order that the character can't pay is refused
+/// (rst_res) with nothing taken; a queue bought with gems (byGem) costs the cmndef row's gems. When
+/// it ends (EndTimers, run by GameServer every k_tickms), its effect is kept and the character's
+/// link gets stc_char_dealte. A load carries the running ones as their records.
 /// </summary>
 public static partial class GameServerWorld
 {
@@ -98,15 +100,15 @@ public static partial class GameServerWorld
 		{
 			t.byCombatType = ((cts_combat_start_t)request).byCombatType2;
 		}
-		if (!BuyQueue(ch, request, t.qwTEID))
-		{
-			SetRst(reply, "rst_gem");
-			return;
-		}
 		object row;
 		int num;
 		int secs = TimerLength(server, ch, request, out row, out num);
-		PayResources(ch, row, num);
+		string refused = Pay(ch, request, row, num, t.qwTEID);
+		if (refused != null)
+		{
+			SetRst(reply, refused);
+			return;
+		}
 		if (request is cts_char_addbuild_t)
 		{
 			// a new building stands at the level below the one asked for while it is built
@@ -202,68 +204,65 @@ public static partial class GameServerWorld
 		return (int)((double)secs / (1.0 + (double)pct * 0.01));
 	}
 
-	//! Takes a table row's price (its columns priceMetal, priceOil, priceSilicon, priceU..,
-	//! priceGold), num times, off the character's resources, none below 0, as the client takes it
-	//! off its own (M3GameTe.SafeDeduct_mine); and the ships or items of its pairs of ID and count
-	//! (priceItem), as the client takes them (M3GameTe.Deduct_Refit).
-	static void PayResources(GameServerChar ch, object row, int num)
+	//! Pays an order: its table row's price (its columns priceMetal, priceOil, priceSilicon,
+	//! priceU.., priceGold, num times, and the ships or items of its pairs of ID and count,
+	//! priceItem), and for a queue bought with gems (byGem 1) the cmndef row's gems (118, 139), each
+	//! taken as the client takes it off its own (M3GameTe.SafeDeduct_mine, Deduct_Refit,
+	//! Deduct_buyxx); the character keeps the timer as the one in the bought queue. Gives the
+	//! reply's result when any of it is short (rst_gem, rst_res), with nothing taken; else null.
+	static string Pay(GameServerChar ch, object request, object row, int num, ulong qwTEID)
 	{
-		if (row == null)
+		bool build = request is cts_char_addbuild_t && ((cts_char_addbuild_t)request).byGem5 == 1;
+		bool item = request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1;
+		uint gems = build ? (uint)xd_gameware.GetCmndef(118, 50f) : item ? (uint)xd_gameware.GetCmndef((int)en_id_def.id_item_made_gem, 50f) : 0;
+		if (ch.data.nGem13 < gems)
 		{
-			return;
+			return "rst_gem";
 		}
 		string[] prices = { "priceMetal", "priceOil", "priceSilicon", "priceU", "priceGold" };
 		long[] have = Resources(ch);
-		foreach (FieldInfo f in row.GetType().GetFields())
+		Dictionary<int, int> things = new Dictionary<int, int>();	// ship or item ID: how many it takes
+		foreach (FieldInfo f in row == null ? new FieldInfo[0] : row.GetType().GetFields())
 		{
 			int i = Array.FindIndex(prices, p => f.Name.StartsWith(p));
 			if (i >= 0 && f.FieldType == typeof(int))
 			{
-				have[i] = Math.Max(0L, have[i] - (long)(int)f.GetValue(row) * num);
+				have[i] -= (long)(int)f.GetValue(row) * num;
 			}
 			int[] pairs = f.Name == "priceItem" ? (int[])f.GetValue(row) : new int[0];
 			for (int j = 0; j + 1 < pairs.Length; j += 2)
 			{
-				int owned;
-				if (mb.ship_app_map.ContainsKey(pairs[j]) && ch.ships.TryGetValue((ushort)pairs[j], out owned))
-				{
-					ch.ships[(ushort)pairs[j]] = Math.Max(0, owned - pairs[j + 1] * num);
-				}
-				else if (!mb.ship_app_map.ContainsKey(pairs[j]))
-				{
-					ch.AddItems(pairs[j], -Math.Min(ch.ItemCount(pairs[j]), pairs[j + 1] * num));
-				}
+				int n;
+				things.TryGetValue(pairs[j], out n);
+				things[pairs[j]] = n + pairs[j + 1] * num;
 			}
 		}
-		SetResources(ch, have);
-	}
-
-	//! A building's upgrade or an item's making in a queue bought with gems (byGem 1): the
-	//! cmndef row's gems (118, 139, as the client takes them off), and the character keeps the
-	//! timer as the one in that queue. False when the gems are short.
-	static bool BuyQueue(GameServerChar ch, object request, ulong qwTEID)
-	{
-		bool build = request is cts_char_addbuild_t && ((cts_char_addbuild_t)request).byGem5 == 1;
-		bool item = request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1;
-		if (!build && !item)
+		if (Array.Exists(have, x => x < 0) || things.Any(x => (mb.ship_app_map.ContainsKey(x.Key) ? ch.ships.GetValueOrDefault((ushort)x.Key) : ch.ItemCount(x.Key)) < x.Value))
 		{
-			return true;
+			return "rst_res";
 		}
-		uint gems = build ? (uint)xd_gameware.GetCmndef(118, 50f) : (uint)xd_gameware.GetCmndef((int)en_id_def.id_item_made_gem, 50f);
-		if (ch.data.nGem13 < gems)
+		SetResources(ch, have);
+		foreach (KeyValuePair<int, int> x in things)
 		{
-			return false;
+			if (mb.ship_app_map.ContainsKey(x.Key))
+			{
+				ch.AddShips((ushort)x.Key, -x.Value);
+			}
+			else
+			{
+				ch.AddItems(x.Key, -x.Value);
+			}
 		}
 		ch.data.nGem13 -= gems;
 		if (build)
 		{
 			ch.data.qwBuildTEID122 = qwTEID;
 		}
-		else
+		if (item)
 		{
 			ch.data.qwItemTEID128 = qwTEID;
 		}
-		return true;
+		return null;
 	}
 
 	//! The queue bought with gems is free again once its timer is gone.

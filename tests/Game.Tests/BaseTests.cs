@@ -61,4 +61,31 @@ public class BaseTests : JobTest
 		}
 		AssertNoScriptException();
 	}
+
+	//! A building that the character can't pay (the research center's row asks for gold) is refused with the reply's
+	//! "resource limit", and nothing is taken.
+	[Fact]
+	public void ABuildingThatCantBePaidIsRefused()
+	{
+		GameServerChar ch = EnterAsCharacter("Pauper");
+		lock (server.m_lock)
+		{
+			ch.SetBuild(7, 1, 1);
+			ch.data.nGold14 = 0;
+		}
+		LoadAgain();
+		TapBuildingTool("yanjiuyuan", 2);
+		RunUntilShown("/UIRoot/M3BaseUpgrade/opCreate", 5);
+		Tap("/UIRoot/M3BaseUpgrade/opCreate");
+		RunUntilShown("/M3UIAck/ackGo/StickerMid/Label  \"resource limit\"", 5);
+		lock (server.m_lock)
+		{
+			Assert.Empty(ch.timers);
+			Assert.DoesNotContain(ch.builds, b => b.byBuildID1 == 8);
+			Assert.Equal(server.StockResources, ch.data.nMetal15);
+			Assert.Equal(0u, ch.data.nGold14);
+		}
+		Assert.Equal(server.StockResources, ChaID.sData.nMetal15);
+		AssertNoScriptException();
+	}
 }
