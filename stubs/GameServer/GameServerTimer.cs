@@ -21,6 +21,8 @@ public class GameServerTimer
 	public object request;
 	public Type record;		//!< the record a load carries it in (TEBuild, TETech, ...), null for none
 	public Action onEnd;	//!< what else its end brings about (a march's fight), under m_lock
+	public bool bWaiting;	//!< waits behind the order its maker runs (its nEnd uint.MaxValue until it starts)
+	public int nSecs;		//!< how long it lasts once it starts
 }
 
 /// <summary>
@@ -37,9 +39,11 @@ public partial class GameServerChar
 /// ship_made, item, ship_lvlup and mech_made rows, faster by the VIP row's percent where the client
 /// counts one), else GameServer.TimerSeconds; its price in resources (the same rows) is taken off
 /// as the client takes it off its own, and an order that the character can't pay is refused
-/// (rst_res) with nothing taken; a queue bought with gems (byGem) costs the cmndef row's gems. When
-/// it ends (EndTimers, run by GameServer every k_tickms), its effect is kept and the character's
-/// link gets stc_char_dealte. A load carries the running ones as their records.
+/// (rst_res) with nothing taken; a queue bought with gems (byGem) costs the cmndef row's gems. Each
+/// maker (Maker) runs one order at a time; up to the VIP row's nWaitForTE more wait behind it
+/// (rst_ok_wait) and start in turn, past that an order is refused (rst_wait). When a timer ends
+/// (EndTimers, run by GameServer every k_tickms), its effect is kept and the character's link gets
+/// stc_char_dealte. A load carries the running and the waiting ones as their records.
 /// </summary>
 public static partial class GameServerWorld
 {
@@ -82,7 +86,6 @@ public static partial class GameServerWorld
 				SetRst(reply, "rst_te");
 				return;
 			}
-			ch.timers.Remove(gone);
 			FreeQueue(ch, gone);
 			return;
 		}
@@ -100,9 +103,16 @@ public static partial class GameServerWorld
 		{
 			t.byCombatType = ((cts_combat_start_t)request).byCombatType2;
 		}
+		string maker = Maker(request);
+		int ahead = maker == null ? 0 : ch.timers.FindAll(x => Maker(x.request) == maker).Count;
+		if (ahead > Vip(ch).nWaitForTE)
+		{
+			SetRst(reply, "rst_wait");
+			return;
+		}
 		object row;
 		int num;
-		int secs = TimerLength(server, ch, request, out row, out num);
+		t.nSecs = TimerLength(server, ch, request, out row, out num);
 		string refused = Pay(ch, request, row, num, t.qwTEID);
 		if (refused != null)
 		{
@@ -118,20 +128,40 @@ public static partial class GameServerWorld
 				ch.SetBuild(r.byBuildID2, r.byPos3, (byte)Math.Max(0, r.byLevel4 - 1));
 			}
 		}
-		t.nEnd = GameServer.Now() + (uint)secs;
+		t.bWaiting = ahead > 0;
+		t.nEnd = t.bWaiting ? uint.MaxValue : GameServer.Now() + (uint)t.nSecs;
 		ch.timers.Add(t);
-		SetField(reply, "nTimeout", secs);
+		if (t.bWaiting)
+		{
+			SetRst(reply, "rst_ok_wait");
+		}
+		SetField(reply, "nTimeout", t.nSecs);
+	}
+
+	//! The maker an order is made in, one order at a time (Timers): its kind, and a shipyard's site
+	//! for ships; null for one that runs at once (a building, a march, an item in the queue bought
+	//! with gems).
+	static string Maker(object request)
+	{
+		if (request is cts_char_addbuild_t || request is cts_combat_start_t || (request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1))
+		{
+			return null;
+		}
+		return request is cts_char_madeship_t ? "cts_char_madeship" + ((cts_char_madeship_t)request).byPos2 : request.GetType().Name;
+	}
+
+	//! The character's row of the vip table (an empty one for a level it lacks).
+	static mb_vip Vip(GameServerChar ch)
+	{
+		mb_vip vip;
+		return mb.vip_map.TryGetValue(ch.data.byVIP12, out vip) ? vip : new mb_vip();
 	}
 
 	//! The seconds a timer lasts, as the game's tables give it (row: the table's row, num: how
 	//! many it makes), else the server's TimerSeconds.
 	static int TimerLength(GameServer server, GameServerChar ch, object request, out object row, out int num)
 	{
-		mb_vip vip;
-		if (!mb.vip_map.TryGetValue(ch.data.byVIP12, out vip))
-		{
-			vip = new mb_vip();
-		}
+		mb_vip vip = Vip(ch);
 		Dictionary<string, FieldInfo> asked = Stems(request.GetType());
 		num = 1;
 		row = null;
@@ -265,9 +295,11 @@ public static partial class GameServerWorld
 		return null;
 	}
 
-	//! The queue bought with gems is free again once its timer is gone.
+	//! A timer gone (ended or taken back): the queue bought with gems is free again, and the next
+	//! order waiting in its maker starts.
 	static void FreeQueue(GameServerChar ch, GameServerTimer t)
 	{
+		ch.timers.Remove(t);
 		if (ch.data.qwBuildTEID122 == t.qwTEID)
 		{
 			ch.data.qwBuildTEID122 = 0;
@@ -275,6 +307,13 @@ public static partial class GameServerWorld
 		if (ch.data.qwItemTEID128 == t.qwTEID)
 		{
 			ch.data.qwItemTEID128 = 0;
+		}
+		string maker = Maker(t.request);
+		GameServerTimer next = t.bWaiting || maker == null ? null : ch.timers.Find(x => x.bWaiting && Maker(x.request) == maker);
+		if (next != null)
+		{
+			next.bWaiting = false;
+			next.nEnd = GameServer.Now() + (uint)next.nSecs;
 		}
 	}
 
@@ -472,7 +511,6 @@ public static partial class GameServerWorld
 	//! Ends a timer (under m_lock): what it was for comes about; gives its stc_char_dealte message.
 	static byte[] EndTimer(GameServerChar ch, GameServerTimer t)
 	{
-		ch.timers.Remove(t);
 		FreeQueue(ch, t);
 		if (t.onEnd != null)
 		{
@@ -535,7 +573,11 @@ public static partial class GameServerWorld
 				}
 				else if (stem == "nTimeout")
 				{
-					f.SetValue(rec, Math.Max(0, (int)t.nEnd - (int)now));
+					f.SetValue(rec, t.bWaiting ? t.nSecs : Math.Max(0, (int)t.nEnd - (int)now));
+				}
+				else if (stem == "byTEType")
+				{
+					f.SetValue(rec, (byte)(t.bWaiting ? 1 : 0));
 				}
 				else if (from.TryGetValue(stem, out r) && Copyable(r.FieldType, f.FieldType))
 				{

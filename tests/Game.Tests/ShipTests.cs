@@ -65,4 +65,51 @@ public class ShipTests : JobTest
 		}
 		AssertNoScriptException();
 	}
+
+	//! At VIP 0 a shipyard makes one order, and the VIP row's one more waits behind it: a second order waits, a third
+	//! is refused as the queue is full; the waiting one starts when the first ends, and ends after it.
+	[Fact]
+	public void ASecondShipOrderWaitsAndAThirdIsRefused()
+	{
+		GameServerChar ch = EnterAsCharacter("Shipwright");
+		lock (server.m_lock)
+		{
+			ch.SetBuild(7, 1, 1);
+			ch.SetBuild(6, 1, 1);	// the shipyard
+		}
+		LoadAgain();
+		TapBuildingTool("shipyard-1", 3);
+		for (int i = 0; i < 3; ++i)
+		{
+			TapShown("/UIRoot/M3UIShipFactory/M3BoardTab3/tabCheck2");
+			TapShown("/UIRoot/M3UIShipFactory/M3TabShipList/TeSV/root/Scroll-000/TeCol");
+			TapShown("/UIRoot/M3UIShipFactory/M3ShipBuiltin/madeButton");
+			RunUntilShown(i < 2 ? "Te-00" + i + "/opCancel" : "\"produce deque is full\"", 5);
+		}
+		TapShown("/UIRoot/M3UIShipFactory/M3BoardTab3/tabCheck3");
+		RunUntilShown("Te-001/shipCountdown  \"waiting\"", 5);
+		GameServerTimer first, second;
+		lock (server.m_lock)
+		{
+			Assert.Equal(2, ch.timers.Count);
+			first = ch.timers[0];
+			second = ch.timers[1];
+			Assert.True(second.bWaiting);
+			first.nEnd = GameServer.Now();
+		}
+		TEMadeShip started;
+		Assert.True(RunUntil(() => ShipData.s_ShipTeMap.Count == 1 && ShipData.s_ShipTeMap.TryGetValue(second.qwTEID, out started) && started.byTEType6 == 0, 5));
+		lock (server.m_lock)
+		{
+			Assert.False(second.bWaiting);
+			Assert.InRange((int)(second.nEnd - GameServer.Now()), second.nSecs - 1, second.nSecs);
+			second.nEnd = GameServer.Now();
+		}
+		Assert.True(RunUntil(() => ShipData.s_ShipTeMap.Count == 0, 5));
+		lock (server.m_lock)
+		{
+			Assert.Equal(ShipData.GetShipCount(1), ch.ships[1]);
+		}
+		AssertNoScriptException();
+	}
 }
