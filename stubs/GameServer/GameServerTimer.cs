@@ -511,6 +511,7 @@ public static partial class GameServerWorld
 	//! Ends a timer (under m_lock): what it was for comes about; gives its stc_char_dealte message.
 	static byte[] EndTimer(GameServerChar ch, GameServerTimer t)
 	{
+		Grow(ch);	// what the mines made until the end changes their rates
 		FreeQueue(ch, t);
 		if (t.onEnd != null)
 		{

@@ -41,6 +41,10 @@ public static partial class GameServerWorld
 		object request = ReadBoxed(reqtype, req, 0);
 		int tail = SizeOf(reqtype);		// where the request's own trailing bytes start
 		string name = reqtype.Name.Substring(0, reqtype.Name.Length - 2);
+		lock (server.m_lock)
+		{
+			Grow(ch);	// what the mines made since the last count, before a reply reads or takes it
+		}
 
 		if (name == "cts_char_load")
 		{
