@@ -4,6 +4,7 @@
 // (cts_char_cancelte).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 /// <summary>
@@ -20,6 +21,8 @@ public class GameServerTimer
 	public object request;
 	public Type record;		//!< the record a load carries it in (TEBuild, TETech, ...), null for none
 	public Action onEnd;	//!< what else its end brings about (a march's fight), under m_lock
+	public bool bWaiting;	//!< waits behind the order its maker runs (its nEnd uint.MaxValue until it starts)
+	public int nSecs;		//!< how long it lasts once it starts
 }
 
 /// <summary>
@@ -35,9 +38,12 @@ public partial class GameServerChar
 /// with success starts a timer: its length is what the game's tables give for it (the build, tech,
 /// ship_made, item, ship_lvlup and mech_made rows, faster by the VIP row's percent where the client
 /// counts one), else GameServer.TimerSeconds; its price in resources (the same rows) is taken off
-/// as the client takes it off its own; a queue bought with gems (byGem) costs the cmndef row's
-/// gems. When it ends (EndTimers, run by GameServer every k_tickms), its effect is kept and the
-/// character's link gets stc_char_dealte. A load carries the running ones as their records.
+/// as the client takes it off its own, and an order that the character can't pay is refused
+/// (rst_res) with nothing taken; a queue bought with gems (byGem) costs the cmndef row's gems. Each
+/// maker (Maker) runs one order at a time; up to the VIP row's nWaitForTE more wait behind it
+/// (rst_ok_wait) and start in turn, past that an order is refused (rst_wait). When a timer ends
+/// (EndTimers, run by GameServer every k_tickms), its effect is kept and the character's link gets
+/// stc_char_dealte. A load carries the running and the waiting ones as their records.
 /// </summary>
 public static partial class GameServerWorld
 {
@@ -80,7 +86,6 @@ public static partial class GameServerWorld
 				SetRst(reply, "rst_te");
 				return;
 			}
-			ch.timers.Remove(gone);
 			FreeQueue(ch, gone);
 			return;
 		}
@@ -98,15 +103,22 @@ public static partial class GameServerWorld
 		{
 			t.byCombatType = ((cts_combat_start_t)request).byCombatType2;
 		}
-		if (!BuyQueue(ch, request, t.qwTEID))
+		string maker = Maker(request);
+		int ahead = maker == null ? 0 : ch.timers.FindAll(x => Maker(x.request) == maker).Count;
+		if (ahead > Vip(ch).nWaitForTE)
 		{
-			SetRst(reply, "rst_gem");
+			SetRst(reply, "rst_wait");
 			return;
 		}
 		object row;
 		int num;
-		int secs = TimerLength(server, ch, request, out row, out num);
-		PayResources(ch, row, num);
+		t.nSecs = TimerLength(server, ch, request, out row, out num);
+		string refused = Pay(ch, request, row, num, t.qwTEID);
+		if (refused != null)
+		{
+			SetRst(reply, refused);
+			return;
+		}
 		if (request is cts_char_addbuild_t)
 		{
 			// a new building stands at the level below the one asked for while it is built
@@ -116,20 +128,40 @@ public static partial class GameServerWorld
 				ch.SetBuild(r.byBuildID2, r.byPos3, (byte)Math.Max(0, r.byLevel4 - 1));
 			}
 		}
-		t.nEnd = GameServer.Now() + (uint)secs;
+		t.bWaiting = ahead > 0;
+		t.nEnd = t.bWaiting ? uint.MaxValue : GameServer.Now() + (uint)t.nSecs;
 		ch.timers.Add(t);
-		SetField(reply, "nTimeout", secs);
+		if (t.bWaiting)
+		{
+			SetRst(reply, "rst_ok_wait");
+		}
+		SetField(reply, "nTimeout", t.nSecs);
+	}
+
+	//! The maker an order is made in, one order at a time (Timers): its kind, and a shipyard's site
+	//! for ships; null for one that runs at once (a building, a march, an item in the queue bought
+	//! with gems).
+	static string Maker(object request)
+	{
+		if (request is cts_char_addbuild_t || request is cts_combat_start_t || (request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1))
+		{
+			return null;
+		}
+		return request is cts_char_madeship_t ? "cts_char_madeship" + ((cts_char_madeship_t)request).byPos2 : request.GetType().Name;
+	}
+
+	//! The character's row of the vip table (an empty one for a level it lacks).
+	static mb_vip Vip(GameServerChar ch)
+	{
+		mb_vip vip;
+		return mb.vip_map.TryGetValue(ch.data.byVIP12, out vip) ? vip : new mb_vip();
 	}
 
 	//! The seconds a timer lasts, as the game's tables give it (row: the table's row, num: how
 	//! many it makes), else the server's TimerSeconds.
 	static int TimerLength(GameServer server, GameServerChar ch, object request, out object row, out int num)
 	{
-		mb_vip vip;
-		if (!mb.vip_map.TryGetValue(ch.data.byVIP12, out vip))
-		{
-			vip = new mb_vip();
-		}
+		mb_vip vip = Vip(ch);
 		Dictionary<string, FieldInfo> asked = Stems(request.GetType());
 		num = 1;
 		row = null;
@@ -202,73 +234,72 @@ public static partial class GameServerWorld
 		return (int)((double)secs / (1.0 + (double)pct * 0.01));
 	}
 
-	//! Takes a table row's price (its columns priceMetal, priceOil, priceSilicon, priceU..,
-	//! priceGold), num times, off the character's resources, none below 0, as the client takes it
-	//! off its own (M3GameTe.SafeDeduct_mine); and the ships or items of its pairs of ID and count
-	//! (priceItem), as the client takes them (M3GameTe.Deduct_Refit).
-	static void PayResources(GameServerChar ch, object row, int num)
+	//! Pays an order: its table row's price (its columns priceMetal, priceOil, priceSilicon,
+	//! priceU.., priceGold, num times, and the ships or items of its pairs of ID and count,
+	//! priceItem), and for a queue bought with gems (byGem 1) the cmndef row's gems (118, 139), each
+	//! taken as the client takes it off its own (M3GameTe.SafeDeduct_mine, Deduct_Refit,
+	//! Deduct_buyxx); the character keeps the timer as the one in the bought queue. Gives the
+	//! reply's result when any of it is short (rst_gem, rst_res), with nothing taken; else null.
+	static string Pay(GameServerChar ch, object request, object row, int num, ulong qwTEID)
 	{
-		if (row == null)
+		bool build = request is cts_char_addbuild_t && ((cts_char_addbuild_t)request).byGem5 == 1;
+		bool item = request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1;
+		uint gems = build ? (uint)xd_gameware.GetCmndef(118, 50f) : item ? (uint)xd_gameware.GetCmndef((int)en_id_def.id_item_made_gem, 50f) : 0;
+		if (ch.data.nGem13 < gems)
 		{
-			return;
+			return "rst_gem";
 		}
 		string[] prices = { "priceMetal", "priceOil", "priceSilicon", "priceU", "priceGold" };
 		long[] have = Resources(ch);
-		foreach (FieldInfo f in row.GetType().GetFields())
+		Dictionary<int, int> things = new Dictionary<int, int>();	// ship or item ID: how many it takes
+		foreach (FieldInfo f in row == null ? new FieldInfo[0] : row.GetType().GetFields())
 		{
 			int i = Array.FindIndex(prices, p => f.Name.StartsWith(p));
 			if (i >= 0 && f.FieldType == typeof(int))
 			{
-				have[i] = Math.Max(0L, have[i] - (long)(int)f.GetValue(row) * num);
+				have[i] -= (long)(int)f.GetValue(row) * num;
 			}
 			int[] pairs = f.Name == "priceItem" ? (int[])f.GetValue(row) : new int[0];
 			for (int j = 0; j + 1 < pairs.Length; j += 2)
 			{
-				int owned;
-				if (mb.ship_app_map.ContainsKey(pairs[j]) && ch.ships.TryGetValue((ushort)pairs[j], out owned))
-				{
-					ch.ships[(ushort)pairs[j]] = Math.Max(0, owned - pairs[j + 1] * num);
-				}
-				else if (!mb.ship_app_map.ContainsKey(pairs[j]))
-				{
-					ch.AddItems(pairs[j], -Math.Min(ch.ItemCount(pairs[j]), pairs[j + 1] * num));
-				}
+				int n;
+				things.TryGetValue(pairs[j], out n);
+				things[pairs[j]] = n + pairs[j + 1] * num;
 			}
 		}
-		SetResources(ch, have);
-	}
-
-	//! A building's upgrade or an item's making in a queue bought with gems (byGem 1): the
-	//! cmndef row's gems (118, 139, as the client takes them off), and the character keeps the
-	//! timer as the one in that queue. False when the gems are short.
-	static bool BuyQueue(GameServerChar ch, object request, ulong qwTEID)
-	{
-		bool build = request is cts_char_addbuild_t && ((cts_char_addbuild_t)request).byGem5 == 1;
-		bool item = request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1;
-		if (!build && !item)
+		if (Array.Exists(have, x => x < 0) || things.Any(x => (mb.ship_app_map.ContainsKey(x.Key) ? ch.ships.GetValueOrDefault((ushort)x.Key) : ch.ItemCount(x.Key)) < x.Value))
 		{
-			return true;
+			return "rst_res";
 		}
-		uint gems = build ? (uint)xd_gameware.GetCmndef(118, 50f) : (uint)xd_gameware.GetCmndef((int)en_id_def.id_item_made_gem, 50f);
-		if (ch.data.nGem13 < gems)
+		SetResources(ch, have);
+		foreach (KeyValuePair<int, int> x in things)
 		{
-			return false;
+			if (mb.ship_app_map.ContainsKey(x.Key))
+			{
+				ch.AddShips((ushort)x.Key, -x.Value);
+			}
+			else
+			{
+				ch.AddItems(x.Key, -x.Value);
+			}
 		}
 		ch.data.nGem13 -= gems;
 		if (build)
 		{
 			ch.data.qwBuildTEID122 = qwTEID;
 		}
-		else
+		if (item)
 		{
 			ch.data.qwItemTEID128 = qwTEID;
 		}
-		return true;
+		return null;
 	}
 
-	//! The queue bought with gems is free again once its timer is gone.
+	//! A timer gone (ended or taken back): the queue bought with gems is free again, and the next
+	//! order waiting in its maker starts.
 	static void FreeQueue(GameServerChar ch, GameServerTimer t)
 	{
+		ch.timers.Remove(t);
 		if (ch.data.qwBuildTEID122 == t.qwTEID)
 		{
 			ch.data.qwBuildTEID122 = 0;
@@ -276,6 +307,13 @@ public static partial class GameServerWorld
 		if (ch.data.qwItemTEID128 == t.qwTEID)
 		{
 			ch.data.qwItemTEID128 = 0;
+		}
+		string maker = Maker(t.request);
+		GameServerTimer next = t.bWaiting || maker == null ? null : ch.timers.Find(x => x.bWaiting && Maker(x.request) == maker);
+		if (next != null)
+		{
+			next.bWaiting = false;
+			next.nEnd = GameServer.Now() + (uint)next.nSecs;
 		}
 	}
 
@@ -473,7 +511,7 @@ public static partial class GameServerWorld
 	//! Ends a timer (under m_lock): what it was for comes about; gives its stc_char_dealte message.
 	static byte[] EndTimer(GameServerChar ch, GameServerTimer t)
 	{
-		ch.timers.Remove(t);
+		Grow(ch);	// what the mines made until the end changes their rates
 		FreeQueue(ch, t);
 		if (t.onEnd != null)
 		{
@@ -536,7 +574,11 @@ public static partial class GameServerWorld
 				}
 				else if (stem == "nTimeout")
 				{
-					f.SetValue(rec, Math.Max(0, (int)t.nEnd - (int)now));
+					f.SetValue(rec, t.bWaiting ? t.nSecs : Math.Max(0, (int)t.nEnd - (int)now));
+				}
+				else if (stem == "byTEType")
+				{
+					f.SetValue(rec, (byte)(t.bWaiting ? 1 : 0));
 				}
 				else if (from.TryGetValue(stem, out r) && Copyable(r.FieldType, f.FieldType))
 				{
