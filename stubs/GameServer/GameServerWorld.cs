@@ -584,14 +584,13 @@ public static partial class GameServerWorld
 			SetField(reply, "nMaxPageNum", 0);
 			return;
 		}
-		m.bReaded = true;
 		SetField(reply, "byNum", 1);
 		SetField(reply, "nMaxPageNum", 1);
 		Mail e = m.report;
 		e.qwMailID1 = m.qwMailID;
 		e.nTime2 = m.nTime;
 		e.byType3 = m.byType;
-		e.byReaded4 = 1;
+		e.byReaded4 = (byte)(m.bReaded ? 1 : 0);	// as it stands: the client's mark-read (cts_char_opmail) marks it
 		e.szName6 = xd_gameware.StrToBytes(m.szName);
 		e.wTitleSize9 = (ushort)m.title.Length;
 		e.wDataSize10 = (ushort)m.words.Length;

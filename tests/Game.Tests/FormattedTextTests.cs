@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Job 15, mail: a mail written to another character lands in its box and in the writer's sent tab, with the
-/// counts that the code fills into their texts (en/text_app).</summary>
+/// counts that the code fills into their texts (en/text_app); a mail opened is marked read, and the unread count drops.</summary>
 public class FormattedTextTests : JobTest
 {
 	[Fact]
@@ -27,6 +27,26 @@ public class FormattedTextTests : JobTest
 		Tap("/UIRoot/M3UIMail/M3BoardTab3/tabCheck3");
 		RunUntilShown("M3TabSend/TeRoll/Scroll-000/fromLabel  \"To: Rival\"", 5);
 		Assert.Contains("TotalLabel  \"Total: 1\"", Scenes.Show());
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void AMailOpenedIsMarkedReadAndTheUnreadCountDrops()
+	{
+		GameServerChar me = EnterAsCharacter("Reader");
+		lock (server.m_lock)
+			foreach (string title in new[] { "First", "Second" })
+				me.mails.Add(new GameServerMail { qwMailID = server.NewID(), byType = (byte)cts_char_getmail_t.type.type_txt, szName = "Rival",
+					title = xd_gameware.StrToBytes(title), words = xd_gameware.StrToBytes("Words") });
+		Tap("/UIRoot/M3UIGame/emailButton");
+		TapShown("/UIRoot/M3UIMail/M3BoardTab3/tabCheck2");
+		RunUntilShown("/UIRoot/M3UIMail/UnReadedLabel  \"Unread: 2\"", 5);
+		Player.Frame();
+		Tap("/UIRoot/M3UIMail/M3TabSys/TeRoll/Scroll-000");
+		RunUntilShown("/UIRoot/M3MailSys/TitleLabel  \"Second\"", 5);
+		RunUntilShown("/UIRoot/M3UIMail/UnReadedLabel  \"Unread: 1\"", 5);
+		lock (server.m_lock)
+			Assert.Equal(new[] { false, true }, me.mails.ConvertAll(m => m.bReaded));
 		AssertNoScriptException();
 	}
 }
