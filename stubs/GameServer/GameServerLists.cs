@@ -131,30 +131,37 @@ public static partial class GameServerWorld
 		return mb.power_map.TryGetValue(mb.LvAndIDToInt32(c.data.byLevel3, wShipID), out p) ? p.nPower : 0;
 	}
 
-	//! What a ranking ranks: power, the last campaign stage, PvP wins, arena coins.
+	//! What a ranking shows: power (also the arena's, which its list heads), the last campaign stage, PvP wins.
 	static long LadValue(GameServerChar c, int byType)
 	{
 		switch (byType)
 		{
-		case (int)cts_char_getlad_t.type.type_power: return Power(c);
 		case (int)cts_char_getlad_t.type.type_gamelvl: return c.data.nGameLvl62;
 		case (int)cts_char_getlad_t.type.type_pvp: return c.data.nPVPTimes78;
 		}
-		return c.data.nPVP7;
+		return Power(c);
 	}
 
 	/// <summary>
 	/// cts_char_getlad: the characters of the asker's world, highest first (the older one first on
-	/// a tie); the page asked for as Lad rows, the asker's own rank and value in the reply.
+	/// a tie), or the arena's by their places; the page asked for as Lad rows, the asker's own rank
+	/// and value in the reply.
 	/// </summary>
 	static void LadList(GameServer server, GameServerChar ch, cts_char_getlad_t req, object reply, List<byte[]> extra)
 	{
 		List<GameServerChar> all = server.m_chars.FindAll(c => c.nWorldID == ch.nWorldID);
-		all.Sort((a, b) =>
+		if (req.byType2 == (byte)cts_char_getlad_t.type.type_arena)
 		{
-			int by = LadValue(b, req.byType2).CompareTo(LadValue(a, req.byType2));
-			return by != 0 ? by : a.qwCharID.CompareTo(b.qwCharID);
-		});
+			all = new List<GameServerChar>(Arena(server, ch.nWorldID));
+		}
+		else
+		{
+			all.Sort((a, b) =>
+			{
+				int by = LadValue(b, req.byType2).CompareTo(LadValue(a, req.byType2));
+				return by != 0 ? by : a.qwCharID.CompareTo(b.qwCharID);
+			});
+		}
 		int per = Math.Max(1, (int)req.byPageNum3);
 		int first = req.byPageIdx4 * per;
 		int n = Math.Max(0, Math.Min(per, all.Count - first));

@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// Job 19 (arena): opened from the activity list, a defence set and saved on its tab, a match fought against the
-/// character in the first place, and its result: the places swapped and a report for each side.
+/// character in the first place, and its result: the places swapped, as the rank list shows them, and a report for each side.
 /// </summary>
 public class ArenaScreenTests : JobTest
 {
@@ -46,6 +46,9 @@ public class ArenaScreenTests : JobTest
 		Assert.Equal(1, CombatSCard.byCombatRst);	// 50 ships beat 2
 		// the arena under the fight, asked again, has the first place
 		RunUntilShown("/UIRoot/M3UIArena/M3TabMatch/myLadLabel  \"[00FF00]1[-]\"", 5);
+		// and heads the arena's rank list
+		Tap("/UIRoot/M3UIArena/M3BoardTab3/tabCheck2");
+		RunUntilShown("/UIRoot/M3UIArena/M3TabRank/TeRoll/Scroll-000/namedLabel  \"[FE6038]Gladiator[-]\"", 5);
 		lock (server.m_lock)
 		{
 			Assert.Same(me, server.m_arenas[1][0]);
