@@ -35,6 +35,8 @@ public partial class GameServer
 	{
 		public string szAcct;
 		public byte byWorldID;
+		public byte byHomeWorldID;		//!< the world of the account's own character; another on a visit (mode_guest)
+		public bool bBack;				//!< home from a visit (a mode_player goto from a guest's link)
 		public byte byMode;
 		public int nClientID;
 	}

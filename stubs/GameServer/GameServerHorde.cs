@@ -109,7 +109,7 @@ public static partial class GameServerWorld
 			HordeBuildUp(server, ch, (cts_char_hordebuild_t)request, reply);
 			break;
 		case "cts_char_getoffice":
-			GetOffice(server, ch, reply, extra);
+			GetOffice(server, ch.nWorldID, reply, extra);
 			break;
 		case "cts_char_setoffice":
 			SetOffice(server, ch, (cts_char_setoffice_t)request, reply);

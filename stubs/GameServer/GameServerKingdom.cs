@@ -109,9 +109,9 @@ public static partial class GameServerWorld
 	}
 
 	//! The offices held: the king's, the others, and the flag once the king has set one.
-	static void GetOffice(GameServer server, GameServerChar ch, object reply, List<byte[]> extra)
+	static void GetOffice(GameServer server, int world, object reply, List<byte[]> extra)
 	{
-		GameServerKingdom k = server.Kingdom(ch.nWorldID);
+		GameServerKingdom k = server.Kingdom(world);
 		List<Office> list = new List<Office>();
 		if (k.king != null)
 		{

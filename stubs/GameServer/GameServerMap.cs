@@ -24,9 +24,9 @@ public static partial class GameServerWorld
 	/// and airports (KingCityDesc, type 100 and up), then the alliances' buildings (BuildDesc), the records in the
 	/// reply's order.
 	/// </summary>
-	static void MapDesc(GameServer server, GameServerChar ch, cts_map_getdesc_t req, object reply, List<byte[]> extra)
+	static void MapDesc(GameServer server, int world, cts_map_getdesc_t req, object reply, List<byte[]> extra)
 	{
-		List<GameServerChar> cities = CitiesIn(server, ch.nWorldID, req.wPosX2, req.wPosY3, req.byX4, req.byY5);
+		List<GameServerChar> cities = CitiesIn(server, world, req.wPosX2, req.wPosY3, req.byX4, req.byY5);
 		foreach (GameServerChar c in cities)
 		{
 			PlayerDesc d = new PlayerDesc();
@@ -54,7 +54,7 @@ public static partial class GameServerWorld
 				k.qwID4 = (ulong)(i + 1);
 				if (i == 0)
 				{
-					CapitalRecord(server, ch.nWorldID, ref k);
+					CapitalRecord(server, world, ref k);
 				}
 				extra.Add(xd_pack.StructToByte(k));
 				++sites;
@@ -62,7 +62,7 @@ public static partial class GameServerWorld
 		}
 		SetField(reply, "wPlayerNum", cities.Count);
 		SetField(reply, "wKingCityNum", sites);
-		SetField(reply, "wBuildNum", HordeBuildsIn(server, ch.nWorldID, req.wPosX2, req.wPosY3, req.byX4, req.byY5, extra));
+		SetField(reply, "wBuildNum", HordeBuildsIn(server, world, req.wPosX2, req.wPosY3, req.byX4, req.byY5, extra));
 	}
 
 	/// <summary>

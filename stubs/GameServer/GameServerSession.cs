@@ -35,7 +35,8 @@ public class GameServerSession
 	}
 
 	/// <summary>
-	/// The account's character in the world of this link, once it is in the world; else null.
+	/// The account's character in the world of this link, or in its own world on a visit to another, once it is in
+	/// the world; else null.
 	/// </summary>
 	public GameServerChar Char
 	{
@@ -47,7 +48,7 @@ public class GameServerSession
 			}
 			lock (m_server.m_lock)
 			{
-				return m_server.m_chars.Find(c => c.szAcct == m_ticket.szAcct && c.nWorldID == m_ticket.byWorldID);
+				return m_server.m_chars.Find(c => c.szAcct == m_ticket.szAcct && c.nWorldID == m_ticket.byHomeWorldID);
 			}
 		}
 	}
@@ -232,7 +233,9 @@ public class GameServerSession
 		m_link.Send(Concat(parts));
 	}
 
-	//! Going to a world: its connection address (this server) and a hello token for the queue step.
+	//! Going to a world: its connection address (this server) and a hello token for the queue step. A visit (mode_guest)
+	//! keeps the world of the player's own character; the way back from one is answered at the world's login as
+	//! rst_gotoself, on which the client goes home (TiledStorgeCacheData.AckGotoGuestWorldRst).
 	void GotoWorld(byte[] msg, int at, byte code)
 	{
 		string acct = m_acct != null ? m_acct.szName : m_ticket != null ? m_ticket.szAcct : null;
@@ -245,11 +248,15 @@ public class GameServerSession
 		t.szAcct = acct;
 		t.byWorldID = go.byWorldID2;
 		t.byMode = go.byMode4;
+		bool guest = go.byMode4 == (byte)cts_gps_gotoworld_t.mode.mode_guest;
+		bool visiting = m_ticket != null && m_ticket.byMode == (byte)cts_gps_gotoworld_t.mode.mode_guest;
+		t.byHomeWorldID = guest && m_ticket != null ? m_ticket.byHomeWorldID : go.byWorldID2;
+		t.bBack = visiting && !guest;
 		lock (m_server.m_lock)
 		{
 			m_server.m_worlds.Add(go.byWorldID2);
 			GameServer.Account a;
-			if (go.byMode4 != (byte)cts_gps_gotoworld_t.mode.mode_guest && m_server.m_accounts.TryGetValue(acct, out a))
+			if (!guest && m_server.m_accounts.TryGetValue(acct, out a))
 			{
 				a.byLastWorldID = go.byWorldID2;
 			}
@@ -319,6 +326,10 @@ public class GameServerSession
 		if (t.byMode == (byte)cts_gps_gotoworld_t.mode.mode_guest)
 		{
 			login.byRst2 = (sbyte)stc_gms_login_rst_t.rst.rst_guest;
+		}
+		else if (ch != null && t.bBack)
+		{
+			login.byRst2 = (sbyte)stc_gms_login_rst_t.rst.rst_gotoself;
 		}
 		else if (ch == null)
 		{

@@ -65,8 +65,11 @@ public static partial class GameServerWorld
 		List<byte[]> extra = new List<byte[]>();
 		lock (server.m_lock)
 		{
-			Apply(server, ch, name, request, req, tail, reply, extra);
-			Timers(server, ch, name, request, reply);
+			if (session.WorldID == ch.nWorldID || !Visit(server, session.WorldID, name, request, reply, extra))
+			{
+				Apply(server, ch, name, request, req, tail, reply, extra);
+				Timers(server, ch, name, request, reply);
+			}
 		}
 		List<byte[]> parts = new List<byte[]>();
 		parts.Add(new byte[] { (byte)stc.stc_gms_data });
@@ -220,7 +223,7 @@ public static partial class GameServerWorld
 			SetField(reply, "byRst", -1);
 			break;
 		case "cts_map_getdesc":
-			MapDesc(server, ch, (cts_map_getdesc_t)request, reply, extra);
+			MapDesc(server, ch.nWorldID, (cts_map_getdesc_t)request, reply, extra);
 			break;
 		case "cts_map_scout":
 			Scout(server, ch, (cts_map_scout_t)request, reply, extra);
