@@ -1,6 +1,6 @@
-// Stand-in for the game's servers: the campaign's stars (cts_task_star), the daily sign-in
-// (cts_task_daily), the fights started with cts_combat_start (their stc_combat_data) and the kill
-// records of a campaign level (cts_char_combatlog). The fights are decided by the game's own
+// Stand-in for the game's servers: the campaign's stars (cts_task_star) and stone stages won
+// (cts_char_gamelvllog), the daily sign-in (cts_task_daily), the fights started with cts_combat_start
+// (their stc_combat_data) and the kill records of a campaign level (cts_char_combatlog). The fights are decided by the game's own
 // simulation (CombatSim) over the game's own tables (mb), as the client replays them.
 using System;
 using System.Collections.Generic;
@@ -94,6 +94,22 @@ public static partial class GameServerWorld
 			st.byStar2 = s.Value;
 			extra.Add(xd_pack.StructToByte(st));
 		}
+	}
+
+	//! cts_char_gamelvllog (type_stone): the stone stages won (the levels above 14000, as M3CheckPoint numbers them), a
+	//! GamelvlStone each.
+	static void StoneLog(GameServerChar ch, object reply, List<byte[]> extra)
+	{
+		foreach (ushort lvl in ch.stars.Keys)
+		{
+			if (lvl > 14000)
+			{
+				GamelvlStone s = new GamelvlStone();
+				s.nID1 = lvl;
+				extra.Add(xd_pack.StructToByte(s));
+			}
+		}
+		SetField(reply, "byNum", extra.Count);
 	}
 
 	//---------------------------------------------------

@@ -168,6 +168,9 @@ public static partial class GameServerWorld
 		case "cts_task_star":
 			TaskStar(ch, reply, extra);
 			break;
+		case "cts_char_gamelvllog":
+			StoneLog(ch, reply, extra);
+			break;
 		case "cts_task_daily":
 			TaskDaily(ch, (cts_task_daily_t)request, reply);
 			break;

@@ -15,6 +15,26 @@ public class CampaignTests : JobTest
 		Assert.Equal(2, StoryData.s_StarMap[10001].byStar2);
 	}
 
+	//! The stone chapter (21, open once the command center is at the level that unlocks the starlab) opens with its stage
+	//! won as defeated, as the server's log of the stone stages gives it.
+	[Fact]
+	public void TheStoneChapterOpensWithItsStageWonDefeated()
+	{
+		GameServerChar ch = EnterAsCharacter("Stoner");
+		lock (server.m_lock)
+		{
+			ch.SetBuild((byte)BUILD_ID.eCommandCenter, 1, 5);
+			ch.stars[14001] = 1;
+		}
+		LoadAgain();
+		Tap("/UIRoot/M3UIGame/storyButton");
+		RunUntilShown("/UIRoot/M3Storyline/TeSects/root/M3Chapter-002", 5);
+		Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-002");
+		RunUntilShown("/UIRoot/M3UIChapter/M3UIBoard/biaoTi  \"tear_name\"", 5);
+		Assert.Equal(new[] { 14001 }, StoryData.s_TearDefeatMap.Keys);	// the chapter opens on the log
+		AssertNoScriptException();
+	}
+
 	//! A new character's first checkpoint, attacked with the fleet that "auto max forces" picks from its ships, played
 	//! to its result as the server's simulation decided it.
 	[Fact]
