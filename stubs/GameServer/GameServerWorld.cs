@@ -69,8 +69,11 @@ public static partial class GameServerWorld
 		List<byte[]> extra = new List<byte[]>();
 		lock (server.m_lock)
 		{
-			Apply(server, ch, name, request, req, tail, reply, extra);
-			Timers(server, ch, name, request, reply);
+			if (session.WorldID == ch.nWorldID || !Visit(server, session.WorldID, name, request, reply, extra))
+			{
+				Apply(server, ch, name, request, req, tail, reply, extra);
+				Timers(server, ch, name, request, reply);
+			}
 		}
 		List<byte[]> parts = new List<byte[]>();
 		parts.Add(new byte[] { (byte)stc.stc_gms_data });
@@ -169,6 +172,9 @@ public static partial class GameServerWorld
 		case "cts_task_star":
 			TaskStar(ch, reply, extra);
 			break;
+		case "cts_char_gamelvllog":
+			StoneLog(ch, reply, extra);
+			break;
 		case "cts_task_daily":
 			TaskDaily(ch, (cts_task_daily_t)request, reply);
 			break;
@@ -236,7 +242,7 @@ public static partial class GameServerWorld
 			SetField(reply, "byRst", -1);
 			break;
 		case "cts_map_getdesc":
-			MapDesc(server, ch, (cts_map_getdesc_t)request, reply, extra);
+			MapDesc(server, ch.nWorldID, (cts_map_getdesc_t)request, reply, extra);
 			break;
 		case "cts_map_scout":
 			Scout(server, ch, (cts_map_scout_t)request, reply, extra);
@@ -600,14 +606,13 @@ public static partial class GameServerWorld
 			SetField(reply, "nMaxPageNum", 0);
 			return;
 		}
-		m.bReaded = true;
 		SetField(reply, "byNum", 1);
 		SetField(reply, "nMaxPageNum", 1);
 		Mail e = m.report;
 		e.qwMailID1 = m.qwMailID;
 		e.nTime2 = m.nTime;
 		e.byType3 = m.byType;
-		e.byReaded4 = 1;
+		e.byReaded4 = (byte)(m.bReaded ? 1 : 0);	// as it stands: the client's mark-read (cts_char_opmail) marks it
 		e.szName6 = xd_gameware.StrToBytes(m.szName);
 		e.wTitleSize9 = (ushort)m.title.Length;
 		e.wDataSize10 = (ushort)m.words.Length;
