@@ -168,7 +168,7 @@ public class UpgradeData : MonoBehaviour
 		M3IslandCenter.StatsUpgradeBuff_now();
 	}
 
-	//数据化 建筑 (the buildings, by building and site)
+	//数据化 建筑 (the buildings, by building and site; what they make and hold is counted from them)
 	static int AckChaLoadRst_Build_get(byte[] data, int byBuildNum5, int n_offset)
 	{
 		BuildData.s_BuildingMap.Clear();
@@ -179,6 +179,7 @@ public class UpgradeData : MonoBehaviour
 		{
 			BuildData.SetBuild(builds[i].byBuildID1, builds[i].byPos2, builds[i].byLevel3);
 		}
+		RESOURCE_GrowTe.RESOURCE_StatsGrow();
 		return n_offset + xd_gameware.getsize<Build>() * byBuildNum5;
 	}
 

@@ -2,7 +2,7 @@ using Xunit;
 
 /// <summary>Job 7 (resources and mines): a site of the mine map, opened by the command center, takes a mine from the
 /// list of the mines to build, which stands there when its timer ends; what it makes is still there after a
-/// restart.</summary>
+/// restart, and goes on growing on the screen.</summary>
 public class MineSiteTests : JobTest
 {
 	[Fact]
@@ -37,13 +37,18 @@ public class MineSiteTests : JobTest
 		M3InfoBar.GameTe_callback(0);
 		M3InfoBar.GameTe_callback(0);
 		uint shown = ChaID.sData.nMetal15;
-		Assert.Equal(500 + 2 * (mb.res_map[mb.PosAndIDToU16(1, 1)].nVal + mb.res_map[mb.PosAndIDToU16(7, 1)].nVal), (int)shown);
+		int minute = mb.res_map[mb.PosAndIDToU16(1, 1)].nVal + mb.res_map[mb.PosAndIDToU16(7, 1)].nVal;
+		Assert.Equal(500 + 2 * minute, (int)shown);
 		lock (server.m_lock)
 		{
 			ch.nGrownAt -= 120;
 		}
+		RESOURCE_GrowTe.SetZeroGrowPoint();	// no growth counted yet, as at a new start
+		RESOURCE_GrowTe.ccResAddition = 0;
 		LoadAgain();
 		Assert.Equal(shown, ChaID.sData.nMetal15);
+		M3InfoBar.GameTe_callback(0);	// and it goes on growing on the screen
+		Assert.Equal(shown + minute, ChaID.sData.nMetal15);
 		lock (server.m_lock)
 		{
 			Assert.Equal(shown, ch.data.nMetal15);
