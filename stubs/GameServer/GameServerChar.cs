@@ -147,13 +147,15 @@ public partial class GameServerChar
 
 	/// <summary>
 	/// What a new character holds when made, beside its stock: the command center at level 1, which the tutorial's
-	/// first steps upgrade and which opens the shipyard, and one hero for its hero step, the hero table's first (nothing
-	/// in the code or the tables names another).
+	/// first steps upgrade and which opens the shipyard, one hero for its hero step, the hero table's first (nothing
+	/// in the code or the tables names another), and one x30 speed-up, which the tutorial's ship steps want before
+	/// they build the first ships and speed them up (GuideMakeship; without it they build none).
 	/// </summary>
 	public void SetStart()
 	{
 		SetBuild((byte)BUILD_ID.eCommandCenter, 1, 1);
 		heroes.Add(mb_explore_sp.explore_hero_app_map.Keys.First());
+		AddItems(M3CC_UID.ITEM_ACCEL_X30, 1);
 	}
 
 	/// <summary>
