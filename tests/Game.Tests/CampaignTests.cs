@@ -18,6 +18,32 @@ public class CampaignTests : JobTest
 		Assert.False(RunUntil(() => M3UI2DParent.Find<M3UIChapter>() != null, 1));
 	}
 
+	//! Each of the map's places holds a chapter of the table: the fourth, shut until the third's last stage is won, then
+	//! opens with its own name and stages, as the server's win moves the progress on.
+	[Fact]
+	public void TheFourthChapterOpensOnceTheThirdIsWon()
+	{
+		GameServerChar ch = EnterAsCharacter("Voyager");
+		lock (server.m_lock)
+		{
+			ch.data.nGameLvl62 = 10047;
+			ch.AddShips(1, 50);
+		}
+		LoadAgain();
+		Tap("/UIRoot/M3UIGame/storyButton");
+		RunUntilShown("/UIRoot/M3Storyline/TeSects/root/M3Chapter-015/chapterLabel  \"chapter_name_15\"", 5);
+		Assert.NotNull(Scenes.Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-004"));
+		Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-003");
+		RunUntilShown("/UIRoot/M3UIChapter/kGamelvlList/root/Point-015/TeCol", 5);
+		Tap("/UIRoot/M3UIChapter/kGamelvlList/root/Point-015/TeCol");
+		RunUntilShown("/UIRoot/M3UIDefended/M3TabDefend/btnMaxForces", 5);
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnMaxForces");
+		Tap("/UIRoot/M3UIDefended/M3TabDefend/btnAttack");
+		Assert.True(RunUntil(() => Scenes.Tap("/UIRoot/M3Storyline/TeSects/root/M3Chapter-004") == null, 20));
+		RunUntilShown("/UIRoot/M3UIChapter/biaoTiTab1  \"chapter_name_4\"", 5);
+		AssertNoScriptException();
+	}
+
 	//! The stone chapter (21, open once the command center is at the level that unlocks the starlab) opens with its stage
 	//! won as defeated, as the server's log of the stone stages gives it.
 	[Fact]
