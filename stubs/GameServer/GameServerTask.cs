@@ -1,6 +1,6 @@
 // Stand-in for the game's servers: a character's tasks, from the game's task table (mb.task_map,
 // read as the client reads it): the lists of each kind, finishing one with its reward, the daily
-// task's counts.
+// task's counts and the started daily's progress.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,7 @@ public partial class GameServerChar
 {
 	public int nDailyDoneTimes;		//!< daily tasks finished since the last reset
 	public int nDailyResetTimes;	//!< resets of the daily count bought
+	public int nDailyTaskVal;		//!< the started daily task's count toward its condition
 }
 
 public static partial class GameServerWorld
@@ -75,6 +76,15 @@ public static partial class GameServerWorld
 			extra.Add(BitConverter.GetBytes(tasks[i].nID));
 		}
 		SetField(reply, "byNum", n);
+		SetField(reply, "nDailyTaskID", StartedDaily(ch));
+		SetField(reply, "byDailyTaskVal", ch.nDailyTaskVal);
+		SetField(reply, "byDailyDoneTimes", ch.nDailyDoneTimes);
+		SetField(reply, "byDailyResetTimes", ch.nDailyResetTimes);
+	}
+
+	//! The daily task begun, 0 for none.
+	static int StartedDaily(GameServerChar ch)
+	{
 		int started = 0;
 		foreach (KeyValuePair<int, byte> t in ch.tasks)
 		{
@@ -83,16 +93,28 @@ public static partial class GameServerWorld
 				started = t.Key;
 			}
 		}
-		SetField(reply, "nDailyTaskID", started);
-		SetField(reply, "byDailyTaskVal", 0);
-		SetField(reply, "byDailyDoneTimes", ch.nDailyDoneTimes);
-		SetField(reply, "byDailyResetTimes", ch.nDailyResetTimes);
+		return started;
+	}
+
+	/// <summary>
+	/// A timer's end of that stc_char_dealte type (and fight's kind) that the started daily's first
+	/// condition counts, as the client checks it (M3CC_MISSION.IsDealteInCondits), counts one more,
+	/// up to the condition's count.
+	/// </summary>
+	static void CountDaily(GameServerChar ch, int nType, byte byCombatType)
+	{
+		mb_task t;
+		if (mb.task_map.TryGetValue(StartedDaily(ch), out t) && M3CC_MISSION.IsDealteInCondits(t.doneConditions[0], nType, byCombatType))
+		{
+			ch.nDailyTaskVal = Math.Min(ch.nDailyTaskVal + 1, t.doneConditions[1]);
+		}
 	}
 
 	/// <summary>
 	/// cts_task_fin: a task the character has is finished and its reward given, as the client
 	/// gives it (MissionData.AckGetAwardToBundle); byGem3 1 pays the daily task's gems instead of
-	/// its conditions (cmndef 48 a unit of its first condition).
+	/// its conditions (cmndef 48 a unit of its first condition), else the started daily needs its
+	/// count.
 	/// </summary>
 	static void TaskFin(GameServerChar ch, cts_task_fin_t req, object reply)
 	{
@@ -103,7 +125,8 @@ public static partial class GameServerWorld
 			return;
 		}
 		int gems = req.byGem3 == 0 || t.doneConditions.Length < 2 ? 0 : (int)xd_gameware.GetCmndef(48) * t.doneConditions[1];
-		if (!TasksOf(ch, t.nType).Contains(t) || ch.data.nGem13 < gems)
+		bool uncounted = t.nType == (int)cts_task_recv_t.type.type_daily && req.byGem3 == 0 && !(t.nID == StartedDaily(ch) && ch.nDailyTaskVal >= t.doneConditions[1]);
+		if (!TasksOf(ch, t.nType).Contains(t) || ch.data.nGem13 < gems || uncounted)
 		{
 			SetField(reply, "byRst", -1);
 			return;

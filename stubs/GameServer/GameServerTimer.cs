@@ -539,6 +539,7 @@ public static partial class GameServerWorld
 			// the ships come, as the client counts them in (ShipData.SetMadeShipCount)
 			ch.AddShips((ushort)Stems(r.GetType())["wShipID"].GetValue(r), (ushort)Stems(r.GetType())["wNum"].GetValue(r));
 		}
+		CountDaily(ch, t.nType, t.byCombatType);
 		stc_char_dealte_t msg = new stc_char_dealte_t();
 		msg.byCmd1 = (byte)stc.stc_char_dealte;
 		msg.qwID2 = t.qwTEID;

@@ -159,6 +159,7 @@ public static partial class GameServerWorld
 		case "cts_task_start":
 			{
 				cts_task_start_t r = (cts_task_start_t)request;
+				ch.nDailyTaskVal = 0;
 				if (r.byOP2 == (byte)cts_task_start_t.op.op_start)
 				{
 					ch.tasks[r.nTaskID3] = GameServerChar.k_task_started;

@@ -56,4 +56,36 @@ public class MissionTests : JobTest
 		}
 		AssertNoScriptException();
 	}
+
+	//! The dailies' building task (task 7: two building upgrades) taken counts each building's end, and is claimed at
+	//! its count with no gems.
+	[Fact]
+	public void ADailyOfBuildingUpgradesCountsEachAndIsClaimedAtItsCount()
+	{
+		GameServerChar ch = EnterAsCharacter("Dutiful");
+		Tap("/UIRoot/M3UIGame/taskButton");
+		RunUntilShown("/UIRoot/M3UIMission/M3BoardTab2/tabCheck2", 5);
+		Player.Frame();
+		Tap("/UIRoot/M3UIMission/M3BoardTab2/tabCheck2");
+		const string row = "/UIRoot/M3UIMission/M3TabDailies/tabDailiesRoot/M3Daily-001/";
+		RunUntilShown(row + "dailyGo/named  \"task_name_7\"", 5);
+		Tap(row + "gotButton");
+		RunUntilShown(row + "giveButton", 5);
+		for (byte level = 2; level <= 3; ++level)
+		{
+			// the command center's upgrade ends
+			lock (server.m_lock)
+				ch.timers.Add(new GameServerTimer { qwTEID = server.NewID(), nType = (int)stc_char_dealte_t.type.type_build, request = new cts_char_addbuild_t { byBuildID2 = 7, byPos3 = 1, byLevel4 = level }, record = typeof(TEBuild) });
+			RunUntilShown(row + "dailyGo/Label  \"Done: " + (level - 1) + "/2\"", 5);
+		}
+		Tap(row + "giveButton");
+		RunUntilShown("dailyDoneLabel  \"Done today: 1/5\"", 5);
+		Assert.DoesNotContain("M3UIConfirm", Scenes.Show());
+		lock (server.m_lock)
+		{
+			Assert.Equal(GameServerChar.k_task_done, ch.tasks[7]);
+			Assert.Equal(server.StockGems + (uint)mb.task_map[7].giveGem, ch.data.nGem13);
+		}
+		AssertNoScriptException();
+	}
 }
