@@ -70,7 +70,7 @@ public static partial class GameServerWorld
 		return ch.caught.Exists(x => x.nHeroID == hero) ? M3CC_HERO.k_hero_status_catch : ch.reborn.ContainsKey(hero) ? M3CC_HERO.k_hero_status_reborn : M3CC_HERO.k_hero_status_free;
 	}
 
-	//! A hero held as cts_char_heroget sends it: its status, and the seconds left in a jail or until it is back.
+	//! A hero held as cts_char_heroget sends it: its status, its captor's name, and the seconds left in a jail or until it is back.
 	static Hero HeroRecord(GameServerChar ch, int hero)
 	{
 		Hero h = new Hero();
@@ -78,6 +78,7 @@ public static partial class GameServerWorld
 		h.byStatus2 = (byte)HeroStatus(ch, hero);
 		GameServerCaptive c = ch.caught.Find(x => x.nHeroID == hero);
 		uint back;
+		h.szCharName4 = c == null ? null : xd_gameware.StrToBytes(c.captor.szName);
 		h.nJailTimeout5 = c == null ? 0 : (int)(c.nEnd - GameServer.Now());
 		h.nRebornTimeout6 = ch.reborn.TryGetValue(hero, out back) ? (int)(back - GameServer.Now()) : 0;
 		return h;

@@ -8,7 +8,8 @@ using Xunit;
 /// city, listed on the city's side (M3UIAssist, from the HUD's tip) and on the sender's (its marches, M3UIDefended),
 /// as the server keeps them; one sent from the city's panel. The jail: the defence hero of a city taken captive when
 /// an attack that asked for captives wins, listed in the captor's jail (the hero screen's third tab) and released
-/// from its row; the defence's hero picked in the hero picker (job 12) and taken so.
+/// from its row; the defence's hero picked in the hero picker (job 12) and taken so, its owner's hero screen naming
+/// the captor.
 /// </summary>
 public class AssistJailTests : JobTest
 {
@@ -172,6 +173,10 @@ public class AssistJailTests : JobTest
 		Assert.True(RunUntil(() => HeroSData.s_HeroDevSMap[hero].byStatus2 == M3CC_HERO.k_hero_status_catch, 5));
 		lock (server.m_lock)
 			Assert.Same(raider, Assert.Single(me.caught).captor);
+		WaitForTouch();
+		Tap("/UIRoot/M3UIDefended/M3BoardTab3/closeButton");
+		TapShown("/UIRoot/M3UIGame/heroButton");
+		RunUntilShown("\"Held by Raider\"", 5);
 		AssertNoScriptException();
 	}
 }
