@@ -1,6 +1,7 @@
 // Stand-in for the game's servers: the heroes a fight on a city captures (cts_combat_start
-// byCaptive), the jail that holds them (the jailed heroes of cts_char_heroget, HeroJail) and what
-// the jail does with them (cts_char_herokill: release, execute).
+// byCaptive), the jail that holds them (the jailed heroes of cts_char_heroget, HeroJail), what
+// the jail does with them (cts_char_herokill: release, execute) and an executed hero's rebirth
+// sped up.
 using System;
 using System.Collections.Generic;
 
@@ -107,10 +108,15 @@ public static partial class GameServerWorld
 	/// cts_char_herokill from the jail (M3JailItem): a hero of another character that the jail
 	/// holds is released (op_release: free again) or executed (op_kill: its owner has it back
 	/// after k_jailsecs, as a hero to be reborn); the owner is told. rst_hero: the jail holds no
-	/// such hero. Its other op (a rebirth sped up) is left to the plain reply.
+	/// such hero. Its other op is a rebirth sped up (Reborn).
 	/// </summary>
 	static void HeroKill(GameServer server, GameServerChar ch, cts_char_herokill_t req, object reply)
 	{
+		if (req.byOP2 == (byte)cts_char_herokill_t.op.op_reborn)
+		{
+			Reborn(ch, req, reply);
+			return;
+		}
 		bool kill = req.byOP2 == (byte)cts_char_herokill_t.op.op_kill;
 		if (!kill && req.byOP2 != (byte)cts_char_herokill_t.op.op_release)
 		{
@@ -131,6 +137,46 @@ public static partial class GameServerWorld
 		}
 		SetField(reply, "byStatus", HeroStatus(c.owner, c.nHeroID));
 		TellHeroes(server, c.owner);
+	}
+
+	/// <summary>
+	/// cts_char_herokill op_reborn from M3AccelProps: the character's hero being reborn is back
+	/// sooner by the giveData1 seconds of the item qwCharID3 (one held is used up, one not held is
+	/// bought at its priceDiamond, as the client's buy-and-use sends it:
+	/// M3AccelPropInfo.M3UI_PayAndUseDelegateRst), or with none (0) at once for the gems that the
+	/// client counts (GetGemsFiniteNoFree); rst_ok_finte, with its status, the seconds left and the
+	/// gems taken. rst_hero: no such hero being reborn, or no such item; rst_gem: the gems short,
+	/// nothing taken.
+	/// </summary>
+	static void Reborn(GameServerChar ch, cts_char_herokill_t req, object reply)
+	{
+		uint back;
+		mb_item item = null;
+		int nItemID = (int)req.qwCharID3;
+		if (HeroStatus(ch, req.nHeroID4) != M3CC_HERO.k_hero_status_reborn || !ch.reborn.TryGetValue(req.nHeroID4, out back)
+			|| nItemID != 0 && !mb.item_map.TryGetValue(nItemID, out item))
+		{
+			SetRst(reply, "rst_hero");
+			return;
+		}
+		bool held = item != null && ch.ItemCount(nItemID) > 0;
+		int gems = item == null ? xd_gameware.GetGemsFiniteNoFree((int)back) : held ? 0 : item.priceDiamond;
+		if (ch.data.nGem13 < gems)
+		{
+			SetRst(reply, "rst_gem");
+			return;
+		}
+		ch.data.nGem13 -= (uint)gems;
+		if (held)
+		{
+			ch.AddItems(nItemID, -1);
+		}
+		back = item == null ? GameServer.Now() : (uint)Math.Max(0L, (long)back - item.giveData1);
+		ch.reborn[req.nHeroID4] = back;
+		SetRst(reply, "rst_ok_finte");
+		SetField(reply, "nTimeout", Math.Max(0, (int)back - (int)GameServer.Now()));
+		SetField(reply, "byStatus", HeroStatus(ch, req.nHeroID4));
+		SetField(reply, "nGem", gems);
 	}
 
 	//! stc_char_dealte type_hero to the character's link, if it is in the world.

@@ -9,7 +9,7 @@ using Xunit;
 /// as the server keeps them; one sent from the city's panel. The jail: the defence hero of a city taken captive when
 /// an attack that asked for captives wins, listed in the captor's jail (the hero screen's third tab) and released
 /// from its row; the defence's hero picked in the hero picker (job 12) and taken so, its owner's hero screen naming
-/// the captor.
+/// the captor; an executed hero's rebirth ended with gems.
 /// </summary>
 public class AssistJailTests : JobTest
 {
@@ -177,6 +177,33 @@ public class AssistJailTests : JobTest
 		Tap("/UIRoot/M3UIDefended/M3BoardTab3/closeButton");
 		TapShown("/UIRoot/M3UIGame/heroButton");
 		RunUntilShown("\"Held by Raider\"", 5);
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void AnExecutedHerosRebirthIsEndedWithGems()
+	{
+		GameServerChar me = EnterAsCharacter("Mourner");
+		int hero = mb_explore_sp.explore_hero_app_map.Keys.First();
+		lock (server.m_lock)
+		{
+			me.heroes.Add(hero);
+			me.reborn[hero] = GameServer.Now() + GameServerWorld.k_jailsecs;	// executed in a jail
+			me.data.nGem13 = 2000;
+		}
+		LoadAgain();
+		TapShown("/UIRoot/M3UIGame/heroButton");
+		TapShown("/UIRoot/M3UICaptain/M3TabHero/TeSV/root/Scroll-000/RightUp/RebornButton");
+		TapShown("/UIRoot/M3AccelProps/finiButton");
+		RunUntilShown("Finish now for 14", 5);
+		Tap("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => HeroSData.s_HeroDevSMap[hero].byStatus2 == M3CC_HERO.k_hero_status_free, 5));
+		lock (server.m_lock)
+		{
+			Assert.Empty(me.reborn);
+			Assert.InRange(2000 - me.data.nGem13, 1439u, 1440u);	// a gem a minute of the day
+			Assert.Equal(me.data.nGem13, ChaID.sData.nGem13);
+		}
 		AssertNoScriptException();
 	}
 }
