@@ -64,8 +64,7 @@ public static partial class GameServerWorld
 	/// A combat report in the owner's mailbox: the mail's record names the attacker (szName6, its
 	/// level and place) and the defender (szObjName18, its level), carries the fight's seed, check
 	/// sum and the owner's result, x and y (the place fought at, or an arena report's places before
-	/// and after); its words are the fight's 12 records. The owner's link, if it is in the world,
-	/// gets stc_char_dealte (type_mail) with the report's type and result.
+	/// and after); its words are the fight's 12 records. The owner is told of it (TellMail).
 	/// </summary>
 	static void FileReport(GameServer server, GameServerChar owner, byte byType, GameServerFight f, byte byRst, GameServerChar attacker, GameServerChar defender, int x, int y)
 	{
@@ -87,7 +86,12 @@ public static partial class GameServerWorld
 		m.report.wPosXA22 = attacker.data.wPosX1;
 		m.report.wPosYA23 = attacker.data.wPosY2;
 		owner.mails.Add(m);
+		TellMail(server, owner, m.qwMailID, byType, byRst);
+	}
 
+	//! stc_char_dealte (type_mail) with a new mail's type and result to its owner's link, if it is in the world: the client asks for that mailbox again.
+	static void TellMail(GameServer server, GameServerChar owner, ulong qwMailID, byte byType, byte byRst)
+	{
 		GameServerSession s = server.m_sessions.Find(l => l.Char == owner);
 		if (s == null)
 		{
@@ -95,7 +99,7 @@ public static partial class GameServerWorld
 		}
 		stc_char_dealte_t msg = new stc_char_dealte_t();
 		msg.byCmd1 = (byte)stc.stc_char_dealte;
-		msg.qwID2 = m.qwMailID;
+		msg.qwID2 = qwMailID;
 		msg.nType3 = (int)stc_char_dealte_t.type.type_mail;
 		MailLoot loot = new MailLoot();
 		loot.byMailType1 = byType;

@@ -523,8 +523,8 @@ public static partial class GameServerWorld
 	}
 
 	//---------------------------------------------------
-	// mail: a text mail lands in the addressee's box (type_txt) and in the sender's (type_txt_send)
-	static void AddMail(GameServer server, GameServerChar ch, cts_char_addmail_t req, byte[] msg, int tail, object reply)
+	// mail: a text mail lands in the addressee's box (type_txt), who is told if in the world, and in the sender's (type_txt_send)
+	internal static void AddMail(GameServer server, GameServerChar ch, cts_char_addmail_t req, byte[] msg, int tail, object reply)
 	{
 		string to = xd_gameware.BytesToStr(req.szName3);
 		GameServerChar other = server.m_chars.Find(c => c.nWorldID == ch.nWorldID && c.szName == to);
@@ -548,6 +548,7 @@ public static partial class GameServerWorld
 		got.title = title;
 		got.words = words;
 		other.mails.Add(got);
+		TellMail(server, other, got.qwMailID, got.byType, 0);
 		GameServerMail sent = new GameServerMail();
 		sent.qwMailID = server.NewID();
 		sent.nTime = got.nTime;

@@ -2,7 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Job 15, mail: a mail written to another character lands in its box and in the writer's sent tab, with the
-/// counts that the code fills into their texts (en/text_app); a mail opened is marked read, and the unread count drops.</summary>
+/// counts that the code fills into their texts (en/text_app); a mail opened is marked read, and the unread count drops;
+/// a mail to a character in the world shows in its open inbox.</summary>
 public class FormattedTextTests : JobTest
 {
 	[Fact]
@@ -47,6 +48,25 @@ public class FormattedTextTests : JobTest
 		RunUntilShown("/UIRoot/M3UIMail/UnReadedLabel  \"Unread: 1\"", 5);
 		lock (server.m_lock)
 			Assert.Equal(new[] { false, true }, me.mails.ConvertAll(m => m.bReaded));
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void AMailToACharacterInTheWorldShowsInItsOpenInbox()
+	{
+		EnterAsCharacter("Reader");
+		GameServerChar rival = new GameServerChar(server.NewID(), "Rival", "another", 1, 2);
+		// Rival's mail to Reader, as Rival's client sends it: its title, with no words
+		System.Action<string> send = title => { lock (server.m_lock) GameServerWorld.AddMail(server, rival, new cts_char_addmail_t { szName3 = xd_gameware.StrToBytes("Reader"),
+			byTitleSize4 = (byte)title.Length }, xd_gameware.StrToBytes(title), 0, new stc_char_addmail_rst_t()); };
+		lock (server.m_lock)
+			server.m_chars.Add(rival);
+		send("Before");
+		Tap("/UIRoot/M3UIGame/emailButton");
+		TapShown("/UIRoot/M3UIMail/M3BoardTab3/tabCheck2");
+		RunUntilShown("/UIRoot/M3UIMail/M3TabSys/TeRoll/Scroll-000/namedLabel  \"Before\"", 5);
+		send("Live");
+		RunUntilShown("/UIRoot/M3UIMail/M3TabSys/TeRoll/Scroll-000/namedLabel  \"Live\"", 5);
 		AssertNoScriptException();
 	}
 }
