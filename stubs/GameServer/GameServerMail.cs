@@ -14,4 +14,7 @@ public class GameServerMail
 	public byte[] title;
 	public byte[] words;		//!< a combat report's: the fight's 12 Combat records
 	public Mail report;			//!< a combat report's record: its fight and its two sides (GameServerMarch.FileReport)
+	public byte[] loot = new byte[0];	//!< a combat report's loot text (a capture: 16*hero*1)
+	public byte[] heroA = new byte[0];	//!< a combat report's attacking hero, as text (GameServerMarch.HeroText)
+	public byte[] heroD = new byte[0];	//!< and its defending hero
 }

@@ -30,7 +30,8 @@ public static partial class GameServerWorld
 	/// defender striking first as the client replays such a report (MailData.UnpackMail_combat_sim).
 	/// The ships each side lost are broken (BreakLost); the attacker's survivors come home. Each
 	/// side gets its report (mail type 1 for the attacker, 2 for the defender, each with its own
-	/// result). An attacker who wins may take the city's defence hero captive (Capture).
+	/// result, the attacker's hero and the city's defence hero, if it is held and free). An attacker
+	/// who wins may take the city's defence hero captive (Capture), which both reports' loot tells.
 	/// </summary>
 	internal static void CityFight(GameServer server, GameServerChar ch, cts_combat_start_t req, Combat[] sides)
 	{
@@ -39,10 +40,12 @@ public static partial class GameServerWorld
 		{
 			Defenders(sides, other.ships);
 			GameServerFight f = Simulate(sides, 0, req.w1UseItem7, req.w2UseItem8);
+			int hero = other.heroes.Contains(other.data.nHeroID100) && HeroStatus(other, other.data.nHeroID100) == M3CC_HERO.k_hero_status_free ? other.data.nHeroID100 : 0;
 			Capture(server, ch, other, req, f);
+			string loot = hero != 0 && HeroStatus(other, hero) == M3CC_HERO.k_hero_status_catch ? "16*" + hero + "*1" : "";
 			BreakLost(other, sides, 6, true);
-			FileReport(server, ch, 1, f, f.byRst, ch, other, req.wPosX4, req.wPosY5);
-			FileReport(server, other, 2, f, (byte)(1 - f.byRst), ch, other, req.wPosX4, req.wPosY5);
+			FileReport(server, ch, 1, f, f.byRst, ch, other, req.wPosX4, req.wPosY5, loot, req.nHeroID9, hero);
+			FileReport(server, other, 2, f, (byte)(1 - f.byRst), ch, other, req.wPosX4, req.wPosY5, loot, req.nHeroID9, hero);
 		}
 		AddFleets(ch, sides, 0, 1);
 		BreakLost(ch, sides, 0, false);
@@ -64,9 +67,11 @@ public static partial class GameServerWorld
 	/// A combat report in the owner's mailbox: the mail's record names the attacker (szName6, its
 	/// level and place) and the defender (szObjName18, its level), carries the fight's seed, check
 	/// sum and the owner's result, x and y (the place fought at, or an arena report's places before
-	/// and after); its words are the fight's 12 records. The owner is told of it (TellMail).
+	/// and after); its words are the fight's 12 records, then its loot text and each side's hero
+	/// (HeroText). The owner is told of it (TellMail).
 	/// </summary>
-	static void FileReport(GameServer server, GameServerChar owner, byte byType, GameServerFight f, byte byRst, GameServerChar attacker, GameServerChar defender, int x, int y)
+	static void FileReport(GameServer server, GameServerChar owner, byte byType, GameServerFight f, byte byRst, GameServerChar attacker, GameServerChar defender, int x, int y,
+		string loot = "", int heroA = 0, int heroD = 0)
 	{
 		GameServerMail m = new GameServerMail();
 		m.qwMailID = server.NewID();
@@ -85,8 +90,26 @@ public static partial class GameServerWorld
 		m.report.byLvl21 = attacker.data.byLevel3;
 		m.report.wPosXA22 = attacker.data.wPosX1;
 		m.report.wPosYA23 = attacker.data.wPosY2;
+		m.loot = xd_gameware.StrToBytes(loot);
+		m.heroA = HeroText(attacker, heroA);
+		m.heroD = HeroText(defender, heroD);
 		owner.mails.Add(m);
 		TellMail(server, owner, m.qwMailID, byType, byRst);
+	}
+
+	//! A hero as a report carries it (MailData.UnpackMail_combat_sim): its id, then the devices of its slots 1 to 3 and 11 to 13; nothing for no hero.
+	static byte[] HeroText(GameServerChar c, int hero)
+	{
+		if (hero == 0)
+		{
+			return new byte[0];
+		}
+		List<int> v = new List<int> { hero };
+		foreach (int slot in new[] { 1, 2, 3, 11, 12, 13 })
+		{
+			v.Add(c.devs.Find(d => d.nHeroID1 == hero && d.byIdx2 == slot).nItemID3);
+		}
+		return xd_gameware.StrToBytes(string.Join(",", v));
 	}
 
 	//! stc_char_dealte (type_mail) with a new mail's type and result to its owner's link, if it is in the world: the client asks for that mailbox again.

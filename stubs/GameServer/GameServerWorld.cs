@@ -617,9 +617,15 @@ public static partial class GameServerWorld
 		e.szName6 = xd_gameware.StrToBytes(m.szName);
 		e.wTitleSize9 = (ushort)m.title.Length;
 		e.wDataSize10 = (ushort)m.words.Length;
+		e.byLootSize14 = (byte)m.loot.Length;
+		e.byHeroDataASize24 = (byte)m.heroA.Length;
+		e.byHeroDataDSize25 = (byte)m.heroD.Length;
 		extra.Add(xd_pack.StructToByte(e));
 		extra.Add(m.title);
 		extra.Add(m.words);
+		extra.Add(m.loot);
+		extra.Add(m.heroA);
+		extra.Add(m.heroD);
 	}
 
 	//---------------------------------------------------

@@ -8,7 +8,8 @@ using Xunit;
 /// city, listed on the city's side (M3UIAssist, from the HUD's tip) and on the sender's (its marches, M3UIDefended),
 /// as the server keeps them; one sent from the city's panel. The jail: the defence hero of a city taken captive when
 /// an attack that asked for captives wins, listed in the captor's jail (the hero screen's third tab) and released
-/// from its row; the defence's hero picked in the hero picker (job 12) and taken so.
+/// from its row; the defence's hero picked in the hero picker (job 12) and taken so; the report of such a fight, naming
+/// both sides' heroes and the capture.
 /// </summary>
 public class AssistJailTests : JobTest
 {
@@ -172,6 +173,31 @@ public class AssistJailTests : JobTest
 		Assert.True(RunUntil(() => HeroSData.s_HeroDevSMap[hero].byStatus2 == M3CC_HERO.k_hero_status_catch, 5));
 		lock (server.m_lock)
 			Assert.Same(raider, Assert.Single(me.caught).captor);
+		AssertNoScriptException();
+	}
+
+	[Fact]
+	public void ACityFightsReportNamesBothHeroesAndTheCapture()
+	{
+		GameServerChar me = EnterAsCharacter("Keeper");
+		int hero = mb_explore_sp.explore_hero_app_map.Keys.First(), theirs = mb_explore_sp.explore_hero_app_map.Keys.Last();
+		GameServerChar raider = Neighbour(me, "Raider");
+		lock (server.m_lock)
+		{
+			me.heroes.Add(hero);
+			me.data.nHeroID100 = hero;
+			raider.heroes.Add(theirs);
+			GameServerWorld.CityFight(server, raider, new cts_combat_start_t { byCombatType2 = (byte)cts_combat_start_t.type.type_pvp_player, qwObjID3 = me.qwCharID, nHeroID9 = theirs, byCaptive12 = 1 },
+				new Combat[] { GameServerWorld.Fleet(1, 1, 50, 0, 0), null, null, null, null, null, null, null, null, null, null, null });
+		}
+
+		// the defender's report, opened from the combat tab: the raider's hero, the city's, and the city's taken captive
+		Tap("/UIRoot/M3UIGame/emailButton");
+		TapShown("/UIRoot/M3UIMail/M3TabCombat/TeRoll/Scroll-000");
+		string name = mb.GetLangByTag(mb_explore_sp.explore_hero_app_map[hero].szName);
+		RunUntilShown("/UIRoot/M3MailTe/GotHero/Intro/defendLabel  \"Defender's hero: " + name + "\"", 5);
+		Assert.Contains("/UIRoot/M3MailTe/GotHero/Intro/heroName  \"Attacker's hero: " + mb.GetLangByTag(mb_explore_sp.explore_hero_app_map[theirs].szName) + "\"", Scenes.Show());
+		Assert.Contains("/UIRoot/M3MailTe/GotReward/TbGots/Got-00/namedLabel  \"Our " + name + " was captured\"", Scenes.Show());
 		AssertNoScriptException();
 	}
 }
