@@ -21,6 +21,7 @@ public class GameServerTimer
 	public object request;
 	public Type record;		//!< the record a load carries it in (TEBuild, TETech, ...), null for none
 	public Action onEnd;	//!< what else its end brings about (a march's fight), under m_lock
+	public Action giveBack;	//!< gives back all that its order took (Pay), when it is taken back
 	public bool bWaiting;	//!< waits behind the order its maker runs (its nEnd uint.MaxValue until it starts)
 	public int nSecs;		//!< how long it lasts once it starts
 }
@@ -39,7 +40,9 @@ public partial class GameServerChar
 /// ship_made, item, ship_lvlup and mech_made rows, faster by the VIP row's percent where the client
 /// counts one), else GameServer.TimerSeconds; its price in resources (the same rows) is taken off
 /// as the client takes it off its own, and an order that the character can't pay is refused
-/// (rst_res) with nothing taken; a queue bought with gems (byGem) costs the cmndef row's gems. Each
+/// (rst_res) with nothing taken, and so is a building's level that the game's rule doesn't allow
+/// (Unmet); a queue bought with gems (byGem) costs the cmndef row's gems; an order taken back
+/// (cts_char_cancelte) gives back all that it took. Each
 /// maker (Maker) runs one order at a time; up to the VIP row's nWaitForTE more wait behind it
 /// (rst_ok_wait) and start in turn, past that an order is refused (rst_wait). When a timer ends
 /// (EndTimers, run by GameServer every k_tickms), its effect is kept and the character's link gets
@@ -86,6 +89,10 @@ public static partial class GameServerWorld
 				SetRst(reply, "rst_te");
 				return;
 			}
+			if (gone.giveBack != null)
+			{
+				gone.giveBack();
+			}
 			FreeQueue(ch, gone);
 			return;
 		}
@@ -113,7 +120,7 @@ public static partial class GameServerWorld
 		object row;
 		int num;
 		t.nSecs = TimerLength(server, ch, request, out row, out num);
-		string refused = Pay(ch, request, row, num, t.qwTEID);
+		string refused = (request is cts_char_addbuild_t ? Unmet(ch, (cts_char_addbuild_t)request) : null) ?? Pay(ch, t, row, num);
 		if (refused != null)
 		{
 			SetRst(reply, refused);
@@ -155,6 +162,26 @@ public static partial class GameServerWorld
 	{
 		mb_vip vip;
 		return mb.vip_map.TryGetValue(ch.data.byVIP12, out vip) ? vip : new mb_vip();
+	}
+
+	//! What the game's rule (M3CC_UNLOCKED.RetryToUpgrade) on the character's buildings refuses a
+	//! building's level for: none in the build table (rst_max), the command center short of the
+	//! building and its level that its core row names (rst_lvl), any other building above the
+	//! command center's level (rst_core); null when it allows it.
+	static string Unmet(GameServerChar ch, cts_char_addbuild_t r)
+	{
+		mb_build_core core;
+		if (!mb.build_map.ContainsKey(mb.PosAndIDToU16(r.byBuildID2, r.byLevel4)))
+		{
+			return "rst_max";
+		}
+		if (r.byBuildID2 == (byte)BUILD_ID.eCommandCenter)
+		{
+			bool lacks = mb_build_sp.build_core_map.TryGetValue(r.byLevel4, out core) && core.nBuildID >= 1
+				&& ch.builds.Where(b => b.byBuildID1 == core.nBuildID).Select(b => (int)b.byLevel3).DefaultIfEmpty(0).Max() < core.nBuildLv;
+			return lacks ? "rst_lvl" : null;
+		}
+		return ch.builds.Exists(b => b.byBuildID1 == (byte)BUILD_ID.eCommandCenter && b.byPos2 == 1 && b.byLevel3 >= r.byLevel4) ? null : "rst_core";
 	}
 
 	//! The seconds a timer lasts, as the game's tables give it (row: the table's row, num: how
@@ -238,10 +265,12 @@ public static partial class GameServerWorld
 	//! priceU.., priceGold, num times, and the ships or items of its pairs of ID and count,
 	//! priceItem), and for a queue bought with gems (byGem 1) the cmndef row's gems (118, 139), each
 	//! taken as the client takes it off its own (M3GameTe.SafeDeduct_mine, Deduct_Refit,
-	//! Deduct_buyxx); the character keeps the timer as the one in the bought queue. Gives the
-	//! reply's result when any of it is short (rst_gem, rst_res), with nothing taken; else null.
-	static string Pay(GameServerChar ch, object request, object row, int num, ulong qwTEID)
+	//! Deduct_buyxx); the character keeps the timer as the one in the bought queue, and the timer
+	//! what gives it all back (giveBack). Gives the reply's result when any of it is short
+	//! (rst_gem, rst_res), with nothing taken; else null.
+	static string Pay(GameServerChar ch, GameServerTimer t, object row, int num)
 	{
+		object request = t.request;
 		bool build = request is cts_char_addbuild_t && ((cts_char_addbuild_t)request).byGem5 == 1;
 		bool item = request is cts_char_madeitem_t && ((cts_char_madeitem_t)request).byGem4 == 1;
 		uint gems = build ? (uint)xd_gameware.GetCmndef(118, 50f) : item ? (uint)xd_gameware.GetCmndef((int)en_id_def.id_item_made_gem, 50f) : 0;
@@ -250,14 +279,14 @@ public static partial class GameServerWorld
 			return "rst_gem";
 		}
 		string[] prices = { "priceMetal", "priceOil", "priceSilicon", "priceU", "priceGold" };
-		long[] have = Resources(ch);
+		long[] price = new long[prices.Length];
 		Dictionary<int, int> things = new Dictionary<int, int>();	// ship or item ID: how many it takes
 		foreach (FieldInfo f in row == null ? new FieldInfo[0] : row.GetType().GetFields())
 		{
 			int i = Array.FindIndex(prices, p => f.Name.StartsWith(p));
 			if (i >= 0 && f.FieldType == typeof(int))
 			{
-				have[i] -= (long)(int)f.GetValue(row) * num;
+				price[i] += (long)(int)f.GetValue(row) * num;
 			}
 			int[] pairs = f.Name == "priceItem" ? (int[])f.GetValue(row) : new int[0];
 			for (int j = 0; j + 1 < pairs.Length; j += 2)
@@ -267,30 +296,36 @@ public static partial class GameServerWorld
 				things[pairs[j]] = n + pairs[j + 1] * num;
 			}
 		}
-		if (Array.Exists(have, x => x < 0) || things.Any(x => (mb.ship_app_map.ContainsKey(x.Key) ? ch.ships.GetValueOrDefault((ushort)x.Key) : ch.ItemCount(x.Key)) < x.Value))
+		long[] have = Resources(ch);
+		if (Enumerable.Range(0, price.Length).Any(i => have[i] < price[i]) || things.Any(x => (mb.ship_app_map.ContainsKey(x.Key) ? ch.ships.GetValueOrDefault((ushort)x.Key) : ch.ItemCount(x.Key)) < x.Value))
 		{
 			return "rst_res";
 		}
-		SetResources(ch, have);
-		foreach (KeyValuePair<int, int> x in things)
+		Action<int> take = sign =>
 		{
-			if (mb.ship_app_map.ContainsKey(x.Key))
+			SetResources(ch, Resources(ch).Select((x, i) => x - sign * price[i]).ToArray());
+			foreach (KeyValuePair<int, int> x in things)
 			{
-				ch.AddShips((ushort)x.Key, -x.Value);
+				if (mb.ship_app_map.ContainsKey(x.Key))
+				{
+					ch.AddShips((ushort)x.Key, -sign * x.Value);
+				}
+				else
+				{
+					ch.AddItems(x.Key, -sign * x.Value);
+				}
 			}
-			else
-			{
-				ch.AddItems(x.Key, -x.Value);
-			}
-		}
-		ch.data.nGem13 -= gems;
+			ch.data.nGem13 = (uint)(ch.data.nGem13 - sign * gems);
+		};
+		take(1);
+		t.giveBack = () => take(-1);
 		if (build)
 		{
-			ch.data.qwBuildTEID122 = qwTEID;
+			ch.data.qwBuildTEID122 = t.qwTEID;
 		}
 		if (item)
 		{
-			ch.data.qwItemTEID128 = qwTEID;
+			ch.data.qwItemTEID128 = t.qwTEID;
 		}
 		return null;
 	}

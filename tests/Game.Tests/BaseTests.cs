@@ -2,7 +2,7 @@ using Xunit;
 
 /// <summary>Job 6, the base: a building goes up through its panel at VIP 0 (the build queue of the vip table's VIP-0
 /// row, no gem offer) and shows its new level when its timer ends; the next level through the same panel, and that
-/// upgrade cancelled from the island's building tab.</summary>
+/// upgrade cancelled from the island's building tab, which gives its price back.</summary>
 public class BaseTests : JobTest
 {
 	[Fact]
@@ -32,6 +32,7 @@ public class BaseTests : JobTest
 		Assert.Equal(1, BuildData.GetBuildLevel(8, 1));
 
 		// the command center to level 2, which the research center opens
+		uint gold = ChaID.sData.nGold14;
 		WaitForTouch();
 		TapBuildingTool("commandCenter", 2);
 		RunUntilShown("/UIRoot/M3BaseUpgrade/opUpgrade", 5);
@@ -54,11 +55,33 @@ public class BaseTests : JobTest
 		Assert.True(RunUntil(() => BuildData.s_BuildingTeMap.Count == 0, 5));
 		RunUntilShown("/UIRoot/M3IslandCenter/M3TabSUpgrade/TeTabRoll/Scroll-000/teUpgrade/opUpgrade", 5);
 		Assert.Equal(1, BuildData.GetBuildLevel(7, 1));
+		Assert.True(RunUntil(() => ChaID.sData.nGold14 == gold, 5));
 		lock (server.m_lock)
 		{
 			Assert.Empty(ch.timers);
 			Assert.Equal(1, ch.builds.Find(b => b.byBuildID1 == 7).byLevel3);
+			Assert.Equal(gold, ch.data.nGold14);
 		}
+		AssertNoScriptException();
+	}
+
+	//! The command center's next level wants the building that its row of build_core names (the research center at
+	//! level 1): without it the upgrade is refused with the reply's "otherBuildLimit", and nothing is taken.
+	[Fact]
+	public void AnUpgradeWhoseRequirementIsUnmetIsRefused()
+	{
+		GameServerChar ch = EnterAsCharacter("Eager", true);	// a new character: the command center at level 1, no other building
+		TapBuildingTool("commandCenter", 2);
+		RunUntilShown("/UIRoot/M3BaseUpgrade/RequiredList/root/Required-0/typeid  \"build_name_8\"", 5);
+		Tap("/UIRoot/M3BaseUpgrade/opUpgrade");
+		RunUntilShown("/M3UIAck/ackGo/StickerMid/Label  \"otherBuildLimit\"", 5);
+		lock (server.m_lock)
+		{
+			Assert.Empty(ch.timers);
+			Assert.Equal(1, ch.builds.Find(b => b.byBuildID1 == 7).byLevel3);
+			Assert.Equal(server.StockResources, ch.data.nGold14);
+		}
+		Assert.Equal(server.StockResources, ChaID.sData.nGold14);
 		AssertNoScriptException();
 	}
 
