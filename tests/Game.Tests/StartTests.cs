@@ -198,14 +198,14 @@ public class StartTests : JobTest
 		EnterAsNewCharacter("Builder");
 		bool built = false;
 		BuildData.onAckBuildUpgradeRst = (te, timeout) => built = true;
-		BuildData.ReqBuildUpgrade(3, 7, 2);
+		BuildData.ReqBuildUpgrade(3, 7, 1);	// no higher than the command center
 		Assert.True(RunUntil(() => built, 5));
 
 		BuildData.s_BuildingMap.Clear();
 		LoadAgain();
 		// at the level below while its timer runs, the timer with it
-		Assert.Equal(1, BuildData.s_BuildingMap[mb.PosAndIDToU16(3, 7)].byLevel3);
-		Assert.Equal(2, BuildData.s_BuildingTeMap[mb.PosAndIDToU16(3, 7)].byLevel4);
+		Assert.Equal(0, BuildData.s_BuildingMap[mb.PosAndIDToU16(3, 7)].byLevel3);
+		Assert.Equal(1, BuildData.s_BuildingTeMap[mb.PosAndIDToU16(3, 7)].byLevel4);
 		AssertNoScriptException();
 	}
 
