@@ -206,7 +206,7 @@ public class M3UIGuide : M3UI2DFrame
 
 	/// <summary>
 	/// Confirmed skip: a newbie hint is saved as done, otherwise the main tutorial point is reset
-	/// to 0 both locally and on the server.
+	/// to 0 both locally and on the server; either way the step shown and its wait end there.
 	/// </summary>
 	private void M3UI_DOUpdateFadeout_callback()
 	{
@@ -219,6 +219,8 @@ public class M3UIGuide : M3UI2DFrame
 			GuideData.SaveGuidePoint(0);
 			OnlineData.ReqSetGuide(0);
 		}
+		GuideData.k_GUIDE_POINT = string.Empty;
+		GuideData.DOGuideDelTe();
 
 		GuideGotxx.SetOnGuideGotxxClear();
 		SFader_s.SetOnFinished(M3UI_onCloseGUI_fini, true);

@@ -80,4 +80,22 @@ public class GuideTests : JobTest
 		Assert.Equal("guide_204", GuideData.k_GUIDE_POINT);
 		AssertNoScriptException();
 	}
+
+	//! A skip confirmed while a step's wait runs (the Tasks button tapped, the task window coming) ends the tutorial
+	//! there: the step that the wait led to ("Close the tasks.") does not show.
+	[Fact]
+	public void ASkippedTutorialStaysClosed()
+	{
+		GuideData.SaveGuidePoint(201);
+		EnterAsCharacter("Skipper");
+		RunUntilShown("guideText  \"Tap the Tasks button.\"", 5);
+
+		Tap("/UIRoot/M3UIGuide/clickSprite");
+		TapShown("/UIRoot/M3UIGuide/closeButton");
+		TapShown("/UIRoot/M3UIConfirm/okButton");
+		Assert.True(RunUntil(() => !Scenes.Show().Contains("guideText"), 5), Scenes.Show());
+		Assert.False(RunUntil(() => Scenes.Show().Contains("guideText"), 5), Scenes.Show());
+		Assert.Equal(string.Empty, GuideData.GetGuidePoint());
+		AssertNoScriptException();
+	}
 }
