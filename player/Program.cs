@@ -139,7 +139,7 @@ public static class Program
 			{
 				int end = rest.IndexOf(' ');
 				string path = end < 0 ? rest : rest.Substring(0, end);
-				GameObject go = GameObject.Find(path);
+				GameObject go = Scenes.Find(path);
 				if (go == null)
 					Console.WriteLine("no object at " + path);
 				else if (!UICamera.SimulateInput(go, end < 0 ? string.Empty : rest.Substring(end + 1), true))

@@ -241,7 +241,7 @@ public static class Scenes
 	/// </summary>
 	public static string	Tap(string path)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		if (go == null)
 			return "no object at " + path;
 		UICamera cam = UICamera.FindCameraForLayer(go.layer);
@@ -257,7 +257,7 @@ public static class Scenes
 	/// </summary>
 	public static string	Drag(string path, float value)
 	{
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		if (go == null)
 			return "no object at " + path;
 		return UICamera.SimulateDrag(go, value) ? null : "no slider a touch reaches at " + path;
@@ -285,12 +285,47 @@ public static class Scenes
 		return false;
 	}
 
-	//! "/top/child/..." as GameObject.Find takes it.
+	//! "/top/child/..." as Find takes it: the second and later of the children of one name are "name#2", "name#3"...
 	static string	PathOf(Transform t)
 	{
-		string path = t.name;
-		for (Transform p = t.parent; p != null; p = p.parent)
-			path = p.name + "/" + path;
-		return "/" + path;
+		string path = string.Empty;
+		for (; t != null; t = t.parent)
+		{
+			int n = 1;
+			for (int i = 0; t.parent != null && t.parent.GetChild(i) != t; i++)
+				if (t.parent.GetChild(i).name == t.name)
+					n++;
+			path = "/" + t.name + (n > 1 ? "#" + n : string.Empty) + path;
+		}
+		return path;
+	}
+
+	/// <summary>
+	/// The active object at path as show gives it: as GameObject.Find takes it, where "name#N" is the N-th of the
+	/// children of that name (rows that the game leaves unnamed, as "prefab(Clone)").
+	/// </summary>
+	public static GameObject	Find(string path)
+	{
+		string[] parts = path.Split('/');
+		int first = Array.FindIndex(parts, p => p.Contains('#'));
+		if (first < 0)
+			return GameObject.Find(path);
+		GameObject go = GameObject.Find(string.Join("/", parts, 0, first));
+		for (int i = first; go != null && i < parts.Length; i++)
+		{
+			int n, mark = parts[i].LastIndexOf('#');
+			if (mark < 0 || !int.TryParse(parts[i].Substring(mark + 1), out n))
+			{
+				mark = parts[i].Length;
+				n = 1;
+			}
+			string name = parts[i].Substring(0, mark);
+			Transform t = go.transform;
+			go = null;
+			for (int c = 0; go == null && c < t.childCount; c++)
+				if (t.GetChild(c).name == name && --n == 0)
+					go = t.GetChild(c).gameObject;
+		}
+		return go != null && go.activeInHierarchy ? go : null;
 	}
 }

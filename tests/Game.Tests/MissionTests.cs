@@ -56,4 +56,25 @@ public class MissionTests : JobTest
 		}
 		AssertNoScriptException();
 	}
+
+	//! Task 4, a building's level, claimed by its own row's button: the rows of the tab are all "prefab(Clone)", its row
+	//! the second of the base tasks, "prefab(Clone)#2", as the start shows and taps it.
+	[Fact]
+	public void ASecondRowOfOneNameIsClaimedByItsOwnButton()
+	{
+		GameServerChar ch = EnterAsCharacter("Builder4");
+		int[] done = mb.task_map[4].doneConditions;
+		lock (server.m_lock)
+			ch.SetBuild((byte)done[1], 1, (byte)done[2]);
+		LoadAgain();
+		Tap("/UIRoot/M3UIGame/taskButton");
+		const string row = "/UIRoot/M3UIMission/M3TabMission/tabBaseRoot/prefab(Clone)#2/";
+		RunUntilShown(row + "StickLeft/Label  \"hadCompleted\"", 5);
+		Tap(row + "getButton");
+
+		Assert.True(RunUntil(() => MissionData.s_MissionHadGot.Contains(4), 5));
+		lock (server.m_lock)
+			Assert.Equal(GameServerChar.k_task_done, ch.tasks[4]);
+		AssertNoScriptException();
+	}
 }
