@@ -88,19 +88,21 @@ public class M3UI2DParent : MonoBehaviour
 	}
 
 	//! The frame of class T, shown or in the background; null if none was created or it was destroyed.
-	//! The maps that M3AreaRoot makes under the scene root (the world map) are found there.
+	//! The maps that M3AreaRoot makes under the scene root (the world map), and the frames that the game adds under the
+	//! UI root itself (M3GameTe's search bar), are found there.
 	public static T	Find<T>() where T : M3UI2DFrame
 	{
 		M3UI2DFrame frame;
 		if (sFrames.TryGetValue(typeof(T), out frame) && frame != null)
 			return (T)frame;
 		GameObject scene = M3UIRoot.sSceneRoot;
-		for (int i = 0; scene != null && i < scene.transform.childCount; i++)
-		{
-			T map = scene.transform.GetChild(i).GetComponent<T>();
-			if (map != null)
-				return map;
-		}
+		foreach (Transform root in new Transform[] { scene != null ? scene.transform : null, sCreateRoot })
+			for (int i = 0; root != null && i < root.childCount; i++)
+			{
+				T map = root.GetChild(i).GetComponent<T>();
+				if (map != null)
+					return map;
+			}
 		return null;
 	}
 

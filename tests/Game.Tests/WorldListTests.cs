@@ -42,10 +42,14 @@ public class WorldListTests : JobTest
 		Tap("/AreaRoot/M3WorldServer/TileScroll/Scroll-007/IconGrid/ServerIcon(Clone)/Button");
 		RunUntilShown("/AreaRoot/M3UIWorld/GPS/446,448/cityNameLabel  \"[C0504A]Host[-]\"", 10);
 		Assert.Equal(4, ChaID.sGuestServerId);
-		// and home again by the search bar's button, to the player's own city
-		Tap("/UIRoot/M3UISearch/fixedButton");
+		// and home again by the search bar's back-to-kingdom button, shown for the visit in the bookmarks' place, to the
+		// player's own city
+		RunUntilShown("button  /UIRoot/M3UISearch/backKingdom\n", 5);
+		Assert.DoesNotContain("button  /UIRoot/M3UISearch/collectButton\n", Scenes.Show());
+		Tap("/UIRoot/M3UISearch/backKingdom");
 		RunUntilShown("/AreaRoot/M3UIWorld/GPS/" + me.data.wPosX1 + "," + me.data.wPosY2 + "/cityNameLabel  \"[77D966]Visitor[-]\"", 10);
 		Assert.Equal(1, ChaID.sGuestServerId);
+		Assert.DoesNotContain("button  /UIRoot/M3UISearch/backKingdom\n", Scenes.Show());
 		AssertNoScriptException();
 	}
 }
