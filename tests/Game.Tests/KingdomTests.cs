@@ -22,6 +22,7 @@ public class KingdomTests : JobTest
 	static void OpenThePalace(GameServerChar ch)
 	{
 		Search(ch.data.wPosX1, ch.data.wPosY2);
+		RunUntil(() => false, 1);	// the map slides on to the city first
 		Search(TiledConst.map_ccp, TiledConst.map_ccp);
 		RunUntilShown("/AreaRoot/M3UIWorld/GPS/450,450/", 5);
 		Tap("/AreaRoot/M3UIWorld/TiledCol");	// the middle of the screen, where the search put the capital
