@@ -89,6 +89,7 @@ public class CampaignTests : JobTest
 		Assert.Equal(gems + (uint)mb.daily_map[1].nDiamond, ChaID.sData.nGem13);
 		lock (server.m_lock)
 			Assert.Equal(ChaID.sData.nGem13, ch.data.nGem13);
+		Assert.NotNull(Scenes.Tap("/UIRoot/M3UILotto/M3TabBoon/BoonRoot/Boon-000/GotButton"));	// the day claimed is locked
 
 		LottoData.ReqGetDayAward(1);
 		RunUntilShown("unknown_error", 5);

@@ -26,4 +26,18 @@ public class LottoTests : JobTest
 		}
 		AssertNoScriptException();
 	}
+
+	//! Today's free draw, once used, is locked: its button takes no tap.
+	[Fact]
+	public void TheFreeDrawUsedTakesNoTap()
+	{
+		EnterAsCharacter("Drawn");
+		Tap("/UIRoot/M3UIMicro/TipRoot/Micro-00/TeCol");
+		TapShown("/UIRoot/M3UILotto/M3BoardTab3/tabCheck1");
+		RunUntilShown("Lotto-000/lottoButtonLabel", 5);
+		Tap("/UIRoot/M3UILotto/M3TabLotto/LottoRoot/Lotto-000/lottoButton");
+		Assert.True(RunUntil(() => SLottoSCard.byLotFree3 == mb.lotto_map[1].nTimes, 5));
+		Assert.NotNull(Scenes.Tap("/UIRoot/M3UILotto/M3TabLotto/LottoRoot/Lotto-000/lottoButton"));
+		AssertNoScriptException();
+	}
 }
