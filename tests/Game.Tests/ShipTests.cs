@@ -112,4 +112,23 @@ public class ShipTests : JobTest
 		}
 		AssertNoScriptException();
 	}
+
+	//! A ship that the shipyard's level doesn't build yet: its panel locks the slider's thumb, and the slider takes no drag.
+	[Fact]
+	public void ALockedShipsSliderTakesNoDrag()
+	{
+		GameServerChar ch = EnterAsCharacter("Dragger");
+		lock (server.m_lock)
+		{
+			ch.SetBuild(7, 1, 1);
+			ch.SetBuild(6, 1, 1);	// the shipyard, at a level below the second ship's
+		}
+		LoadAgain();
+		TapBuildingTool("shipyard-1", 3);
+		TapShown("/UIRoot/M3UIShipFactory/M3BoardTab3/tabCheck2");
+		TapShown("/UIRoot/M3UIShipFactory/M3TabShipList/TeSV/root/Scroll-001/TeCol");
+		RunUntilShown("/UIRoot/M3UIShipFactory/M3ShipBuiltin/slider", 5);
+		Assert.NotNull(Scenes.Drag("/UIRoot/M3UIShipFactory/M3ShipBuiltin/slider", 0.5f));
+		AssertNoScriptException();
+	}
 }

@@ -279,13 +279,14 @@ public class UICamera : MonoBehaviour
 
 	/// <summary>
 	/// Drags the UISlider on the object to the value (0 to 1), as a finger slides its thumb along it: the
-	/// slider takes the value and reports the change. False when a touch can't reach the object
-	/// (Touchable) or it has no enabled UISlider (nothing happens then).
+	/// slider takes the value and reports the change. False when a touch can't reach the object or its
+	/// thumb, where it has one (Touchable: the game locks a slider by its thumb's collider), or it has no
+	/// enabled UISlider (nothing happens then).
 	/// </summary>
 	public static bool SimulateDrag(GameObject go, float value)
 	{
 		UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
-		if (!Touchable(go) || slider == null || !slider.enabled)
+		if (!Touchable(go) || slider == null || !slider.enabled || (slider.thumb != null && !Touchable(slider.thumb.gameObject)))
 			return false;
 		UICamera uicam = FindCameraForLayer(go.layer);
 		current = uicam;
