@@ -202,7 +202,7 @@ public class M3GameTe : MonoBehaviour
         ToStatsMicro_BUFF();
 
         GC_callback(0);
-        ToStatsEnergyRT();
+        StatsEnergyRT_now();
         ToStatsDeckRT();
         
         gameUI.FadeTo();

@@ -24,6 +24,7 @@ public partial class GameServerChar
 	public List<GameServerMail> mails = new List<GameServerMail>();
 	public List<GameServerTimer> timers = new List<GameServerTimer>();
 	public List<KeyValuePair<byte, Collect>> collects = new List<KeyValuePair<byte, Collect>>();	//!< the map's bookmarks, by list (1 own, 2 alliance)
+	public uint nEnergyAt;		//!< when the next energy point comes (GameServer.Now() seconds), 0 at full
 
 	public const byte k_task_started = 1;
 	public const byte k_task_done = 2;
@@ -170,6 +171,30 @@ public partial class GameServerChar
 		case 2: data.byApnsCombat103 = byOpen; break;
 		case 3: data.byGift116 = byOpen; break;
 		}
+	}
+
+	/// <summary>
+	/// The energy that comes back as the client counts it (M3GameTe.EnergyTe_callback): below byEnergy5, one point
+	/// each cmndef 33 seconds, the first that long after it fell below; nEnergyLastTick6 holds the seconds to the next.
+	/// </summary>
+	public void Regain()
+	{
+		uint now = GameServer.Now();
+		uint every = (uint)xd_gameware.GetCmndef(33, 300);
+		if (nEnergyAt == 0)
+		{
+			nEnergyAt = now + every;
+		}
+		while (data.byEnergyRT63 < data.byEnergy5 && nEnergyAt <= now)
+		{
+			data.byEnergyRT63++;
+			nEnergyAt += every;
+		}
+		if (data.byEnergyRT63 >= data.byEnergy5)
+		{
+			nEnergyAt = 0;
+		}
+		data.nEnergyLastTick6 = nEnergyAt == 0 ? 0 : nEnergyAt - now;
 	}
 
 	public int ItemCount(int nItemID)

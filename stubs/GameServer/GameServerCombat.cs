@@ -411,6 +411,7 @@ public static partial class GameServerWorld
 		{
 		case cts_combat_start_t.type.type_pve_gamelvl:
 			ch.data.byEnergyRT63--;
+			ch.Regain();
 			int lvl = (int)req.qwObjID3;
 			if (f.byRst == 1)
 			{

@@ -19,6 +19,13 @@ public static partial class GameServerWorld
 			&& Math.Abs(c.data.wPosX1 - x) <= dx && Math.Abs(c.data.wPosY2 - y) <= dy);
 	}
 
+	//! Whether the world's tile holds a city, a site of the kingdom (the capital, an airport) or an alliance's building.
+	static bool Held(GameServer server, int world, int x, int y)
+	{
+		return CitiesIn(server, world, x, y, 0, 0).Count > 0 || Array.Exists(TiledConst.MySite, p => p.x == x && p.y == y)
+			|| HordeBuildsIn(server, world, x, y, 0, 0, new List<byte[]>()) > 0;
+	}
+
 	/// <summary>
 	/// The tiles of the area asked for: the cities of the world's characters (PlayerDesc), then the kingdom's capital
 	/// and airports (KingCityDesc, type 100 and up), then the alliances' buildings (BuildDesc), the records in the

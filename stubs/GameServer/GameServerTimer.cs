@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: a character's timers (a building's upgrade, a research, ships,
 // items, refits, boosts and mechs being made, a march), how long they last, their end
 // (stc_char_dealte) and what ends one early (cts_char_finte, a speed-up item) or takes it back
-// (cts_char_cancelte).
+// (cts_char_cancelte), and the items used.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -459,6 +459,82 @@ public static partial class GameServerWorld
 		else
 		{
 			UseBoost(ch, req.nItemID2);
+			Give(ch, req.nItemID2);
+		}
+	}
+
+	/// <summary>
+	/// cts_char_useitem: a held item used is taken and gives what the client adds on its side (PropData.AckUsePropRst):
+	/// its boost (UseBoost) or what it holds (Give), the energy items their energy, the leader book the next command
+	/// row. A move (1006 to the X and Y after the request, 1005 to a free tile of the server's choice) takes the city
+	/// there and sends its X and Y after the reply; onto a held tile it is refused with rst_thatbusy. An item not held:
+	/// rst_null. Either refusal takes nothing.
+	/// </summary>
+	static void UseItem(GameServer server, GameServerChar ch, int nItemID, byte[] req, int tail, object reply, List<byte[]> extra)
+	{
+		if (ch.ItemCount(nItemID) < 1)
+		{
+			SetRst(reply, "rst_null");
+			return;
+		}
+		if (nItemID == 1005 || nItemID == M3CC_UID.ITEM_MIGRATE)
+		{
+			int x, y;
+			do
+			{
+				x = s_seeds.Next(TiledConst.map_maxnum);
+				y = s_seeds.Next(TiledConst.map_maxnum);
+			} while (nItemID == 1005 && Held(server, ch.nWorldID, x, y));
+			if (nItemID == M3CC_UID.ITEM_MIGRATE)
+			{
+				x = BitConverter.ToUInt16(req, tail);
+				y = BitConverter.ToUInt16(req, tail + 2);
+			}
+			if (Held(server, ch.nWorldID, x, y))
+			{
+				SetRst(reply, "rst_thatbusy");
+				return;
+			}
+			ch.data.wPosX1 = (ushort)x;
+			ch.data.wPosY2 = (ushort)y;
+			extra.Add(BitConverter.GetBytes(ch.data.wPosX1));
+			extra.Add(BitConverter.GetBytes(ch.data.wPosY2));
+		}
+		ch.AddItems(nItemID, -1);
+		UseBoost(ch, nItemID);
+		Give(ch, nItemID);
+		if (nItemID == M3CC_UID.ITEM_ENERGY_1 || nItemID == M3CC_UID.ITEM_ENERGY_2)
+		{
+			ch.data.byEnergyRT63 += (byte)(nItemID == M3CC_UID.ITEM_ENERGY_1 ? 5 : 20);
+			ch.Regain();
+		}
+		else if (nItemID == M3CC_UID.ITEM_LEADERBOOK && mb.cmd_map.ContainsKey(ch.data.byCmd9 + 1))
+		{
+			ch.data.byCmd9++;
+			ch.data.wFortune101 = 0;
+		}
+	}
+
+	/// <summary>
+	/// What an item with no time of its own holds, added as the client adds it (M3GameTe.CanUseProp_now): its give*
+	/// gems and resources, and the items of its giveProps pairs.
+	/// </summary>
+	static void Give(GameServerChar ch, int nItemID)
+	{
+		mb_item item;
+		if (!mb.item_map.TryGetValue(nItemID, out item) || item.nTimeout > 0)
+		{
+			return;
+		}
+		ch.data.nGem13 += (uint)item.giveDiamond;
+		ch.data.nMetal15 += (uint)item.giveMetal;
+		ch.data.nOil16 += (uint)item.giveOil;
+		ch.data.nSilicon17 += (uint)item.giveSilicon;
+		ch.data.nUranium18 += (uint)item.giveUnranium;
+		ch.data.nGold14 += (uint)item.giveGold;
+		for (int i = 0; i + 1 < item.giveProps.Length; i += 2)
+		{
+			ch.AddItems(item.giveProps[i], item.giveProps[i + 1]);
 		}
 	}
 

@@ -44,6 +44,7 @@ public static partial class GameServerWorld
 		lock (server.m_lock)
 		{
 			Grow(ch);	// what the mines made since the last count, before a reply reads or takes it
+			ch.Regain();
 		}
 
 		if (name == "cts_char_load")
@@ -110,18 +111,7 @@ public static partial class GameServerWorld
 			}
 			break;
 		case "cts_char_useitem":
-			{
-				cts_char_useitem_t r = (cts_char_useitem_t)request;
-				if (ch.ItemCount(r.nItemID2) > 0)
-				{
-					ch.AddItems(r.nItemID2, -1);
-					UseBoost(ch, r.nItemID2);
-				}
-				else
-				{
-					SetRst(reply, "rst_null");
-				}
-			}
+			UseItem(server, ch, ((cts_char_useitem_t)request).nItemID2, req, tail, reply, extra);
 			break;
 		case "cts_char_seticon":
 			ch.data.byIcon80 = ((cts_char_seticon_t)request).byIcon2;

@@ -64,6 +64,31 @@ public class CampaignTests : JobTest
 		AssertNoScriptException();
 	}
 
+	//! Energy spent shows the server's count at the next start, and comes back a point each cmndef 33 seconds.
+	[Fact]
+	public void SpentEnergyIsKeptOverARestartAndComesBackAPointAtATime()
+	{
+		GameServerChar ch = EnterAsCharacter("Tired");
+		lock (server.m_lock)
+			ch.data.byEnergyRT63 = 13;	// as 17 fights leave it
+		TapShown("/UIRoot/M3UIGame/settingsButton");
+		RunUntilShown("/UIRoot/M3UIOption/TbRoot/Opt-01", 5);
+		Tap("/UIRoot/M3UIOption/TbRoot/Opt-01");	// to the login, and in again: a later start
+		RunUntilShown("/UIRoot/M3UIGlue/startButton", 20);
+		ChaID.szAcctName = GameServer.k_account;
+		ChaID.szPwd = GameServer.k_password;
+		Tap("/UIRoot/M3UIGlue/startButton");
+		Assert.True(RunUntil(() => login.m_s == login.status.working && Application.loadedLevelName == "Homeland", 20));
+		Assert.False(RunUntil(() => ChaID.sData.byEnergyRT63 != 13, 3));
+		uint every = (uint)xd_gameware.GetCmndef(33, 300);
+		lock (server.m_lock)
+			ch.nEnergyAt -= every;	// a point's time gone by
+		LoadAgain();
+		Assert.Equal(14, ChaID.sData.byEnergyRT63);
+		Assert.InRange(ChaID.sData.nEnergyLastTick6, every - 30, every);
+		AssertNoScriptException();
+	}
+
 	//! A new character's first checkpoint, attacked with the fleet that "auto max forces" picks from its ships, played
 	//! to its result as the server's simulation decided it.
 	[Fact]

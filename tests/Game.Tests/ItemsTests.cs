@@ -64,4 +64,28 @@ public class ItemsTests : JobTest
 		Assert.True(ChaID.sData.nGold14 < gold);
 		AssertNoScriptException();
 	}
+
+	//! A resource item of the bundle used: what it gives is counted on the server as on the screen, so the next load
+	//! shows it too.
+	[Fact]
+	public void AResourceItemUsedIsStillCountedAtTheNextLoad()
+	{
+		GameServerChar ch = EnterAsCharacter("User");
+		lock (server.m_lock)
+		{
+			ch.AddItems(1, 1);
+			ch.data.nMetal15 = 1500;
+		}
+		LoadAgain();
+		Tap("/UIRoot/M3UIGame/shopButton");
+		RunUntilShown("/UIRoot/M3UIProps/M3TabBundle/TeSV/root/Scroll-000/opButton", 5);
+		Player.Frame();	// the screen starts before it is tapped, as on the phone
+		Tap("/UIRoot/M3UIProps/M3TabBundle/TeSV/root/Scroll-000/opButton");
+		Assert.True(RunUntil(() => PropData.s_ItemMap.Count == 0, 5));
+		uint metal = 1500 + (uint)mb.item_map[1].giveMetal;
+		Assert.Equal(metal, ChaID.sData.nMetal15);
+		LoadAgain();
+		Assert.Equal(metal, ChaID.sData.nMetal15);
+		AssertNoScriptException();
+	}
 }

@@ -137,4 +137,41 @@ public class WorldMapTests : JobTest
 		AssertFightReplayed();
 		AssertNoScriptException();
 	}
+
+	//! An empty tile tapped offers the move there, the item bought with gems when none is held: a tile that a city has
+	//! taken since is refused and keeps the item; one still empty takes the city there, on both sides.
+	[Fact]
+	public void TheCityMovesToAnEmptyTileAndNotOntoACity()
+	{
+		GameServerChar rival = EnterBesideANeighbour();
+		GameServerChar me = server.FindChar("Mapper");
+		int x = me.data.wPosX1, y = me.data.wPosY2;
+		Tap("/AreaRoot/M3UIWorld/GPS/" + (x + 2) + "," + y);
+		RunUntilShown("/UIRoot/M3UIMigrate/okButton", 5);
+		lock (server.m_lock)
+			rival.data.wPosX1 = (ushort)(x + 2);
+		Tap("/UIRoot/M3UIMigrate/okButton");
+		RunUntilShown("islandMoveInputError", 5);
+		uint gems;
+		lock (server.m_lock)
+		{
+			Assert.Equal(1, me.ItemCount(M3CC_UID.ITEM_MIGRATE));
+			gems = me.data.nGem13;
+		}
+		Assert.Equal(server.StockGems - (uint)mb.item_map[M3CC_UID.ITEM_MIGRATE].priceDiamond, gems);
+		WaitForTouch();
+		Tap("/AreaRoot/M3UIWorld/GPS/" + x + "," + (y + 2));
+		RunUntilShown("/UIRoot/M3UIMigrate/okButton", 5);
+		Tap("/UIRoot/M3UIMigrate/okButton");
+		RunUntilShown("Your base has moved to (" + x + ", " + (y + 2) + ")", 5);
+		lock (server.m_lock)
+		{
+			Assert.Equal(new[] { x, y + 2 }, new int[] { me.data.wPosX1, me.data.wPosY2 });
+			Assert.Empty(me.items);
+			Assert.Equal(gems, me.data.nGem13);
+		}
+		LoadAgain();
+		Assert.Equal(y + 2, ChaID.sData.wPosY2);
+		AssertNoScriptException();
+	}
 }
