@@ -466,7 +466,7 @@ public static partial class GameServerWorld
 	/// <summary>
 	/// cts_char_useitem: a held item used is taken and gives what the client adds on its side (PropData.AckUsePropRst):
 	/// its boost (UseBoost) or what it holds (Give), the energy items their energy, the leader book the next command
-	/// row. A move (1006 to the X and Y after the request, 1005 to a free tile of the server's choice) takes the city
+	/// row. A move (1006 to the X and Y after the request, 1005 to a free tile off the capital's ground) takes the city
 	/// there and sends its X and Y after the reply; onto a held tile it is refused with rst_thatbusy. An item not held:
 	/// rst_null. Either refusal takes nothing.
 	/// </summary>
@@ -484,7 +484,7 @@ public static partial class GameServerWorld
 			{
 				x = s_seeds.Next(TiledConst.map_maxnum);
 				y = s_seeds.Next(TiledConst.map_maxnum);
-			} while (nItemID == 1005 && Held(server, ch.nWorldID, x, y));
+			} while (nItemID == 1005 && (Held(server, ch.nWorldID, x, y) || TiledConst.CapitalEarth(x, y)));
 			if (nItemID == M3CC_UID.ITEM_MIGRATE)
 			{
 				x = BitConverter.ToUInt16(req, tail);
