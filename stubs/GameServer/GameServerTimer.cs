@@ -480,15 +480,18 @@ public static partial class GameServerWorld
 		if (nItemID == 1005 || nItemID == M3CC_UID.ITEM_MIGRATE)
 		{
 			int x, y;
-			do
-			{
-				x = s_seeds.Next(TiledConst.map_maxnum);
-				y = s_seeds.Next(TiledConst.map_maxnum);
-			} while (nItemID == 1005 && (Held(server, ch.nWorldID, x, y) || TiledConst.CapitalEarth(x, y)));
 			if (nItemID == M3CC_UID.ITEM_MIGRATE)
 			{
 				x = BitConverter.ToUInt16(req, tail);
 				y = BitConverter.ToUInt16(req, tail + 2);
+			}
+			else
+			{
+				do
+				{
+					x = s_seeds.Next(TiledConst.map_maxnum);
+					y = s_seeds.Next(TiledConst.map_maxnum);
+				} while (Held(server, ch.nWorldID, x, y) || TiledConst.CapitalEarth(x, y));
 			}
 			if (Held(server, ch.nWorldID, x, y))
 			{
