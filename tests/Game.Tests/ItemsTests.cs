@@ -77,6 +77,7 @@ public class ItemsTests : JobTest
 			ch.data.nMetal15 = 1500;
 		}
 		LoadAgain();
+		M3CC_SHOP_LIST.IDs_item_cate = 0;	// the bundle's items of every kind, as at a new start (an earlier test may have picked one)
 		Tap("/UIRoot/M3UIGame/shopButton");
 		RunUntilShown("/UIRoot/M3UIProps/M3TabBundle/TeSV/root/Scroll-000/opButton", 5);
 		Player.Frame();	// the screen starts before it is tapped, as on the phone
