@@ -246,9 +246,9 @@ public class GameServerHttp
 					break;
 				}
 			}
-			catch (ObjectDisposedException)
+			catch (Exception e) when (e is ObjectDisposedException || e is NullReferenceException)
 			{
-				break;
+				break;	// closed by Stop (a receive begun as it closed finds no socket)
 			}
 		}
 	}
