@@ -12,6 +12,8 @@ public class BacklashAni : MonoBehaviour {
 	GameObject mGo;
 	Transform mTrans;
 	Tweener SFader;
+	Vector3 mBaseScale;
+	bool mHasBaseScale;
 	
 	/// <summary>
 	/// Must run before ToRun, which needs mTrans; it is called again on each spawn from the pool.
@@ -33,11 +35,12 @@ public class BacklashAni : MonoBehaviour {
 		smoke.Sprite.FlipX = (act == 2);
 	} //============================================================
 	/// <summary>
-	/// Multiplies the current scale, so a pooled instance reused without resetting scale would grow
-	/// on each spawn.
+	/// Multiplies the scale the sprite had at its first call, so a pooled instance keeps the same
+	/// size on each spawn.
 	/// </summary>
 	public void ScaleXY(float s) {
-		Vector3 localScale = smoke.Sprite.scale;
+		if (!mHasBaseScale) { mBaseScale = smoke.Sprite.scale; mHasBaseScale = true; }
+		Vector3 localScale = mBaseScale;
 		Vector3 scale = new Vector3(s, s, 1);
 		smoke.Sprite.scale = Vector3.Scale(localScale, scale);
 	} //============================================================

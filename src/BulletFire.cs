@@ -25,6 +25,10 @@ public class BulletFire : MonoBehaviour
 	{
 	}
 
+    private Vector3 mBaseScale;
+
+    private bool mHasBaseScale;
+
     private static string[] BtFireAnimNames;
 
     private static float[] BtAtZ;
@@ -103,9 +107,14 @@ public class BulletFire : MonoBehaviour
         this.mTrans.localRotation = Quaternion.FromToRotation(btFirePicDir, sDir);
     }
 
+    /// <summary>
+    /// Multiplies the scale the sprite had at its first call, so a pooled instance keeps the same
+    /// size on each spawn.
+    /// </summary>
     public void ScaleXY(float s)
     {
-        Vector3 scale = this.bta1.Sprite.scale;
+        if (!this.mHasBaseScale) { this.mBaseScale = this.bta1.Sprite.scale; this.mHasBaseScale = true; }
+        Vector3 scale = this.mBaseScale;
         Vector3 factor = new Vector3(s, s, 1f);
         this.bta1.Sprite.scale = Vector3.Scale(scale, factor);
     }
