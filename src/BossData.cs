@@ -60,9 +60,9 @@ public class BossData : UnityEngine.MonoBehaviour
 				// index below the array.
 				int index=UnityEngine.Mathf.Max(0,shipX.Pos-1);
 				int num=newCard.ResNum[index];
-				// TotalHP uses rate squared. With a ship of num 10 and nHP 100 at byPct4 50, this
-				// gives 10*100*0.25 = 250, and ceiling rounding happens per ship.
-				float leftX=(float)(shipX.num)*(float)(shipX.nHP)*rate*rate;
+				// TotalHP is the full template HP. With a ship of num 10 and nHP 100, this
+				// gives 10*100 = 1000, and ceiling rounding happens per ship.
+				float leftX=(float)(shipX.num)*(float)(shipX.nHP);
 				
 				
 				int lostX=UnityEngine.Mathf.CeilToInt((float)(num)*(float)(shipX.nHP)*rate );
