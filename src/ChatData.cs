@@ -223,9 +223,9 @@ public class ChatData : MonoBehaviour
         cs.byType2 = (byte)channel;
         cs.szName4 = new byte[0];
         var content = xd_gameware.SafeStrToBytes(szSubstance);
-        var length = content.Length;
-        // The size field is a byte, so a body over 255 bytes gets a wrapped size while the full
-        // body is still appended after the header.
+        var length = Mathf.Min(255, content.Length);
+        // The size field is a byte, so a body over 255 bytes is cut to 255 bytes to match the
+        // size written in the header.
         cs.bySize5 = (byte)length;
         // The packet is the serialized header followed by the raw body bytes, with no padding
         // between them.
@@ -247,7 +247,7 @@ public class ChatData : MonoBehaviour
         cs.szName4 = new byte[32];
         Array.Copy(nameBytes, 0, cs.szName4, 0, nameLen);
         var content = xd_gameware.SafeStrToBytes(szSubstance);
-        var length = content.Length;
+        var length = Mathf.Min(255, content.Length);
         cs.bySize5 = (byte)length;
         var pMsg = xd_pack.StructToByte(cs);
         var sendData = new byte[pMsg.Length + length];
@@ -338,8 +338,8 @@ public class ChatData : MonoBehaviour
 
     /// <summary>
     /// Drops the oldest entries from the front of s_ChatList and returns them, reset, to the free
-    /// list. The whisper and team lists are trimmed without recycling, and they may still hold the
-    /// same objects.
+    /// list unless the whisper or team list still holds them. The whisper and team lists are
+    /// trimmed without recycling.
     /// </summary>
     private static void RecycleChat()
     {
@@ -348,9 +348,13 @@ public class ChatData : MonoBehaviour
         for (var i = 0; i < remove; ++i)
         {
             var sData = s_ChatList[0];
+            s_ChatList.RemoveAt(0);
+            if (s_ChatWhisper.Exists(c => ReferenceEquals(c, sData)) || s_ChatTeam.Exists(c => ReferenceEquals(c, sData)))
+            {
+                continue;
+            }
             sData.SetDefault();
             cachedChatSCard.Add(sData);
-            s_ChatList.RemoveAt(0);
         }
     }
 
