@@ -851,7 +851,8 @@ public class CombatSim : MonoBehaviour {
                 // Cannon strength is the mean attack of D ships that are alive and have no status;
                 // 300 and 500 give 400. It is passed as nData to the cannon buff on every live A
                 // ship.
-                nDefAtk = Mathf.CeilToInt((float)nDefAtk / (float)nDefNum);
+                if (nDefNum > 0)
+                    nDefAtk = Mathf.CeilToInt((float)nDefAtk / (float)nDefNum);
                 {
                     int btCannonDmg = 15;
                     g_check_cmd_prop_double(16, CombatSCard.byCannon11, 500);
@@ -1340,7 +1341,7 @@ public class CombatSim : MonoBehaviour {
 						i,
 						g_at[byRst],
 						fini_val);
-					if(cf.d1.nLife6 < 0) {
+					if(cf.d1.nLife6 <= 0) {
 						cf.d1.nLife6 = 0;
 						if(act == (int)bthand.act_a) {
 							if(i >= ds1) {
@@ -1478,7 +1479,7 @@ public class CombatSim : MonoBehaviour {
 				cf.d1.bySlot4,
 				g_at[byRst],
 				fini_val);
-				if(cf.d1.nLife6 < 0) {
+				if(cf.d1.nLife6 <= 0) {
 					cf.d1.nLife6 = 0;
 					if(act == (int)bthand.act_a) {
 						if(cf.d1.bySlot4 >= ds1) {
@@ -1622,7 +1623,7 @@ public class CombatSim : MonoBehaviour {
 							,a1cf.d1.bySlot4
 							,cf.d1.bySlot4
 							,nLifeVal);
-						if(cf.d1.nLife6 < 0) {
+						if(cf.d1.nLife6 <= 0) {
 							cf.d1.nLife6 = 0;
 							if(act == (int)bthand.act_a) {
 								if(cf.d1.bySlot4 >= ds1) {
