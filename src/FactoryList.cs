@@ -110,7 +110,7 @@ public class FactoryList
         int num = IDs.Length;
         for (int i = 0; i < num; ++i )
         {
-            GameObject factoryImgProto = prefab;
+            GameObject factoryImgProto = IDs[i].gID == (int)BUILD_ID.eStarlab ? starlab : prefab;
             if( IDs[i].UnBuild == -1 ) { continue; }
 
             GameObject go = NGUITools.AddChild(root.gameObject, factoryImgProto);
