@@ -108,6 +108,16 @@ public class FleetWander : MonoBehaviour
             M3GameTe.DelTe(te);
             te = null;
         }
+        if (mWander1 != null)
+        {
+            mWander1.Kill(false);
+            mWander1 = null;
+        }
+        if (mWander2 != null)
+        {
+            mWander2.Kill(false);
+            mWander2 = null;
+        }
     }
 
     //Wander
