@@ -73,7 +73,8 @@ public class FleetWrecks : MonoBehaviour
 
     public void SetMech(int act)
     {
-        // Unlike Set, mGo is not set here, so completeCallback_s does not recycle a mech wreck.
+        // As in Set, mGo is set here, so completeCallback_s recycles a mech wreck.
+        mGo = gameObject;
         mTrans = transform;
         wrecks.spriteId = wrecks.GetSpriteIdByName(SMechWrecks[act]);
         btd1.playAutomatically = false;
