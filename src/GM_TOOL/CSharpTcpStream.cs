@@ -106,7 +106,12 @@ namespace GM_TOOL
 				if (tcp.m_socket == null)
 					return;
 
-				tcp.m_socket.EndSend (ar);
+				try {
+					tcp.m_socket.EndSend (ar);
+				}
+				catch {
+					tcp.Close ();
+				}
 			}
 		}
 
@@ -140,9 +145,10 @@ namespace GM_TOOL
 
 					m_text_size = BitConverter.ToInt32 (buffer, index);
 					m_data_size = BitConverter.ToInt32 (buffer, index + 4);
-					// Each length must be from 1 to k_pkg_data_max. Anything else closes the link
+					// The text length must be from 1 and the data length from 0, both up to
+					// k_pkg_data_max. Anything else closes the link
 					// and stops receiving.
-					if (m_text_size > k_pkg_data_max || m_text_size <= 0 || m_data_size > k_pkg_data_max || m_data_size <= 0) {
+					if (m_text_size > k_pkg_data_max || m_text_size <= 0 || m_data_size > k_pkg_data_max || m_data_size < 0) {
 						//出错啦
 						Close ();
 						return;
