@@ -227,7 +227,14 @@ namespace GM_TOOL
 		    ht ["text"] = text;
 		    string message = ht.ToString();
 
-		    instance.SendText (message);
+		    TcpClient client = instance;
+		    lock (async_locker) {
+			    if (client == null || !client.TcpConnected) {
+				    cached.Add (message);
+				    return ;
+			    }
+		    }
+		    client.SendText (message);
 	    }
 
 	    public static void SendRaw(byte []rawData)
