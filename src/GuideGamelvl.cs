@@ -134,7 +134,7 @@ public static class GuideGamelvl
 		if(idx == 0)
 			SetOnGuideGamelvl(Gamelvl_3rd_onGotoGuideDevice);
 		else
-			SetOnGuideGamelvl(Gamelvl_3rd_onClickBorder);
+			SetOnGuideGamelvl(Gamelvl_3rd_onGotoMaxPowerEvent);
 		M3UIChapter.GUIDE_GotoSelect_GIdxPoint(idx);
 	}
 	
