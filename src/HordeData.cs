@@ -157,6 +157,10 @@ public class HordeData : MonoBehaviour
 			{
 				onAckSetHordeIntroRst.Execute();
 			}
+			if(onAckSetHordeAnnounceRst.isValid)
+			{
+				onAckSetHordeAnnounceRst.Execute();
+			}
 		}	
 		else if(st.byRst2 == -2)
 		{
@@ -167,6 +171,7 @@ public class HordeData : MonoBehaviour
 		// Cleared on every result, including failures, so a failed request does not leave a stale
 		// callback for the next reply.
 		onAckSetHordeIntroRst.Clear();
+		onAckSetHordeAnnounceRst.Clear();
 		M3Debuger.Log("stc_horde_setword_rst_t:{0}", GCBetter.X_SByteToString(st.byRst2));
 	}
 	
@@ -458,11 +463,10 @@ public class HordeData : MonoBehaviour
 			{
 				MyReqPageMaxNum = Math.Max(1, (int)st.byMaxPageNum4);
 
+				// Invite entries replace the cached list, even when the reply holds no entry.
+				s_MyInviteMap.Clear();
 				if(st.byNum5 > 0)
 				{
-					// Invite entries replace the cached list only when the reply holds at least
-					// one entry.
-					s_MyInviteMap.Clear();
 
 					int num = st.byNum5;
 					HordeReq [] HordeReqs = xd_pack.ByteToStructArray<HordeReq>(data, 1+size, num);
@@ -485,9 +489,9 @@ public class HordeData : MonoBehaviour
 			{
 				HordeReqPageMaxNum = Math.Max(1, (int)st.byMaxPageNum4);
 
+				s_HordeReqMap.Clear();
 				if(st.byNum5 > 0)
 				{
-					s_HordeReqMap.Clear();
 					
 					int num = st.byNum5;
 					HordeReq [] HordeReqs = xd_pack.ByteToStructArray<HordeReq>(data, 1+size, num);
