@@ -373,9 +373,9 @@ public class IAPGiftItem : ScrollSurface
         }
 
         int tab_x017 = 2;
-        // When kind 2 has no value, the gem slot shows double gems and kind 2 is skipped in the
+        // When kind 2 has a value, the gem slot shows double gems and kind 2 is skipped in the
         // loop below.
-        if (tab_lottery[tab_x017] == 0)
+        if (tab_lottery[tab_x017] != 0)
         {
             RewardAni com = mGem1st;
             RewardAni.SetRewardAni(com, true);
