@@ -89,6 +89,11 @@ public class KingsFlagIcon : ScrollSurface
 		for (int i = 0; i < flag_maxnum; i++) {
 			int idx = mAutoItemID * 4 + i;
 			mb_flag schema = mb_kingwar_sp.GetFlag(idx);
+			if (KingsFlagIcon.flagSel == flag[i]) {
+				KingsFlagIcon.flagSel = null;
+			}
+			UISprite spOld = M3CC_LABEL.FindCall_imgX(flag[i], "Check");
+			spOld.spriteName = "IconDis";
             // Slots past the end of the flag table are turned off instead of left showing old art.
             M3CC_LABEL.SetButtonIcon(flag[i], schema != null ? true : false);
 			if (schema == null) continue;
