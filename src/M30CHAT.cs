@@ -531,7 +531,7 @@ public class M3SIDChat : M3UI2DFrame
 		// byRank5 must be a valid index into the comma-list loaded in InitTabBiaoTi, or this
 		// throws.
 		string rankName = RankNames[ChaChatSCard.byRank5];
-		NamedLabel.text = string.Format(fmtName, ChaChatSCard.szCharName2, ChaChatSCard.byLevel4, string.Empty);
+		NamedLabel.text = string.Format(fmtName, ChaChatSCard.szCharName2, ChaChatSCard.byLevel4, rankName);
 		PowerNumLabel.text = Currency.get_dot_2(ChaChatSCard.nPower6);
 
 		int nChaIconInst = ChaChatSCard.byIcon3;
