@@ -120,8 +120,8 @@ public class M3AccelProps : M3UI2DFrame
 		}
 	}
 	/// <summary>
-	/// When the item count changes, SetCapacity rebuilds the rows, so ToBuild_prop runs only when
-	/// the count is unchanged and the panel is active. The title and timer are refreshed on every
+	/// When the item count changes, SetCapacity rebuilds the rows; ToBuild_prop then runs whenever
+	/// the panel is active. The title and timer are refreshed on every
 	/// call.
 	/// </summary>
 	public void Build()
@@ -133,7 +133,7 @@ public class M3AccelProps : M3UI2DFrame
 			TeRoll.ResetPosition();
 			TeRoll.SetCapacity(Count);
 		}
-		else if(NGUITools.GetActive(gameObject))
+		if(NGUITools.GetActive(gameObject))
 		{
 			ToBuild_prop();
 		}
