@@ -82,26 +82,22 @@ public static class M3CC_ACCEL_PROP {
 	}
 	
 	/// <summary>
-	/// Order matters: hero, assist, king war and horde lookups use stored IDs and ignore qwTEID, so
-	/// they win over any queue that holds qwTEID.
+	/// Order matters: assist, king war and horde lookups use stored IDs and must also match qwTEID;
+	/// the hero lookup uses a stored ID only, so it is tried last.
 	/// </summary>
 	public static int GetAccelTeType(ulong qwTEID) {
-		if(HeroSData.s_HeroDevSMap.ContainsKey(M3AccelProps.AutoRebornHeroID)) {
-			return k_accel_hero_reborn;
-		}
-		
 		ulong qwAssistId = M3AccelProps.AutoAssistCharID;
-		if(AssistData.s_TEAssistAMap.ContainsKey(qwAssistId)) {
+		if(AssistData.s_TEAssistAMap.ContainsKey(qwAssistId) && AssistData.s_TEAssistAMap[qwAssistId].qwID1 == qwTEID) {
 			return k_accel_assist;
 		}
 		
 		ulong kingQEID = M3AccelProps.AutoKingWarTEID;
-		if(KingsData.s_TEKingWarMap.ContainsKey(kingQEID)) {
+		if(KingsData.s_TEKingWarMap.ContainsKey(kingQEID) && KingsData.s_TEKingWarMap[kingQEID].qwID1 == qwTEID) {
 			return k_accel_kingwar;
 		}
 		
 		ulong alliesQEID = M3AccelProps.AutoAlliesWarTEID;
-		if(FortressData.s_TEHordeBuildMap.ContainsKey(alliesQEID)) {
+		if(FortressData.s_TEHordeBuildMap.ContainsKey(alliesQEID) && FortressData.s_TEHordeBuildMap[alliesQEID].qwID1 == qwTEID) {
 			return k_accel_allieswar;
 		}
 		
@@ -137,6 +133,10 @@ public static class M3CC_ACCEL_PROP {
 		
 		if(PropData.s_ItemTeMap.ContainsKey(qwTEID)) {
 			return k_accel_madeitem;
+		}
+		
+		if(HeroSData.s_HeroDevSMap.ContainsKey(M3AccelProps.AutoRebornHeroID)) {
+			return k_accel_hero_reborn;
 		}
 		
 		// Zero means no queue matched; both time methods then return or do nothing.
