@@ -154,10 +154,10 @@ public static class M3CC_MISSION
             case 1:  //需要PVP特定难度值
                 int val1 = condits[1];
                 return val1 <= pData.nPVPTimes78;
-            // Met-check uses byCmd9, while GetCondits displays byHonorLevel10 for the same code.
+            // Met-check uses byHonorLevel10, the same value GetCondits displays for this code.
             case 7:  //信誉度
                 int val7 = condits[1];
-                return val7 <= pData.byCmd9;
+                return val7 <= pData.byHonorLevel10;
 
             case 8:  //玩家等级
                 int val8 = condits[1];

@@ -26,6 +26,16 @@ public class MissionTests : JobTest
 		Assert.Equal(server.StockGems + (uint)mb.task_map[2].giveGem, ch.data.nGem13);
 		Assert.Equal(ch.data.nGem13, ChaID.sData.nGem13);
 		Assert.True(RunUntil(() => MissionData.s_ChaMissionList.SequenceEqual(new[] { 1 }), 5));
+
+		// task 1's condition is the reputation level (7,2), which the character then reaches
+		ch.data.byHonorLevel10 = 2;
+		M3CC_RC.Init();
+		Assert.True(RunUntil(() => ChaID.sData.byHonorLevel10 == 2, 5));
+		Tap("/UIRoot/M3UIGame/taskButton");
+		RunUntilShown("\"task_name_1\"", 5);
+		M3MissionItem one = Object.FindObjectsOfType<M3MissionItem>().First(m => m.AutoTaskID == 1);
+		UICamera.SimulateClick(one.getButton);
+		Assert.True(RunUntil(() => MissionData.s_MissionHadGot.Contains(1), 5));
 		AssertNoScriptException();
 	}
 
