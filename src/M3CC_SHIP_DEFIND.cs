@@ -244,11 +244,11 @@ public static class M3CC_SHIP_DEFIND
             Defense def = v[nKey];
             SetDefense sd;
             sd.wShipID1 = def.wShipID1;
-			// The real count is what gets shared, but the used count below records the requested
-			// wNum2.
+			// The real count is what gets shared, and the used count below records the same
+			// wReal3.
 			sd.wNum2 = def.wReal3 ;
             s_ShipShareMap.Add(nKey, sd);
-            COMBAT_SetUsedShipInst(def.wShipID1, def.wNum2, true);
+            COMBAT_SetUsedShipInst(def.wShipID1, def.wReal3, true);
         }
     }
 	//saved_share

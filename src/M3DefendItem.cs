@@ -209,7 +209,7 @@ public class M3DefendItem : MonoBehaviour
 
 			// Returns the slot's ships to the free pool before the entry is zeroed, because the ID
 			// and count are lost afterwards.
-			M3CC_SHIP_DEFIND.COMBAT_SetUsedShipInst(def.wShipID1, def.wNum2, false);
+			M3CC_SHIP_DEFIND.COMBAT_SetUsedShipInst(def.wShipID1, def.wReal3, false);
 
 			def.wNum2 = 0;
 			def.wReal3 = 0;
