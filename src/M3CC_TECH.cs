@@ -4,8 +4,8 @@ using UnityEngine;
 public class M3CC_TECH
 {
     /// <summary>
-    /// IndexOf gives -1 when gID is absent, and the test also rejects index 0. For example, gID 1
-    /// has index 0 and returns false, while gIDs 2 to 8 return true.
+    /// IndexOf gives -1 when gID is absent, and the test rejects it. For example, gID 1
+    /// has index 0 and returns true, as do gIDs 2 to 8.
     /// </summary>
     public static bool TECH_StatsShip(int gID)
     {
@@ -21,7 +21,7 @@ public class M3CC_TECH
             8
         };
         int num2 = Array.IndexOf<int>(array, gID);
-        return num2 > 0 && num2 < array.Length;
+        return num2 >= 0 && num2 < array.Length;
     }
 
     /// <summary>
