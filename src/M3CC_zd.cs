@@ -440,7 +440,7 @@ public class FleetSCard_zd
     }
 
     /// <summary>
-    /// Writes the key "isMissle", while JSONObjectFrom reads "isMissile".
+    /// Writes the key "isMissle", while JSONObjectFrom reads either "isMissile" or "isMissle".
     /// </summary>
     public static SimpleJSON.JSONClass JSONObject(int byType, FleetSCard_zd s)
     {
@@ -468,7 +468,7 @@ public class FleetSCard_zd
         card.isShake = o["isShake"].AsBool;
         card.isShells = o["isShells"].AsBool;
         card.isBacklash = o["isBacklash"].AsBool;
-        card.isMissile = o["isMissile"].AsBool;
+        card.isMissile = o["isMissile"].AsBool || o["isMissle"].AsBool;
         return card;
     }
 }
