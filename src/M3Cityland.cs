@@ -27,7 +27,7 @@ public class M3Cityland : M3UI2DFrame
 		new BUILD_LOCK_ID("command_finish_tip_7", 7),
 		new BUILD_LOCK_ID("command_finish_tip_11", 11),
 		new BUILD_LOCK_ID("command_finish_tip_13", 13),
-		new BUILD_LOCK_ID("command_finish_tip_30", 20),
+		new BUILD_LOCK_ID("command_finish_tip_30", 30),
 		new BUILD_LOCK_ID("command_finish_tip_60", 60)
 	};
 	
