@@ -18,6 +18,7 @@ public class M3CollectItem : ScrollSurface
 
     private bool hasChanged = false;
     private int mAutoItemID;
+    private int mPendingItemID;
 
     public int AutoCollectID = 0;
    
@@ -150,6 +151,7 @@ public class M3CollectItem : ScrollSurface
         int curIdx = isBooAmity ? 6 : 5;
         SetSpriteState( go, BookStrings[curIdx] );
 
+        mPendingItemID = mAutoItemID;
         CollectData.onAckSetCollectDataRst = MSFU_onAckSetCollectDataRst;
 		CollectData.ReqSetMapCollect(card.bySrcType, card.byObjType, card.qwID, byTag);
     }
@@ -160,7 +162,7 @@ public class M3CollectItem : ScrollSurface
     /// </summary>
     private void MSFU_onAckSetCollectDataRst(int bySrcType, int byTag, int byObjType, ulong qwID, int nTime)
     {
-        CollectSCard card = CollectData.GetCollect(mAutoItemID);
+        CollectSCard card = CollectData.GetCollect(mPendingItemID);
         if (card == null)
         {
             return;
@@ -196,6 +198,7 @@ public class M3CollectItem : ScrollSurface
             byTag |= ( byOppose );
         }
 
+        mPendingItemID = mAutoItemID;
         isBooOppose = !isBooOppose;
         int curIdx = isBooOppose ? 4 : 3;
         SetSpriteState( go, BookStrings[curIdx] );
@@ -225,6 +228,7 @@ public class M3CollectItem : ScrollSurface
             byTag |= byMine;
         }
 
+        mPendingItemID = mAutoItemID;
         isBooState = !isBooState;
         int curIdx = isBooState ? 2 : 1;
         SetSpriteState( go, BookStrings[curIdx] );
@@ -280,17 +284,18 @@ public class M3CollectItem : ScrollSurface
             return;
         }
 
+        mPendingItemID = mAutoItemID;
         CollectData.onAckSetCollectDataRst = M3UI_onAckSetNullRst;
 		CollectData.ReqSetMapCollect(card.bySrcType, card.byObjType, card.qwID, 0);
     }
     private void M3UI_onAckSetNullRst(int bySrcType, int byTag, int byObjType, ulong qwID, int nTime)
     {
-        CollectSCard card = CollectData.GetCollect(mAutoItemID);
+        CollectSCard card = CollectData.GetCollect(mPendingItemID);
         if (card == null)
         {
             return;
         }
-        // Deletes by this item's current position key, then refreshes whichever list the source
+        // Deletes by the key of the item that sent the request, then refreshes whichever list the source
         // belongs to.
         CollectData.SetMapCollect_del(bySrcType, card.nID1);
         if (bySrcType == 1)
