@@ -3,7 +3,7 @@ using DG.Tweening;
 
 /// <summary>
 /// Popup listing what the next level of a building needs: prerequisite buildings first, then each
-/// nonzero resource cost, in at most five rows.
+/// nonzero resource cost, in at most six rows.
 /// </summary>
 public class M3DemandIntro : M3UI2DFrame
 {
@@ -16,8 +16,8 @@ public class M3DemandIntro : M3UI2DFrame
     void Init()
     {
 		SScaler.Init(IntroGE);
-		// Five rows matches the hard limit used in Build; both must change together.
-		RequiredList.Init(5);
+		// Six rows matches the hard limit used in Build; both must change together.
+		RequiredList.Init(6);
 		SFader_s.Init(MaskGE);
 		InitButtonGUI();
     }
@@ -79,7 +79,7 @@ public class M3DemandIntro : M3UI2DFrame
                 if (mark[j] > 0)
                 {
                     // With one prerequisite row and all five costs nonzero this needs six rows,
-                    // one more than the five the list holds.
+                    // the six the list holds.
                     DemandList.SetDemandCtrl(anis[nUsedAni], true);
                     anis[nUsedAni].ToBuild_gold(j, mark[j], false);
                     nUsedAni++;
@@ -87,8 +87,8 @@ public class M3DemandIntro : M3UI2DFrame
             }
 
             // Hide the unused rows left from an earlier Build; with two costs and one
-            // prerequisite, rows 3 and 4 are hidden.
-            for (; nUsedAni < 5; nUsedAni++)
+            // prerequisite, rows 3 to 5 are hidden.
+            for (; nUsedAni < 6; nUsedAni++)
             {
                 DemandList.SetDemandCtrl(anis[nUsedAni], false);
             }
