@@ -176,8 +176,7 @@ public class M3DeviceBuiltin : MonoBehaviour
 	
 	/// <summary>
 	/// Device totals are summed before the traits are laid out, because M3UI_HeroBaseTraits reads
-	/// DevProValues and DevItem; if the hero has no device card those arrays keep values from the
-	/// previous build.
+	/// DevProValues and DevItem; if the hero has no device card those arrays are cleared.
 	/// </summary>
 	public void ToBuild()
 	{
@@ -195,6 +194,11 @@ public class M3DeviceBuiltin : MonoBehaviour
 		{
             HeroDevSCard newHero = HeroSData.s_HeroDevSMap[HeroID];
 			M3UI_HeroDeviceValues(newHero);
+		}
+		else
+		{
+			System.Array.Clear(DevProValues, 0, 19);
+			System.Array.Clear(DevItem, 0, 19);
 		}
 		
 		
@@ -235,6 +239,14 @@ public class M3DeviceBuiltin : MonoBehaviour
 			{
 				int devID = newHero.pro[ii].nItemID3;
 				SDevArray[ii].ToBuild(devID);
+				SDevArray[ii].byHeroID = mHeroID;
+			}
+		}
+		else
+		{
+			for (int ii = 1; ii < 7; ii++)								// Device Slots : 1  2  3 11 12 13
+			{
+				SDevArray[ii].ToBuild(0);
 				SDevArray[ii].byHeroID = mHeroID;
 			}
 		}
