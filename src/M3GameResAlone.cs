@@ -686,6 +686,7 @@ public class M3ToolButton : MonoBehaviour
         BaseTool_DOGotoResearch,
         BaseTool_DOGotoWorkshop,
         BaseTool_DOGotoCreate,
+        BaseTool_DOGotoStarlab,
     };
     /// <summary>
     /// These statics carry the chosen build's data from the speed-up dialog to
