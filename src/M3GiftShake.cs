@@ -74,6 +74,7 @@ public class M3GiftShake : M3UI2DFrame
         else
         {
             M3Debuger.Log("Reward based video ad is not ready yet");
+            nStatus = (int)status.free;
         }
     }
 
@@ -129,6 +130,13 @@ public class M3GiftShake : M3UI2DFrame
     // Update is called once per frame
     void Update()
     {
+        // A stored reward is reported once the status is free, whichever callback arrived last.
+        if (nStatus == (int)status.free && nDone > 0)
+        {
+            OnlineData.ReqGoogleAD(2, nDone);
+            nDone = 0;
+        }
+
         // nSprite holds the status last drawn, so the icon and spinner only change when the status
         // changes.
         if (nSprite != nStatus)
