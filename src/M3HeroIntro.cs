@@ -350,8 +350,7 @@ public class M3HeroIntro : M3UI2DFrame
     }
 
     /// <summary>
-    /// DevProValues is not recalculated here, so hit to resist include whatever totals the last
-    /// heroData view left in it.
+    /// DevProValues is cleared here, so hit to resist show base values only.
     /// </summary>
     public void ToBuild_heroDevice_x1(int nHeroID, bool canBeGetway)
     {
@@ -401,6 +400,7 @@ public class M3HeroIntro : M3UI2DFrame
                 ++nPrimary;
             }
 
+            System.Array.Clear(DevProValues, 0, 19);
             M3UI_HeroBaseTraits(newHero);
 
         }
