@@ -329,10 +329,14 @@ public class M3HeroItem : ScrollSurface
 	{
 		ForceNoMatch();
 		AutoHeroID = M3CC_HERO.GetHeroID(mAutoItemID);
-		// An ID of 0 means there is no hero; the item stays blank and any running countdown keeps
-		// going.
-		if (AutoHeroID == 0)
+		// An ID of 0 means there is no hero; the item stays blank and any running countdown is
+		// stopped.
+		if (AutoHeroID == 0) {
+			CheckHeroTECancel();
+			M3CC_LABEL.SetButtonIcon(Updown, false);
+			M3CC_LABEL.SetTeColInst(TeCol, false);
 			return;
+		}
 
 		// Stops the previous hero's countdown before the new one may start.
 		CheckHeroTECancel();
