@@ -237,6 +237,10 @@ public class M3HordeMan : M3UI2DFrame
 
     void M3UI_onAckGetHordeMemberRst()
     {
+        if (boardUI == null)
+        {
+            return;
+        }
         // The reply lands in the shared GotmanMap_per_page buffer; it is moved into the member map
         // and the buffer is nulled so no other tab's handler reuses it.
         HordeData.s_HordeManMap = HordeData.GotmanMap_per_page;
