@@ -254,7 +254,9 @@ public class M3KingsGift : M3UI2DFrame
         M3KingsGift inst = M3UI2DParent.Find<M3KingsGift>();
         if (inst == null || inst.DepthInBackground) return;
 
-        M3CC_LABEL.SetButtonIcon(inst.gift1, true);
+        bool bHas = mb.gift_map.ContainsKey(KingsGiftSCard.nGiftId1);
+        M3CC_LABEL.SetButtonIcon(inst.gift1, bHas);
+        if (!bHas) return;
         ToBuild_gift(inst.gift1Name, inst.gift1Num, inst.gift1Icon,
             KingsGiftSCard.nGiftId1, KingsGiftSCard.nCur1, KingsGiftSCard.nMax1);
     }
@@ -264,7 +266,9 @@ public class M3KingsGift : M3UI2DFrame
         M3KingsGift inst = M3UI2DParent.Find<M3KingsGift>();
         if (inst == null || inst.DepthInBackground) return;
 
-        M3CC_LABEL.SetButtonIcon(inst.gift2, true);
+        bool bHas = mb.gift_map.ContainsKey(KingsGiftSCard.nGiftId2);
+        M3CC_LABEL.SetButtonIcon(inst.gift2, bHas);
+        if (!bHas) return;
         ToBuild_gift(inst.gift2Name, inst.gift2Num, inst.gift2Icon,
             KingsGiftSCard.nGiftId2, KingsGiftSCard.nCur2, KingsGiftSCard.nMax2);
     }
@@ -274,7 +278,9 @@ public class M3KingsGift : M3UI2DFrame
         M3KingsGift inst = M3UI2DParent.Find<M3KingsGift>();
         if (inst == null || inst.DepthInBackground) return;
 
-        M3CC_LABEL.SetButtonIcon(inst.gift3, true);
+        bool bHas = mb.gift_map.ContainsKey(KingsGiftSCard.nGiftId3);
+        M3CC_LABEL.SetButtonIcon(inst.gift3, bHas);
+        if (!bHas) return;
         ToBuild_gift(inst.gift3Name, inst.gift3Num, inst.gift3Icon,
             KingsGiftSCard.nGiftId3, KingsGiftSCard.nCur3, KingsGiftSCard.nMax3);
     }
