@@ -270,8 +270,13 @@ public class M3KingsPost : M3UI2DFrame
 		{
 			return;
 		}
-		// Uses byPostID - 1, unlike Build, which uses the post index directly; valid byPostID
-		// values are 1 to 19.
+		// Slot i holds post i+1 (see Build), so posts 2 to 17 sit in slots 1 to 16; post 1 is the
+		// king's card, which Build redraws.
+		if (byPostID == 1)
+		{
+			kpost.Build();
+			return;
+		}
 		int pos = byPostID-1;
 		kpost.mTabPost[pos].ToBuild();
 	}
