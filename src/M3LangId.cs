@@ -317,7 +317,11 @@ private TabScaler SScaler = new TabScaler();
         {   // 强制为第一项
             utype = 0;
         }
-        // A saved index of 3 or more is past TabIDs, which holds at most three entries.
+        // A saved index of 3 or more is past TabIDs, which holds at most three entries, so the first is ticked instead.
+        if (utype >= TabIDs.Length)
+        {
+            utype = 0;
+        }
         UICheckbox uic = TabIDs[utype].GetComponent<UICheckbox>();
         if (uic == null)
         {

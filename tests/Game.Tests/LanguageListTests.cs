@@ -23,4 +23,16 @@ public class LanguageListTests : JobTest
 		Assert.Contains("Lang-000/Label  \"English\"", Scenes.Show());
 		AssertNoScriptException();
 	}
+
+	[Fact]
+	public void ALanguageSavedPastTheListsThreeTicksTheFirst()
+	{
+		EnterAsCharacter("Linguist");
+		M3UIPrefs.SaveLanguage(3);	// Deutsch, as the first start saves it on a German device
+		Tap("/UIRoot/M3UIGame/settingsButton");
+		RunUntilShown("/UIRoot/M3UIOption/TbRoot/Opt-04", 5);
+		Tap("/UIRoot/M3UIOption/TbRoot/Opt-04");
+		RunUntilShown("Lang-000/Label  \"[00FF00]", 5);
+		AssertNoScriptException();
+	}
 }
