@@ -242,9 +242,9 @@ public class M3MailArena : M3UI2DFrame {
 
         format1 = mb.GetLangByTag("fight_content_result");
         string format11 = mb.GetLangByTag("challenge");
-        // byRst7 indexes the two-entry result table, so only 0 (defeat) and 1 (win) are valid
-        // here; any other value is out of range.
-        string format2 = mb.GetLangByTag(sStrResults[newMail.byRst7]);
+        // byRst7 indexes the two-entry result table, 0 (defeat) and 1 (win); any other value
+        // gets no result text.
+        string format2 = (newMail.byRst7 < sStrResults.Length) ? mb.GetLangByTag(sStrResults[newMail.byRst7]) : string.Empty;
 
         // The colour is an NGUI BBCode tag; only result 1 is shown green.
         if (newMail.byRst7 == 1) {

@@ -392,9 +392,9 @@ public class M3MailTe : M3UI2DFrame
 				30 == newMail.byType3 ||
 				12 == newMail.byType3)
 			{
-				// byRst7 indexes sStrResults directly, so here it must be 0 (defeat text) or 1
-				// (win text).
-				string sTmp1 = mb.GetLangByTag(sStrResults[newMail.byRst7]);
+				// byRst7 indexes sStrResults directly, 0 (defeat text) or 1 (win text); any other
+				// value, such as 2 (no fight), gets no result text.
+				string sTmp1 = (newMail.byRst7 < sStrResults.Length) ? mb.GetLangByTag(sStrResults[newMail.byRst7]) : string.Empty;
 				string sTmp2 = mb.GetLangByTag("fight_content_attack_type");
 				ResultLabel.text = string.Format("{0} {1}{2}", sSite, sTmp2, sTmp1);
 			}
@@ -402,7 +402,7 @@ public class M3MailTe : M3UI2DFrame
 				7 == newMail.byType3 ||
 				13 == newMail.byType3)
 			{
-				string sTmp1 = mb.GetLangByTag(sStrResults[newMail.byRst7]);
+				string sTmp1 = (newMail.byRst7 < sStrResults.Length) ? mb.GetLangByTag(sStrResults[newMail.byRst7]) : string.Empty;
 				string sTmp2 = mb.GetLangByTag("fight_content_defende_type");
 				ResultLabel.text = string.Format("{0} {1}{2}", sSite, sTmp2, sTmp1);
 			}
