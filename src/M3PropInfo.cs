@@ -92,7 +92,7 @@ public class M3PropInfo : ScrollSurface
         int BuildTimePer = 1;
         if( mb.item_map.ContainsKey( PropID_Boost ) )
         {
-            mb_item item = mb.item_map[this.AutoPropID];
+            mb_item item = mb.item_map[PropID_Boost];
             BuildTimePer = item.nMadeTime;
         }
         /////
