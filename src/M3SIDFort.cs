@@ -123,7 +123,10 @@ public class M3SIDFort :M3UI2DFrame
 		by_intro.Set1stOnFinished(new EventDelegate.Callback(M3GameTe.TouchProtect_dis),true);
 		by_intro.AddOnFinished(by_intro.M3UI_DOUpdateScaler,true);
 		by_intro.AddOnFinished(by_intro.M3UI_DOUpdateFader,true);
-		by_intro.Build(main.byBuildID1,main.byPos2,next_level);
+		if (isInBase)
+		{	by_intro.Build(main.byBuildID1,main.byPos2,next_level);	}
+		else
+		{	by_intro.Build(entry.bySubtype4,entry.bySitePos,next_level);	}
 		float		par_depth	=	M3UI2DParent.GetNearDEPTH<M3HordeBuildable>(M3UI2DParent.DEPTH_TOP4);
 		by_intro.Popup(par_depth);
  }
