@@ -28,6 +28,7 @@ public class M3ShipBuiltin : MonoBehaviour
 	
 	private int madeMaxCount;
 	private int madeCount	= 1;
+	private int reqMadeCount	= 1;
 	private int checkIsRefit=ShipRefitType.SLT_made;
 
 	public UISprite IconSprite;
@@ -447,11 +448,12 @@ public class M3ShipBuiltin : MonoBehaviour
 	
 	/// <summary>
 	/// The ack callback is set before the request so the reply goes to this panel; each callback
-	/// reads madeCount when the reply arrives, so the slider should not move meanwhile.
+	/// uses the count stored at request, so a slider moved meanwhile changes nothing.
 	/// </summary>
 	private void MSBF_onMadeButtonHandler(GameObject go)
 	{
 		M3CC_LABEL.PlayButtonSound ();
+		reqMadeCount = madeCount;
 		if(checkIsRefit==ShipRefitType.SLT_made)
 		{
 			int shID=M3UIShipFactory.SiteID;
@@ -494,14 +496,14 @@ public class M3ShipBuiltin : MonoBehaviour
 	{
 		int shID=M3UIShipFactory.SiteID;
 		ShipData	.SetTEMadeShip(
-			ShipID,shID,madeCount
+			ShipID,shID,reqMadeCount
 			,qwTEID,byTEType,ms
 			);
 		
 		M3UIShipFactory.ShipTeList_Activate();
 		M3UIShipFactory.UpdateWorkingIcon();
 		
-		M3GameTe.Deduct_ship(ShipID,madeCount);
+		M3GameTe.Deduct_ship(ShipID,reqMadeCount);
 		
 		
 		M3UIMicro.StatsUpdateMicro_now(5);
@@ -511,14 +513,14 @@ public class M3ShipBuiltin : MonoBehaviour
 		UInt64 qwTEID,int byTEType,int ms)//M3.. from the server
 	{
 		RefitData	.SetTERefitShip(
-			ShipID,madeCount
+			ShipID,reqMadeCount
 			,qwTEID,byTEType,ms
 			);
 		
 		M3UIRefitFactory.RefitTeList_Activate();
 		M3UIRefitFactory.UpdateWorkingIcon();
 		
-		M3GameTe.Deduct_Refit(ShipID,madeCount);
+		M3GameTe.Deduct_Refit(ShipID,reqMadeCount);
 		
 	}
 
@@ -528,14 +530,14 @@ public class M3ShipBuiltin : MonoBehaviour
 	private void MSBF_onAckBoostShipRst(UInt64 qwTEID,int byTEType,int ms)
 	{
 		BoostData	.SetTEBoostShip(
-			ShipID,madeCount
+			ShipID,reqMadeCount
 			,qwTEID,byTEType,ms
 			);
 		
 		M3UIBoostFactory.BoostTeList_Activate();
 		M3UIBoostFactory.UpdateWorkingIcon();
 		
-		M3GameTe.Deduct_Refit(ShipID,madeCount);
+		M3GameTe.Deduct_Refit(ShipID,reqMadeCount);
 		
 	}
 		
@@ -860,7 +862,7 @@ public class M3ShipIntro : M3UI2DFrame
 			shipNamedLabel.supportEncoding = true;
 			shipNamedLabel.text = string.Format ("[77D966]{0}[-]", szName);
 			descLabel.text = mb.GetLangByTag (TEstar.szDesc);
-			teShipIcon.spriteName = mb.GetLangByTag (TEstar.szIconAddr);
+			teShipIcon.spriteName = TEstar.szIconAddr;
 		
 		}
 
