@@ -737,7 +737,7 @@ public class M3StatusProp : MonoBehaviour
         PropData.onAckBuyPropRst = M3UI_DOCheckUseDeal_setok;
         // Buys one item without using it, unlike the buy-and-use path, which sends 1, 1; once
         // acknowledged the row is marked as picked.
-        PropData.ReqBuyProp(AutoPropID, 1, 0, 0);
+        PropData.ReqBuyProp(AutoPropID, 1, 0, CheckPropCanBeBuyAndUse(AutoPropID) == 4 ? 1 : 0);
     }
 
     void M3UI_onCheckUseHandler(GameObject go)
