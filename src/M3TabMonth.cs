@@ -386,7 +386,7 @@ public class M3TabMonth:MonoBehaviour
 		if ( 0 == ( Capa & 0x01 ) )
 		{
 			int mid = Capa /2;
-			for ( int i = 0; i < Capa; ++i )
+			for ( int i = 0; i < Capa && j < PagedDotNum; ++i )
 			{//偶數
 				float x = 1.0F*(i-mid) + 0.5F;
 				M3CC_LABEL.SetTeIconInst( this.pagedDots[ j ], true );
@@ -399,7 +399,7 @@ public class M3TabMonth:MonoBehaviour
 			}
 		}else{
 			int mid = (Capa-1) /2;
-			for ( int i = 0; i < Capa; ++i )
+			for ( int i = 0; i < Capa && j < PagedDotNum; ++i )
 			{//奇數
 				float x = 1.0F*(i-mid);
 				M3CC_LABEL.SetTeIconInst( this.pagedDots[ j ], true );
@@ -549,11 +549,14 @@ public class M3TabMonth:MonoBehaviour
 		if ( sc == null ){ return; }
 		//
 		int CapaHot = M3CC_HOT.IDs_hotgift.Count;
-		for ( int i = 0; i < CapaHot; ++i )
+		for ( int i = 0; i < Mathf.Min( CapaHot, PagedDotNum ); ++i )
 		{
 			this.pagedDots[ i ].spriteName = Dots[ 0 ];
 		}
-		this.pagedDots[ idx ].spriteName = Dots[ 1 ];
+		if ( idx >= 0 && idx < PagedDotNum )
+		{
+			this.pagedDots[ idx ].spriteName = Dots[ 1 ];
+		}
 		//
 		if ( sc.nItemID1 == M3CC_HOT.k_firstcharge )
 		{
