@@ -389,7 +389,7 @@ public class M3TraitAni : MonoBehaviour
     private static string[] ProNames = new string[] { "...", //
                                                       "pro_ship_attacktype_1", "pro_ship_attacktype_2", "pro_ship_attacktype_3", //
                                                       "pro_ship_attacktype_4", "pro_ship_attacktype_5", "pro_ship_attacktype_6", //
-                                                      "pro_ship_attacktype_7", "pro_ship_attacktype_5", "pro_ship_attacktype_9" };
+                                                      "pro_ship_attacktype_7", "pro_ship_attacktype_8", "pro_ship_attacktype_9" };
 
     /// <summary>
     /// Index 1 styles the attack and life rows, 2 the hit and dodge rows, and 3 the crit and resist
