@@ -37,9 +37,9 @@ public class M3TechBuiltin : MonoBehaviour
 	{
 		SSlider.Init(gameObject);
 
-		// Five demand cells are reused for every technology. The first cell is the time row, and
+		// Six demand cells are reused for every technology. The first cell is the time row, and
 		// the rest are filled in order with nonzero resource costs.
-		TeList.Init(5);
+		TeList.Init(6);
 		InitTabBiaoTi();
 		InitTabAtlas();
 		UIEventListener.Get(madeButton).onClick = M3UI_onUpgradeTechHandler;
@@ -137,7 +137,7 @@ public class M3TechBuiltin : MonoBehaviour
 			}
 			// Hide the cells left over so rows from a previously shown technology do not stay
 			// visible.
-			for(; nCell < 5; nCell ++) {
+			for(; nCell < suTab.Length; nCell ++) {
 				DemandList.SetDemandCtrl(suTab[nCell], false);
 			}
 			M3CC_LABEL.SetButtonIcon(DownOffset, true);
@@ -165,12 +165,16 @@ public class M3TechBuiltin : MonoBehaviour
 			return;
 		}
 
-		TechSCard T = TechData.s_TechMap[mTechID];
+		int nextLevel = 1;
+		if(TechData.s_TechMap.ContainsKey(mTechID)) {
+			TechSCard T = TechData.s_TechMap[mTechID];
+			nextLevel = 1 + T.nLevel;
+		}
 
 		// The result callback is registered before the request is sent, so the reply always has a
 		// handler.
 		TechData.SetAckTechUpgradeRst(M3UI_onAckTechUpgradeRst);
-		TechData.ReqAddTech(T.nID, 1+T.nLevel);
+		TechData.ReqAddTech(mTechID, nextLevel);
 	}
 
 	void M3UI_onAckTechUpgradeRst()

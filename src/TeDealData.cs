@@ -289,8 +289,11 @@ public class TeDealData : MonoBehaviour
         {
             TETech pData = TechData.s_TechTeMap[qwTEID];
             TechData.s_TechTeMap.Remove(qwTEID);
-            // Indexer throws if the tech is absent from s_TechMap; the tech must already be known
-            // locally.
+            // A tech researched for the first time is not in s_TechMap yet, and is added.
+            if (!TechData.s_TechMap.ContainsKey(pData.nTechID2))
+            {
+                TechData.s_TechMap[pData.nTechID2] = new TechSCard(pData.nTechID2, 0);
+            }
             TechSCard pDataEx = TechData.s_TechMap[pData.nTechID2];
             pDataEx.nLevel = pData.byLevel3;
             TechData.s_TechMap[pData.nTechID2] = pDataEx;

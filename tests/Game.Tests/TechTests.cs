@@ -10,7 +10,7 @@ public class TechTests : JobTest
 		lock (server.m_lock)
 		{
 			ch.SetBuild(7, 1, 1);
-			ch.SetBuild(8, 1, 1);	// the research center
+			ch.SetBuild(8, 1, 2);	// the research center, at the level that tech 9 needs
 		}
 		LoadAgain();
 		TapBuildingTool("yanjiuyuan", 3);
@@ -38,6 +38,17 @@ public class TechTests : JobTest
 		{
 			Assert.Equal(1, ch.data.byTechZLAttack45);
 		}
+
+		// tech 9, which the loads don't list: its row, past the list's first screen, opens its panel as a tap would
+		M3UI2DParent.Find<M3UITechCenter>().UpdateInfeedTo(9);
+		RunUntilShown("/UIRoot/M3UITechCenter/M3TechBuiltin/madeButton", 5);
+		Tap("/UIRoot/M3UITechCenter/M3TechBuiltin/madeButton");
+		Assert.True(RunUntil(() => TechData.s_TechTeMap.Count == 1, 5));
+		lock (server.m_lock)
+		{
+			Assert.Single(ch.timers).nEnd = GameServer.Now();
+		}
+		Assert.True(RunUntil(() => TechData.s_TechMap.ContainsKey(9) && TechData.s_TechMap[9].nLevel == 1, 5));
 		AssertNoScriptException();
 	}
 }
