@@ -50,14 +50,16 @@ public class M3UIAck : MonoBehaviour
 
     private void OnFadingFinished()
     {
-        if(null != onDoneFunc)
-        {
-            onDoneFunc();
-        }
-        // Cleared after the call, so a callback runs at most once.
+        System.Action done = onDoneFunc;
+        // Cleared before the call, so a callback runs at most once.
         onDoneFunc = null;
 
         M3CC_LABEL.SetButtonIcon(ackGo, false);
+
+        if(null != done)
+        {
+            done();
+        }
     }
 
     private void SetReceipt(string s)
