@@ -71,6 +71,7 @@ public class M3AssistItem : ScrollSurface
 
 		string s1 = mb.GetLangByTag("city_info_coordinate_style");
 		assistPoint.text = string.Empty;
+		this.toTimeout.text = string.Empty;
 		TeSavedStatus = newCard.byStatus7;
 		M3CC_LABEL.SetButtonIcon(infoButton, true);
 		// 从援
