@@ -155,7 +155,7 @@ public class M3UIBookmark : M3UI2DFrame
             return;
         }
         if(boardUI==null)  return;
-        if ( NGUITools.GetActive( boardUI.tabCheck1.target ) )// tabPrivate
+        if ( NGUITools.GetActive( boardUI.tabCheck2.target ) )// tabGuild
         {
             // The fader plays only on the first guild data arrival.
             bool forceCheckFader =  !FirstGetData_guild;
