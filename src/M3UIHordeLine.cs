@@ -40,8 +40,8 @@ public static class TiledHordeLine
 		Vector3.one,
 		new Vector3(-1f, 1f, 1f),
 		new Vector3(1f, 1f, 1f),
-		new Vector3(1f, -1f, 1f),
-		new Vector3(-1f, -1f, 1f)
+		new Vector3(-1f, -1f, 1f),
+		new Vector3(1f, -1f, 1f)
 	};
 
 	public static HordeLineState[] sStates = new HordeLineState[58];
