@@ -166,11 +166,15 @@ public class M3UIProclaim : M3UI2DFrame {
 	void M3UI_onAckSetHordeIntroRst ()
 	{
 		M3UI_DOSafeSlideOut ();
-		// Both texts are stored as saved even if only one was sent.
-		SavedInnerStr 			= innerInput.text;
-		HordeAnnounce.szAnnounce= SavedInnerStr;
-		SavedIntroStr			= introInput.text;
-		HordeAnnounce.szIntro	= SavedIntroStr;
+		// Only a text within the length limit, and so sent, is stored as saved.
+		if (xd_gameware.SafeStrToBytes (innerInput.text).Length <= 240) {
+			SavedInnerStr 			= innerInput.text;
+			HordeAnnounce.szAnnounce= SavedInnerStr;
+		}
+		if (xd_gameware.SafeStrToBytes (introInput.text).Length <= 240) {
+			SavedIntroStr			= introInput.text;
+			HordeAnnounce.szIntro	= SavedIntroStr;
+		}
 		M3UIHorde.StatsHordeAnnounce_now ();
 	}
 }
