@@ -529,6 +529,10 @@ public class 	M3UIProps : M3UI2DFrame
 	{
 		// If the player left the tab before the reply arrived, the flag stays false and the data
 		// is requested again on the next visit.
+		if( boardUI == null || mTabTimeShop == null )
+		{
+			return;
+		}
 		if( NGUITools.GetActive( boardUI .tabCheck3 .target ) )
 		{
 			hadFirstGotTimeShop = true;
@@ -540,6 +544,10 @@ public class 	M3UIProps : M3UI2DFrame
 	
 	private void M3UI_onAckShopDiscountRst()
 	{
+		if( boardUI == null || mTabShop == null )
+		{
+			return;
+		}
 		if( NGUITools.GetActive( boardUI .tabCheck2 .target ) )
 		{
 			hadFirstGotDiscount = true;
