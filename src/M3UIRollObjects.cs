@@ -312,7 +312,7 @@ public class M3UIRollObjects : MonoBehaviour{
 			}
 		} 
 		else {
-			for (int i = capa; i < PAGING_NUM; ++i){
+			for (int i = capa; i < Mathf.Min( PAGING_NUM, SURFACE_NUM ); ++i){
 				Transform t = mPagedSlots[i].transform; 
 				if( !NGUITools.GetActive( t.gameObject ) ){
 					continue;
@@ -360,9 +360,9 @@ public class M3UIRollObjects : MonoBehaviour{
 
 		// Slots are laid downward by index, so a slot above the origin means later indices are
 		// nearer.
-		if ( localPosY > 0) {
+		if ( localPosY > 0 || mCenterOnLastIndex == -1 ) {
 			// 找下一個
-			for (int i = capa; i < PAGING_NUM; ++i){
+			for (int i = capa; i < Mathf.Min( PAGING_NUM, SURFACE_NUM ); ++i){
 				Transform t = mPagedSlots[i].transform;
 				int num = Mathf.FloorToInt( Mathf.Abs( t.localPosition.y ) );
 				if( minDistance > num ){
