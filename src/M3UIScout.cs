@@ -148,10 +148,10 @@ public class M3UIScout : M3UI2DFrame
 		ScoutDefense_hero tefocdefdlht = ScoutData.s_ScoutHero;
 		if(null!=tefocdefdlht)
 		{
-			// An empty heroData shows "no hero"; the icon button is only turned on when exactly 8
+			// Fewer than 8 entries show "no hero"; the icon button is only turned on when exactly 8
 			// entries are present.
 			int tenDLHTemp = tefocdefdlht.heroData.Length;
-			if(0<tenDLHTemp)
+			if(8<=tenDLHTemp)
 			{
 				// Entry 0 is the byHeroAnti value and entries 1..7 are the hero fields, with entry
 				// 1 the hero id that must be in explore_hero_map.
