@@ -291,7 +291,7 @@ public class M3UIScrollObjects : MonoBehaviour{
 				v.y += ((b.max.y - b.min.y) - (contentSize2.max.y - contentSize2.min.y)) * 0.5f - padding.y;
 			}else{
 				v.y = cy + (b.extents.y - b.center.y);
-				v.y += ((b.max.y - b.min.y) - (contentSize2.max.y - contentSize2.min.y)) * 0.5f - padding.y;
+				v.y -= ((b.max.y - b.min.y) - (contentSize2.max.y - contentSize2.min.y)) * 0.5f - padding.y;
 			}
 
 			cx += (contentSize1.max.x - contentSize1.min.x) + padding.x * 2f;
