@@ -282,6 +282,11 @@ public class M3UIScrollView : IgnoreTimeScale
 	{
 		if (this.mTarget == null)
 		{
+			SpringScroll panelSpring = this.mPanel.GetComponent<SpringScroll>();
+			if (panelSpring != null)
+			{
+				panelSpring.enabled = false;
+			}
 			return;
 		}
 		SpringScroll component = this.mTarget.GetComponent<SpringScroll>();
