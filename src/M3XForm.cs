@@ -153,20 +153,21 @@ public class M3XForm : M3UI2DFrame
         // The formation is taken from the slot before the request and passed by ref. The callback
         // writes this same local back into the slot.
         format[] formset = CombatForm.s_CombatForm[formSelId].formset;
+        int sSaveSlot = formSelId;
         CombatForm.SetOnSetformatRst(()=>
         {
-            // formSelId is read when the response arrives, not when the save was pressed.
-            CombatForm.s_CombatForm[formSelId].formset = formset;
-            CombatForm.s_CombatForm[formSelId].heroID = S_heroStateID[sSelectState];
-            int ShipID = GetShipID_form(formSelId);
+            // The slot is the one selected when the save was pressed.
+            CombatForm.s_CombatForm[sSaveSlot].formset = formset;
+            CombatForm.s_CombatForm[sSaveSlot].heroID = S_heroStateID[sSelectState];
+            int ShipID = GetShipID_form(sSaveSlot);
             if (mb.ship_app_map.ContainsKey(ShipID))
             {
                 mb_ship_app sApp = mb.ship_app_map[ShipID];
-                formTankIcon[formSelId].spriteName = sApp.szIconAddr;
+                formTankIcon[sSaveSlot].spriteName = sApp.szIconAddr;
             }
             else
             {
-                formTankIcon[formSelId].spriteName = "format";
+                formTankIcon[sSaveSlot].spriteName = "format";
             }
 
             M3UI_onCloseGUI(closeButton);
