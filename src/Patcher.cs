@@ -83,7 +83,7 @@ public class patcher : MonoBehaviour {
 				Directory.CreateDirectory(m_path + szDir);
 			}
 		}
-		FileStream file = new FileStream(m_path + path + m_subfix, FileMode.OpenOrCreate);
+		FileStream file = new FileStream(m_path + path + m_subfix, FileMode.Create);
 		byte[] bytesTmp = mb.getdata_mbupdate(path);
 		file.Write(bytesTmp, 0, bytesTmp.Length);
 		file.Close();
@@ -363,6 +363,7 @@ public class patcher : MonoBehaviour {
 			FIndex fs = (FIndex)pair.Value;
 			if (!IsInCacheDir(fs.path))
 			{
+				fileTmp.Close();
 				M3UIConfirm.ToBuild_patcher(1, RetryFileDownloadRst);
 				M3Lanucher.StatsUpdateProgress_now();
 				yield break;
@@ -405,6 +406,7 @@ public class patcher : MonoBehaviour {
 				}
 				else
 				{
+					fileTmp.Close();
 					M3UIConfirm.ToBuild_patcher(1, RetryFileDownloadRst);
 					M3Lanucher.StatsUpdateProgress_now();
 					yield break;
@@ -412,6 +414,7 @@ public class patcher : MonoBehaviour {
 			}
 			else
 			{
+				fileTmp.Close();
 				M3UIConfirm.ToBuild_patcher(0, RetryFileDownloadRst);
 				M3Lanucher.StatsUpdateProgress_now();
 				yield break;
