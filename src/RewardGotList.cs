@@ -118,7 +118,10 @@ public class RewardGotList {
 				IDs_prop_x2.Add(Lx3[1]);
 			} else {
 				// A later entry of the same type overwrites an earlier one; a type of 15 or more
-				// throws because IDs_mine holds only 15 values.
+				// is skipped because IDs_mine holds only 15 values.
+				if (t >= IDs_mine.Length) {
+					continue;
+				}
 				IDs_mine[t] = Lx3[1];
 			}
 		}
