@@ -197,9 +197,9 @@ public class M3PickHeroItem : MonoBehaviour {
 		int get = 1;
 		if (HeroSData.s_HeroDevSMap.ContainsKey(this.AutoHeroID)) {
 			HeroDevSCard card = HeroSData.s_HeroDevSMap[this.AutoHeroID];
-			// Reads card.pro entries 1 to 6, but only slots 1 to 4 exist; a fifth known item would
-			// index past proSkill.
-			for (int i = 1; i < 7; i++){
+			// Reads card.pro entries 1 to 6, but only slots 1 to 4 exist; reading stops once
+			// they are all filled.
+			for (int i = 1; i < 7 && get < proSkill.Length; i++){
 				int id = card.pro[i].nItemID3;
 				if (mb.item_app_map.ContainsKey(id)){
 					M3CC_LABEL.SetButtonIcon(proSkill[get].gameObject, true);
