@@ -520,6 +520,10 @@ public class ShipData : MonoBehaviour
             M3GameTe.BeUpdateMark( M3UIPrefs.k_mark_broken , bHas ) ;
             M3CC_SHIP_DEFIND.SafetyRefreshReal () ;
             M3UIDefended.StatsUpdateBroken_now();
+            if ( null != onAckBrokenRepairRst )
+            {
+                onAckBrokenRepairRst(rst.byNum5);
+            }
             if (rst.byRst2 == 0)
             {
                 if (repair_has)
