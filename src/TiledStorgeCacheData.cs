@@ -222,8 +222,8 @@ public class TiledStorgeCacheData : MonoBehaviour
             }
         }
         // This runs for both success and failure replies, so a failed request also drops the
-        // pending tile callback whenever a fixed-land callback is set.
-        if (TiledStorgeCacheData.onAckFixedMyLandRst != null)
+        // pending tile callback, or else the fixed-land callback.
+        if (TiledStorgeCacheData.onAckGetTileDataRst != null)
         {
             TiledStorgeCacheData.onAckGetTileDataRst = null;
         }
