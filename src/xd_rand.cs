@@ -30,10 +30,10 @@ public class xd_rand
 
     public static float g_rand(float min, float max)
     {
-        // Example: min 0.5, max 1 gives imin 16384. The integer draw is then 16384..49151, scaled
-        // to 0.5..about 1.5.
+        // Example: min 0.5, max 1 gives imin 16384. The integer draw is then 16384..32768, scaled
+        // to 0.5..1.
         int imin = Mathf.CeilToInt((float)((min * 32768) / max));
-        return (float)g_rand(imin, 32768) * max / 32768;
+        return (float)g_rand(imin, 32769 - imin) * max / 32768;
     }
 
     //获取万分之n概率的随机值，并保存到rst0
