@@ -167,7 +167,7 @@ public class M3CC_TECH
         }
         // When event 107 is active, its value is added on top of the tech bonus.
         int actVal = 0;
-        if (ArenaData.GetActStatus(107, ref actVal))
+        if (ArenaData.GetActStatus(M3CC_ACTId.k_ship_innovation, ref actVal))
         {
             TECH_ShipMadeSpeed_UpVal += actVal;
         }
@@ -285,7 +285,7 @@ public class M3CC_TECH
             num = mb_tech.nUpVal;
         }
         int actVal = 0;
-        if (ArenaData.GetActStatus(108, ref actVal))
+        if (ArenaData.GetActStatus(M3CC_ACTId.k_build_innovation, ref actVal))
         {
             num += actVal;
         }
@@ -303,8 +303,8 @@ public class M3CC_TECH
         int num = mb_tech.nTimeCount;
         int num2 = M3CC_vip.vip_TechDevUp + (int)M3CC_BUFF_post.BUFF_wTechPct;
         int actVal = 0;
-        ArenaData.GetActStatus(109, ref actVal);
-        num = (int)((double)num * 1L / (1.0 + (double)(actVal + num2) * 0.01));
+        ArenaData.GetActStatus(M3CC_ACTId.k_tech_innovation, ref actVal);
+        num = (int)((double)num / (1.0 + (double)(actVal + num2) * 0.01));
         return num;
     }
 }

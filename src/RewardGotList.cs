@@ -147,9 +147,8 @@ public class RewardGotList {
 		int Idx1st = 0;
 		// 大叛徒
 		if (IDs_mine.Length > 17) {
-			int Local_betrayer = 17;
-			int preVal = IDs_mine[Local_betrayer];
-			if (IDs_mine[Local_betrayer] > 0) {
+			int preVal = IDs_mine[gloot.loot_rescue];
+			if (IDs_mine[gloot.loot_rescue] > 0) {
 				RewardAni cur = STab[Idx1st];
 				RewardAni.SetRewardAni(cur, true);
 				cur.ToBuild_recuse(nas, f, preVal, 2);
@@ -158,9 +157,8 @@ public class RewardGotList {
 		}
 		// 小叛徒
 		if (IDs_mine.Length > 16 && Idx1st < RewardGotList.k_awardxx_num) {
-			int Local_captive = 16;
-			int preVal = IDs_mine[Local_captive];
-			if (IDs_mine[Local_captive] > 0) {
+			int preVal = IDs_mine[gloot.loot_captive];
+			if (IDs_mine[gloot.loot_captive] > 0) {
 				RewardAni cur = STab[Idx1st];
 				RewardAni.SetRewardAni(cur, true);
 				cur.ToBuild_captive(f, preVal, 2);
