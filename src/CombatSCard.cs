@@ -111,12 +111,12 @@ public static class CombatSCard
     /// </summary>
     public static float A_side_Percent(int n)
     {
-        return (float)n / (float)Mathf.Max(1, CombatSCard.combat_A_side_Health);
+        return (float)n / Mathf.Max(1, CombatSCard.combat_A_side_Health);
     }
 
     public static float D_side_Percent(int n)
     {
-        return (float)n / (float)Mathf.Max(1, CombatSCard.combat_D_side_Health);
+        return (float)n / Mathf.Max(1, CombatSCard.combat_D_side_Health);
     }
 }
 

@@ -74,8 +74,7 @@ public class PickHeroList {
 			}
 		}
 		
-		M3PickHeroItem nul = null;
-		return nul;
+		return null;
 	}
 
 	public M3PickHeroItem[] GetTab()

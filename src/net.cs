@@ -568,7 +568,7 @@ public class net : MonoBehaviour
 
                     CharInfo[] charinfo 
                         = xd_pack.ByteToStructArray<CharInfo>(
-                            msg, offset_CharInfo, (int)1);
+                            msg, offset_CharInfo, 1);
 
                     g_print("qwCharID: " + charinfo[0].qwCharID1
                         + ", szCharName: " + xd_gameware.BytesToStr(charinfo[0].szCharName3));

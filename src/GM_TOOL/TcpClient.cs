@@ -186,8 +186,7 @@ namespace GM_TOOL
 
 	    private static string LoadConfigIP()
         {
-		    string ip = null;
-            return ip;
+		    return null;
 	    }
 
 	    public static void Load(GameObject obj)
