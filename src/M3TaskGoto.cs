@@ -397,8 +397,8 @@ public class M3TaskGoto : MonoBehaviour
 						IDs_playgoto.Add(k_newbie_upgrade);
 					}
 					else if (MissonType == 3) {
-						// Build missions below level 5 use the build guide; higher ones use the
-						// upgrade jump.
+						// A build mission for a mine-map building (types below 5, BUILD_ID) uses the
+						// resource build guide; other buildings use the upgrade jump.
 						if (SubLmt < 5) {
 							IDs_playgoto.Add(k_newbie_buildres);
 						} else {
