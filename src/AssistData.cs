@@ -296,7 +296,7 @@ public class AssistData : MonoBehaviour
 		s_TEAssistAMap.Clear();
 		int num = byTEAssistANum18;
 		int shipsize = xd_gameware.getsize<TECombatAShip>();
-		int teassitssize = xd_gameware.getsize<TEAssist>();
+		int teAssistSize = xd_gameware.getsize<TEAssist>();
 
 		for (int k = 0; k < num; k++)
 		{
@@ -320,7 +320,7 @@ public class AssistData : MonoBehaviour
 			// The fixed header is followed by 6 ship records and then byHeroDataSize11 bytes of
 			// hero text; the offset must advance past all three, even when there is no hero data,
 			// or the next record is misread.
-			n_offset += teassitssize;
+			n_offset += teAssistSize;
 			card.TEShip = xd_pack.ByteToStructArray<TECombatAShip>(data, n_offset, 6); //total 6 sides
 			n_offset += (shipsize * 6);
 
@@ -356,7 +356,7 @@ public class AssistData : MonoBehaviour
 		s_TEAssistDMap.Clear();
 		int num = byTEAssistDNum19;
 		int shipsize = xd_gameware.getsize<TECombatAShip>();
-		int teassitssize = xd_gameware.getsize<TEAssist>();
+		int teAssistSize = xd_gameware.getsize<TEAssist>();
 
 		for (int k = 0; k < num; k++)
 		{
@@ -375,7 +375,7 @@ public class AssistData : MonoBehaviour
 			card.nTimeout8 = teassist.nTimeout8 + now;
 
 		
-			n_offset += teassitssize;
+			n_offset += teAssistSize;
 			card.TEShip = xd_pack.ByteToStructArray<TECombatAShip>(data, n_offset, 6); //total 6 sides
 			n_offset += (shipsize * 6);
 

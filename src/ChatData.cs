@@ -313,9 +313,9 @@ public class ChatData : MonoBehaviour
             sdata.To = To;
             n_offset += curPos;
 
-            var pubstance = new byte[itb.bySize5];
-            Array.Copy(data, n_offset, pubstance, 0, itb.bySize5);
-            sdata.szSubstance = xd_gameware.BytesToStr(pubstance);
+            var substance = new byte[itb.bySize5];
+            Array.Copy(data, n_offset, substance, 0, itb.bySize5);
+            sdata.szSubstance = xd_gameware.BytesToStr(substance);
             if (canBeTrans)
             {
                 int st;

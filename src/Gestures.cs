@@ -27,7 +27,7 @@ public class Gestures : MonoBehaviour
     /// <summary>
     /// Starts as the empty callback so the delegate is never null before InitInputProvider runs.
     /// </summary>
-    static F_onInputProviderProc onInputProviderProc = Gestrues_NoProc;
+    static F_onInputProviderProc onInputProviderProc = Gestures_NoProc;
 
     void InitInputProvider()
     {
@@ -39,11 +39,11 @@ public class Gestures : MonoBehaviour
             case RuntimePlatform.Android:
 
                 GestTouch = GetComponent<FGTouchInputProvider>();
-                onInputProviderProc = Gestrues_TouchInputProviderProc;
+                onInputProviderProc = Gestures_TouchInputProviderProc;
                 break;
             default:
                 GestTouch = null;
-                onInputProviderProc = Gestrues_NoProc;
+                onInputProviderProc = Gestures_NoProc;
                 break;
         }
     }
@@ -107,11 +107,11 @@ public class Gestures : MonoBehaviour
     }
 
     //'Input provider callback procedures
-    static void Gestrues_NoProc(bool pressed)
+    static void Gestures_NoProc(bool pressed)
     {
     }
 
-    static void Gestrues_TouchInputProviderProc(bool pressed)
+    static void Gestures_TouchInputProviderProc(bool pressed)
     {
     }
 

@@ -193,11 +193,11 @@ public static class GuideGamelvl
 	Gamelvl_4th_onGotoGuide()
 	{
 		//1120
-		int[] tarker = M3UIDefended.GUIDE_GotoStartBtn_1st(0, 2);
+		int[] posMarker = M3UIDefended.GUIDE_GotoStartBtn_1st(0, 2);
 		// One marker sets where the border sits and a second sets its size, so the start button is
 		// framed at its scaled size.
 		int[] marker = M3UIDefended.GUIDE_ScaleStartBtn_1st();
-		GuideSeries.GotoClickBorder(ref tarker);
+		GuideSeries.GotoClickBorder(ref posMarker);
 		GuideSeries.GotoClickBorderSize(ref marker);
 		GuideSeries.GotoMarkBorder(0, 50);
 		M3UIGuide.SetOnClickBorder(Gamelvl_4th_onClickBorder, false);

@@ -372,19 +372,19 @@ public class IAPGiftItem : ScrollSurface
             }
         }
 
-        int tab_x017 = 2;
+        int firstKind = gloot.loot_gem;
         // When kind 2 has a value, the gem slot shows double gems and kind 2 is skipped in the
         // loop below.
-        if (tab_lottery[tab_x017] != 0)
+        if (tab_lottery[firstKind] != 0)
         {
             RewardAni com = mGem1st;
             RewardAni.SetRewardAni(com, true);
             com.ToBuild_double_gems();
-            tab_x017++;
+            firstKind++;
         }
 
         // Kinds 2 to 9 go to the remaining slots in order, and stop once the slots run out.
-        for (int ix = tab_x017; tab_idx < tab_len && ix < 10; ix++)
+        for (int ix = firstKind; tab_idx < tab_len && ix < 10; ix++)
         {
             if (tab_lottery[ix] == 0)
             {

@@ -285,11 +285,11 @@ public class M3AccelPropInfo : ScrollSurface {
 		
 		s.BaseToPropsCount();
 		
-		bool playSpiritive = s.SetPriceDiscount();
+		bool canBuy = s.SetPriceDiscount();
 		// The button is on if the item can be used or bought.
-		bool soundActive = buttonActive || playSpiritive;
+		bool buttonOn = buttonActive || canBuy;
 		M3SP_SetPriceDeal(s);
-		M3CC_LABEL.SetButtonIcon(s.opButton, soundActive);
+		M3CC_LABEL.SetButtonIcon(s.opButton, buttonOn);
 	}
 
 	public void M3UI_onUseButtonHandler(GameObject go) {

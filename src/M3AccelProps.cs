@@ -438,7 +438,7 @@ public class M3AccelProps : M3UI2DFrame
 		
 		ulong curid = AutoAssistCharID;
 		ulong kingid = AutoKingWarTEID;
-		ulong aliesid = AutoAlliesWarTEID;
+		ulong alliesWarTEID = AutoAlliesWarTEID;
 		
 		if(AssistData.s_TEAssistAMap.ContainsKey(curid))
 		{
@@ -450,9 +450,9 @@ public class M3AccelProps : M3UI2DFrame
 			TEKingWarSCard sfind = KingsData.s_TEKingWarMap[kingid];
 			BuildTEID = sfind.qwID1;
 		}
-		else if(FortressData.s_TEHordeBuildMap.ContainsKey(aliesid))
+		else if(FortressData.s_TEHordeBuildMap.ContainsKey(alliesWarTEID))
 		{
-			TEHordeBuildSCard sfind = FortressData.s_TEHordeBuildMap[aliesid];
+			TEHordeBuildSCard sfind = FortressData.s_TEHordeBuildMap[alliesWarTEID];
 			BuildTEID = sfind.qwID1;
 		}
 		

@@ -651,9 +651,9 @@ public class ArenaData : MonoBehaviour {
 		if (!actMap.ContainsKey(sID)) {
 			return;
 		}
-		mb_activity malct = mb.activity_map[sID];
+		mb_activity act = mb.activity_map[sID];
 		string tiptext = mb.GetLangByTag("Promotions_Begin");
-		string descirption = mb.GetLangByTag(malct.szName);
+		string descirption = mb.GetLangByTag(act.szName);
         M3UIAck.GO_ack(string.Format(tiptext, descirption), null);
 	}
 	private static void AckActPushChangeClose(int sID) {
@@ -661,9 +661,9 @@ public class ArenaData : MonoBehaviour {
 		if (!actMap.ContainsKey(sID)) {
 			return;
 		}
-		mb_activity malct = mb.activity_map[sID];
+		mb_activity act = mb.activity_map[sID];
 		string tiptext = mb.GetLangByTag("Promotions_End");
-		string descirption = mb.GetLangByTag(malct.szName);
+		string descirption = mb.GetLangByTag(act.szName);
         M3UIAck.GO_ack(string.Format(tiptext, descirption), null);
 	}
 	/// <summary>

@@ -41,9 +41,9 @@ public class M3BoonItem : MonoBehaviour
         {
             GameObject box = NGUITools.AddChild(BoonGifts, EquipIconBox);
             box.name = "Gift-" + i.ToString("D2");
-            Transform xcens = box.transform;
+            Transform boxTrans = box.transform;
             // Slots are laid out left to right, 50 units apart: slot 3 sits at x = 150.
-            xcens.localPosition = new Vector3(i * xLenth, 0f, 0);
+            boxTrans.localPosition = new Vector3(i * xLenth, 0f, 0);
 
             UIEventListener.Get(box).onClick = M3UI_onBoonGiftHandler;
             M3CC_LABEL.SetTeColDepth(box, -3.25f);

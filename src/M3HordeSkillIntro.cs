@@ -88,20 +88,20 @@ public class M3HordeSkillIntro : M3UI2DFrame
 		string _stringo = mb.GetLangByTag("allianceSkillName");
 		if(mb_horde_sp.horde_skill_app_map.ContainsKey(wID))
 		{
-			mb_horde_skill_app _scholar = mb_horde_sp.horde_skill_app_map[wID];
-			desc1.text = mb.GetLangByTag(_scholar.szDesc);
+			mb_horde_skill_app _skillApp = mb_horde_sp.horde_skill_app_map[wID];
+			desc1.text = mb.GetLangByTag(_skillApp.szDesc);
 			string _stringa = "[77D966]" + _stringo + "[-]";
 			namedLabel.supportEncoding = true;
-			string _skillName = mb.GetLangByTag(_scholar.szName);
+			string _skillName = mb.GetLangByTag(_skillApp.szName);
 			namedLabel.text = string.Format(_stringa, _skillName, level);
 		}
 		descLabel.text = mb.GetLangByTag("allianceTipDes2");
 		int _nextLevel = level+1;
 		// The next level's cost is keyed by skill ID and level packed together into one int.
-		int _subpriver = mb.LvAndIDToInt32(wID, _nextLevel);
-		if(mb_horde_sp.horde_skill_map.ContainsKey(_subpriver))
+		int _nextKey = mb.LvAndIDToInt32(wID, _nextLevel);
+		if(mb_horde_sp.horde_skill_map.ContainsKey(_nextKey))
 		{
-			mb_horde_skill _nextSkill = mb_horde_sp.horde_skill_map[_subpriver];
+			mb_horde_skill _nextSkill = mb_horde_sp.horde_skill_map[_nextKey];
 			_stringo = mb.GetLangByTag("allianceSkillNeedPoint");
 			desc2.text = string.Format(_stringo, _nextSkill.nPoints);
 			desc3.text = mb.GetLangByTag("allianceSkillDes");

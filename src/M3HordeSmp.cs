@@ -171,8 +171,8 @@ public class M3HordeSmp : M3UI2DFrame
 	}
 	private void M3UI_onAckHordeApplyCancelRst()
 	{
-		string _stavd = mb.GetLangByTag("alliance_list_cancel_apply_success");
-		M3UIAck.GO_ack(_stavd, null);
+		string _tips = mb.GetLangByTag("alliance_list_cancel_apply_success");
+		M3UIAck.GO_ack(_tips, null);
 		if(HordeData.s_MyInviteMap.ContainsKey(OtherHorde.qwHordeID1))
 		{
 			HordeData.s_MyInviteMap.Remove(OtherHorde.qwHordeID1);

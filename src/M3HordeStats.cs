@@ -17,11 +17,11 @@ public class M3HordeStats : M3UI2DFrame
 	}
 	private void InitTabBoard()
 	{
-		GameObject _tabta_ = M3CC_LABEL.LoadUI("board/M3BoardTab2");
-		if(null==_tabta_) return;
-		GameObject _savan3_ = NGUITools.AddChild(gameObject, _tabta_);
-		_savan3_.name = "M3BoardTab2";
-		boardUI = _savan3_.GetComponent<M3UIBoard>();
+		GameObject boardProto = M3CC_LABEL.LoadUI("board/M3BoardTab2");
+		if(null==boardProto) return;
+		GameObject boardGo = NGUITools.AddChild(gameObject, boardProto);
+		boardGo.name = "M3BoardTab2";
+		boardUI = boardGo.GetComponent<M3UIBoard>();
 		EventDelegate.Add(boardUI.tabCheck1.onToggle, M3UI_onTabCheck1Handler);
 		EventDelegate.Add(boardUI.tabCheck2.onToggle, M3UI_onTabCheck2Handler);
 		EventDelegate.Add(boardUI.tabCheck1.onToggle, M3CC_LABEL.CheckBox_onToggle_Sound);

@@ -465,8 +465,8 @@ public class M3Isle : M3UI2DFrame
 		if (getMoney < nNeedMoney)
 		{
 			string szCoord_Gold = mb.GetLangByTag("city_info_not_enough_money");
-			string salong = string.Format(szCoord_Gold, nNeedMoney);
-			M3UIAck.GO_ack(salong, null);
+			string msg = string.Format(szCoord_Gold, nNeedMoney);
+			M3UIAck.GO_ack(msg, null);
 			return;
 		}
 

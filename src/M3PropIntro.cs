@@ -258,9 +258,9 @@ public class M3PropIntro : M3UI2DFrame
         pos += new Vector3(0f, -Bm.size.y - 60, 0f);
         float Len = Mathf.Abs(pos.y);
         ts = borderTop.transform;
-        Vector3 tlpss = ts.localScale;
-        tlpss.y = Len;
-        ts.localScale = tlpss;
+        Vector3 scale = ts.localScale;
+        scale.y = Len;
+        ts.localScale = scale;
 
         ts = Intro.transform;
         Vector3 v3 = Vector3.zero;

@@ -140,10 +140,10 @@ public class M3SIDAirport : M3UI2DFrame
         // The owner name comes from M3CC_COMBAT.szName, not from entry.
         mLanderName.text = M3CC_COMBAT.szName;
         string lbpos = mb.GetLangByTag("city_info_coordinate");
-        string lbctt = mb.GetLangByTag("city_info_coordinate_style");
+        string coordStyle = mb.GetLangByTag("city_info_coordinate_style");
         // Coordinates are the label text followed by the formatted pair, for example the label
         // then "(12, 34)" if the style is "({0}, {1})".
-        powerLabel.text = lbpos + string.Format(lbctt, entry.PosX, entry.PosY);
+        powerLabel.text = lbpos + string.Format(coordStyle, entry.PosX, entry.PosY);
         // Only type 3 targets change the protection label; for other types it keeps whatever state
         // it had before.
         if (entry.byType == 3)

@@ -132,8 +132,8 @@ static void TileTool_DOGotoInfo(int X,int Y) {
 		frame.AddOnFinished(frame.M3UI_DOUpdateFader);
 		frame.AddOnFinished(frame.M3UI_DOUpdateScaler);
 		frame.Popup(M3UI2DParent.DEPTH_TOP2);
-		bool Maerself  = ( net.m_mode == 1 );
-		if( Maerself ) {
+		bool isLoggedIn  = ( net.m_mode == 1 );
+		if( isLoggedIn ) {
 			frame.BuildFortress(X,Y,entry);
 		} else {
 			frame.BuildGuest(X,Y,entry);
@@ -147,8 +147,8 @@ static void TileTool_DOGotoInfo(int X,int Y) {
 		frame.Set1stOnFinished(M3GameTe.TouchProtect_dis);
 		frame.AddOnFinished(frame.M3UI_DOUpdateScaler);
 		frame.AddOnFinished(frame.M3UI_DOUpdateFader);
-		bool Maerself  = ( net.m_mode == 1 );
-		if( Maerself ) {
+		bool isLoggedIn  = ( net.m_mode == 1 );
+		if( isLoggedIn ) {
 			frame.Build(X,Y,entry);
 		} else {
 			frame.BuildGuest(X,Y,entry);

@@ -66,8 +66,8 @@ public class M3TimeIntro : M3UI2DFrame
 	public void Build()
 	{
 		// The server tick is shown as hours, minutes and seconds.
-		int arsedTicks		= ChaID.sData.nServerTick81;
-		desc1.text			= xd_gameware.HMS_TimeIntToStr( arsedTicks );
+		int serverSecs		= ChaID.sData.nServerTick81;
+		desc1.text			= xd_gameware.HMS_TimeIntToStr( serverSecs );
 		
 		string dailyFmt		= mb.GetLangByTag("dailyresettick");
 		int dailyHour		= 0;
@@ -84,8 +84,8 @@ public class M3TimeIntro : M3UI2DFrame
 			return;
 		}
 		
-		int arsedTicks		= ChaID.sData.nServerTick81;
-		deep.desc1.text		= xd_gameware.HMS_TimeIntToStr( arsedTicks );
+		int serverSecs		= ChaID.sData.nServerTick81;
+		deep.desc1.text		= xd_gameware.HMS_TimeIntToStr( serverSecs );
 	}
 	
 }

@@ -325,8 +325,8 @@ public class M3UIScout : M3UI2DFrame
 		for(; iPos<flen; iPos++)
 		{
 			ScoutDefense_pvp TeTemp = sFleet[iPos];
-			M3FleetScout focds = fleetList_scout[TeTemp.byPos];
-			focds.ToBuild_pvp(TeTemp);
+			M3FleetScout fleet = fleetList_scout[TeTemp.byPos];
+			fleet.ToBuild_pvp(TeTemp);
 		}
 
 		bool beCharIsle = M3CC_COMBAT.qwObjID==ChaID.qwCharID;
@@ -508,11 +508,11 @@ public class M3UIScout : M3UI2DFrame
 
 		tabHero.localPosition = BasedOnPos;
 		M3CC_LABEL.SetButtonIcon(tabHero.gameObject, false);
-		Vector3 Voldz = new Vector3(0f, -30f, 0f);
+		Vector3 defenseOffset = new Vector3(0f, -30f, 0f);
 		// NPC targets have no hero or grab section, so the defense list goes 30 units below the
 		// end of the base section.
 		Vector3 oldpos1 = GetSectTailPos(tabBase);
-		tabDefense.localPosition = oldpos1+Voldz;
+		tabDefense.localPosition = oldpos1+defenseOffset;
 
 		MSF_UpdateFleet_now();
 		M3CC_COMBAT.Save(ref mSavedScout);

@@ -34,8 +34,8 @@ public class ProtectState : MonoBehaviour {
 	public void SetFlag( TiledName flagEntry ) {//set flag
 		int flag = flagEntry.byFlag ;
 		if (mb_kingwar_sp.flag_map.ContainsKey (flag)) {
-			mb_flag flagta = mb_kingwar_sp.flag_map [flag];
-			flagSprite.spriteName = flagta.szName;
+			mb_flag flagRow = mb_kingwar_sp.flag_map [flag];
+			flagSprite.spriteName = flagRow.szName;
 		} else {
 			flagSprite.spriteName = "UN";
 		}

@@ -182,13 +182,13 @@ public class M3PickHeroItem : MonoBehaviour {
 	public void ToBuild(){
 		
 		if (mb_explore_sp.explore_hero_app_map.ContainsKey(this.AutoHeroID)) {
-			mb_explore_hero_app apprependy = mb_explore_sp.explore_hero_app_map[this.AutoHeroID];
+			mb_explore_hero_app heroApp = mb_explore_sp.explore_hero_app_map[this.AutoHeroID];
 			
-			this.mAtlas.SetSprite(heroIcon, apprependy.szIconAddr);
+			this.mAtlas.SetSprite(heroIcon, heroApp.szIconAddr);
 			M3CC_LABEL.SetTeIconInst(heroIcon, true);
-			M3HeroIcon.SetStar(ref sStar, apprependy.nStars);
+			M3HeroIcon.SetStar(ref sStar, heroApp.nStars);
 
-			heroNameDesc.text = mb.GetLangByTag(apprependy.szName);
+			heroNameDesc.text = mb.GetLangByTag(heroApp.szName);
 			M3CC_LABEL.SetTeLabelInst(heroNameDesc, true);
 		}
 		

@@ -175,9 +175,9 @@ public class TutTankAni : MonoBehaviour
 	
 	private void Backlash_Smoke_callback()
 	{
-		Vector3 Backlasco = BacklashTrans.localPosition;
-		Backlasco.z = 0f;
-		Vector3 BacklashPos = Backlasco + mTrans.localPosition;
+		Vector3 BacklashLocal = BacklashTrans.localPosition;
+		BacklashLocal.z = 0f;
+		Vector3 BacklashPos = BacklashLocal + mTrans.localPosition;
 		GameObject BacklashTile = mBtBlackearth.GetSTab(mBtCmd.act);
 		BacklashAni.BacklashAni_Create(BacklashTile, mBtCmd.act, BacklashPos, 0.5f);
 	}
