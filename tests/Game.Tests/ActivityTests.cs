@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 24: the activities of the activity table, listed for the character on entering and on M3UIActivity; the
+/// <summary>The activities of the activity table, listed for the character on entering and on M3UIActivity; the
 /// funds open from their rows; the growth fund is bought at its price and pays each step reached once.</summary>
 public class ActivityTests : JobTest
 {

@@ -3,7 +3,7 @@ using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 25, the rewarded video ad: no ad ever loads here, so a tap on the gift panel's ad icon asks the server,
+/// <summary>The rewarded video ad: no ad ever loads here, so a tap on the gift panel's ad icon asks the server,
 /// the ad then fails to load, and the icon is back to free with no spinner and no reward.</summary>
 public class AdTests : JobTest
 {

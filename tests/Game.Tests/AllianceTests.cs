@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 17, alliance, through its screens: one founded from the create tab with the starting gold, joined by a second
+/// Alliance, through its screens: one founded from the create tab with the starting gold, joined by a second
 /// character, its members listed, help asked for a building's timer and given by the other; a gift opened, the shop's
 /// item bought with cups, the fortress and a building put on tiles of the world map; the fortress found from the
 /// alliance's buildings on its tile, its panel, and removed; the storage built, resources put in it and taken back.

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 19 (arena): opened from the activity list, a defence set and saved on its tab, a match fought against the
+/// Arena: opened from the activity list, a defence set and saved on its tab, a match fought against the
 /// character in the first place, and its result: the places swapped, as the rank list shows them, and a report for each side.
 /// </summary>
 public class ArenaScreenTests : JobTest

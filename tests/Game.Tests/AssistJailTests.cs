@@ -4,11 +4,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 30's assists and jail, from a neighbour's city on the world map. Assists: fleets sent to an alliance member's
+/// The assists and jail, from a neighbour's city on the world map. Assists: fleets sent to an alliance member's
 /// city, listed on the city's side (M3UIAssist, from the HUD's tip) and on the sender's (its marches, M3UIDefended),
 /// as the server keeps them; one sent from the city's panel. The jail: the defence hero of a city taken captive when
 /// an attack that asked for captives wins, listed in the captor's jail (the hero screen's third tab) and released
-/// from its row; the defence's hero picked in the hero picker (job 12) and taken so, its owner's hero screen naming
+/// from its row; the defence's hero picked in the hero picker and taken so, its owner's hero screen naming
 /// the captor; the report of such a fight, naming both sides' heroes and the capture; an executed hero's rebirth
 /// ended with gems.
 /// </summary>

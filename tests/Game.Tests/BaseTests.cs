@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 6, the base: a building goes up through its panel at VIP 0 (the build queue of the vip table's VIP-0
+/// <summary>The base: a building goes up through its panel at VIP 0 (the build queue of the vip table's VIP-0
 /// row, no gem offer) and shows its new level when its timer ends; the next level through the same panel, and that
 /// upgrade cancelled from the island's building tab, which gives its price back.</summary>
 public class BaseTests : JobTest

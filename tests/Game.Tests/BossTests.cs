@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 21 (boss): a boss of the boss table fought by an alliance's member, from the activity list through the boss's
+/// Boss: a boss of the boss table fought by an alliance's member, from the activity list through the boss's
 /// channel and the fleet's choice; the ships it destroys are gone from the boss and counted as the member's damage.
 /// </summary>
 public class BossTests : JobTest

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The campaign (job 14), a level fought (job 13) and the daily sign-in (job 23) through the start.</summary>
+/// <summary>The campaign, a level fought and the daily sign-in through the start.</summary>
 public class CampaignTests : JobTest
 {
 	//! The campaign opens with the stars won; the second chapter, locked before the first's last stage, takes no tap.

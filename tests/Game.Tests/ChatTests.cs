@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 16: from a line of the world chat to the speaker's card, and a whisper to that speaker.</summary>
+/// <summary>From a line of the world chat to the speaker's card, and a whisper to that speaker.</summary>
 public class ChatTests : JobTest
 {
 	[Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>The parts that cmndef rows switch on (jobs 24 and 3): the gift coupon option in the settings (84), the guest
+/// <summary>The parts that cmndef rows switch on: the gift coupon option in the settings (84), the guest
 /// login on the account screen (96).</summary>
 public class CmndefSwitchTests : JobTest
 {

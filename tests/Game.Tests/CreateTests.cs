@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Making a character (job 5): the name the creation screen offers, and the world it is made in.</summary>
+/// <summary>Making a character: the name the creation screen offers, and the world it is made in.</summary>
 public class CreateTests : JobTest
 {
 	//! A character made on a world picked in the server list takes the offered name and is at home in that world.

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 3, accounts: the forgotten password opens a recovery page on this machine.</summary>
+/// <summary>Accounts: the forgotten password opens a recovery page on this machine.</summary>
 public class ForgotTests : JobTest
 {
 	[Fact]

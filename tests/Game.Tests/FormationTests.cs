@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 12: the defence fleet's slots as the server keeps them, one filled and saved; the formations on M3XForm,
+/// <summary>The defence fleet's slots as the server keeps them, one filled and saved; the formations on M3XForm,
 /// one saved from that fleet.</summary>
 public class FormationTests : JobTest
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 15, mail: a mail written to another character lands in its box and in the writer's sent tab, with the
+/// <summary>Mail: a mail written to another character lands in its box and in the writer's sent tab, with the
 /// counts that the code fills into their texts (en/text_app); a mail opened is marked read, and the unread count drops;
 /// a mail to a character in the world shows in its open inbox.</summary>
 public class FormattedTextTests : JobTest

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-/// <summary>Job 28: the tutorial's steps (guide_app) on the guide overlay, from the point that the creation keeps.</summary>
+/// <summary>The tutorial's steps (guide_app) on the guide overlay, from the point that the creation keeps.</summary>
 public class GuideTests : JobTest
 {
 	//! A new character, as the server makes it (its command center, a hero and a speed-up), follows the tutorial to its

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 11, heroes: with none, the hero screen's got-hero opens the explore; a hero found exploring and kept
+/// <summary>Heroes: with none, the hero screen's got-hero opens the explore; a hero found exploring and kept
 /// joins the heroes of the hero screen; a device fitted stays on its hero; a skill's level is paid in medals.</summary>
 public class HeroesTests : JobTest
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10, items: the props screen's tabs switch its pages, a row of the shop buys its item with the gems a
+/// <summary>Items: the props screen's tabs switch its pages, a row of the shop buys its item with the gems a
 /// new character starts with, into the bundle; the workshop makes items.</summary>
 public class ItemsTests : JobTest
 {

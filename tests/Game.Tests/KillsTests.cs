@@ -1,7 +1,7 @@
 using Xunit;
 
 /// <summary>
-/// Job 30 (kills): the kill records of a campaign level, listed from the level's fleet screen, and one replayed as the
+/// Kills: the kill records of a campaign level, listed from the level's fleet screen, and one replayed as the
 /// server keeps it.
 /// </summary>
 public class KillsTests : JobTest

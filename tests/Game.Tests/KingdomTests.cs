@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 20, kingdom, through the palace of the world map's capital: the king's war won by an alliance's march, the
+/// Kingdom, through the palace of the world map's capital: the king's war won by an alliance's march, the
 /// king named by its leader, who gives an office and a gift.
 /// </summary>
 public class KingdomTests : JobTest

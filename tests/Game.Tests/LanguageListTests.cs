@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 27 (settings, language): the language list marks the language that is applied.</summary>
+/// <summary>Settings, language: the language list marks the language that is applied.</summary>
 public class LanguageListTests : JobTest
 {
 	[Fact]

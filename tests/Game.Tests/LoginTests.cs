@@ -5,7 +5,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Logging in (jobs 1 and 4): the links to the game's servers, and the world the first login goes to.</summary>
+/// <summary>Logging in: the links to the game's servers, and the world the first login goes to.</summary>
 public class LoginTests : JobTest
 {
 	//! A link whose connect completes at once (a few in a hundred on the loopback) reads the server's settings as one

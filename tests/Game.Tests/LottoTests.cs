@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 23, lotto: a draw from the lotto tab, paid in gems, its prize in the bag and on the reward popup.</summary>
+/// <summary>Lotto: a draw from the lotto tab, paid in gems, its prize in the bag and on the reward popup.</summary>
 public class LottoTests : JobTest
 {
 	[Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 7 (resources and mines): a site of the mine map, opened by the command center, takes a mine from the
+/// <summary>Resources and mines: a site of the mine map, opened by the command center, takes a mine from the
 /// list of the mines to build, which stands there when its timer ends; what it makes is still there after a
 /// restart, and goes on growing on the screen.</summary>
 public class MineSiteTests : JobTest

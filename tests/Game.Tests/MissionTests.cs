@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22: the tasks the task table gives a character, listed on M3UIMission and claimed.</summary>
+/// <summary>The tasks the task table gives a character, listed on M3UIMission and claimed.</summary>
 public class MissionTests : JobTest
 {
 	[Fact]

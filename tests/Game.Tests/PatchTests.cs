@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 2, the update check and the patch download: a table the update service offers is downloaded by the
+/// <summary>The update check and the patch download: a table the update service offers is downloaded by the
 /// patcher into the cache folder, and the game reads it on to the login screen.</summary>
 public class PatchTests : JobTest
 {

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 24, purchases: a pack of gems bought from the gem shop is never paid by the store; the wait of cmndef 604
+/// <summary>Purchases: a pack of gems bought from the gem shop is never paid by the store; the wait of cmndef 604
 /// ends in the failed purchase's notice, and the gems stay as they were.</summary>
 public class PurchaseTests : JobTest
 {

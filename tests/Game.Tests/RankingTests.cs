@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 26: the characters of the world ranked on M3UIForbes, the asker among them.</summary>
+/// <summary>The characters of the world ranked on M3UIForbes, the asker among them.</summary>
 public class RankingTests : JobTest
 {
 	[Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 24 (gifts): the timed gift of the HUD, its reward on the reward popup and in the bag.</summary>
+/// <summary>Gifts: the timed gift of the HUD, its reward on the reward popup and in the bag.</summary>
 public class RewardPopupTests : JobTest
 {
 	[Fact]

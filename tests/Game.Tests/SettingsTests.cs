@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 27, profile and settings: the settings screen, from the options; the rename, with the item the shop sells,
+/// <summary>Profile and settings: the settings screen, from the options; the rename, with the item the shop sells,
 /// and the new name shown at once.</summary>
 public class SettingsTests : JobTest
 {

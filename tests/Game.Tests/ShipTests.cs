@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 9, ships: built from the shipyard's list, refitted, a mech made, all through their factories' rows,
+/// <summary>Ships: built from the shipyard's list, refitted, a mech made, all through their factories' rows,
 /// and the broken ones repaired from the fleet's repair tab.</summary>
 public class ShipTests : JobTest
 {

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 29, speed-ups and boosts: the gems end a building's running upgrade at once through its speed-up panel;
+/// <summary>Speed-ups and boosts: the gems end a building's running upgrade at once through its speed-up panel;
 /// a boost of the island's state tab is bought and used, and runs for its time.</summary>
 public class SpeedUpTests : JobTest
 {

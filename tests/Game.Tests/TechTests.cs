@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 8, research: a research started from a row of the research list finishes when its timer ends.</summary>
+/// <summary>Research: a research started from a row of the research list finishes when its timer ends.</summary>
 public class TechTests : JobTest
 {
 	[Fact]

@@ -1,6 +1,6 @@
 using Xunit;
 
-/// <summary>Job 4, the world list in the game: from the world map's search bar, the worlds online on their tiles, and a
+/// <summary>The world list in the game: from the world map's search bar, the worlds online on their tiles, and a
 /// visit to another (as a guest, ChaID.sGuestServerId), whose map comes, and back.</summary>
 public class WorldListTests : JobTest
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world map (jobs 18 and 20, and 13's fight on a tile): a tile tapped through the start as a finger would, its
+/// The world map, and a fight on one of its tiles: a tile tapped through the start as a finger would, its
 /// tool, the city's panel (scout, bookmark, attack); the capital's palace is KingdomTests'.
 /// </summary>
 public class WorldMapTests : JobTest
