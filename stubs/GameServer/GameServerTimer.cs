@@ -484,6 +484,11 @@ public static partial class GameServerWorld
 			{
 				x = BitConverter.ToUInt16(req, tail);
 				y = BitConverter.ToUInt16(req, tail + 2);
+				if (Held(server, ch.nWorldID, x, y))
+				{
+					SetRst(reply, "rst_thatbusy");
+					return;
+				}
 			}
 			else
 			{
@@ -492,11 +497,6 @@ public static partial class GameServerWorld
 					x = s_seeds.Next(TiledConst.map_maxnum);
 					y = s_seeds.Next(TiledConst.map_maxnum);
 				} while (Held(server, ch.nWorldID, x, y) || TiledConst.CapitalEarth(x, y));
-			}
-			if (Held(server, ch.nWorldID, x, y))
-			{
-				SetRst(reply, "rst_thatbusy");
-				return;
 			}
 			ch.data.wPosX1 = (ushort)x;
 			ch.data.wPosY2 = (ushort)y;
