@@ -197,8 +197,8 @@ public class M3DeviceBuiltin : MonoBehaviour
 		}
 		else
 		{
-			System.Array.Clear(DevProValues, 0, 19);
-			System.Array.Clear(DevItem, 0, 19);
+			System.Array.Clear(DevProValues, 0, DevProValues.Length);
+			System.Array.Clear(DevItem, 0, DevItem.Length);
 		}
 		
 		
@@ -272,9 +272,9 @@ public class M3DeviceBuiltin : MonoBehaviour
 	void M3UI_HeroDeviceValues(HeroDevSCard newHero)
 	{
 
-		System.Array.Clear(DevProValues, 0, 19);
+		System.Array.Clear(DevProValues, 0, DevProValues.Length);
 		
-		System.Array.Clear(DevItem, 0, 19);
+		System.Array.Clear(DevItem, 0, DevItem.Length);
 		
 		
 		Dictionary<int, mb_item_dev> item_dev_map = mb_explore_sp.explore_item_dev_map;

@@ -252,7 +252,7 @@ public class M3HeroIntro : M3UI2DFrame
 
     private void M3UI_HeroDeviceValues(ref int[] heroData)
     {
-        System.Array.Clear(DevProValues, 0, 19);
+        System.Array.Clear(DevProValues, 0, DevProValues.Length);
 
         var assetMap = mb_explore_sp.explore_item_dev_map;
 
@@ -400,7 +400,7 @@ public class M3HeroIntro : M3UI2DFrame
                 ++nPrimary;
             }
 
-            System.Array.Clear(DevProValues, 0, 19);
+            System.Array.Clear(DevProValues, 0, DevProValues.Length);
             M3UI_HeroBaseTraits(newHero);
 
         }
