@@ -121,6 +121,7 @@ class xd_tcp{
 	public static void connect(string host, int port, bool dns)
 	{
 		try{
+			m_status = xd_tcpstatus.connecting;
 			IPAddress[] ary = Dns.GetHostAddresses(host);
 			if(ary[0].AddressFamily == AddressFamily.InterNetworkV6){
 				m_sock = new Socket(AddressFamily.InterNetworkV6, SocketType.Stream, ProtocolType.Tcp);
@@ -129,7 +130,6 @@ class xd_tcp{
 				m_sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			}
 			IPAddress ip = IPAddress.Parse(ary[0].ToString());
-			m_status = xd_tcpstatus.connecting;
 			IPEndPoint endpoint = new IPEndPoint(ip, port);
 			m_sock.BeginConnect(endpoint, new AsyncCallback(callback_connect), m_sock);
 			sette_connect(m_timeout);
@@ -141,6 +141,7 @@ class xd_tcp{
 	public static void connect_async(string host, int port, bool dns)
 	{
 		try{
+			m_status = xd_tcpstatus.connecting;
 			m_sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			m_sock.NoDelay = true;
 			m_sock.Blocking = true;
@@ -151,7 +152,6 @@ class xd_tcp{
 			else{
 				ip = IPAddress.Parse(host);
 			}
-			m_status = xd_tcpstatus.connecting;
 			m_sbufrecv = new xd_streambuf();
 			m_sbufrecv.init(32768, 1);
 			// async 部分遵循runtime的代码结构
@@ -330,12 +330,15 @@ class xd_tcp{
 						// 解压缩
 						if (m_head.head1 == 2)
 						{
-							int unzipsize = xd_zlib.getplainsize(ref m_body, m_body.Length, 128);
-							xd_zlib.arraybuf.ResetArray(unzipsize);
-							int newsize = xd_zlib.uncompress(ref m_body, m_body.Length, ref xd_zlib.arraybuf.buffer, unzipsize);
-							m_body = new byte[newsize];
-							Array.Copy(xd_zlib.arraybuf.buffer, m_body, newsize);
-							xd_zlib.arraybuf.Clear();
+							lock (xd_zlib.arraybuf)
+							{
+								int unzipsize = xd_zlib.getplainsize(ref m_body, m_body.Length, 128);
+								xd_zlib.arraybuf.ResetArray(unzipsize);
+								int newsize = xd_zlib.uncompress(ref m_body, m_body.Length, ref xd_zlib.arraybuf.buffer, unzipsize);
+								m_body = new byte[newsize];
+								Array.Copy(xd_zlib.arraybuf.buffer, m_body, newsize);
+								xd_zlib.arraybuf.Clear();
+							}
 						}
 						m_sbufrecv.read(m_head.size2); // 清空这个包
 						// push到队列中
@@ -399,7 +402,13 @@ class xd_tcp{
 	public static void callback_waitcfg(IAsyncResult arst)
 	{
 		xd_tcpdata data = (xd_tcpdata)arst.AsyncState;
-		int size = m_sock.EndReceive(arst);
+		int size = 0;
+		try{
+			size = m_sock.EndReceive(arst);
+		} catch (Exception e){
+			close();
+			return;
+		}
 		if(size <= 0){
 			close();
 			return;
@@ -486,7 +495,13 @@ class xd_tcp{
 	public static void callback_recv(IAsyncResult arst)
 	{
 		xd_tcpdata data = (xd_tcpdata)arst.AsyncState;
-		int size = m_sock.EndReceive(arst);
+		int size = 0;
+		try{
+			size = m_sock.EndReceive(arst);
+		} catch (Exception e){
+			close();
+			return;
+		}
 		if(size <= 0){
 			close();
 			return;
@@ -573,12 +588,15 @@ class xd_tcp{
 					// 解压缩
 					if (m_packhead.head1 == 2)
 					{
-						int unzipsize = xd_zlib.getplainsize(ref m_body, m_body.Length, 128);
-						xd_zlib.arraybuf.ResetArray(unzipsize);
-						int newsize = xd_zlib.uncompress(ref m_body, m_body.Length, ref xd_zlib.arraybuf.buffer, unzipsize);
-						m_body = new byte[newsize];
-						Array.Copy(xd_zlib.arraybuf.buffer, m_body, newsize);
-						xd_zlib.arraybuf.Clear();
+						lock (xd_zlib.arraybuf)
+						{
+							int unzipsize = xd_zlib.getplainsize(ref m_body, m_body.Length, 128);
+							xd_zlib.arraybuf.ResetArray(unzipsize);
+							int newsize = xd_zlib.uncompress(ref m_body, m_body.Length, ref xd_zlib.arraybuf.buffer, unzipsize);
+							m_body = new byte[newsize];
+							Array.Copy(xd_zlib.arraybuf.buffer, m_body, newsize);
+							xd_zlib.arraybuf.Clear();
+						}
 					}
 					// push到队列中
 					m_mutex.WaitOne();
@@ -675,15 +693,18 @@ class xd_tcp{
 		head.head1 = 1;
 		if (data.Length >= 256)
 		{
-			// 压缩 zlib重置
-			xd_zlib.arraybuf.ResetArray(data.Length); // 重置缓存区大小
-			int newsize = xd_zlib.compress(ref data, data.Length, ref xd_zlib.arraybuf.buffer, data.Length, -1);
-			// 控制数据流
-			data = new byte[newsize];
-			Array.Copy(xd_zlib.arraybuf.buffer, 0, data, 0, data.Length);
-			// zlib结束
-			xd_zlib.arraybuf.Clear(); // 清空缓存区
-			head.head1 = 2;
+			lock (xd_zlib.arraybuf)
+			{
+				// 压缩 zlib重置
+				xd_zlib.arraybuf.ResetArray(data.Length); // 重置缓存区大小
+				int newsize = xd_zlib.compress(ref data, data.Length, ref xd_zlib.arraybuf.buffer, data.Length, -1);
+				// 控制数据流
+				data = new byte[newsize];
+				Array.Copy(xd_zlib.arraybuf.buffer, 0, data, 0, data.Length);
+				// zlib结束
+				xd_zlib.arraybuf.Clear(); // 清空缓存区
+				head.head1 = 2;
+			}
 		}
 		head.size2 = (UInt16)data.Length;
 		head.crc3 = (Byte)xd_crc.crc8(ref data, 0, data.Length);

@@ -46,6 +46,44 @@ public class LoginTests : JobTest
 		}
 	}
 
+	//! A link that can't be made, or that the server resets under a pending receive, ends as one the server closes:
+	//! its client reports the disconnect, in both of the link's forms.
+	[Fact]
+	public void ALinkThatFailsOrIsResetEnds()
+	{
+		byte[] msg = null;
+		foreach (bool async in new[] { true, false })
+		{
+			login.asyncrecv = async;
+			xd_client client = new xd_client();
+			client.init();
+			client.connect("nosuchhost.invalid", 45501, GameServer.k_account, GameServer.k_password, 0, "");
+			Assert.True(TickUntil(client, () => client.dealmsg(ref msg) > 0), "a link to no host did not end");
+		}
+
+		// the form whose receives end in a callback of their own
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		try
+		{
+			xd_client client = new xd_client();
+			client.init();
+			client.connect(GameServer.k_host, ((IPEndPoint)listener.LocalEndpoint).Port, GameServer.k_account, GameServer.k_password, 0, "");
+			using (Socket sock = listener.AcceptSocket())
+			{
+				new GameServerLink(sock).SendCfg();
+				Assert.True(TickUntil(client, () => sock.Available > 0), "the link sent nothing");
+				sock.LingerState = new LingerOption(true, 0);	// a reset, not an orderly end
+				sock.Close();
+				Assert.True(TickUntil(client, () => client.dealmsg(ref msg) > 0), "the reset link did not end");
+			}
+		}
+		finally
+		{
+			listener.Stop();
+		}
+	}
+
 	static bool TickUntil(xd_client client, System.Func<bool> done)
 	{
 		Stopwatch clock = Stopwatch.StartNew();
