@@ -66,13 +66,14 @@ public class M3BossChannel : M3UI2DFrame
 
     void Init()
     {
-        // The board must be created first, because the title step reads boardUI and simply returns
-        // when it is missing.
+        // The damage labels come first, because the board's start check can already fire the man
+        // tab and fill them. The board comes before the title step, which reads boardUI and simply
+        // returns when it is missing.
+        InitTabDmgIntro();
+
         InitTabBoard();
         InitTabCates();
         InitTabBiaoTi();
-
-        InitTabDmgIntro();
 
         // The fader and scroll view are set up before the rows so that InitTabItem can read the
         // tables built by TeRoll.Init.
