@@ -117,13 +117,14 @@ public class M3GrabIntro : M3UI2DFrame
 
     /// <summary>
     /// Index 0 of IDs_mine is skipped; row i shows value i + 1, and rows with no value are hidden.
+    /// Values past the kinds that M3GrabItem names are not shown.
     /// </summary>
     void ToBuild_robxx_x2(string szTag, ref int[] IDs_mine)
     {
         namedLabel.text = szTag;
 
         int i = 0;
-        int ne = IDs_mine.Length;
+        int ne = Mathf.Min(IDs_mine.Length, M3GrabItem.IconNamed.Length);
         if (IDs_mine.Length > 0)
         {
             int j = 1;

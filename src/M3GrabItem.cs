@@ -12,9 +12,9 @@ public class M3GrabItem : MonoBehaviour
 
     /// <summary>
     /// IconNamed and sNames must stay the same length and order; id indexes both, so only 0 to 5
-    /// are valid.
+    /// are valid, and M3GrabIntro shows no more values than IconNamed names.
     /// </summary>
-    static string[] IconNamed = {"resourse_normal_gem","resourse_normal_metal","resourse_normal_oil",
+    public static string[] IconNamed = {"resourse_normal_gem","resourse_normal_metal","resourse_normal_oil",
                                 "resourse_normal_silicon","resourse_normal_uranium", "resourse_normal_gold"};
     static string[] sNames = { "gem", "metal", "oil", "silicon", "uranium", "money"};
 
