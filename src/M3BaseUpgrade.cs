@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class M3BaseUpgrade : M3UI2DFrame
 {
-	const int RequiredMaxNum = 5;
+	const int RequiredMaxNum = 6;
 
 	public 	DemandList RequiredList;
 
@@ -197,9 +197,9 @@ public class M3BaseUpgrade : M3UI2DFrame
 				}
 			}
 
-			// Rows left over after requirements are hidden; a level asks at most four resources
-			// beside its building row, so idx stays within the RequiredMaxNum rows of the tab.
-			for (; idx < 5; idx++)
+			// Rows left over after requirements are hidden; a building row and all five resources
+			// take the RequiredMaxNum rows of the tab.
+			for (; idx < RequiredMaxNum; idx++)
 			{
 				DemandList.SetDemandCtrl(tab[idx], false);
 			}
