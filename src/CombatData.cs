@@ -603,10 +603,13 @@ public class CombatData : MonoBehaviour
             }
             tECombatDSCard.byFightRst = data[n_offset];
             n_offset++;
-            // The robbed counts read just above are wiped before the sign flip, so the negated
-            // values below are always zero.
+            // A defence that held (a result other than 0) lost nothing, so its counts are cleared;
+            // a lost one keeps them, and on the way back they are shown as losses.
             int num3 = tECombatDSCard.RobsCount10.Length;
-            Array.Clear(tECombatDSCard.RobsCount10, 0, num3);
+            if (tECombatDSCard.byFightRst != 0)
+            {
+                Array.Clear(tECombatDSCard.RobsCount10, 0, num3);
+            }
             if (tECombatDSCard.byStatus4 == 3 && tECombatDSCard.byFightRst == 0)
             {
                 for (int k = 1; k < 6; k++)
