@@ -460,9 +460,8 @@ public class RewardAni : MonoBehaviour
             }
         }
 
-        // The pair count is limited when the loop starts, but skipped or unknown pairs leave X
-        // unchanged, so the loop can stop before TbBoonNum slots are used.
-        for (int iP = Mathf.Min(TbBoonNum - X, IDs_prop_x2.Length / 2), J = 0; J < iP; J++)
+        // Every pair is looked at while slots are free; skipped or unknown pairs leave X unchanged.
+        for (int iP = IDs_prop_x2.Length / 2, J = 0; X < TbBoonNum && J < iP; J++)
         {
             RewardAni s = STab[X];
             // The slot is turned on before the count and ID checks. A skipped pair leaves it
