@@ -143,7 +143,7 @@ public class M3EnemyItem : ScrollSurface
 	
 	IEnumerator Countdown(int EndTimeSecs){
 		
-		// A timeout already past gives 0, so the loop never runs and the label keeps its old text.
+		// A timeout already past gives 0, and the label is still written once.
 		int secs = EndTimeSecs - xd_gameware.GetCurTime();
 		if (secs < 0) {
 			secs = 0;
@@ -152,7 +152,7 @@ public class M3EnemyItem : ScrollSurface
 		if (TeSavedStatus == 3) {
 			sFrom = mb.GetLangByTag("returnarrivade");
 		}
-		while (secs > 0) {
+		do {
 			secs = EndTimeSecs - xd_gameware.GetCurTime();
 			string ms = StringTime.getStringFromSecs(secs);
 			toTimeout.text = string.Format(sFrom, ms);
@@ -161,7 +161,7 @@ public class M3EnemyItem : ScrollSurface
 			// drift the display.
 			yield return CoroutineTool.waitForSeconds_1;
 
-		}
+		} while (secs > 0);
 	}
 	#endregion
 
