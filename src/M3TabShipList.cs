@@ -379,7 +379,7 @@ public class M3TraitAni : MonoBehaviour
     private static string[] ProShipImgs = new string[] { "IconDis", //
                                                          "pro_ship_attacktype_1", "pro_ship_attacktype_2", "pro_ship_attacktype_3", //
                                                          "pro_ship_attacktype_4", "pro_ship_attacktype_5", "pro_ship_attacktype_6", //
-                                                         "pro_ship_attacktype_7", "pro_ship_attacktype_3", "pro_ship_attacktype_9", //
+                                                         "pro_ship_attacktype_7", "pro_ship_attacktype_8", "pro_ship_attacktype_9", //
                                                          "pro_ship_attack", "pro_ship_life", "pro_ship_defense" };
 
     /// <summary>
