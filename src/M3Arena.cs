@@ -703,8 +703,8 @@ public class ArenaData : MonoBehaviour {
 
 public static class M3CC_LOOTS {
 	/// <summary>
-	/// Loot is a list of entries of at least three ints each. Type 1 is an item or ship with (id,
-	/// count) in [1],[2]. Other types 0..19 are totals in [1].
+	/// Loot is a list of entries of at least three ints each. Type 1 is an item or ship with its
+	/// count in [1] and its id in [2] ("1*2*541"). Other types 0..19 are totals in [1].
 	/// </summary>
 	public static void StatsLootToBundle_x2(string szLoot){
 		string[] szItemStrArray = xd_gameware.load_string_dot(szLoot);
@@ -724,8 +724,7 @@ public static class M3CC_LOOTS {
 				continue;
 			}
 			if (boxType == 1) {
-				// Stored as count then id. The read loop below takes [i*2] as the id and [i*2+1]
-				// as the count, so the two orders differ.
+				// Stored as id then count, the order the read loop below takes them in.
 				prop_x2_arr.Add(inta3[2]);
 				prop_x2_arr.Add(inta3[1]);
 			}
